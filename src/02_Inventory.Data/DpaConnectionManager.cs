@@ -113,4 +113,6 @@ namespace Inventory.Data
         }
 
     }
+
+    public class DorsanexConnectionManager : DpaConnectionManager { }
 }

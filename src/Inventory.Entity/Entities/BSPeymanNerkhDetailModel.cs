@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace Inventory.Entity
+{
+    public class BSPeymanNerkhDetailModel : BaseEntity
+    {
+        public Guid GPeymanNerkhDetailID { get; set; }
+        public Guid GPeymanNerkhID { get; set; }
+        public Guid GServiceID { get; set; }
+        public decimal Price { get; set; }
+        public string ServiceCode { get; set; }
+        public string ServiceName { get; set; }
+        public string vahed1 { get; set; }
+        public string ServiceDesc { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Inventory.Entity
+{
+    public enum BarcodePrintMasterColumn
+    {
+        GBarcodePrintMasterID, PrintDate, PrintCount, Descrioption, GStatementPriceMainID, StatementPriceNo, GCompanyID
+    }
+}
