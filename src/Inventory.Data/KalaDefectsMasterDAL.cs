@@ -146,7 +146,7 @@ INSERT INTO [dbo].[KalaDefectsMaster]
                 foreach (var item in model.kalaDefectsDetailModels)
                 {
                     item.GKalaDefectsMasterID = res;
-                    InsertDetail(item);
+                    InsertDetail(item, sqlcon, sqlTran, DatabaseName);
                 }
             }
             return res;

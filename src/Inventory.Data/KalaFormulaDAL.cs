@@ -99,6 +99,7 @@ namespace Inventory.Data
 
             if (iDataReader.Read())
                 KalaFormula = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaFormula;
         }
@@ -123,6 +124,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 KalaFormulaCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaFormulaCollection;
         }
@@ -224,6 +226,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             while (iDataReader.Read())
                 items.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return items;
         }
