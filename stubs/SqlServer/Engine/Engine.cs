@@ -61,7 +61,7 @@ public static partial class Engine
         public void EndResultSet(long rowCount) { }
         public void StatementDone(long rowsAffected) { }
         public void Error(int number, byte state, byte severity, string message) =>
-            Console.Error.WriteLine($"{Path.GetFileName(path)} (batch at line {Line}): Msg {number}: {message}");
+            throw new InvalidOperationException($"{Path.GetFileName(path)} (batch at line {Line}): Msg {number}: {message}");
         public void ReturnStatus(int value) { }
         public void Info(int number, string message) => Console.Error.WriteLine(message);
     }
