@@ -127,6 +127,9 @@ namespace Inventory.Data.Tests
             NewValue(gOther, "0042", "Other");
 
             AttributeDetailModel red = AttributeDetailDAL.Select(gRed);
+            Assert.Equal(0, AttributeDetailDAL.IsDuplicate(red));
+            Assert.Equal(1, AttributeDetailDAL.IsDuplicate(new AttributeDetailModel { GAttributeID = gAttribute, AttributeDetailValue = "Red" }));
+            Assert.Equal(0, AttributeDetailDAL.IsDuplicate(new AttributeDetailModel { GAttributeID = gOther, AttributeDetailValue = "Red" }));
             Assert.Equal(("0001", "Red", gAttribute), (red.AttributeDetailCode, red.AttributeDetailValue, red.GAttributeID));
             Assert.Equal(new[] { "Red-1", "Red-2", "Red-3", "Red-4" },
                 new[] { red.AttributeDetailDesc1, red.AttributeDetailDesc2, red.AttributeDetailDesc3, red.AttributeDetailDesc4 });

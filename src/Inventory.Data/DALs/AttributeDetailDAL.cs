@@ -178,7 +178,14 @@ WHERE RowNo BETWEEN @Idx * 100 + 1 AND @Idx * 100 + 100";
         /// </summary> 
         public static int IsDuplicate(AttributeDetailModel AttributeDetail, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "") 
         {
-            return 0;
+            SqlCommand cmd = DpaConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
+            cmd.CommandText = "SELECT COUNT(*) FROM AttributeDetail WHERE GAttributeID = @GAttributeID AND AttributeDetailValue = @AttributeDetailValue AND GAttributeDetailID <> @GAttributeDetailID";
+            cmd.Parameters.AddWithValue("@GAttributeID", AttributeDetail.GAttributeID);
+            cmd.Parameters.AddWithValue("@AttributeDetailValue", AttributeDetail.AttributeDetailValue);
+            cmd.Parameters.AddWithValue("@GAttributeDetailID", AttributeDetail.GAttributeDetailID);
+            int count = (int)cmd.ExecuteScalar();
+            DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            return count;
         }
 
         
