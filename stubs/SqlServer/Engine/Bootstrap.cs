@@ -194,6 +194,31 @@ CREATE VIEW "sys.objects" AS
 CREATE VIEW "sys.tables" AS SELECT name, object_id, type, type_desc, schema_id FROM "sys.objects" WHERE type = 'U';
 CREATE VIEW "sys.views" AS SELECT name, object_id, type, type_desc, schema_id FROM "sys.objects" WHERE type = 'V';
 CREATE VIEW "sys.procedures" AS SELECT name, object_id, type, type_desc, schema_id FROM "sys.objects" WHERE type = 'P';
+CREATE VIEW "information_schema.tables" AS
+  SELECT current_database()::varchar(128) AS table_catalog, 'dbo'::varchar(128) AS table_schema,
+         COALESCE(n.name, c.relname)::varchar(128) AS table_name,
+         (CASE c.relkind WHEN 'v' THEN 'VIEW' ELSE 'BASE TABLE' END)::varchar(10) AS table_type
+  FROM pg_class c JOIN pg_namespace s ON s.oid = c.relnamespace LEFT JOIN tsql_names n ON n.lname = c.relname
+  WHERE s.nspname = 'public' AND c.relkind IN ('r', 'v') AND c.relname NOT IN ('tsql_procs', 'tsql_names') AND c.relname NOT LIKE '%.%';
+CREATE VIEW "information_schema.columns" AS
+  SELECT current_database()::varchar(128) AS table_catalog, 'dbo'::varchar(128) AS table_schema,
+         COALESCE(n.name, c.relname)::varchar(128) AS table_name, COALESCE(cn.name, a.attname)::varchar(128) AS column_name,
+         a.attnum::integer AS ordinal_position, pg_get_expr(d.adbin, d.adrelid)::varchar(4000) AS column_default,
+         (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::varchar(3) AS is_nullable,
+         (CASE t.typname WHEN 'int4' THEN 'int' WHEN 'int8' THEN 'bigint' WHEN 'int2' THEN 'smallint' WHEN 'bool' THEN 'bit'
+            WHEN 'numeric' THEN 'decimal' WHEN 'uuid' THEN 'uniqueidentifier' WHEN 'timestamp' THEN 'datetime' WHEN 'timestamptz' THEN 'datetimeoffset'
+            WHEN 'float8' THEN 'float' WHEN 'float4' THEN 'real' WHEN 'bytea' THEN 'varbinary' WHEN 'varchar' THEN 'nvarchar'
+            WHEN 'text' THEN 'nvarchar' WHEN 'bpchar' THEN 'nchar' ELSE t.typname END)::varchar(128) AS data_type,
+         (CASE WHEN t.typname IN ('varchar', 'bpchar') AND a.atttypmod > 4 THEN a.atttypmod - 4
+               WHEN t.typname IN ('text', 'bytea') OR t.typname = 'varchar' THEN -1 END)::integer AS character_maximum_length,
+         (CASE WHEN t.typname = 'numeric' AND a.atttypmod > 4 THEN ((a.atttypmod - 4) >> 16) & 65535 END)::smallint AS numeric_precision,
+         (CASE WHEN t.typname = 'numeric' AND a.atttypmod > 4 THEN (a.atttypmod - 4) & 65535 END)::integer AS numeric_scale
+  FROM pg_class c JOIN pg_namespace s ON s.oid = c.relnamespace
+  JOIN pg_attribute a ON a.attrelid = c.oid AND a.attnum > 0 AND NOT a.attisdropped
+  JOIN pg_type t ON t.oid = a.atttypid
+  LEFT JOIN pg_attrdef d ON d.adrelid = c.oid AND d.adnum = a.attnum
+  LEFT JOIN tsql_names n ON n.lname = c.relname LEFT JOIN tsql_names cn ON cn.lname = a.attname
+  WHERE s.nspname = 'public' AND c.relkind IN ('r', 'v') AND c.relname NOT IN ('tsql_procs', 'tsql_names') AND c.relname NOT LIKE '%.%';
 CREATE VIEW sysobjects AS SELECT name, object_id AS id, type AS xtype, type FROM "sys.objects";
 """;
 }

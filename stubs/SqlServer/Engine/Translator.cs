@@ -147,6 +147,7 @@ sealed class Translator
     {
         var b = n.BaseIdentifier.Value;
         var schema = n.SchemaIdentifier?.Value;
+        if (string.IsNullOrEmpty(schema)) schema = null; // db..table: the default schema
         if (schema != null && (schema.Equals("sys", StringComparison.OrdinalIgnoreCase) || schema.Equals("information_schema", StringComparison.OrdinalIgnoreCase)))
             return Q(schema + "." + b);
         if (schema != null && !schema.Equals("dbo", StringComparison.OrdinalIgnoreCase) && !b.StartsWith("#"))
