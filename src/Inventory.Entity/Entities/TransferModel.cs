@@ -56,8 +56,8 @@ namespace Inventory.Entity
         public string SubDetailCode6 { get; set; }
         public string SubDetailName6 { get; set; }
         public int TransferID { get; set; }
-        public InvModel FromInvModel { get; set; }
-        public InvModel ToInvModel { get; set; }
+        public InvModel FromInvModel { get; set; } = new InvModel();
+        public InvModel ToInvModel { get; set; } = new InvModel();
         public decimal SumQFPrice { get; set; }
     }
 }
