@@ -1,4 +1,3 @@
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using Inventory.Data;
@@ -11,7 +10,7 @@ namespace Inventory.Data.Tests
     {
         static AttributeDasteModel NewDaste(string title)
         {
-            return new AttributeDasteModel { AttributeDasteNo = "D" + Guid.NewGuid().ToString("N").Substring(0, 8), AttributeDasteTitle = title };
+            return new AttributeDasteModel { AttributeDasteNo = Db.Fresh("D"), AttributeDasteTitle = title };
         }
 
         [Fact]
@@ -46,7 +45,7 @@ namespace Inventory.Data.Tests
         public void InsertsInsideACallersRolledBackTransactionLeaveNoRow()
         {
             Guid gFirst, gSecond;
-            using (SqlConnection connection = new SqlConnection(ConfigurationManager.ConnectionStrings["SQLCOM"].ConnectionString))
+            using (SqlConnection connection = new SqlConnection(Db.ConnectionString))
             {
                 connection.Open();
                 SqlTransaction transaction = connection.BeginTransaction();

@@ -3,12 +3,12 @@ using System.Data.SqlClient;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
+using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
     public class AttributeTests
     {
-        static string Code() => "A" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         static AttributeModel NewAttributeModel(string name, byte typeCode = 7, bool label = false, Guid gType = default) =>
             new AttributeModel { AttributeName = name, Description = "about " + name, AttributeTypeCode = typeCode, Label = label, GAttributeTypeCode = gType };
@@ -26,31 +26,20 @@ namespace Inventory.Data.Tests
         static Guid NewKalaGroup()
         {
             Guid gGroup = Guid.NewGuid();
-            using (SqlConnection connection = DpaConnectionManager.GetConnection())
-            using (SqlCommand command = new SqlCommand("INSERT INTO KalaGroup (GGroupID) VALUES (@GGroupID)", connection))
-            {
-                command.Parameters.AddWithValue("@GGroupID", gGroup);
-                command.ExecuteNonQuery();
-            }
+            Scalar("INSERT INTO KalaGroup (GGroupID) VALUES (@GGroupID)", "@GGroupID", gGroup);
             return gGroup;
         }
 
         // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
         static void MarkUpdated(Guid gOper, string lastUpdatedDate)
         {
-            using (SqlConnection connection = DpaConnectionManager.GetConnection())
-            using (SqlCommand command = new SqlCommand("INSERT INTO SyncLastUpdate (GOperId, LastUpdatedDate) VALUES (@GOperId, @LastUpdatedDate)", connection))
-            {
-                command.Parameters.AddWithValue("@GOperId", gOper);
-                command.Parameters.AddWithValue("@LastUpdatedDate", lastUpdatedDate);
-                command.ExecuteNonQuery();
-            }
+            Scalar("INSERT INTO SyncLastUpdate (GOperId, LastUpdatedDate) VALUES (@GOperId, @LastUpdatedDate)", "@GOperId", gOper, "@LastUpdatedDate", lastUpdatedDate);
         }
 
         [Fact]
         public void AttributeTypesAreStoredReadListedUpdatedAndDeleted()
         {
-            string first = Code(), second = Code();
+            string first = Fresh("A"), second = Fresh("A");
             Guid company = Guid.NewGuid();
             Guid gFirst = AttributeTypeDAL.Insert(first, company);
             Guid gSecond = AttributeTypeDAL.Insert(second, Guid.Empty);
@@ -77,8 +66,8 @@ namespace Inventory.Data.Tests
         [Fact]
         public void AttributesAreStoredReadListedByTypeAndLabelUpdatedAndDeleted()
         {
-            Guid gType = AttributeTypeDAL.Insert(Code(), Guid.Empty);
-            string colour = Code(), label = Code();
+            Guid gType = AttributeTypeDAL.Insert(Fresh("A"), Guid.Empty);
+            string colour = Fresh("A"), label = Fresh("A");
             Guid gColour = AttributeDAL.Insert(NewAttributeModel(colour, 7, false, gType));
             AttributeModel labelModel = NewAttributeModel(label, 3, true, gType);
             labelModel.IsLookUp = labelModel.FaniLabel = true;
@@ -100,7 +89,7 @@ namespace Inventory.Data.Tests
             read.AttributeName = "renamed";
             read.AttributeForName = true;
             AttributeDAL.Update(read);
-            AttributeModel synced = NewAttributeModel(Code(), 7, false, gType);
+            AttributeModel synced = NewAttributeModel(Fresh("A"), 7, false, gType);
             synced.GAttributeID = Guid.NewGuid();
             AttributeDAL.InsertUpdate(new List<AttributeModel> { synced });
             synced.Description = "changed";
@@ -118,8 +107,8 @@ namespace Inventory.Data.Tests
         [Fact]
         public void AttributeValuesGetNextCodesAndAreStoredReadListedUpdatedAndDeleted()
         {
-            string name = Code();
-            Guid gAttribute = NewAttribute(name), gOther = NewAttribute(Code());
+            string name = Fresh("A");
+            Guid gAttribute = NewAttribute(name), gOther = NewAttribute(Fresh("A"));
             Assert.Equal("0001", AttributeDetailDAL.GetNextCode(gAttribute));
             Assert.Null(AttributeDetailDAL.SelectByGAttributeIDTop(gAttribute));
             Guid gRed = NewValue(gAttribute, "0001", "Red");
@@ -159,7 +148,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void AttributeValueReportAndPagesShowEveryStoredValueWithItsAttribute()
         {
-            string name = Code(), bare = Code();
+            string name = Fresh("A"), bare = Fresh("A");
             Guid gAttribute = NewAttribute(name, 7, true);
             NewAttribute(bare);
             Guid gFirst = NewValue(gAttribute, "0001", "Small"), gSecond = NewValue(gAttribute, "0002", "Large");
@@ -190,7 +179,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void ListValuesOfAnAttributeAreStoredReadListedInRowOrderUpdatedAndDeleted()
         {
-            Guid gAttribute = NewAttribute(Code()), company = Guid.NewGuid();
+            Guid gAttribute = NewAttribute(Fresh("A")), company = Guid.NewGuid();
             Assert.Null(AttributeListValueDAL.SelectByGAttributeIDTop(gAttribute));
             Guid gSecond = AttributeListValueDAL.Insert("L", "Large", 2, company, gAttribute);
             Guid gFirst = AttributeListValueDAL.Insert("S", "Small", 1, company, gAttribute);
@@ -216,11 +205,11 @@ namespace Inventory.Data.Tests
         [Fact]
         public void CategoryMembersAreStoredWithTheirAttributeAndValueAndDeletedWithTheirCategory()
         {
-            string colour = Code(), size = Code();
+            string colour = Fresh("A"), size = Fresh("A");
             Guid gColour = NewAttribute(colour), gSize = NewAttribute(size);
             Guid gRed = NewValue(gColour, "0001", "Red");
-            Guid gCategory = AttributeDasteDAL.Insert(new AttributeDasteModel { AttributeDasteNo = Code(), AttributeDasteTitle = "Summer" });
-            Guid gOther = AttributeDasteDAL.Insert(new AttributeDasteModel { AttributeDasteNo = Code(), AttributeDasteTitle = "Winter" });
+            Guid gCategory = AttributeDasteDAL.Insert(new AttributeDasteModel { AttributeDasteNo = Fresh("A"), AttributeDasteTitle = "Summer" });
+            Guid gOther = AttributeDasteDAL.Insert(new AttributeDasteModel { AttributeDasteNo = Fresh("A"), AttributeDasteTitle = "Winter" });
 
             Guid gRedMember = AttributeDasteDetailDAL.Insert(new AttributeDasteDetailModel { GAttributeDasteID = gCategory, GAttributeID = gColour, GAttributeDetailID = gRed });
             Guid gSizeMember = AttributeDasteDetailDAL.Insert(new AttributeDasteDetailModel { GAttributeDasteID = gCategory, GAttributeID = gSize });
@@ -242,8 +231,8 @@ namespace Inventory.Data.Tests
         public void AttributesOfAnItemGroupAreListedByPriorityWithTheCheckedOnesAndUpdatedAndDeleted()
         {
             Guid gGroup = NewKalaGroup(), gOtherGroup = NewKalaGroup(), gType = Guid.NewGuid(), company = Guid.NewGuid();
-            string nameA = Code(), nameB = Code();
-            Guid gA = NewAttribute(nameA), gB = NewAttribute(nameB), gUnlinked = NewAttribute(Code()), gLabel = NewAttribute(Code(), 7, true);
+            string nameA = Fresh("A"), nameB = Fresh("A");
+            Guid gA = NewAttribute(nameA), gB = NewAttribute(nameB), gUnlinked = NewAttribute(Fresh("A")), gLabel = NewAttribute(Fresh("A"), 7, true);
             Guid linkA = Attribute2KalaGroupDAL.Insert("va", company, gA, gGroup, gType, 2);
             Guid linkB = Attribute2KalaGroupDAL.Insert("vb", company, gB, gGroup, gType, 1);
             Guid linkLabel = Attribute2KalaGroupDAL.Insert("vl", company, gLabel, gGroup, gType, 3);
@@ -287,8 +276,8 @@ namespace Inventory.Data.Tests
         public void AttributeValuesOfAnItemGroupAreCheckedListedUpdatedAndDeleted()
         {
             Guid gGroup = NewKalaGroup(), gOtherGroup = NewKalaGroup(), company = Guid.NewGuid();
-            string colour = Code();
-            Guid gColour = NewAttribute(colour), gSize = NewAttribute(Code());
+            string colour = Fresh("A");
+            Guid gColour = NewAttribute(colour), gSize = NewAttribute(Fresh("A"));
             Guid gRed = NewValue(gColour, "0001", "Red"), gBlue = NewValue(gColour, "0002", "Blue"), gGreen = NewValue(gColour, "0010", "Green");
             Guid gSmall = NewValue(gSize, "0001", "Small");
             Guid linkGreen = AttributeDetail2KalaGroupDAL.Insert(company, gGroup, gGreen, gColour);
@@ -338,7 +327,7 @@ namespace Inventory.Data.Tests
         public void ValuesLinkedToAnItemGroupAreStoredReadListedUpdatedAndDeleted()
         {
             Guid gGroup = NewKalaGroup(), gOtherGroup = NewKalaGroup(), company = Guid.NewGuid();
-            Guid gAttribute = NewAttribute(Code());
+            Guid gAttribute = NewAttribute(Fresh("A"));
             Guid gRed = NewValue(gAttribute, "0001", "Red"), gBlue = NewValue(gAttribute, "0002", "Blue");
             Guid linkRed = KalaGroup2AttributeDetailDAL.Insert(company, gGroup, gRed);
             Guid linkBlue = KalaGroup2AttributeDetailDAL.Insert(company, gGroup, gBlue);
@@ -371,7 +360,7 @@ namespace Inventory.Data.Tests
         public void AttributeValuesOfAnItemAreStoredListedWithNamesUpdatedAndDeleted()
         {
             Guid gKala = Guid.NewGuid(), gOtherKala = Guid.NewGuid(), gGroup = Guid.NewGuid(), company = Guid.NewGuid();
-            string colour = Code(), size = Code(), unused = Code();
+            string colour = Fresh("A"), size = Fresh("A"), unused = Fresh("A");
             Guid gColour = NewAttribute(colour), gSize = NewAttribute(size), gUnused = NewAttribute(unused);
             Guid gRed = NewValue(gColour, "0001", "Red"), gBlue = NewValue(gColour, "0002", "Blue"), gSmall = NewValue(gSize, "0001", "Small");
             Guid rowSize = Attribute2TblKalaDAL.Insert(company, gKala, gGroup, gSize, gSmall, 2);
@@ -416,7 +405,7 @@ namespace Inventory.Data.Tests
         public void AttributeRowsOfItemsAreDeletedByItemGroupAttributeAndItemList()
         {
             Guid gKala1 = Guid.NewGuid(), gKala2 = Guid.NewGuid(), gKala3 = Guid.NewGuid(), gKala4 = Guid.NewGuid(), gGroup = Guid.NewGuid();
-            Guid gColour = NewAttribute(Code()), gSize = NewAttribute(Code());
+            Guid gColour = NewAttribute(Fresh("A")), gSize = NewAttribute(Fresh("A"));
             Guid gRed = NewValue(gColour, "0001", "Red"), gSmall = NewValue(gSize, "0001", "Small");
             foreach (Guid gKala in new[] { gKala1, gKala2, gKala3, gKala4 })
                 Attribute2TblKalaDAL.Insert(Guid.Empty, gKala, gKala == gKala1 ? gGroup : Guid.Empty, gColour, gRed, 1);
@@ -437,7 +426,7 @@ namespace Inventory.Data.Tests
         public void AttributesRequiredOfAnItemAreStoredReadListedUpdatedAndDeleted()
         {
             Guid gKala = Guid.NewGuid(), company = Guid.NewGuid();
-            Guid gColour = NewAttribute(Code()), gSize = NewAttribute(Code());
+            Guid gColour = NewAttribute(Fresh("A")), gSize = NewAttribute(Fresh("A"));
             Assert.Null(KalaToAttributeDAL.SelectByGKalaIDTop(gKala));
             Guid gMandatory = KalaToAttributeDAL.Insert(1, company, gKala, gColour);
             Guid gOptional = KalaToAttributeDAL.Insert(0, company, gKala, gSize);
@@ -449,7 +438,7 @@ namespace Inventory.Data.Tests
             Assert.Contains(KalaToAttributeDAL.SelectAll(), k => k.GKalaToAttributeID == gOptional && k.GAttributeID == gSize);
 
             KalaToAttributeDAL.Update(1, gOptional, company, gKala, gSize);
-            Guid gThird = KalaToAttributeDAL.InsertUpdate(Guid.Empty, 0, company, gKala, NewAttribute(Code()));
+            Guid gThird = KalaToAttributeDAL.InsertUpdate(Guid.Empty, 0, company, gKala, NewAttribute(Fresh("A")));
             Assert.Equal(gMandatory, KalaToAttributeDAL.InsertUpdate(gMandatory, 0, company, gKala, gColour));
             Assert.Equal(new byte[] { 0, 1, 0 }, KalaToAttributeDAL.SelectByGKalaID(gKala).Select(k => k.IsMandatory));
 

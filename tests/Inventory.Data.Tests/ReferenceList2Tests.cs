@@ -1,41 +1,31 @@
-using System.Configuration;
 using System.Data.SqlClient;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
+using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
     public class ReferenceList2Tests
     {
-        static string NewCode(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        static string ConnectionString
-        {
-            get { return ConfigurationManager.ConnectionStrings["SQLCOM"].ConnectionString; }
-        }
-
         // A customer, a shipment type, an item and a standard defect with its group, as their own areas store them.
         sealed class DefectsSetup
         {
             public Guid Customer = Guid.NewGuid(), Kala = Guid.NewGuid(), Defect = Guid.NewGuid();
-            public string CustName = NewCode("Cust"), Mobile = "09" + new Random().Next(100000000, 999999999);
-            public string KalaNo = NewCode("K"), GroupCode = NewCode("G");
+            public string CustName = Fresh("Cust"), Mobile = "09" + new Random().Next(100000000, 999999999);
+            public string KalaNo = Fresh("K"), GroupCode = Fresh("G");
             public int ShipmentTypeId = new Random().Next(1000, int.MaxValue);
 
             public DefectsSetup()
             {
                 Guid group = Guid.NewGuid();
-                Exec("INSERT INTO tblCustomer (GCustomerID, CustNo, CustTitle, CustName, Mobile) VALUES (@G, @No, N'Mr', @Name, @Mobile)",
+                Scalar("INSERT INTO tblCustomer (GCustomerID, CustNo, CustTitle, CustName, Mobile) VALUES (@G, @No, N'Mr', @Name, @Mobile)",
                     "@G", Customer, "@No", CustName + "No", "@Name", CustName, "@Mobile", Mobile);
-                Exec("INSERT INTO ShipmentType (ShipmentTypeId, ShipmentTitle) VALUES (@Id, N'Post')", "@Id", ShipmentTypeId);
-                Exec("INSERT INTO tblKala (GKalaID, KalaNo, KalaName) VALUES (@G, @No, N'Pump')", "@G", Kala, "@No", KalaNo);
-                Exec("INSERT INTO DefaultKalaDefectsGroup (GDefaultKalaDefectsGroupID, DefaultKalaDefectsGroupCode, DefaultKalaDefectsGroupName) VALUES (@G, @Code, N'Body')",
+                Scalar("INSERT INTO ShipmentType (ShipmentTypeId, ShipmentTitle) VALUES (@Id, N'Post')", "@Id", ShipmentTypeId);
+                Scalar("INSERT INTO tblKala (GKalaID, KalaNo, KalaName) VALUES (@G, @No, N'Pump')", "@G", Kala, "@No", KalaNo);
+                Scalar("INSERT INTO DefaultKalaDefectsGroup (GDefaultKalaDefectsGroupID, DefaultKalaDefectsGroupCode, DefaultKalaDefectsGroupName) VALUES (@G, @Code, N'Body')",
                     "@G", group, "@Code", GroupCode);
-                Exec("INSERT INTO DefaultKalaDefects (GDefaultKalaDefectsID, GDefaultKalaDefectsGroupID, DefaultKalaDefectsTitle) VALUES (@G, @Group, N'Cracked')",
+                Scalar("INSERT INTO DefaultKalaDefects (GDefaultKalaDefectsID, GDefaultKalaDefectsGroupID, DefaultKalaDefectsTitle) VALUES (@G, @Group, N'Cracked')",
                     "@G", Defect, "@Group", group);
             }
 
@@ -54,7 +44,7 @@ namespace Inventory.Data.Tests
         public void DefectReportsAreStoredWithTheirItemsAndFoundByCustomerNameMobileAndInvoice()
         {
             DefectsSetup s = new DefectsSetup();
-            string factor1 = NewCode("F"), factor2 = NewCode("F");
+            string factor1 = Fresh("F"), factor2 = Fresh("F");
             Guid g1 = KalaDefectsMasterDAL.Insert(s.Report(factor1, "left side", "right side"));
             Guid g2 = KalaDefectsMasterDAL.Insert(s.Report(factor2, "top"));
 
@@ -73,7 +63,7 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { g1, g2 }.OrderBy(g => g), KalaDefectsMasterDAL.SelectByGCustomerID(s.Customer).Select(m => m.GKalaDefectsMasterID).OrderBy(g => g));
             Assert.Equal(new[] { factor1, factor2 }.OrderBy(f => f), KalaDefectsMasterDAL.SelectAll(s.Mobile.Substring(2), s.CustName.Substring(4), null).Select(m => m.FactorNo).OrderBy(f => f));
             Assert.Equal(g2, Assert.Single(KalaDefectsMasterDAL.SelectAll(null, null, factor2)).GKalaDefectsMasterID);
-            Assert.Empty(KalaDefectsMasterDAL.SelectAll(s.Mobile, NewCode("nobody"), factor1));
+            Assert.Empty(KalaDefectsMasterDAL.SelectAll(s.Mobile, Fresh("nobody"), factor1));
         }
 
         [Fact]
@@ -85,7 +75,7 @@ namespace Inventory.Data.Tests
             {
                 connection.Open();
                 SqlTransaction transaction = connection.BeginTransaction();
-                g = KalaDefectsMasterDAL.Insert(s.Report(NewCode("F"), "dent"), connection, transaction);
+                g = KalaDefectsMasterDAL.Insert(s.Report(Fresh("F"), "dent"), connection, transaction);
                 transaction.Rollback();
             }
 
@@ -97,9 +87,9 @@ namespace Inventory.Data.Tests
         public void ItemInWarehouseTypesAreListedWithTheirIdsAndNames()
         {
             Guid g1 = Guid.NewGuid(), g2 = Guid.NewGuid();
-            string name1 = NewCode("Consigned"), name2 = NewCode("Own");
-            Exec("INSERT INTO InvKalaType (GInvKalaTypeID, InvKalaTypeName) VALUES (@G, @Name)", "@G", g1, "@Name", name1);
-            Exec("INSERT INTO InvKalaType (GInvKalaTypeID, InvKalaTypeName) VALUES (@G, @Name)", "@G", g2, "@Name", name2);
+            string name1 = Fresh("Consigned"), name2 = Fresh("Own");
+            Scalar("INSERT INTO InvKalaType (GInvKalaTypeID, InvKalaTypeName) VALUES (@G, @Name)", "@G", g1, "@Name", name1);
+            Scalar("INSERT INTO InvKalaType (GInvKalaTypeID, InvKalaTypeName) VALUES (@G, @Name)", "@G", g2, "@Name", name2);
 
             List<InvKalaTypeModel> all = InvKalaTypeDAL.SelectAll();
             InvKalaTypeModel first = Assert.Single(all, t => t.GInvKalaTypeID == g1), second = Assert.Single(all, t => t.GInvKalaTypeID == g2);
@@ -112,9 +102,9 @@ namespace Inventory.Data.Tests
         {
             List<byte> used = FinalStatusDAL.SelectAll().Select(f => f.Code).ToList();
             byte[] codes = Enumerable.Range(1, 255).Select(c => (byte)c).Except(used).OrderBy(c => Guid.NewGuid()).Take(3).ToArray();
-            string title1 = NewCode("Closed"), title2 = NewCode("Open");
-            Exec("INSERT INTO FinalStatus (Code, Title) VALUES (@Code, @Title)", "@Code", codes[0], "@Title", title1);
-            Exec("INSERT INTO FinalStatus (Code, Title) VALUES (@Code, @Title)", "@Code", codes[1], "@Title", title2);
+            string title1 = Fresh("Closed"), title2 = Fresh("Open");
+            Scalar("INSERT INTO FinalStatus (Code, Title) VALUES (@Code, @Title)", "@Code", codes[0], "@Title", title1);
+            Scalar("INSERT INTO FinalStatus (Code, Title) VALUES (@Code, @Title)", "@Code", codes[1], "@Title", title2);
 
             Assert.Equal((codes[0], title1), (FinalStatusDAL.Select(codes[0]).Code, FinalStatusDAL.Select(codes[0]).Title));
             Assert.Equal(title2, FinalStatusDAL.Select(codes[1]).Title);
@@ -128,13 +118,13 @@ namespace Inventory.Data.Tests
         public void ConsumptionUnitsAreStoredWithTheirAccountAndDetailsReadListedUpdatedAndDeleted()
         {
             Guid acc = Guid.NewGuid(), sd = Guid.NewGuid(), sd5 = Guid.NewGuid(), sd6 = Guid.NewGuid();
-            string accCode = NewCode("A");
-            Exec("INSERT INTO tblCoding (GAccID, AccCode, AccName, AccKind) VALUES (@G, @Code, N'Overhead', 70)", "@G", acc, "@Code", accCode);
+            string accCode = Fresh("A");
+            Scalar("INSERT INTO tblCoding (GAccID, AccCode, AccName, AccKind) VALUES (@G, @Code, N'Overhead', 70)", "@G", acc, "@Code", accCode);
             foreach (Guid g in new[] { sd, sd5, sd6 })
-                Exec("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G, @Code, @Name)", "@G", g, "@Code", "S" + g.ToString("N").Substring(0, 8), "@Name", "N" + g.ToString("N").Substring(0, 8));
+                Scalar("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G, @Code, @Name)", "@G", g, "@Code", "S" + g.ToString("N").Substring(0, 8), "@Name", "N" + g.ToString("N").Substring(0, 8));
 
-            MasrafUnitModel first = new MasrafUnitModel { MasrafUnitCode = NewCode("M"), MasrafUnitName = "Paint shop", GAccId = acc, GSubDetailId = sd, GSubDetailId5 = sd5, GSubDetailId6 = sd6 };
-            MasrafUnitModel second = new MasrafUnitModel { MasrafUnitCode = NewCode("M"), MasrafUnitName = "Assembly" };
+            MasrafUnitModel first = new MasrafUnitModel { MasrafUnitCode = Fresh("M"), MasrafUnitName = "Paint shop", GAccId = acc, GSubDetailId = sd, GSubDetailId5 = sd5, GSubDetailId6 = sd6 };
+            MasrafUnitModel second = new MasrafUnitModel { MasrafUnitCode = Fresh("M"), MasrafUnitName = "Assembly" };
             Guid g1 = MasrafUnitDAL.Insert(first), g2 = MasrafUnitDAL.Insert(second);
 
             MasrafUnitModel read = MasrafUnitDAL.Select(g1);
@@ -159,7 +149,7 @@ namespace Inventory.Data.Tests
         public void ServicesAreStoredReadListedUpdatedAndDeleted()
         {
             Guid company = Guid.NewGuid(), subDetail = Guid.NewGuid();
-            string code1 = NewCode("S"), code2 = NewCode("S");
+            string code1 = Fresh("S"), code2 = Fresh("S");
             Guid g1 = ServiceInfoDAL.Insert(company, subDetail, code1, "Installation", "hour", 125.50m, "on site");
             Guid g2 = ServiceInfoDAL.Insert(Guid.Empty, Guid.Empty, code2, "Transport", "trip", 40m, "");
 
@@ -211,7 +201,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void OrganizationUnitsAreStoredReadListedUpdatedAndDeleted()
         {
-            string code1 = NewCode("O"), code2 = NewCode("O");
+            string code1 = Fresh("O"), code2 = Fresh("O");
             int id1 = OrganizationUnitsData.Insert(new OrganizationUnitsEntity { OrganizationUnitCode = code1, OrganizationUintName = "Finance" });
             int id2 = OrganizationUnitsData.Insert(new OrganizationUnitsEntity { OrganizationUnitCode = code2, OrganizationUintName = "Sales" });
 
@@ -236,20 +226,20 @@ namespace Inventory.Data.Tests
         {
             Guid project = Guid.NewGuid(), other = Guid.NewGuid(), costAcc = Guid.NewGuid(), otherAcc = Guid.NewGuid(), currency = Guid.NewGuid();
             Guid sanad = Guid.NewGuid(), closingSanad = Guid.NewGuid(), line1 = Guid.NewGuid(), line2 = Guid.NewGuid();
-            string projectCode = NewCode("P"), otherCode = NewCode("P"), accCode = NewCode("A");
+            string projectCode = Fresh("P"), otherCode = Fresh("P"), accCode = Fresh("A");
             int sanadNo = new Random().Next(1, 1000000);
-            Exec("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G1, @C1, N'Dam project'), (@G2, @C2, N'Bridge project')",
+            Scalar("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G1, @C1, N'Dam project'), (@G2, @C2, N'Bridge project')",
                 "@G1", project, "@C1", projectCode, "@G2", other, "@C2", otherCode);
-            Exec("INSERT INTO tblCoding (GAccID, AccCode, AccName, AccKind) VALUES (@G1, @C, N'Project costs', 70), (@G2, @C + 'x', N'Bank', 71)",
+            Scalar("INSERT INTO tblCoding (GAccID, AccCode, AccName, AccKind) VALUES (@G1, @C, N'Project costs', 70), (@G2, @C + 'x', N'Bank', 71)",
                 "@G1", costAcc, "@G2", otherAcc, "@C", accCode);
-            Exec("INSERT INTO tblSanad (GSanadID, SanadNo, OperKind) VALUES (@S, @No, 1), (@Closing, @No + 1, 133)", "@S", sanad, "@Closing", closingSanad, "@No", sanadNo);
+            Scalar("INSERT INTO tblSanad (GSanadID, SanadNo, OperKind) VALUES (@S, @No, 1), (@Closing, @No + 1, 133)", "@S", sanad, "@Closing", closingSanad, "@No", sanadNo);
             string lineSql = "INSERT INTO tblSanadrad (GSanadradID, GSanadID, GAccID, Debit, Credit, CurrencyPrice, CurrencyRate, GCurrencyTypeID, Description, GSubDetailID, GSubDetailID5, GSubDetailID6) " +
                              "VALUES (@Id, @Sanad, @Acc, @Debit, @Credit, 10, 12.5, @Currency, @Desc, @Sd, @Sd5, @Sd6)";
             object N = DBNull.Value;
-            Exec(lineSql, "@Id", line1, "@Sanad", sanad, "@Acc", costAcc, "@Debit", 100m, "@Credit", 0m, "@Currency", currency, "@Desc", "cement", "@Sd", project, "@Sd5", other, "@Sd6", N);
-            Exec(lineSql, "@Id", line2, "@Sanad", sanad, "@Acc", costAcc, "@Debit", 20m, "@Credit", 50m, "@Currency", currency, "@Desc", "refund", "@Sd", other, "@Sd5", N, "@Sd6", project);
-            Exec(lineSql, "@Id", Guid.NewGuid(), "@Sanad", closingSanad, "@Acc", costAcc, "@Debit", 999m, "@Credit", 0m, "@Currency", currency, "@Desc", "closing", "@Sd", project, "@Sd5", N, "@Sd6", N);
-            Exec(lineSql, "@Id", Guid.NewGuid(), "@Sanad", sanad, "@Acc", otherAcc, "@Debit", 777m, "@Credit", 0m, "@Currency", currency, "@Desc", "bank", "@Sd", project, "@Sd5", N, "@Sd6", N);
+            Scalar(lineSql, "@Id", line1, "@Sanad", sanad, "@Acc", costAcc, "@Debit", 100m, "@Credit", 0m, "@Currency", currency, "@Desc", "cement", "@Sd", project, "@Sd5", other, "@Sd6", N);
+            Scalar(lineSql, "@Id", line2, "@Sanad", sanad, "@Acc", costAcc, "@Debit", 20m, "@Credit", 50m, "@Currency", currency, "@Desc", "refund", "@Sd", other, "@Sd5", N, "@Sd6", project);
+            Scalar(lineSql, "@Id", Guid.NewGuid(), "@Sanad", closingSanad, "@Acc", costAcc, "@Debit", 999m, "@Credit", 0m, "@Currency", currency, "@Desc", "closing", "@Sd", project, "@Sd5", N, "@Sd6", N);
+            Scalar(lineSql, "@Id", Guid.NewGuid(), "@Sanad", sanad, "@Acc", otherAcc, "@Debit", 777m, "@Credit", 0m, "@Currency", currency, "@Desc", "bank", "@Sd", project, "@Sd5", N, "@Sd6", N);
 
             List<CostProjectReportModel> report = CostProjectData.SelectProject(project);
 
@@ -264,19 +254,6 @@ namespace Inventory.Data.Tests
 
             CostProjectReportModel none = Assert.Single(CostProjectData.SelectProject(Guid.NewGuid()));
             Assert.Equal((Guid.Empty, "", 0m, 0m), (none.GSanadradID, none.AccCode, none.Debit, none.Credit));
-        }
-
-        // Stores a row of a neighbouring area (or of a read-only list) the way that area would.
-        static void Exec(string sql, params object[] namesAndValues)
-        {
-            using (SqlConnection connection = new SqlConnection(ConnectionString))
-            {
-                connection.Open();
-                SqlCommand command = new SqlCommand(sql, connection);
-                for (int i = 0; i < namesAndValues.Length; i += 2)
-                    command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
-                command.ExecuteNonQuery();
-            }
         }
     }
 }

@@ -1,30 +1,15 @@
-using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
+using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
     public class ReferenceListTests
     {
-        static string Fresh(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-        static string ConnectionString => ConfigurationManager.ConnectionStrings["SQLCOM"].ConnectionString;
-
-        /// <summary>Runs SQL of a neighbouring area (items, warehouses, users) that the test stores itself.</summary>
-        static object Scalar(string sql, params object[] nameValues)
-        {
-            using var con = new SqlConnection(ConnectionString);
-            con.Open();
-            using var cmd = new SqlCommand(sql, con);
-            for (int i = 0; i < nameValues.Length; i += 2)
-                cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1]);
-            return cmd.ExecuteScalar();
-        }
-
         static Guid NewKala(string kalaNo, string kalaName, string vahed1, out int kalaId, string faniNo = "", string iranCode = "", bool serialForce = false)
         {
             Guid g = Guid.NewGuid();
