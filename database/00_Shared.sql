@@ -8,25 +8,83 @@ CREATE TABLE tblKala (
     Vahed1 nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0
+    SerialForce bit NOT NULL DEFAULT 0,
+    GroupID int NULL,
+    GGroupID uniqueidentifier NULL,
+    MojodiCtrl nvarchar(50) NULL,
+    PeygiriNo nvarchar(50) NULL,
+    Length nvarchar(50) NULL,
+    High nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
+    Weight nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
+    HEIGHT int NULL,
+    SCALE int NULL,
+    barCode nvarchar(50) NULL,
+    KalaDesc nvarchar(500) NULL,
+    KalaDesc2 nvarchar(500) NULL,
+    KalaDesc3 nvarchar(500) NULL,
+    KalaDesc4 nvarchar(max) NULL,
+    InvKalaTypeID int NOT NULL DEFAULT 1,
+    KalaLabel nvarchar(200) NULL,
+    YektaIdentity nvarchar(50) NULL,
+    YektaVahed nvarchar(50) NULL,
+    YektaName nvarchar(200) NULL,
+    YektaDedicate nvarchar(50) NULL,
+    YektaDedicateName nvarchar(200) NULL
 )
 GO
 
 CREATE TABLE tblInv (
+    InvID int IDENTITY(1,1) NOT NULL,
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    GKasrAccID uniqueidentifier NULL,
+    GKasrTafzilID uniqueidentifier NULL,
+    GKasrTafzilID5 uniqueidentifier NULL,
+    GKasrTafzilID6 uniqueidentifier NULL,
+    GInvGroupID uniqueidentifier NULL,
+    NoCalc bit NOT NULL DEFAULT 0,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    CloseInvDate nvarchar(10) NULL
+)
+GO
+
+-- Warehouse groups
+CREATE TABLE InvGroup (
+    InvGroupID int IDENTITY(1,1) NOT NULL,
+    GInvGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    InvGroupCode nvarchar(50) NULL,
+    InvGroupName nvarchar(200) NULL
+)
+GO
+
+-- The warehouses each user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE TUA_User (
     GuCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    uName nvarchar(100) NULL
+    uName nvarchar(100) NULL,
+    uTitle nvarchar(100) NULL
 )
 GO
 
 CREATE TABLE KalaGroup (
-    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY
+    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupCode nvarchar(50) NULL,
+    GroupName nvarchar(200) NULL
 )
 GO
 
@@ -87,4 +145,168 @@ CREATE TABLE tblSanadrad (
     GSubDetailID5 uniqueidentifier NULL,
     GSubDetailID6 uniqueidentifier NULL
 )
+GO
+
+-- Warehouses with the names of their group, accounts, sub-details and contractor
+CREATE VIEW View_Inv
+AS
+SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
+    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
+    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
+    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
+    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
+FROM tblInv AS Inv
+    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
+    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
+    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
+GO
+
+-- Opening stock of an item in a warehouse for a financial year
+CREATE TABLE tblInvKala (
+    GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    FirstAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FirstPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    AveragePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    StockAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Secondary units of an item
+CREATE TABLE tblSecondaryUnits (
+    SecUnitID int IDENTITY(1,1) NOT NULL,
+    GSecUnitID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NULL,
+    SecUnitName nvarchar(100) NULL,
+    SecUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    MainUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+-- Order point of an item in a warehouse (InvID and KalaID: the int keys of older reports)
+CREATE TABLE KalaOrderPoint (
+    KalaOrderPointId int IDENTITY(1,1) NOT NULL,
+    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    InvId int NULL,
+    KalaId int NULL,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    MaxInventory decimal(18, 4) NOT NULL DEFAULT 0,
+    AutoOrder bit NOT NULL DEFAULT 0,
+    OrderAmountTypeCode tinyint NULL,
+    OrderAmountFixed decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    BuyDeadLine int NOT NULL DEFAULT 0,
+    DescGuCode uniqueidentifier NULL,
+    DescDate nvarchar(10) NULL,
+    DescDesc nvarchar(500) NULL
+)
+GO
+
+-- Items with the code and name of their group
+CREATE VIEW View_KalaService
+AS
+SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName
+FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID
+GO
+
+-- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
+-- code1/name1 the top level
+CREATE VIEW View_KalaServiceWithGroup
+AS
+SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName,
+    Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
+FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
+    SELECT GGroupID,
+        MAX(CASE WHEN Lvl = 1 THEN GroupCode END) AS code1, MAX(CASE WHEN Lvl = 1 THEN GroupName END) AS name1,
+        MAX(CASE WHEN Lvl = 2 THEN GroupCode END) AS code2, MAX(CASE WHEN Lvl = 2 THEN GroupName END) AS name2,
+        MAX(CASE WHEN Lvl = 3 THEN GroupCode END) AS code3, MAX(CASE WHEN Lvl = 3 THEN GroupName END) AS name3,
+        MAX(CASE WHEN Lvl = 4 THEN GroupCode END) AS code4, MAX(CASE WHEN Lvl = 4 THEN GroupName END) AS name4,
+        MAX(CASE WHEN Lvl = 5 THEN GroupCode END) AS code5, MAX(CASE WHEN Lvl = 5 THEN GroupName END) AS name5,
+        MAX(CASE WHEN Lvl = 6 THEN GroupCode END) AS code6, MAX(CASE WHEN Lvl = 6 THEN GroupName END) AS name6
+    FROM (SELECT G.GGroupID, Up.GroupCode, Up.GroupName, ROW_NUMBER() OVER (PARTITION BY G.GGroupID ORDER BY LEN(Up.GroupCode)) AS Lvl
+          FROM dbo.KalaGroup AS G INNER JOIN dbo.KalaGroup AS Up ON G.GroupCode LIKE Up.GroupCode + '%') AS Anc
+    GROUP BY GGroupID) AS Lv ON tblKala.GGroupID = Lv.GGroupID
+GO
+
+-- Kinds of stock operation (OperKind of the ledger)
+CREATE TABLE OperKind (
+    Code int NOT NULL PRIMARY KEY,
+    Title nvarchar(100) NULL
+)
+GO
+
+INSERT INTO OperKind (Code, Title) VALUES
+    (132, N'موجودی اول دوره'), (133, N'رسید انبار'), (134, N'حواله انبار'), (135, N'انتقال بین انباری'),
+    (136, N'انتقال وارده'), (139, N'انبار گردانی'), (140, N'کالا ساز'), (141, N'مونتاژ'), (150, N'تولید')
+GO
+
+-- The stock ledger: one row per item movement of a stock document
+CREATE TABLE SanadKala (
+    SanadKalaID int IDENTITY(1,1) NOT NULL,
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    OperNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitSadere decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
+    IsAward bit NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL,
+    Filo int NOT NULL DEFAULT 0
+)
+GO
+
+-- The ledger with the value and scale quantities of each movement and the name of its operation kind
+CREATE VIEW View_SanadKala AS
+SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
+    sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo, Kala.GGroupID,
+    CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
+    CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
+    sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
+    ok.Title AS OperKindName, ok.Title AS OperName
+FROM SanadKala AS sk
+    LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
+    LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+GO
+
+-- Stock of each item in each warehouse and financial year
+CREATE VIEW View_Mojodi AS
+SELECT GInvID, GKalaID, FinancialYear, SUM(Varede - Sadere) AS Mojodi
+FROM SanadKala
+GROUP BY GInvID, GKalaID, FinancialYear
 GO
