@@ -8,7 +8,54 @@ CREATE TABLE tblKala (
     Vahed1 nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0
+    SerialForce bit NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    PeygiriNo nvarchar(50) NULL,
+    barCode nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
+    Length nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
+    High nvarchar(50) NULL,
+    Weight nvarchar(50) NULL,
+    HEIGHT int NULL,
+    SCALE int NULL,
+    KalaDesc nvarchar(500) NULL,
+    KalaDesc2 nvarchar(500) NULL,
+    KalaDesc3 nvarchar(500) NULL,
+    KalaDesc4 nvarchar(500) NULL,
+    KalaBatch decimal(18, 4) NULL,
+    HaveWarranty bit NULL,
+    HaveDaghi bit NULL,
+    WarrantyMonth int NULL,
+    SerialPazir bit NULL,
+    SaleInternet bit NULL
+)
+GO
+
+-- Barcodes of an item (KalaBarcodeDAL; KalaDAL looks items up by them)
+CREATE TABLE KalaBarcode (
+    KalaBarcodeId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GKalaId uniqueidentifier NOT NULL,
+    Barcode nvarchar(100) NULL,
+    CreateType tinyint NULL
+)
+GO
+
+-- Secondary units of an item (SecondaryUnitsDAL; the stock documents name them)
+CREATE TABLE tblSecondaryUnits (
+    SecUnitID int IDENTITY(1,1) NOT NULL,
+    GSecUnitID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NULL,
+    SecUnitName nvarchar(100) NULL,
+    SecUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    MainUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+-- Attribute values of each item, one column per attribute (filled by usp_AttributeKala_Fill_tblKalaAttributes)
+CREATE TABLE tblKalaAttributes (
+    GKalaID uniqueidentifier NOT NULL PRIMARY KEY
 )
 GO
 
@@ -26,8 +73,36 @@ CREATE TABLE TUA_User (
 GO
 
 CREATE TABLE KalaGroup (
-    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY
+    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupCode nvarchar(50) NULL,
+    GroupName nvarchar(200) NULL
 )
+GO
+
+-- Item groups a user may see
+CREATE TABLE KalaGroupUser (
+    GuCode uniqueidentifier NOT NULL,
+    GKalaGroupId uniqueidentifier NOT NULL
+)
+GO
+
+-- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
+-- code1/name1 the top level
+CREATE VIEW View_KalaServiceWithGroup
+AS
+SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName,
+    Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
+FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
+    SELECT GGroupID,
+        MAX(CASE WHEN Lvl = 1 THEN GroupCode END) AS code1, MAX(CASE WHEN Lvl = 1 THEN GroupName END) AS name1,
+        MAX(CASE WHEN Lvl = 2 THEN GroupCode END) AS code2, MAX(CASE WHEN Lvl = 2 THEN GroupName END) AS name2,
+        MAX(CASE WHEN Lvl = 3 THEN GroupCode END) AS code3, MAX(CASE WHEN Lvl = 3 THEN GroupName END) AS name3,
+        MAX(CASE WHEN Lvl = 4 THEN GroupCode END) AS code4, MAX(CASE WHEN Lvl = 4 THEN GroupName END) AS name4,
+        MAX(CASE WHEN Lvl = 5 THEN GroupCode END) AS code5, MAX(CASE WHEN Lvl = 5 THEN GroupName END) AS name5,
+        MAX(CASE WHEN Lvl = 6 THEN GroupCode END) AS code6, MAX(CASE WHEN Lvl = 6 THEN GroupName END) AS name6
+    FROM (SELECT G.GGroupID, Up.GroupCode, Up.GroupName, ROW_NUMBER() OVER (PARTITION BY G.GGroupID ORDER BY LEN(Up.GroupCode)) AS Lvl
+          FROM dbo.KalaGroup AS G INNER JOIN dbo.KalaGroup AS Up ON G.GroupCode LIKE Up.GroupCode + '%') AS Anc
+    GROUP BY GGroupID) AS Lv ON tblKala.GGroupID = Lv.GGroupID
 GO
 
 CREATE TABLE SyncLastUpdate (
@@ -86,5 +161,20 @@ CREATE TABLE tblSanadrad (
     GSubDetailID uniqueidentifier NULL,
     GSubDetailID5 uniqueidentifier NULL,
     GSubDetailID6 uniqueidentifier NULL
+)
+GO
+
+-- Price lists (sales): their heads and the price of each item in them
+CREATE TABLE StatementPriceMain (
+    GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementPriceNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE StatementPrice (
+    GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStatementPriceMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Price decimal(18, 2) NOT NULL DEFAULT 0
 )
 GO

@@ -30,12 +30,6 @@ namespace Inventory.Data.Tests
             return gGroup;
         }
 
-        // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
-        static void MarkUpdated(Guid gOper, string lastUpdatedDate)
-        {
-            Scalar("INSERT INTO SyncLastUpdate (GOperId, LastUpdatedDate) VALUES (@GOperId, @LastUpdatedDate)", "@GOperId", gOper, "@LastUpdatedDate", lastUpdatedDate);
-        }
-
         [Fact]
         public void AttributeTypesAreStoredReadListedUpdatedAndDeleted()
         {

@@ -19,5 +19,11 @@ namespace Inventory.Data.Tests
                 command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
             return command.ExecuteScalar();
         }
+
+        // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
+        public static void MarkUpdated(Guid gOper, string lastUpdatedDate)
+        {
+            Scalar("INSERT INTO SyncLastUpdate (GOperId, LastUpdatedDate) VALUES (@GOperId, @LastUpdatedDate)", "@GOperId", gOper, "@LastUpdatedDate", lastUpdatedDate);
+        }
     }
 }
