@@ -61,7 +61,8 @@ DLL="$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll"
 SCRIPTS=()
 for f in "$ROOT"/database/*.sql; do [ -f "$f" ] && SCRIPTS+=("$f"); done
 LOAD=()
-[ ${#SCRIPTS[@]} -gt 0 ] && LOAD=(--load "${SCRIPTS[@]}")
+# the second database, Inventory2, has the same schema: the DAL's InsertToOtherDB copies rows into it
+[ ${#SCRIPTS[@]} -gt 0 ] && LOAD=(--load "${SCRIPTS[@]}" --also-into Inventory2)
 dotnet "$DLL" --port "$SQL_PORT" --pg "Host=127.0.0.1;Port=$PG_PORT;Username=postgres;Database=postgres" "${LOAD[@]}" \
     >"$TMP/server.out" 2> >(tee "$TMP/server.err" >&2) </dev/null &
 SERVER_PID=$!

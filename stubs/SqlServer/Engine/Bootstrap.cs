@@ -20,6 +20,13 @@ CREATE CAST (text AS uuid) WITH INOUT AS IMPLICIT;
 CREATE CAST (varchar AS uuid) WITH INOUT AS IMPLICIT;
 CREATE CAST (text AS timestamp) WITH INOUT AS IMPLICIT;
 CREATE CAST (varchar AS timestamp) WITH INOUT AS IMPLICIT;
+-- '' (or blanks) stored into an int column is 0
+CREATE FUNCTION tsql_text_int(text) RETURNS integer LANGUAGE sql IMMUTABLE AS $$SELECT CASE WHEN btrim($1) = '' THEN 0 ELSE int4in(btrim($1)::cstring) END$$;
+CREATE CAST (text AS integer) WITH FUNCTION tsql_text_int(text) AS ASSIGNMENT;
+-- text columns are citext: compared case-insensitively, as under SQL Server's default collation
+CREATE EXTENSION citext;
+CREATE CAST (citext AS uuid) WITH INOUT AS IMPLICIT;
+CREATE CAST (citext AS timestamp) WITH INOUT AS IMPLICIT;
 
 -- string concatenation with +
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
@@ -207,10 +214,10 @@ CREATE VIEW "information_schema.columns" AS
          (CASE WHEN a.attnotnull THEN 'NO' ELSE 'YES' END)::varchar(3) AS is_nullable,
          (CASE t.typname WHEN 'int4' THEN 'int' WHEN 'int8' THEN 'bigint' WHEN 'int2' THEN 'smallint' WHEN 'bool' THEN 'bit'
             WHEN 'numeric' THEN 'decimal' WHEN 'uuid' THEN 'uniqueidentifier' WHEN 'timestamp' THEN 'datetime' WHEN 'timestamptz' THEN 'datetimeoffset'
-            WHEN 'float8' THEN 'float' WHEN 'float4' THEN 'real' WHEN 'bytea' THEN 'varbinary' WHEN 'varchar' THEN 'nvarchar'
+            WHEN 'float8' THEN 'float' WHEN 'float4' THEN 'real' WHEN 'bytea' THEN 'varbinary' WHEN 'varchar' THEN 'nvarchar' WHEN 'citext' THEN 'nvarchar'
             WHEN 'text' THEN 'nvarchar' WHEN 'bpchar' THEN 'nchar' ELSE t.typname END)::varchar(128) AS data_type,
          (CASE WHEN t.typname IN ('varchar', 'bpchar') AND a.atttypmod > 4 THEN a.atttypmod - 4
-               WHEN t.typname IN ('text', 'bytea') OR t.typname = 'varchar' THEN -1 END)::integer AS character_maximum_length,
+               WHEN t.typname IN ('text', 'bytea', 'citext') OR t.typname = 'varchar' THEN -1 END)::integer AS character_maximum_length,
          (CASE WHEN t.typname = 'numeric' AND a.atttypmod > 4 THEN ((a.atttypmod - 4) >> 16) & 65535 END)::smallint AS numeric_precision,
          (CASE WHEN t.typname = 'numeric' AND a.atttypmod > 4 THEN (a.atttypmod - 4) & 65535 END)::integer AS numeric_scale
   FROM pg_class c JOIN pg_namespace s ON s.oid = c.relnamespace

@@ -26,11 +26,11 @@ public static partial class Engine
         return s;
     }
 
-    public static void LoadScript(string path)
+    public static void LoadScript(string path, string database = DefaultDatabase)
     {
         var text = File.ReadAllText(path);
         var batches = Regex.Split(text, @"^\s*GO\s*(?:--.*)?$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
-        var firstDb = DefaultDatabase;
+        var firstDb = database;
         var m = Regex.Match(text, @"^\s*USE\s+\[?(\w+)\]?", RegexOptions.Multiline | RegexOptions.IgnoreCase);
         if (m.Success && m.Index < (batches.Length > 0 ? batches[0].Length + 10 : 0)) firstDb = m.Groups[1].Value;
         lock (createLock)
@@ -114,6 +114,7 @@ public static partial class Engine
                     conn.Open();
                     using var boot = new NpgsqlCommand(Bootstrap.Sql.Replace("{DB}", pg.Replace("\"", "\"\"")), conn);
                     boot.ExecuteNonQuery();
+                    conn.ReloadTypes(); // the types the bootstrap created (citext)
                 }
                 ready.Add(database);
             }

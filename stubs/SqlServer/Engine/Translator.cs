@@ -610,7 +610,7 @@ sealed class Translator
             case NumericLiteral n: sb.Append(n.Value); break;
             case RealLiteral r: sb.Append(r.Value).Append("::double precision"); break;
             case MoneyLiteral m: sb.Append(m.Value.TrimStart('$', '£', '€')); break;
-            case StringLiteral s: sb.Append(Lit(s.Value)); break;
+            case StringLiteral s: sb.Append(Lit(s.Value)); if (s.Value.Length == 0) sb.Append("::text"); break; // '' stored into an int is 0
             case NullLiteral: sb.Append("NULL"); break;
             case BinaryLiteral b: sb.Append("'\\x").Append(b.Value.Substring(2)).Append("'::bytea"); break;
             case DefaultLiteral: sb.Append("DEFAULT"); break;

@@ -60,7 +60,10 @@ sealed class SqlType
                 if (name == "sysname") { t.Length = 128; t.Pg = "varchar(128)"; }
                 else if (max) t.Pg = "text";
                 else { t.Length = A(0, inCast ? 30 : 1); t.Pg = $"varchar({t.Length})"; }
-                t.Db = t.Length < 0 ? NpgsqlDbType.Text : NpgsqlDbType.Varchar; break;
+                t.Db = t.Length < 0 ? NpgsqlDbType.Text : NpgsqlDbType.Varchar;
+                // columns, variables and parameters compare case-insensitively, as under SQL Server's default collation
+                if (!inCast) { t.Pg = "citext"; t.Db = NpgsqlDbType.Citext; }
+                break;
             case "nchar": case "char":
                 t.Length = A(0, inCast ? 30 : 1); t.Pg = $"char({t.Length})"; t.Db = NpgsqlDbType.Char; break;
             case "ntext": case "text": case "xml": case "sql_variant":
@@ -100,9 +103,9 @@ sealed class SqlType
         {
             switch (Db)
             {
-                case NpgsqlDbType.Integer: return v is bool b1 ? (b1 ? 1 : 0) : v is string s1 ? int.Parse(s1.Trim(), ci) : System.Convert.ToInt32(v, ci);
-                case NpgsqlDbType.Bigint: return v is bool b2 ? (b2 ? 1L : 0L) : v is string s2 ? long.Parse(s2.Trim(), ci) : System.Convert.ToInt64(v, ci);
-                case NpgsqlDbType.Smallint: return v is bool b3 ? (short)(b3 ? 1 : 0) : v is string s3 ? short.Parse(s3.Trim(), ci) : System.Convert.ToInt16(v, ci);
+                case NpgsqlDbType.Integer: return v is bool b1 ? (b1 ? 1 : 0) : v is string s1 ? (s1.Trim() == "" ? 0 : int.Parse(s1.Trim(), ci)) : System.Convert.ToInt32(v, ci);
+                case NpgsqlDbType.Bigint: return v is bool b2 ? (b2 ? 1L : 0L) : v is string s2 ? (s2.Trim() == "" ? 0L : long.Parse(s2.Trim(), ci)) : System.Convert.ToInt64(v, ci);
+                case NpgsqlDbType.Smallint: return v is bool b3 ? (short)(b3 ? 1 : 0) : v is string s3 ? (s3.Trim() == "" ? (short)0 : short.Parse(s3.Trim(), ci)) : System.Convert.ToInt16(v, ci);
                 case NpgsqlDbType.Boolean:
                     if (v is string s4) { s4 = s4.Trim(); return s4 == "1" || s4.Equals("true", StringComparison.OrdinalIgnoreCase); }
                     return System.Convert.ToBoolean(v, ci);
