@@ -280,7 +280,7 @@ sealed partial class Session : ISession
                 }
                 if (ex is PostgresException e)
                 {
-                    if (!textForUnknown && (e.SqlState == "42P18" || e.SqlState == "42725") && vars != null && vars.Length > 0)
+                    if (!textForUnknown && (e.SqlState is "42P18" or "42725" or "42P08") && vars != null && vars.Length > 0)
                     {
                         textForUnknown = true;
                         continue;
