@@ -105,7 +105,7 @@ HAVING  (SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) < 0) AN
             var sqlCommand = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             sqlCommand.CommandText =
                                     @"SELECT SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) AS mojodi, ISNULL(dbo.View_SanadKala.SefareshNo, '') AS SefareshNo, 
-    ISNULL(dbo.View_SanadKala.RadyabiNo, '') AS RadyabiNo, dbo.View_SanadKala.FinancialYear, dbo.tblKala.KalaNo, dbo.tblKala.KalaName, dbo.tblKala.GroupID, 
+    ISNULL(dbo.View_SanadKala.RadyabiNo, '') AS RadyabiNo, dbo.View_SanadKala.FinancialYear, dbo.tblKala.KalaNo, dbo.tblKala.KalaName, dbo.tblKala.GGroupID, 
     dbo.tblKala.vahed1, dbo.tblKala.MojodiCtrl, dbo.tblKala.FaniNo, dbo.tblKala.PeygiriNo, dbo.tblKala.Length, dbo.tblKala.High, dbo.tblKala.Width, dbo.tblKala.Weight, 
     dbo.tblKala.KalaStatus, dbo.tblKala.HEIGHT, dbo.tblKala.SCALE, dbo.tblKala.barCode, dbo.tblKala.KalaDesc, dbo.tblKala.KalaDesc2, dbo.tblKala.KalaDesc3, 
     dbo.tblKala.KalaDesc4, dbo.View_SanadKala.GInvID, dbo.tblInv.InvCode, dbo.tblInv.InvName, dbo.KalaGroup.GroupName, dbo.KalaGroup.GroupCode, dbo.tblKala.GKalaID
@@ -121,8 +121,8 @@ GROUP BY dbo.View_SanadKala.GKalaID, ISNULL(dbo.View_SanadKala.SefareshNo, ''), 
 HAVING (SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) < 0) AND (dbo.View_SanadKala.FinancialYear = @FinancialYear) AND 
     (dbo.tblKala.KalaNo >= @FromKalaNo OR @FromKalaNo = '') AND 
     (dbo.tblKala.KalaNo <= @ToKalaNo OR @TokalaNo = '') AND 
-    (dbo.tblKala.GroupID = @GGroupID OR @GGroupID IS NULL) AND 
-    (dbo.View_SanadKala.InvID = @GInvId OR @GInvId IS NULL) AND 
+    (dbo.tblKala.GGroupID = @GGroupID OR @GGroupID IS NULL) AND 
+    (dbo.View_SanadKala.GInvID = @GInvId OR @GInvId IS NULL) AND 
     (ISNULL(dbo.View_SanadKala.SefareshNo, '') = @SefareshNo OR @SefareshNo = '') AND 
     (ISNULL(dbo.View_SanadKala.RadyabiNo, '') = @RadyabiNo OR @RadyabiNo = '')";
 
