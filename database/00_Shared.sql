@@ -37,7 +37,8 @@ CREATE TABLE tblKala (
     HaveDaghi bit NULL,
     WarrantyMonth int NULL,
     SerialPazir bit NULL,
-    SaleInternet bit NULL
+    SaleInternet bit NULL,
+    Price decimal(18, 4) NULL
 )
 GO
 
@@ -345,6 +346,26 @@ SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.T
 FROM SanadKala AS sk
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
     LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+GO
+
+-- Items of foreign purchase orders (foreign purchases) and the receipt lines that brought them in (receipts):
+-- what is still on its way
+CREATE TABLE FOPayKala (
+    GFOPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    QuantityV1 decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GFOPayKalaID uniqueidentifier NULL
+)
 GO
 
 -- Stock of each item in each warehouse and financial year

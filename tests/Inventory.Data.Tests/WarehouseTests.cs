@@ -179,6 +179,171 @@ namespace Inventory.Data.Tests
             Assert.Empty(InvUserDAL.SelectByGInvID(gB));
         }
 
+        static Guid NewKalaGroup(string code) => Row("KalaGroup", "GGroupID", "GroupCode, GroupName", code, "Group " + code);
+
+        static Guid NewOrderPoint(Guid gInv, Guid gKala, decimal orderPoint) =>
+            KalaOrderPointDAL.Insert(orderPoint, orderPoint * 3, false, 1, orderPoint * 2, Guid.Empty, gInv, gKala, Guid.Empty, 7);
+
+        [Fact]
+        public void OpeningStockIsStoredListedCarriedOverAndDeleted()
+        {
+            int year = FreshYear();
+            string kalaNoA = Fresh("K"), kalaNoB = Fresh("K");
+            Guid gGroup = NewKalaGroup(Fresh("9")), gInv = NewInv(), gOtherInv = NewInv();
+            Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
+            Guid rowA = InvKalaDAL.Insert(5, 50, 5, 50, 1, 0, 5, year, "R1", "S1", Guid.Empty, gGroup, gInv, gKalaA, Guid.Empty, 0);
+            Guid rowB = InvKalaDAL.Insert(2, 10, 2, 10, 0, 0, 2, year, "", "", Guid.Empty, gGroup, gInv, gKalaB, Guid.Empty, 0);
+
+            InvKalaEntity read = InvKalaDAL.Select(rowA);
+            Assert.Equal((5m, 50m, 10m, year, "S1", gKalaA, kalaNoA, "Kala " + kalaNoA, "pcs"),
+                (read.FirstAmount, read.FirstPrice, read.UnitPrice, read.FinancialYear, read.SefareshNo, read.GKalaID, read.KalaNo, read.KalaName, read.Vahed1));
+            Assert.Equal(new[] { rowA, rowB }.OrderBy(r => r), InvKalaDAL.SelectByGInvID(gInv, year).Select(r => r.GInvKalaId).OrderBy(r => r));
+            Assert.Equal(new[] { 2m }, InvKalaDAL.SelectByGKalaID(gKalaB).Select(r => r.FirstAmount));
+            Assert.Contains(InvKalaDAL.SelectAll(), r => r.GInvKalaId == rowB && r.GroupName == read.GroupName);
+            Assert.Contains((Guid)InvKalaDAL.SelectByGInvIDTop(gInv), new[] { rowA, rowB });
+            Assert.Equal(rowA, InvKalaDAL.SelectByGKalaIDTop(gKalaA));
+            Assert.Null(InvKalaDAL.SelectByGInvIDTop(gOtherInv));
+            Assert.Equal(new[] { kalaNoA, kalaNoB }.OrderBy(k => k), InvKalaDAL.SelectByGGroupID(gGroup).Select(k => k.KalaNo).OrderBy(k => k));
+            Assert.Equal(2, InvKalaDAL.SelectAllForTransfer(year).Count(r => r.GInvID == gInv));
+            MarkUpdated(rowB, "9999/12/31");
+            Assert.Equal(new[] { gKalaB }, InvKalaDAL.SelectLastMojodiByPartition(year, gInv, 0, "9999/12/31").Select(r => r.GKalaID));
+
+            // Opening stock stored with its ledger rows, and stock remaining at the year's end carried over.
+            InvKalaDAL.InsertUpdate(new List<InvKalaEntity> {
+                new InvKalaEntity { GInvID = gOtherInv, GKalaID = gKalaA, FirstAmount = 4, UnitPrice = 3, FinancialYear = year },
+                new InvKalaEntity { GInvID = gOtherInv, GKalaID = gKalaB, FirstAmount = 0, UnitPrice = 3, FinancialYear = year } });
+            Guid gIssue = Ledger(gOtherInv, gKalaA, year, "1402/03/01", 0, 1);
+            Guid gIssueOper = (Guid)Scalar("SELECT GOperID FROM SanadKala WHERE GSanadKalaID = @G", "@G", gIssue);
+            Assert.Equal((3m, 4m), (InvKalaDAL.SelectByKalaID(gKalaA, gOtherInv, year, Guid.NewGuid(), 133, "1402/12/29"),
+                InvKalaDAL.SelectByKalaID(gKalaA, gOtherInv, year, gIssueOper, 133, "1402/12/29")));
+            Assert.Equal(new[] { (12m, 4m) }, InvKalaDAL.SelectByGInvID(gOtherInv, year).Select(r => (r.FirstPrice, r.FirstAmount)));
+            InvKalaEntity last = Assert.Single(InvKalaDAL.SelectLastMojodi(year), r => r.GInvID == gOtherInv);
+            Assert.Equal((gKalaA, 3m, gGroup), (last.GKalaID, last.FirstAmount, last.GGroupID));
+            var carried = new List<SanadKalaModel> { new SanadKalaModel { GInvID = gInv, GKalaID = gKalaA, FinancialYear = year + 1, Remain = 3, TotalPrice = 30 } };
+            InvKalaDAL.Update_From_InvPricing(carried);
+            InvKalaDAL.Update_From_InvPricing(carried);
+            Assert.Equal(new[] { 6m }, InvKalaDAL.SelectByGInvID(gInv, year + 1).Select(r => r.FirstAmount));
+            Assert.Equal(6m, InvKalaDAL.SelectByKalaID(gKalaA, gInv, year + 1, Guid.Empty, 0, "1403/01/01"));
+
+            InvKalaDAL.Update(7, 70, 7, 70, 0, 0, 7, year, "", "", rowB, Guid.Empty, gGroup, gInv, gKalaB);
+            Assert.Equal((7m, 10m), (InvKalaDAL.Select(rowB).FirstAmount, InvKalaDAL.Select(rowB).UnitPrice));
+            InvKalaDAL.Delete(rowB);
+            Assert.Null(InvKalaDAL.Select(rowB));
+            InvKalaDAL.DeleteByGKalaID(gKalaA);
+            Assert.Null(InvKalaDAL.SelectByGInvIDTop(gInv));
+            InvKalaDAL.DeleteAll(year);
+            InvKalaDAL.Insert(1, 1, 1, 1, 0, 0, 1, year, "", "", Guid.Empty, gGroup, gOtherInv, gKalaB, Guid.Empty, 0);
+            InvKalaDAL.DeleteByGInvID(gOtherInv);
+            Assert.Null(InvKalaDAL.SelectByGInvIDTop(gOtherInv));
+            Assert.Equal(-1m, InvKalaDAL.SelectByKalaID(gKalaA, gOtherInv, year, Guid.Empty, 0, "1402/12/29"));
+        }
+
+        [Fact]
+        public void OpeningStockIsImportedFromItsExcelSheet()
+        {
+            int year = FreshYear();
+            string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K");
+            Guid gInv = NewInv(code), gKalaA = NewKala(kalaNoA), gKalaB = NewKala(kalaNoB);
+            NewOrderPoint(gInv, gKalaA, 1);
+            NewOrderPoint(gInv, gKalaB, 1);
+            InvKalaDAL.Insert(5, 50, 5, 50, 0, 0, 5, year, "", "", Guid.Empty, Guid.Empty, gInv, gKalaA, Guid.Empty, 0);
+
+            // The sheet lists every item of the warehouse with its opening stock of the year.
+            DataRow[] sheet = InvKalaDAL.SelectAllByInvForExcel(year).Tables[0].Rows.Cast<DataRow>().Where(r => (string)r["کد انبار"] == code).ToArray();
+            Assert.Equal(new[] { (kalaNoA, 5m), (kalaNoB, 0m) }.OrderBy(r => r.Item1),
+                sheet.Select(r => ((string)r["کد کالا"], Convert.ToDecimal(r["مقدار اول دوره"]))).OrderBy(r => r.Item1));
+
+            InvKalaDAL.EmptyInvKalaExcel();
+            foreach (var (gKala, amount, price) in new[] { (gKalaA, 8m, 2m), (gKalaB, 3m, 4m) })
+                Scalar("INSERT INTO InvKalaExcel (GINVID, [کد انبار], GKALAID, [مقدار اول دوره], [مبلغ واحد], [سال]) VALUES (@I, @C, @K, @A, @P, @Y)",
+                    "@I", gInv, "@C", code, "@K", gKala, "@A", amount, "@P", price, "@Y", year);
+            Assert.True(InvKalaDAL.FillDataFromInvKalaExcel() > 0);
+            InvKalaDAL.EmptyInvKalaExcel();
+
+            Assert.Equal(new[] { (kalaNoA, 8m, 16m), (kalaNoB, 3m, 12m) }.OrderBy(r => r.Item1),
+                InvKalaDAL.SelectByGInvID(gInv, year).Select(r => (r.KalaNo, r.FirstAmount, r.FirstPrice)).OrderBy(r => r.Item1));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM InvKalaExcel"));
+        }
+
+        [Fact]
+        public void OrderPointsAreStoredPerWarehouseAndItemAndItemsUnderThemListed()
+        {
+            int year = FreshYear();
+            Guid gInv = NewInv(), gOtherInv = NewInv(), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
+            InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
+            string kalaNoA = Fresh("K");
+            Guid gKalaA = NewKala(kalaNoA, NewKalaGroup(Fresh("9"))), gKalaB = NewKala(Fresh("K")), gKalaC = NewKala(Fresh("K"));
+            Assert.False(KalaOrderPointDAL.InvHaveKala(gKalaA, gInv));
+            Guid opA = NewOrderPoint(gInv, gKalaA, 5), opB = NewOrderPoint(gInv, gKalaB, 1);
+            KalaOrderPointDAL.InsertGroup(new List<KalaOrderPointModel> { new KalaOrderPointModel { GInvID = gOtherInv, GKalaID = gKalaA, OrderPoint = 2, BuyDeadLine = 3 } });
+
+            Assert.True(KalaOrderPointDAL.InvHaveKala(gKalaA, gInv));
+            KalaOrderPointModel read = Assert.Single(KalaOrderPointDAL.SelectByGInvID(gInv), o => o.GKalaOrderPointId == opA);
+            Assert.Equal((5m, 15m, 10m, (byte)1, 7, kalaNoA, InvDAL.Select(gInv).InvCode), (read.OrderPoint, read.MaxInventory, read.OrderAmountFixed, read.OrderAmountTypeCode, read.BuyDeadLine, read.KalaNo, read.InvCode));
+            Assert.Equal(new[] { opA, opB }.OrderBy(o => o), KalaOrderPointDAL.SelectByGInvID(gInv).Select(o => o.GKalaOrderPointId).OrderBy(o => o));
+            Assert.Contains(KalaOrderPointDAL.SelectAll(), o => o.GInvID == gOtherInv && o.GKalaID == gKalaA && o.OrderPoint == 2);
+            Assert.Contains((Guid)KalaOrderPointDAL.SelectByGInvIDTop(gInv), new[] { opA, opB });
+            Assert.Equal(new[] { (gInv, 5m), (gOtherInv, 2m) }.OrderBy(o => o.Item2), InvOrderPointDAL.Select(gKalaA).Select(o => (o.GInvID, o.OrderPoint)).OrderBy(o => o.Item2));
+
+            // Items whose stock in the user's warehouses is at or under their order point.
+            Ledger(gInv, gKalaA, year, "1402/01/01", 4, 0);
+            Ledger(gInv, gKalaB, year, "1402/01/01", 9, 0);
+            KalaUnderOrderPointModel under = Assert.Single(KalaUnderOrderPointDAL.Select(year, gUser));
+            Assert.Equal((opA, gKalaA, 4m, 5m, 10m, 0m), (under.GKalaOrderPointId, under.GKalaID, under.Mojodi, under.OrderPoint, under.OrderAmountFixed, under.AmountInWay));
+            under.DescGuCode = gUser; under.DescDate = "1402/01/02"; under.DescDesc = "ordered";
+            KalaUnderOrderPointDAL.Update(under);
+            Assert.Equal(("1402/01/02", "ordered", gUser), (KalaUnderOrderPointDAL.Select(year, gUser)[0].DescDate, KalaUnderOrderPointDAL.Select(year, gUser)[0].DescDesc, KalaUnderOrderPointDAL.Select(year, gUser)[0].DescGuCode));
+
+            // Incoming document lines add an order point where the warehouse has none.
+            KalaOrderPointDAL.UpdateFromSanadKala(new List<SanadKalaEntity> {
+                new SanadKalaEntity { GInvID = gInv, GKalaID = gKalaA, Varede = 1 }, new SanadKalaEntity { GInvID = gInv, GKalaID = gKalaC, Varede = 1 } });
+            Assert.Equal(3, KalaOrderPointDAL.SelectByGInvID(gInv).Count);
+            KalaOrderPointDAL.Update(8, 9, true, 2, 3, opB, Guid.Empty, gInv, gKalaB, Guid.Empty, 4);
+            Guid opNew = KalaOrderPointDAL.InsertUpdate(Guid.Empty, 6, 6, false, 0, 6, Guid.Empty, gOtherInv, gKalaB, Guid.Empty);
+            Assert.Equal(opA, KalaOrderPointDAL.InsertUpdate(opA, 11, 12, false, 0, 13, Guid.Empty, gInv, gKalaA, Guid.Empty));
+            Assert.Equal(new[] { (gKalaA, 11m), (gKalaB, 8m) }.OrderBy(o => o.Item2),
+                KalaOrderPointDAL.SelectByGInvID(gInv).Where(o => o.GKalaID != gKalaC).Select(o => (o.GKalaID, o.OrderPoint)).OrderBy(o => o.Item2));
+            Assert.Contains(InvOrderPointDAL.Select(gKalaB), o => o.GInvID == gOtherInv && o.OrderPoint == 6);
+
+            KalaOrderPointDAL.Delete(opNew);
+            KalaOrderPointDAL.DeleteByGKalaID(gKalaC);
+            Assert.Equal(new[] { gInv }, InvOrderPointDAL.Select(gKalaB).Select(o => o.GInvID));
+            KalaOrderPointDAL.DeleteByGInvID(gInv);
+            Assert.Null(KalaOrderPointDAL.SelectByGInvIDTop(gInv));
+        }
+
+        [Fact]
+        public void ItemsWithNegativeStockAreListedWithTheDocumentThatTookThemUnderZero()
+        {
+            int year = FreshYear();
+            string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K");
+            Guid gGroup = NewKalaGroup(Fresh("9")), gInv = NewInv(code), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
+            InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
+            Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
+            Assert.False(KalaBaMojodieManfiDAL.ExistKalaUnderOrderPoint(year));
+            Ledger(gInv, gKalaA, year, "1402/01/01", 5, 0, "S1");
+            Ledger(gInv, gKalaA, year, "1402/02/01", 0, 8, "S1");
+            Ledger(gInv, gKalaA, year, "1402/03/01", 10, 0, "S1");
+            Ledger(gInv, gKalaB, year, "1402/01/01", 0, 1);
+            NewOrderPoint(gInv, gKalaB, 0);
+            Assert.True(KalaBaMojodieManfiDAL.ExistKalaUnderOrderPoint(year));
+
+            List<KalaBaMojodieManfiModel> negative = KalaBaMojodieManfiDAL.Select("", "", gGroup, gInv, "1402/02/15", year, "", "");
+            Assert.Equal(new[] { (kalaNoA, -3m), (kalaNoB, -1m) }.OrderBy(n => n.Item1), negative.Select(n => (n.KalaNo, n.Mojodi)).OrderBy(n => n.Item1));
+            Assert.All(negative, n => Assert.Equal((int.Parse(code), gGroup, (Guid?)gInv), (n.InvCode, n.GGroupID, n.GInvID)));
+            Assert.Equal(new[] { kalaNoA }, KalaBaMojodieManfiDAL.Select("", "", gGroup, gInv, "1402/02/15", year, "S1", "").Select(n => n.KalaNo));
+            DataTable table = KalaBaMojodieManfiDAL.selectByDataSet(kalaNoB, kalaNoB, gGroup, gInv, "", "1402/12/29", year, "", "").Tables[0];
+            Assert.Equal((kalaNoB, -1m), ((string)Assert.Single(table.Rows.Cast<DataRow>())["KalaNo"], (decimal)table.Rows[0]["mojodi"]));
+
+            // Running stock by document: where it first falls under zero.
+            VirtualSanadKalaModel fell = Assert.Single(KalaBaMojodieManfiDAL.SelectNagativeMojodi(year, "1402/01/01", "1402/12/29", gInv, Guid.Empty, kalaNoA, kalaNoA, "", "", gUser));
+            Assert.Equal((gKalaA, "1402/02/01", -3m), (fell.GKalaID, fell.OperDate, fell.SumRemain));
+            Assert.Equal(new[] { (kalaNoA, "1402/02/01", -3m), (kalaNoB, "1402/01/01", -1m) }.OrderBy(n => n.Item1),
+                KalaBaMojodieManfiDAL.SelectNagativeMojodi(year, gInv).Select(n => (n.KalaNo, n.OperDate, n.SumRemain)).OrderBy(n => n.Item1));
+            Assert.Equal(new[] { (kalaNoA, 8m, -3m), (kalaNoB, 1m, -1m) }.OrderBy(n => n.Item1),
+                KalaBaMojodieManfiDAL.SelectNagativeForReciept(year).Select(n => (n.KalaNo, n.SaleQuantity, n.SumRemain)).OrderBy(n => n.Item1));
+        }
+
         [Fact]
         public void TransferFilesStampTheirRowsWithTheCompany()
         {
