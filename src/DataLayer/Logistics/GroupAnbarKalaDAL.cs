@@ -186,8 +186,8 @@ namespace Inventory.Data
                     GROUP BY kala.KalaNo, kala.KalaID, kala.KalaName, kala.GroupID, kala.vahed1, kala.MojodiCtrl, kala.FaniNo, kala.PeygiriNo, kala.Length, kala.High, 
                                           kala.Width, kala.Weight, kala.HEIGHT, kala.SCALE, kala.barCode, dbo.tblInv.InvCode, dbo.tblInv.InvName, kala.KalaDesc, kala.KalaDesc2, 
                                           kala.KalaDesc3, kala.KalaDesc4, dbo.KalaOrderPoint.InvId, kala.GroupName
-                    HAVING                (dbo.tblKala.KalaNo >= @FromKalaNo or @FromKalaNo = '0') 
-                                        AND (dbo.tblKala.KalaNo <= @ToKalaNo OR @TokalaNo = '-1')
+                    HAVING                (kala.KalaNo >= @FromKalaNo or @FromKalaNo = '0') 
+                                        AND (kala.KalaNo <= @ToKalaNo OR @TokalaNo = '-1')
                                             AND (kala.GroupID = @GroupID OR @GroupID = -1) And kala.GroupID <> 0
                                             AND (dbo.KalaOrderPoint.InvId = @InvId OR @InvId = -1)";
             command.Parameters.AddWithValue("@FromKalaNo", FromKalaNo);
