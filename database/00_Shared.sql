@@ -159,7 +159,8 @@ CREATE TABLE tblCustomer (
     CustNo nvarchar(50) NULL,
     CustTitle nvarchar(50) NULL,
     CustName nvarchar(200) NULL,
-    Mobile nvarchar(50) NULL
+    Mobile nvarchar(50) NULL,
+    Phone nvarchar(50) NULL
 )
 GO
 
@@ -210,7 +211,10 @@ GO
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    GBranchId uniqueidentifier NULL
 )
 GO
 
@@ -373,4 +377,55 @@ CREATE VIEW View_Mojodi AS
 SELECT GInvID, GKalaID, FinancialYear, SUM(Varede - Sadere) AS Mojodi
 FROM SanadKala
 GROUP BY GInvID, GKalaID, FinancialYear
+GO
+
+-- Item prices of the price lists, with the list's number, start date, customer group and branch
+CREATE VIEW View_StatementPrice
+AS
+SELECT Sp.GStatementPriceID, Sp.GKalaID, Sp.Price, Spm.GStatementPriceMainID, Spm.StatementPriceNo, Spm.StartDate, Spm.GCustomerGroupID, Spm.GBranchId
+FROM StatementPrice AS Sp INNER JOIN StatementPriceMain AS Spm ON Sp.GStatementPriceMainID = Spm.GStatementPriceMainID
+GO
+
+-- Pre-invoices and sale requests (sales): the stock they reserve
+CREATE TABLE PreFactorMaster (
+    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PreFactorNo nvarchar(50) NULL,
+    PreFactorDate nvarchar(10) NULL,
+    PreFactorStatusCode tinyint NOT NULL DEFAULT 0,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE PreFactorDetail (
+    GPreFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPreFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE SaleRequestMaster (
+    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleRequestNo nvarchar(50) NULL,
+    SaleRequestDate nvarchar(10) NULL,
+    SaleRequestStatusCode tinyint NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleRequestDetail (
+    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleRequestMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
 GO

@@ -317,3 +317,44 @@ CREATE PROCEDURE usp_KalaOrderPointDeleteByGInvID
 AS
     DELETE FROM KalaOrderPoint WHERE GInvId = @GInvID
 GO
+
+-- Stock reports by warehouse group (GroupAnbarKalaDAL): the movements of a warehouse's items in a period,
+-- by operation kind
+CREATE PROCEDURE usp_GetKalaReportTafkikOperkind
+    @FinancialYear int, @FromDate nvarchar(10), @ToDate nvarchar(10), @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50),
+    @GInvID uniqueidentifier
+AS
+    SELECT Kala.KalaNo, Kala.KalaName, Sk.OperKind, Sk.OperName, SUM(Sk.Varede) AS Varede, SUM(Sk.VaredePrice) AS VaredePrice,
+        SUM(Sk.Sadere) AS Sadere, SUM(Sk.SaderePrice) AS SaderePrice
+    FROM View_SanadKala AS Sk INNER JOIN tblKala AS Kala ON Sk.GKalaID = Kala.GKalaID
+    WHERE Sk.GInvID = @GInvID AND Sk.FinancialYear = @FinancialYear AND Sk.OperDate BETWEEN @FromDate AND @ToDate
+        AND (ISNULL(Sk.SefareshNo, '') = @SefareshNo OR @SefareshNo = '') AND (ISNULL(Sk.RadyabiNo, '') = @RadyabiNo OR @RadyabiNo = '')
+    GROUP BY Kala.KalaNo, Kala.KalaName, Sk.OperKind, Sk.OperName
+    ORDER BY Kala.KalaNo, Sk.OperKind
+GO
+
+-- Stock of the item groups under a report group (a group and the groups whose code starts with its code) in the
+-- warehouses of @InvIDs (their GInvIDs, comma separated): before the period, in and out in it; per warehouse when
+-- @TafkikAnbar, else under the name @InvName
+CREATE PROCEDURE usp_MojodiKalaByReportGroup
+    @FinancialYear int, @FromDate nvarchar(10), @ToDate nvarchar(10), @TafkikAnbar bit, @InvIDs nvarchar(max),
+    @InvName nvarchar(200), @ReportGroupID nvarchar(50)
+AS
+    SELECT G.GroupCode, G.GroupName, CASE WHEN @TafkikAnbar = 1 THEN Inv.InvName ELSE @InvName END AS InvName,
+        SUM(CASE WHEN Sk.OperDate < @FromDate THEN Sk.Varede - Sk.Sadere ELSE 0 END) AS FirstMojodi,
+        SUM(CASE WHEN Sk.OperDate < @FromDate THEN Sk.VaredePrice - Sk.SaderePrice ELSE 0 END) AS FirstMojodiPrice,
+        SUM(CASE WHEN Sk.OperDate < @FromDate THEN Sk.VaredeScale - Sk.SadereScale ELSE 0 END) AS FirstScale,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.Varede ELSE 0 END) AS IncomeMojodi,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.VaredePrice ELSE 0 END) AS IncomeMojodiPrice,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.VaredeScale ELSE 0 END) AS IncomeScale,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.Sadere ELSE 0 END) AS OutcomeMojodi,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.SaderePrice ELSE 0 END) AS OutcomeMojodiPrice,
+        SUM(CASE WHEN Sk.OperDate >= @FromDate THEN Sk.SadereScale ELSE 0 END) AS OutcomeScale
+    FROM View_SanadKala AS Sk INNER JOIN tblKala AS Kala ON Sk.GKalaID = Kala.GKalaID
+        INNER JOIN KalaGroup AS G ON Kala.GGroupID = G.GGroupID INNER JOIN tblInv AS Inv ON Sk.GInvID = Inv.GInvID
+        INNER JOIN KalaGroup AS Rg ON G.GroupCode LIKE Rg.GroupCode + '%'
+    WHERE Rg.GGroupID = CAST(@ReportGroupID AS uniqueidentifier) AND Sk.FinancialYear = @FinancialYear AND Sk.OperDate <= @ToDate
+        AND CHARINDEX(CAST(Sk.GInvID AS nvarchar(36)), @InvIDs) > 0
+    GROUP BY G.GroupCode, G.GroupName, CASE WHEN @TafkikAnbar = 1 THEN Inv.InvName ELSE @InvName END
+    ORDER BY G.GroupCode
+GO

@@ -7,6 +7,9 @@ using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
+    // Run alone, after the other classes: the totals report reads a column of tblKalaAttributes for every attribute that
+    // items use, so no other test may give an item a new attribute between the columns being added and the report.
+    [CollectionDefinition(nameof(WarehouseTests), DisableParallelization = true), Collection(nameof(WarehouseTests))]
     public class WarehouseTests
     {
         static readonly Random Rnd = new Random();
@@ -32,7 +35,7 @@ namespace Inventory.Data.Tests
         }
 
         static Guid NewKala(string kalaNo, Guid gGroup = default) =>
-            Row("tblKala", "GKalaID", "KalaNo, KalaName, Vahed1, GGroupID", kalaNo, "Kala " + kalaNo, "pcs", gGroup == default ? DBNull.Value : gGroup);
+            Row("tblKala", "GKalaID", "KalaNo, KalaName, Vahed1, GroupID, GGroupID", kalaNo, "Kala " + kalaNo, "pcs", 1, gGroup == default ? DBNull.Value : gGroup);
 
         static Guid Ledger(Guid gInv, Guid gKala, int year, string date, decimal varede, decimal sadere, string sefareshNo = "", decimal price = 0) =>
             Row("SanadKala", "GSanadKalaID", "GInvID, GKalaID, FinancialYear, OperDate, OperKind, GOperID, Varede, Sadere, SefareshNo, TotalPrice, OperNo",
@@ -342,6 +345,63 @@ namespace Inventory.Data.Tests
                 KalaBaMojodieManfiDAL.SelectNagativeMojodi(year, gInv).Select(n => (n.KalaNo, n.OperDate, n.SumRemain)).OrderBy(n => n.Item1));
             Assert.Equal(new[] { (kalaNoA, 8m, -3m), (kalaNoB, 1m, -1m) }.OrderBy(n => n.Item1),
                 KalaBaMojodieManfiDAL.SelectNagativeForReciept(year).Select(n => (n.KalaNo, n.SaleQuantity, n.SumRemain)).OrderBy(n => n.Item1));
+        }
+
+        [Fact]
+        public void StockReportsByWarehouseGroupAddUpTheLedgerAndTheReservations()
+        {
+            int year = FreshYear();
+            string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K"), groupCode = Fresh("9");
+            Guid gGroup = NewKalaGroup(groupCode), gInv = NewInv(code), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
+            InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
+            Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
+            NewOrderPoint(gInv, gKalaA, 1);
+            NewOrderPoint(gInv, gKalaB, 1);
+            Ledger(gInv, gKalaA, year, "1402/01/05", 10, 0, "", 100);
+            Ledger(gInv, gKalaA, year, "1402/03/05", 5, 0, "", 60);
+            Ledger(gInv, gKalaA, year, "1402/03/09", 0, 3, "", 30);
+            Ledger(gInv, gKalaB, year, "1402/03/05", 2, 0, "", 8);
+            Row("KalaStandardPrice", "GKalaStandardPriceID", "GKalaID, FinancialYear, Price, GInvId", gKalaA, year, 7, gInv);
+            Guid gType = Row("InvKalaType", "GInvKalaTypeID", "InvKalaTypeName", "Goods");
+            Scalar("UPDATE tblKala SET InvKalaTypeID = (SELECT InvKalaTypeID FROM InvKalaType WHERE GInvKalaTypeID = @T) WHERE GGroupID = @G", "@T", gType, "@G", gGroup);
+            Guid gCustomer = Row("tblCustomer", "GCustomerID", "CustNo, CustName, Phone", Fresh("C"), "Buyer", "021");
+            Guid gPreFactor = Row("PreFactorMaster", "GPreFactorMasterID", "PreFactorNo, PreFactorDate, PreFactorStatusCode, AccYear, GCustomerID", "P1", "1402/03/10", 4, year, gCustomer);
+            Row("PreFactorDetail", "GPreFactorDetailID", "GPreFactorMasterID, GKalaID, GInvId, Quantity, Descript", gPreFactor, gKalaA, gInv, 2, "reserved");
+            Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo, SaleRequestDate, SaleRequestStatusCode, GCustomerID, GInvId", "R1", "1402/03/11", 1, gCustomer, gInv);
+            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID, GKalaID, Quantity", gRequest, gKalaA, 1);
+
+            DataRow reserved = Assert.Single(GroupAnbarKalaDAL.SelectReservedCustomers(gKalaA, "1402/03/01", "1402/03/31", 0, year).Rows.Cast<DataRow>());
+            Assert.Equal(("Buyer", "P1", 2m, "reserved"), ((string)reserved["CustName"], (string)reserved["DocumentNo"], (decimal)reserved["Quantity"], (string)reserved["Descript"]));
+            Assert.Equal("R1", Assert.Single(GroupAnbarKalaDAL.SelectReservedCustomers(gKalaA, "1402/03/01", "1402/03/31", 1, year).Rows.Cast<DataRow>())["DocumentNo"]);
+            Assert.Empty(GroupAnbarKalaDAL.SelectReservedCustomers(gKalaB, "1402/03/01", "1402/03/31", 0, year).Rows);
+
+            // The items of the user's warehouses, by item number range, group and warehouse.
+            Assert.Equal(new[] { kalaNoA, kalaNoB }.OrderBy(k => k), GroupAnbarKalaDAL.Select("0", "-1", gGroup, gInv, false, gUser).Select(m => m.KalaNo).OrderBy(k => k));
+            Assert.Equal(new[] { code }, GroupAnbarKalaDAL.Select(kalaNoB, kalaNoB, Guid.Empty, gInv, true, gUser).Where(m => m.GInvID == gInv).Select(m => m.InvCode));
+            int invId = (int)Scalar("SELECT InvID FROM tblInv WHERE GInvID = @G", "@G", gInv);
+            DataRow byIds = Assert.Single(GroupAnbarKalaDAL.selectByDataSet(kalaNoA, kalaNoA, -1, invId, false).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal((kalaNoA, code), ((string)byIds["KalaNo"], (string)byIds["InvCode"]));
+
+            // Detailed: before the period, in and out in it, reserved by pre-invoices or by sale requests.
+            List<MojodiReportModel> detail = GroupAnbarKalaDAL.SelectReportTafkik(gGroup, "," + gInv, year, "1402/03/01", "1402/03/31", "", "", 0, false, true, Guid.Empty, Guid.Empty);
+            MojodiReportModel a = Assert.Single(detail, m => m.GKalaID == gKalaA);
+            Assert.Equal((10m, 100m, 5m, 3m, 12m, 2m, 10m, 84m), (a.FirstMojodi, a.FirstMojodiPrice, a.IncomeMojodi, a.OutcomeMojodi, a.RemainMojodi, a.ReservedMojodi, a.AvailableMojodi, a.RemainStandardPrice));
+            Assert.Equal((2m, 8m), (detail.Single(m => m.GKalaID == gKalaB).IncomeMojodi, detail.Single(m => m.GKalaID == gKalaB).IncomeMojodiPrice));
+            Assert.Equal(1m, GroupAnbarKalaDAL.SelectReportTafkik(gGroup, "," + gInv, year, "1402/03/01", "1402/03/31", "", "", 1, false, true, Guid.Empty, Guid.Empty).Single(m => m.GKalaID == gKalaA).ReservedMojodi);
+
+            // Totals of the chosen warehouses. The items area keeps a column of tblKalaAttributes for each attribute in use
+            // (usp_AttributeKala_Fill_tblKalaAttributes); here the missing ones are added by plain SQL.
+            foreach (AttributeModel used in AttributeDAL.SelectAllUsedAttrib())
+                Scalar("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'tblKalaAttributes' AND COLUMN_NAME = @N) EXEC ('ALTER TABLE tblKalaAttributes ADD [' + @N + '] nvarchar(200) NULL')", "@N", used.AttributeName.Replace(" ", "_"));
+            List<MojodiReportModel> totals = GroupAnbarKalaDAL.SelectReportKoli2(gGroup, gInv.ToString(), "All", year, "1402/03/01", "1402/03/31", "", "", 0, false, true, Guid.Empty, Guid.Empty);
+            MojodiReportModel totalA = Assert.Single(totals, m => m.GKalaID == gKalaA);
+            Assert.Equal(("All", 10m, 5m, 3m, 12m, 2m, 84m), (totalA.InvName, totalA.FirstMojodi, totalA.IncomeMojodi, totalA.OutcomeMojodi, totalA.RemainMojodi, totalA.ReservedMojodi, totalA.RemainStandardPrice));
+
+            // By operation kind, and by report group.
+            DataTable byKind = GroupAnbarKalaDAL.SelectReportMojodiTafkikOperkind(gInv, year, "1402/03/01", "1402/03/31", "", "");
+            Assert.Equal(new[] { (kalaNoA, 5m, 3m), (kalaNoB, 2m, 0m) }.OrderBy(r => r.Item1), byKind.Rows.Cast<DataRow>().Select(r => ((string)r["KalaNo"], (decimal)r["Varede"], (decimal)r["Sadere"])).OrderBy(r => r.Item1));
+            MojodiReportModel total = Assert.Single(GroupAnbarKalaDAL.SelectByReportGroup(false, gGroup.ToString(), gInv.ToString(), "All", year, "1402/03/01", "1402/03/31"));
+            Assert.Equal((groupCode, "All", 10m, 7m, 3m, 14m, 138m), (total.GroupCode, total.InvName, total.FirstMojodi, total.IncomeMojodi, total.OutcomeMojodi, total.RemainMojodi, total.RemainMojodiPrice));
         }
 
         [Fact]
