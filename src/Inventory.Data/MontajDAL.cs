@@ -205,7 +205,7 @@ namespace Inventory.Data
                                           dbo.Montaj.MontajDescription, dbo.Montaj.GSanadID, dbo.Montaj.OperKind, dbo.Montaj.GOperID, 
                                           dbo.Montaj.GCompanyID, dbo.Montaj.CreatedBy, dbo.Montaj.CreatedDate, dbo.Montaj.LastUpdatedBy, 
                                           dbo.Montaj.LastUpdatedDate, dbo.TUA_User.uName AS CreatedByName, TUA_User_1.uName AS LastUpdatedByName, dbo.Montaj.MontajID, 
-                                          dbo.Montaj.StatusCode, dbo.FinalStatus.Title StatusName, FinancialYear
+                                          dbo.Montaj.StatusCode, dbo.FinalStatus.Title StatusName, FinancialYear, IsMontaj
                     FROM         dbo.Montaj LEFT OUTER JOIN
                                           dbo.FinalStatus ON dbo.Montaj.StatusCode = dbo.FinalStatus.Code LEFT OUTER JOIN
                                           dbo.TUA_User ON dbo.TUA_User.GuCode = dbo.Montaj.CreatedBy LEFT OUTER JOIN

@@ -1,0 +1,85 @@
+using Inventory.Data;
+using Inventory.Entity;
+using Xunit;
+using static Inventory.Data.Tests.Db;
+
+namespace Inventory.Data.Tests
+{
+    public class AssemblyTests
+    {
+        // Items, warehouses, secondary units, customers and users belong to other areas: bare rows of them.
+        static Guid NewRow(string sql, params object[] namesAndValues)
+        {
+            Guid g = Guid.NewGuid();
+            Scalar(sql, namesAndValues.Prepend(g).Prepend("@G").ToArray());
+            return g;
+        }
+
+        static Guid NewKala(string name) => NewRow("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, Vahed1, FaniNo, barCode, SerialForce) VALUES (@G, @No, @Name, N'kg', N'F1', N'B1', 1)",
+            "@No", Fresh("K"), "@Name", name);
+
+        static Guid NewInv(string name) => NewRow("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Code, @Name)", "@Code", Fresh("I"), "@Name", name);
+
+        static Guid NewSecUnit(Guid gKala, string name) => NewRow("INSERT INTO tblSecondaryUnits (GSecUnitID, GKalaID, SecUnitName) VALUES (@G, @K, @Name)", "@K", gKala, "@Name", name);
+
+        static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
+
+        [Fact]
+        public void AssemblyDocumentsWithProductsAndConsumedPartsAreStoredNumberedListedUpdatedAndDeleted()
+        {
+            int year = FreshYear();
+            Guid gOper = Guid.NewGuid(), company = Guid.NewGuid(), user = Guid.NewGuid();
+            Assert.Equal(("000001", "000001"), (MontajDAL.GetNextNo(year), MontajDAL.GetNextAtfNo(year)));
+            Guid gAssembly = MontajDAL.Insert(new MontajModel { MontajNo = "000001", MontajAtf = "000007", MontajDate = "1402/01/10", MontajDescription = "build",
+                IsMontaj = true, OperKind = 3, GOperID = gOper, GCompanyID = company, FinancialYear = year, CreatedBy = user, CreatedDate = "1402/01/10" });
+            Guid gCutting = MontajDAL.Insert(new MontajModel { MontajNo = "000002", MontajAtf = "000003", MontajDate = "1402/02/01", IsMontaj = false, FinancialYear = year });
+
+            MontajModel read = MontajDAL.Select(gAssembly);
+            Assert.Equal(("000001", "000007", "1402/01/10", "build", true), (read.MontajNo, read.MontajAtf, read.MontajDate, read.MontajDescription, read.IsMontaj));
+            Assert.Equal(((byte)3, gOper, company, year, user, (byte)1), (read.OperKind, read.GOperID, read.GCompanyID, read.FinancialYear, read.CreatedBy, read.StatusCode));
+            Assert.Equal(new[] { gAssembly, gCutting }, MontajDAL.SelectAll(year).Select(m => m.GMontajID));
+            Assert.Equal(gAssembly, MontajDAL.SelectByOperKind(gOper, 3).GMontajID);
+            Assert.Null(MontajDAL.SelectByOperKind(gOper, 4));
+            Assert.Equal(("000003", "000008"), (MontajDAL.GetNextNo(year), MontajDAL.GetNextAtfNo(year)));
+
+            // A cutting (not an assembly) up to the date without a voucher is reported until it gets one.
+            Assert.Equal(new[] { ("000002", "1402/02/01") }, MontajDAL.HaveBoreshWithoutSanad(year, "1402/12/29").Select(e => (e.ECode, e.EName)));
+            Assert.Empty(MontajDAL.HaveBoreshWithoutSanad(year, "1402/01/31"));
+            Guid gSanad = Guid.NewGuid();
+            MontajDAL.UpdateStatus(new MontajModel { GMontajID = gCutting, GSanadID = gSanad, StatusCode = 2 });
+            Assert.Empty(MontajDAL.HaveBoreshWithoutSanad(year, "1402/12/29"));
+            Assert.Equal((gSanad, (byte)2), (MontajDAL.Select(gCutting).GSanadID, MontajDAL.Select(gCutting).StatusCode));
+
+            read.MontajDescription = "rebuilt";
+            read.LastUpdatedBy = user;
+            read.LastUpdatedDate = "1402/03/01";
+            MontajDAL.Update(read);
+            Assert.Equal(("rebuilt", user, "1402/03/01"), (MontajDAL.Select(gAssembly).MontajDescription, MontajDAL.Select(gAssembly).LastUpdatedBy, MontajDAL.Select(gAssembly).LastUpdatedDate));
+
+            Guid gKala = NewKala("bike"), gPart = NewKala("wheel"), gInv = NewInv("store"), gBox = NewSecUnit(gKala, "box");
+            Guid gProduct = MontajProductDAL.Insert(new MontajProductModel { GMontajID = gAssembly, GKalaID = gKala, GInvID = gInv, Quantity = 2, CostPrice = 50, UnitPrice = 60,
+                SefareshNo = "S1", RadyabiNo = "R1", GKalaSecUnitID = gBox, SecUnitQuantity = 1, TotalPrice = 120, GCompanyID = company });
+            MontajProductDAL.Insert(new MontajProductModel { GMontajID = gAssembly, GKalaID = gPart, GInvID = gInv, Quantity = 1 });
+            List<MontajProductModel> products = MontajProductDAL.SelectByGMontajID(gAssembly);
+            Assert.Equal(new[] { gKala, gPart }, products.Select(p => p.GKalaID));
+            MontajProductModel p = products[0];
+            Assert.Equal((gProduct, 2m, 50m, 60m, 120m, "S1", "R1", company), (p.GMontajProductID, p.Quantity, p.CostPrice, p.UnitPrice, p.TotalPrice, p.SefareshNo, p.RadyabiNo, p.GCompanyID));
+            Assert.Equal(("bike", "kg", "F1", "B1", true, "store", gBox, "box", 1m), (p.KalaName, p.Vahed1, p.FaniNo, p.BarCode, p.SerialForce, p.InvName, p.GKalaSecUnitID, p.SecUnitName, p.SecUnitQuantity));
+
+            Guid gConsum = MontajConsumDAL.Insert(new MontajConsumModel { GMontajID = gAssembly, GKalaID = gPart, GInvID = gInv, Quantity = 4, UnitPrice = 5, TotalPrice = 20, SefareshNo = "S2", RadyabiNo = "R2" });
+            MontajConsumDAL.Insert(new MontajConsumModel { GMontajID = gAssembly, GKalaID = gKala, GInvID = gInv, Quantity = 1, GKalaSecUnitID = gBox, SecUnitQuantity = 3 });
+            List<MontajConsumModel> parts = MontajConsumDAL.SelectByGMontajID(gAssembly);
+            Assert.Equal(new[] { (gConsum, gPart, 4m, 20m, "S2", "wheel", "store"), (parts[1].GMontajConsumID, gKala, 1m, 0m, "", "bike", "store") },
+                parts.Select(c => (c.GMontajConsumID, c.GKalaID, c.Quantity, c.TotalPrice, c.SefareshNo, c.KalaName, c.InvName)));
+            Assert.Equal(("box", 3m), (parts[1].SecUnitName, parts[1].SecUnitQuantity));
+
+            MontajProductDAL.DeleteByGMontajID(gAssembly);
+            MontajConsumDAL.DeleteByGMontajID(gAssembly);
+            MontajDAL.Delete(gCutting);
+            Assert.Empty(MontajProductDAL.SelectByGMontajID(gAssembly));
+            Assert.Empty(MontajConsumDAL.SelectByGMontajID(gAssembly));
+            Assert.Null(MontajDAL.Select(gCutting));
+            Assert.Equal(new[] { gAssembly }, MontajDAL.SelectAll(year).Select(m => m.GMontajID));
+        }
+    }
+}
