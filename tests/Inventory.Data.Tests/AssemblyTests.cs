@@ -81,5 +81,63 @@ namespace Inventory.Data.Tests
             Assert.Null(MontajDAL.Select(gCutting));
             Assert.Equal(new[] { gAssembly }, MontajDAL.SelectAll(year).Select(m => m.GMontajID));
         }
+
+        [Fact]
+        public void ItemAssemblyAndDisassemblyDocumentsWithTheirRowsAreStoredNumberedListedUpdatedAndDeleted()
+        {
+            int year = FreshYear();
+            Guid gOper = Guid.NewGuid(), user = Guid.NewGuid();
+            Assert.Equal("000001", KalaAssemblyDAL.GetNextNo(year));
+            Guid gJoin = KalaAssemblyDAL.Insert(new KalaAssemblyModel { KalaAssemblyNo = "000004", KalaAssemblyAtf = "A4", KalaAssemblyDate = "1402/05/01",
+                KalaAssemblyDescription = "merge", IsHamgen = true, OperKind = 7, GOperID = gOper, FinancialYear = year, CreatedBy = user, CreatedDate = "1402/05/01" });
+            Guid gSplit = KalaAssemblyDAL.Insert(new KalaAssemblyModel { KalaAssemblyNo = "000005", KalaAssemblyDate = "1402/06/01", FinancialYear = year });
+
+            KalaAssemblyModel read = KalaAssemblyDAL.Select(gJoin);
+            Assert.Equal(("000004", "A4", "1402/05/01", "merge", false, true), (read.KalaAssemblyNo, read.KalaAssemblyAtf, read.KalaAssemblyDate, read.KalaAssemblyDescription, read.IsMontaj, read.IsHamgen));
+            Assert.Equal(((byte)7, gOper, year, user, (byte)1), (read.OperKind, read.GOperID, read.FinancialYear, read.CreatedBy, read.StatusCode));
+            Assert.Equal(new[] { gJoin, gSplit }, KalaAssemblyDAL.SelectAll(year).Select(k => k.GKalaAssemblyID));
+            Assert.Equal(gJoin, KalaAssemblyDAL.SelectByOperKind(gOper, 7).GKalaAssemblyID);
+            Assert.Null(KalaAssemblyDAL.SelectByOperKind(Guid.NewGuid(), 7));
+            Assert.Equal("000006", KalaAssemblyDAL.GetNextNo(year));
+
+            // Only a disassembly (neither assembly nor merge) without a voucher is reported.
+            Assert.Equal(new[] { "000005" }, KalaAssemblyDAL.HaveBoreshWithoutSanad(year, "1402/12/29").Select(e => e.ECode));
+            KalaAssemblyDAL.UpdateStatus(new KalaAssemblyModel { GKalaAssemblyID = gSplit, GSanadID = Guid.NewGuid(), StatusCode = 2 });
+            Assert.Empty(KalaAssemblyDAL.HaveBoreshWithoutSanad(year, "1402/12/29"));
+            read.KalaAssemblyDescription = "merged";
+            read.LastUpdatedBy = user;
+            KalaAssemblyDAL.Update(read);
+            Assert.Equal(("merged", user), (KalaAssemblyDAL.Select(gJoin).KalaAssemblyDescription, KalaAssemblyDAL.Select(gJoin).LastUpdatedBy));
+            KalaAssemblyDAL.Delete(gSplit);
+            Assert.Null(KalaAssemblyDAL.Select(gSplit));
+
+            Guid gKala = NewKala("desk"), gPart = NewKala("leg"), gInv = NewInv("hall"), gPack = NewSecUnit(gKala, "pack"), company = Guid.NewGuid();
+            Assert.Null(KalaAssemblyProductDAL.SelectByGKalaAssemblyIDTop(gJoin));
+            Guid gRow = KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = gJoin, GKalaID = gKala, GInvID = gInv, Quantity = 3, CostPrice = 10,
+                TotalPrice = 30, SefareshNo = "S", RadyabiNo = "R", GKalaSecUnitID = gPack, SecUnitQuantity = 1, GCompanyID = company });
+            Guid gLegs = KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = gJoin, GKalaID = gPart, GInvID = gInv, Quantity = 12 });
+            KalaAssemblyProductModel row = KalaAssemblyProductDAL.Select(gRow);
+            Assert.Equal((gJoin, gKala, gInv, 3m, 10m, 30m, "S", "R", company), (row.GKalaAssemblyID, row.GKalaID, row.GInvID, row.Quantity, row.CostPrice, row.TotalPrice, row.SefareshNo, row.RadyabiNo, row.GCompanyID));
+            Assert.Equal(("desk", "kg", "B1", true, "hall", gPack, "pack", 1m), (row.KalaName, row.Vahed1, row.BarCode, row.SerialForce, row.InvName, row.GKalaSecUnitID, row.SecUnitName, row.SecUnitQuantity));
+            Assert.Equal(gRow, KalaAssemblyProductDAL.Select(row.KalaAssemblyProductID).GKalaAssemblyProductID);
+            Assert.Equal(new[] { gRow, gLegs }, KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin).Select(r => r.GKalaAssemblyProductID));
+            Assert.Equal(new[] { gLegs }, KalaAssemblyProductDAL.SelectByGKalaID(gPart).Select(r => r.GKalaAssemblyProductID));
+            Assert.Equal(gLegs, KalaAssemblyProductDAL.SelectByGKalaIDTop(gPart));
+            Assert.Null(KalaAssemblyProductDAL.SelectByGKalaIDTop(Guid.NewGuid()));
+            Assert.Contains((Guid)KalaAssemblyProductDAL.SelectByGKalaAssemblyIDTop(gJoin), new[] { gRow, gLegs });
+            Assert.Contains(KalaAssemblyProductDAL.SelectAll(), r => r.GKalaAssemblyProductID == gLegs && r.Quantity == 12 && r.KalaName == "leg");
+
+            row.Quantity = 4;
+            row.GKalaID = gPart;
+            KalaAssemblyProductDAL.Update(row);
+            Assert.Equal((4m, "leg"), (KalaAssemblyProductDAL.Select(gRow).Quantity, KalaAssemblyProductDAL.Select(gRow).KalaName));
+            KalaAssemblyProductDAL.Delete(gLegs);
+            Assert.Null(KalaAssemblyProductDAL.Select(gLegs));
+            Guid gOther = KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = gJoin, GKalaID = gKala, GInvID = gInv, Quantity = 1 });
+            KalaAssemblyProductDAL.DeleteByGKalaID(gPart);
+            Assert.Equal(new[] { gOther }, KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin).Select(r => r.GKalaAssemblyProductID));
+            KalaAssemblyProductDAL.DeleteByGKalaAssemblyID(gJoin);
+            Assert.Empty(KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin));
+        }
     }
 }
