@@ -365,3 +365,279 @@ CREATE PROCEDURE usp_KalaAssemblyProductDeleteByGKalaAssemblyID
 AS
     DELETE FROM KalaAssemblyProduct WHERE GKalaAssemblyID = @GKalaAssemblyID
 GO
+
+-- Goods sent to a contractor (ShippingToMCDAL) and their rows (ShippingToMCDetailDAL)
+CREATE TABLE ShippingToMC (
+    ShippingToMCID int IDENTITY(1,1) NOT NULL,
+    GShippingToMCID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ShippingToMCNo nvarchar(50) NULL,
+    ShippingToMCDate nvarchar(10) NULL,
+    ShippingToMCAtf nvarchar(50) NULL,
+    IsPersonel bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    SDescription nvarchar(500) NULL,
+    GFormulaID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecUnitID uniqueidentifier NULL,
+    SecQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE VIEW View_ShippingToMC
+AS
+SELECT H.*, C.CustNo, C.CustName FROM dbo.ShippingToMC AS H LEFT OUTER JOIN dbo.tblCustomer AS C ON H.GCustomerID = C.GCustomerID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCInsert
+    @ShippingToMCNo nvarchar(50), @ShippingToMCDate nvarchar(10), @ShippingToMCAtf nvarchar(50), @IsPersonel bit, @GCustomerID uniqueidentifier,
+    @SDescription nvarchar(500), @GFormulaID uniqueidentifier, @Quantity decimal(18, 4), @GSecUnitID uniqueidentifier, @SecQuantity decimal(18, 4)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO ShippingToMC (GShippingToMCID, ShippingToMCNo, ShippingToMCDate, ShippingToMCAtf, IsPersonel, GCustomerID, SDescription, GFormulaID, Quantity, GSecUnitID, SecQuantity)
+    VALUES (@GID, @ShippingToMCNo, @ShippingToMCDate, @ShippingToMCAtf, @IsPersonel, @GCustomerID, @SDescription, @GFormulaID, @Quantity, @GSecUnitID, @SecQuantity)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_ShippingToMCSelect
+    @GShippingToMCID uniqueidentifier
+AS
+    SELECT * FROM View_ShippingToMC WHERE GShippingToMCID = @GShippingToMCID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCSelectAll
+AS
+    SELECT * FROM View_ShippingToMC ORDER BY ShippingToMCID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCUpdate
+    @ShippingToMCID int, @GShippingToMCID uniqueidentifier, @ShippingToMCNo nvarchar(50), @ShippingToMCDate nvarchar(10), @ShippingToMCAtf nvarchar(50), @IsPersonel bit,
+    @GCustomerID uniqueidentifier, @SDescription nvarchar(500), @GFormulaID uniqueidentifier, @Quantity decimal(18, 4),
+    @GSecUnitID uniqueidentifier, @SecQuantity decimal(18, 4)
+AS
+    UPDATE ShippingToMC SET ShippingToMCNo = @ShippingToMCNo, ShippingToMCDate = @ShippingToMCDate, ShippingToMCAtf = @ShippingToMCAtf, IsPersonel = @IsPersonel, GCustomerID = @GCustomerID,
+        SDescription = @SDescription, GFormulaID = @GFormulaID, Quantity = @Quantity, GSecUnitID = @GSecUnitID, SecQuantity = @SecQuantity
+    WHERE GShippingToMCID = @GShippingToMCID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDelete
+    @GShippingToMCID uniqueidentifier
+AS
+    DELETE FROM ShippingToMC WHERE GShippingToMCID = @GShippingToMCID
+GO
+
+CREATE TABLE ShippingToMCDetail (
+    ShippingToMCDetailID int IDENTITY(1,1) NOT NULL,
+    GShippingToMCDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GShippingToMCID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GkalaID uniqueidentifier NULL,
+    Quntity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecKalaUnitID uniqueidentifier NULL,
+    SecQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_ShippingToMCDetail
+AS
+SELECT D.*, I.InvName, K.KalaName AS kalaName, K.KalaNo AS kalaNo, K.Vahed1, U.SecUnitName AS SecunitName
+FROM dbo.ShippingToMCDetail AS D LEFT OUTER JOIN dbo.tblInv AS I ON D.GInvID = I.GInvID LEFT OUTER JOIN dbo.tblKala AS K ON D.GkalaID = K.GKalaID
+    LEFT OUTER JOIN dbo.tblSecondaryUnits AS U ON D.GSecKalaUnitID = U.GSecUnitID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailInsert
+    @GShippingToMCID uniqueidentifier, @GInvID uniqueidentifier, @GkalaID uniqueidentifier, @Quntity decimal(18, 4),
+    @GSecKalaUnitID uniqueidentifier, @SecQuantity decimal(18, 4), @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO ShippingToMCDetail (GShippingToMCDetailID, GShippingToMCID, GInvID, GkalaID, Quntity, GSecKalaUnitID, SecQuantity, SefareshNo, RadyabiNo)
+    VALUES (@GID, @GShippingToMCID, @GInvID, @GkalaID, @Quntity, @GSecKalaUnitID, @SecQuantity, @SefareshNo, @RadyabiNo)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailSelect
+    @GShippingToMCDetailID uniqueidentifier
+AS
+    SELECT * FROM View_ShippingToMCDetail WHERE GShippingToMCDetailID = @GShippingToMCDetailID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailSelectByGShippingToMCID
+    @GShippingToMCID uniqueidentifier
+AS
+    SELECT * FROM View_ShippingToMCDetail WHERE GShippingToMCID = @GShippingToMCID ORDER BY ShippingToMCDetailID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailSelectByGShippingToMCIDTop
+    @GShippingToMCID uniqueidentifier
+AS
+    SELECT TOP 1 GShippingToMCDetailID FROM ShippingToMCDetail WHERE GShippingToMCID = @GShippingToMCID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailSelectAll
+AS
+    SELECT * FROM View_ShippingToMCDetail ORDER BY ShippingToMCDetailID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailUpdate
+    @ShippingToMCDetailID int, @GShippingToMCDetailID uniqueidentifier, @GShippingToMCID uniqueidentifier, @GInvID uniqueidentifier, @GkalaID uniqueidentifier,
+    @Quntity decimal(18, 4), @GSecKalaUnitID uniqueidentifier, @SecQuantity decimal(18, 4), @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+    UPDATE ShippingToMCDetail SET GShippingToMCID = @GShippingToMCID, GInvID = @GInvID, GkalaID = @GkalaID, Quntity = @Quntity,
+        GSecKalaUnitID = @GSecKalaUnitID, SecQuantity = @SecQuantity, SefareshNo = @SefareshNo, RadyabiNo = @RadyabiNo
+    WHERE GShippingToMCDetailID = @GShippingToMCDetailID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailDelete
+    @GShippingToMCDetailID uniqueidentifier
+AS
+    DELETE FROM ShippingToMCDetail WHERE GShippingToMCDetailID = @GShippingToMCDetailID
+GO
+
+CREATE PROCEDURE usp_ShippingToMCDetailDeleteByGShippingToMCID
+    @GShippingToMCID uniqueidentifier
+AS
+    DELETE FROM ShippingToMCDetail WHERE GShippingToMCID = @GShippingToMCID
+GO
+
+-- Goods received back from a contractor (ReceiveFromMCDAL) and their rows (ReceiveFromMCDetailDAL)
+CREATE TABLE ReceiveFromMC (
+    ReceiveFromMCID int IDENTITY(1,1) NOT NULL,
+    GReceiveFromMCID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ReceiveFromMCNo nvarchar(50) NULL,
+    ReceiveFromMCDate nvarchar(10) NULL,
+    ReceiveFromMCAtf nvarchar(50) NULL,
+    IsPersonel bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    SDescription nvarchar(500) NULL,
+    GFormulaID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecUnitID uniqueidentifier NULL,
+    SecQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE VIEW View_ReceiveFromMC
+AS
+SELECT H.*, C.CustNo, C.CustName FROM dbo.ReceiveFromMC AS H LEFT OUTER JOIN dbo.tblCustomer AS C ON H.GCustomerID = C.GCustomerID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCInsert
+    @ReceiveFromMCNo nvarchar(50), @ReceiveFromMCDate nvarchar(10), @ReceiveFromMCAtf nvarchar(50), @IsPersonel bit, @GCustomerID uniqueidentifier,
+    @SDescription nvarchar(500), @GFormulaID uniqueidentifier, @Quantity decimal(18, 4), @GSecUnitID uniqueidentifier, @SecQuantity decimal(18, 4)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO ReceiveFromMC (GReceiveFromMCID, ReceiveFromMCNo, ReceiveFromMCDate, ReceiveFromMCAtf, IsPersonel, GCustomerID, SDescription, GFormulaID, Quantity, GSecUnitID, SecQuantity)
+    VALUES (@GID, @ReceiveFromMCNo, @ReceiveFromMCDate, @ReceiveFromMCAtf, @IsPersonel, @GCustomerID, @SDescription, @GFormulaID, @Quantity, @GSecUnitID, @SecQuantity)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCSelect
+    @GReceiveFromMCID uniqueidentifier
+AS
+    SELECT * FROM View_ReceiveFromMC WHERE GReceiveFromMCID = @GReceiveFromMCID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCSelectAll
+AS
+    SELECT * FROM View_ReceiveFromMC ORDER BY ReceiveFromMCID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCUpdate
+    @ReceiveFromMCID int, @GReceiveFromMCID uniqueidentifier, @ReceiveFromMCNo nvarchar(50), @ReceiveFromMCDate nvarchar(10), @ReceiveFromMCAtf nvarchar(50), @IsPersonel bit,
+    @GCustomerID uniqueidentifier, @SDescription nvarchar(500), @GFormulaID uniqueidentifier, @Quantity decimal(18, 4),
+    @GSecUnitID uniqueidentifier, @SecQuantity decimal(18, 4)
+AS
+    UPDATE ReceiveFromMC SET ReceiveFromMCNo = @ReceiveFromMCNo, ReceiveFromMCDate = @ReceiveFromMCDate, ReceiveFromMCAtf = @ReceiveFromMCAtf, IsPersonel = @IsPersonel, GCustomerID = @GCustomerID,
+        SDescription = @SDescription, GFormulaID = @GFormulaID, Quantity = @Quantity, GSecUnitID = @GSecUnitID, SecQuantity = @SecQuantity
+    WHERE GReceiveFromMCID = @GReceiveFromMCID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDelete
+    @GReceiveFromMCID uniqueidentifier
+AS
+    DELETE FROM ReceiveFromMC WHERE GReceiveFromMCID = @GReceiveFromMCID
+GO
+
+CREATE TABLE ReceiveFromMCDetail (
+    ReceiveFromMCDetailID int IDENTITY(1,1) NOT NULL,
+    GReceiveFromMCDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiveFromMCID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GkalaID uniqueidentifier NULL,
+    Quntity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecKalaUnitID uniqueidentifier NULL,
+    SecQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_ReceiveFromMCDetail
+AS
+SELECT D.*, I.InvName, K.KalaName AS kalaName, K.KalaNo AS kalaNo, K.Vahed1, U.SecUnitName AS SecunitName
+FROM dbo.ReceiveFromMCDetail AS D LEFT OUTER JOIN dbo.tblInv AS I ON D.GInvID = I.GInvID LEFT OUTER JOIN dbo.tblKala AS K ON D.GkalaID = K.GKalaID
+    LEFT OUTER JOIN dbo.tblSecondaryUnits AS U ON D.GSecKalaUnitID = U.GSecUnitID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailInsert
+    @GReceiveFromMCID uniqueidentifier, @GInvID uniqueidentifier, @GkalaID uniqueidentifier, @Quntity decimal(18, 4),
+    @GSecKalaUnitID uniqueidentifier, @SecQuantity decimal(18, 4), @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO ReceiveFromMCDetail (GReceiveFromMCDetailID, GReceiveFromMCID, GInvID, GkalaID, Quntity, GSecKalaUnitID, SecQuantity, SefareshNo, RadyabiNo)
+    VALUES (@GID, @GReceiveFromMCID, @GInvID, @GkalaID, @Quntity, @GSecKalaUnitID, @SecQuantity, @SefareshNo, @RadyabiNo)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailSelect
+    @GReceiveFromMCDetailID uniqueidentifier
+AS
+    SELECT * FROM View_ReceiveFromMCDetail WHERE GReceiveFromMCDetailID = @GReceiveFromMCDetailID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailSelectByGReceiveFromMCID
+    @GReceiveFromMCID uniqueidentifier
+AS
+    SELECT * FROM View_ReceiveFromMCDetail WHERE GReceiveFromMCID = @GReceiveFromMCID ORDER BY ReceiveFromMCDetailID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailSelectByGReceiveFromMCIDTop
+    @GReceiveFromMCID uniqueidentifier
+AS
+    SELECT TOP 1 GReceiveFromMCDetailID FROM ReceiveFromMCDetail WHERE GReceiveFromMCID = @GReceiveFromMCID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailSelectAll
+AS
+    SELECT * FROM View_ReceiveFromMCDetail ORDER BY ReceiveFromMCDetailID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailUpdate
+    @ReceiveFromMCDetailID int, @GReceiveFromMCDetailID uniqueidentifier, @GReceiveFromMCID uniqueidentifier, @GInvID uniqueidentifier, @GkalaID uniqueidentifier,
+    @Quntity decimal(18, 4), @GSecKalaUnitID uniqueidentifier, @SecQuantity decimal(18, 4), @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+    UPDATE ReceiveFromMCDetail SET GReceiveFromMCID = @GReceiveFromMCID, GInvID = @GInvID, GkalaID = @GkalaID, Quntity = @Quntity,
+        GSecKalaUnitID = @GSecKalaUnitID, SecQuantity = @SecQuantity, SefareshNo = @SefareshNo, RadyabiNo = @RadyabiNo
+    WHERE GReceiveFromMCDetailID = @GReceiveFromMCDetailID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailDelete
+    @GReceiveFromMCDetailID uniqueidentifier
+AS
+    DELETE FROM ReceiveFromMCDetail WHERE GReceiveFromMCDetailID = @GReceiveFromMCDetailID
+GO
+
+CREATE PROCEDURE usp_ReceiveFromMCDetailDeleteByGReceiveFromMCID
+    @GReceiveFromMCID uniqueidentifier
+AS
+    DELETE FROM ReceiveFromMCDetail WHERE GReceiveFromMCID = @GReceiveFromMCID
+GO

@@ -22,6 +22,8 @@ namespace Inventory.Data.Tests
 
         static Guid NewSecUnit(Guid gKala, string name) => NewRow("INSERT INTO tblSecondaryUnits (GSecUnitID, GKalaID, SecUnitName) VALUES (@G, @K, @Name)", "@K", gKala, "@Name", name);
 
+        static Guid NewCustomer(string name) => NewRow("INSERT INTO tblCustomer (GCustomerID, CustNo, CustName) VALUES (@G, @No, @Name)", "@No", Fresh("C"), "@Name", name);
+
         static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
 
         [Fact]
@@ -138,6 +140,82 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { gOther }, KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin).Select(r => r.GKalaAssemblyProductID));
             KalaAssemblyProductDAL.DeleteByGKalaAssemblyID(gJoin);
             Assert.Empty(KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin));
+        }
+
+        [Fact]
+        public void GoodsSentToAContractorAreNumberedStoredWithTheirRowsListedUpdatedAndDeleted()
+        {
+            Guid gCustomer = NewCustomer("maker"), gFormula = Guid.NewGuid(), gUnit = Guid.NewGuid();
+            string code = ShippingToMCDAL.GetNewCode();
+            Guid gFirst = ShippingToMCDAL.Insert(new ShippingToMCModel { ShippingToMCNo = code, ShippingToMCDate = "1402/07/01", ShippingToMCAtf = "X1", GCustomerID = gCustomer,
+                SDescription = "paint", GFormulaID = gFormula, Quantity = 5, GSecUnitID = gUnit, SecQuantity = 2 });
+            Assert.Equal((int.Parse(code) + 1).ToString("00000"), ShippingToMCDAL.GetNewCode());
+            Guid gSecond = ShippingToMCDAL.Insert(new ShippingToMCModel { ShippingToMCNo = ShippingToMCDAL.GetNewCode(), IsPersonel = true });
+
+            ShippingToMCModel read = ShippingToMCDAL.Select(gFirst);
+            Assert.Equal((code, "1402/07/01", "X1", false, gCustomer, "maker", "paint"), (read.ShippingToMCNo, read.ShippingToMCDate, read.ShippingToMCAtf, read.IsPersonel, read.GCustomerID, read.CustName, read.SDescription));
+            Assert.Equal((gFormula, 5m, gUnit, 2m), (read.GFormulaID, read.Quantity, read.GSecUnitID, read.SecQuantity));
+            Assert.Equal(new[] { gFirst, gSecond }, ShippingToMCDAL.SelectAll().Where(h => h.GShippingToMCID == gFirst || h.GShippingToMCID == gSecond).Select(h => h.GShippingToMCID));
+            read.SDescription = "varnish";
+            ShippingToMCDAL.Update(read);
+            ShippingToMCDAL.Delete(gSecond);
+            Assert.Equal("varnish", ShippingToMCDAL.Select(gFirst).SDescription);
+            Assert.Null(ShippingToMCDAL.Select(gSecond));
+
+            Guid gKala = NewKala("door"), gInv = NewInv("yard"), gBox = NewSecUnit(gKala, "box");
+            Assert.Null(ShippingToMCDetailDAL.SelectByGShippingToMCIDTop(gFirst));
+            Guid gRow = ShippingToMCDetailDAL.Insert(new ShippingToMCDetailModel { GShippingToMCID = gFirst, GInvID = gInv, GkalaID = gKala, Quntity = 4, GSecKalaUnitID = gBox, SecQuantity = 1, SefareshNo = "S", RadyabiNo = "R" });
+            Guid gOther = ShippingToMCDetailDAL.Insert(new ShippingToMCDetailModel { GShippingToMCID = gFirst, GkalaID = gKala, Quntity = 6 });
+            ShippingToMCDetailModel row = ShippingToMCDetailDAL.Select(gRow);
+            Assert.Equal((gFirst, gInv, "yard", gKala, "door", "kg", 4m), (row.GShippingToMCID, row.GInvID, row.InvName, row.GkalaID, row.kalaName, row.Vahed1, row.Quntity));
+            Assert.Equal((gBox, "box", 1m, "S", "R"), (row.GSecKalaUnitID, row.SecunitName, row.SecQuantity, row.SefareshNo, row.RadyabiNo));
+            Assert.Equal(new[] { gRow, gOther }, ShippingToMCDetailDAL.SelectByGShippingToMCID(gFirst).Select(d => d.GShippingToMCDetailID));
+            Assert.Contains((Guid)ShippingToMCDetailDAL.SelectByGShippingToMCIDTop(gFirst), new[] { gRow, gOther });
+            Assert.Contains(ShippingToMCDetailDAL.SelectAll(), d => d.GShippingToMCDetailID == gOther && d.Quntity == 6);
+            row.Quntity = 3;
+            ShippingToMCDetailDAL.Update(row);
+            ShippingToMCDetailDAL.Delete(gOther);
+            Assert.Equal(new[] { 3m }, ShippingToMCDetailDAL.SelectByGShippingToMCID(gFirst).Select(d => d.Quntity));
+            ShippingToMCDetailDAL.DeleteByGShippingToMCID(gFirst);
+            Assert.Empty(ShippingToMCDetailDAL.SelectByGShippingToMCID(gFirst));
+        }
+
+        [Fact]
+        public void GoodsReceivedBackFromAContractorAreNumberedStoredWithTheirRowsListedUpdatedAndDeleted()
+        {
+            Guid gCustomer = NewCustomer("maker"), gFormula = Guid.NewGuid(), gUnit = Guid.NewGuid();
+            string code = ReceiveFromMCDAL.GetNewCode();
+            Guid gFirst = ReceiveFromMCDAL.Insert(new ReceiveFromMCModel { ReceiveFromMCNo = code, ReceiveFromMCDate = "1402/07/01", ReceiveFromMCAtf = "X1", GCustomerID = gCustomer,
+                SDescription = "painted", GFormulaID = gFormula, Quantity = 5, GSecUnitID = gUnit, SecQuantity = 2 });
+            Assert.Equal((int.Parse(code) + 1).ToString("00000"), ReceiveFromMCDAL.GetNewCode());
+            Guid gSecond = ReceiveFromMCDAL.Insert(new ReceiveFromMCModel { ReceiveFromMCNo = ReceiveFromMCDAL.GetNewCode(), IsPersonel = true });
+
+            ReceiveFromMCModel read = ReceiveFromMCDAL.Select(gFirst);
+            Assert.Equal((code, "1402/07/01", "X1", false, gCustomer, "maker", "painted"), (read.ReceiveFromMCNo, read.ReceiveFromMCDate, read.ReceiveFromMCAtf, read.IsPersonel, read.GCustomerID, read.CustName, read.SDescription));
+            Assert.Equal((gFormula, 5m, gUnit, 2m), (read.GFormulaID, read.Quantity, read.GSecUnitID, read.SecQuantity));
+            Assert.Equal(new[] { gFirst, gSecond }, ReceiveFromMCDAL.SelectAll().Where(h => h.GReceiveFromMCID == gFirst || h.GReceiveFromMCID == gSecond).Select(h => h.GReceiveFromMCID));
+            read.SDescription = "varnished";
+            ReceiveFromMCDAL.Update(read);
+            ReceiveFromMCDAL.Delete(gSecond);
+            Assert.Equal("varnished", ReceiveFromMCDAL.Select(gFirst).SDescription);
+            Assert.Null(ReceiveFromMCDAL.Select(gSecond));
+
+            Guid gKala = NewKala("door"), gInv = NewInv("yard"), gBox = NewSecUnit(gKala, "box");
+            Assert.Null(ReceiveFromMCDetailDAL.SelectByGReceiveFromMCIDTop(gFirst));
+            Guid gRow = ReceiveFromMCDetailDAL.Insert(new ReceiveFromMCDetailModel { GReceiveFromMCID = gFirst, GInvID = gInv, GkalaID = gKala, Quntity = 4, GSecKalaUnitID = gBox, SecQuantity = 1, SefareshNo = "S", RadyabiNo = "R" });
+            Guid gOther = ReceiveFromMCDetailDAL.Insert(new ReceiveFromMCDetailModel { GReceiveFromMCID = gFirst, GkalaID = gKala, Quntity = 6 });
+            ReceiveFromMCDetailModel row = ReceiveFromMCDetailDAL.Select(gRow);
+            Assert.Equal((gFirst, gInv, "yard", gKala, "door", "kg", 4m), (row.GReceiveFromMCID, row.GInvID, row.InvName, row.GkalaID, row.kalaName, row.Vahed1, row.Quntity));
+            Assert.Equal((gBox, "box", 1m, "S", "R"), (row.GSecKalaUnitID, row.SecunitName, row.SecQuantity, row.SefareshNo, row.RadyabiNo));
+            Assert.Equal(new[] { gRow, gOther }, ReceiveFromMCDetailDAL.SelectByGReceiveFromMCID(gFirst).Select(d => d.GReceiveFromMCDetailID));
+            Assert.Contains((Guid)ReceiveFromMCDetailDAL.SelectByGReceiveFromMCIDTop(gFirst), new[] { gRow, gOther });
+            Assert.Contains(ReceiveFromMCDetailDAL.SelectAll(), d => d.GReceiveFromMCDetailID == gOther && d.Quntity == 6);
+            row.Quntity = 3;
+            ReceiveFromMCDetailDAL.Update(row);
+            ReceiveFromMCDetailDAL.Delete(gOther);
+            Assert.Equal(new[] { 3m }, ReceiveFromMCDetailDAL.SelectByGReceiveFromMCID(gFirst).Select(d => d.Quntity));
+            ReceiveFromMCDetailDAL.DeleteByGReceiveFromMCID(gFirst);
+            Assert.Empty(ReceiveFromMCDetailDAL.SelectByGReceiveFromMCID(gFirst));
         }
     }
 }
