@@ -641,3 +641,52 @@ CREATE PROCEDURE usp_ReceiveFromMCDetailDeleteByGReceiveFromMCID
 AS
     DELETE FROM ReceiveFromMCDetail WHERE GReceiveFromMCID = @GReceiveFromMCID
 GO
+
+-- Contractors (BSPeymankarData): a person (a customer) with its kind and status (1 = active)
+CREATE TABLE BSPeymankar (
+    GPeymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPersonID uniqueidentifier NOT NULL,
+    PerosnKindCode int NOT NULL DEFAULT 0,
+    StatusCode int NOT NULL DEFAULT 1
+)
+GO
+
+CREATE VIEW View_BSPeymankar
+AS
+SELECT P.GPeymankarID, P.GPersonID, P.PerosnKindCode, P.StatusCode, C.CustName AS PeymankarName, C.CustNo AS PeymankarNo
+FROM dbo.BSPeymankar AS P LEFT OUTER JOIN dbo.tblCustomer AS C ON P.GPersonID = C.GCustomerID
+GO
+
+-- Contractors' rates (BSPeymanNerkhData) and the price of each service in them (BSPeymanNerkhDetailData)
+CREATE TABLE BSPeymanNerkh (
+    GPeymanNerkhID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PeymanNerkhNo nvarchar(50) NULL,
+    PNFromDate nvarchar(10) NULL,
+    PNToDate nvarchar(10) NULL,
+    CreatedBy uniqueidentifier NOT NULL DEFAULT '00000000-0000-0000-0000-000000000000',
+    CreatedDate nvarchar(30) NULL,
+    LastUpdatedBy uniqueidentifier NOT NULL DEFAULT '00000000-0000-0000-0000-000000000000',
+    LastUpdatedDate nvarchar(30) NULL
+)
+GO
+
+CREATE VIEW View_BSPeymanNerkh
+AS
+SELECT N.*, U.uName AS CreatedByName, U1.uName AS LastUpdatedByName
+FROM dbo.BSPeymanNerkh AS N LEFT OUTER JOIN dbo.TUA_User AS U ON N.CreatedBy = U.GuCode
+    LEFT OUTER JOIN dbo.TUA_User AS U1 ON N.LastUpdatedBy = U1.GuCode
+GO
+
+CREATE TABLE BSPeymanNerkhDetail (
+    GPeymanNerkhDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPeymanNerkhID uniqueidentifier NOT NULL,
+    GServiceID uniqueidentifier NOT NULL,
+    Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE VIEW View_BSPeymanNerkhDetail
+AS
+SELECT D.*, S.ServiceCode, S.ServiceName, S.vahed1, S.ServiceDesc
+FROM dbo.BSPeymanNerkhDetail AS D LEFT OUTER JOIN dbo.ServiceInfo AS S ON D.GServiceID = S.GServiceID
+GO

@@ -217,5 +217,69 @@ namespace Inventory.Data.Tests
             ReceiveFromMCDetailDAL.DeleteByGReceiveFromMCID(gFirst);
             Assert.Empty(ReceiveFromMCDetailDAL.SelectByGReceiveFromMCID(gFirst));
         }
+
+        [Fact]
+        public void ContractorsAreStoredReadListedActivatedAndDeleted()
+        {
+            string name = Fresh("P");
+            Guid gPerson = NewCustomer(name), gOtherPerson = NewCustomer("other");
+            Guid gActive = BSPeymankarData.Insert(new BSPeymankarModel { GPersonID = gPerson, PerosnKindCode = 2, StatusCode = 1 });
+            Guid gIdle = BSPeymankarData.Insert(new BSPeymankarModel { GPersonID = gOtherPerson, PerosnKindCode = 1, StatusCode = 0 });
+
+            BSPeymankarModel read = BSPeymankarData.Select(gActive);
+            Assert.Equal((gPerson, 2, 1, name), (read.GPersonID, read.PerosnKindCode, read.StatusCode, read.PeymankarName));
+            Assert.StartsWith("C", read.PeymankarNo);
+            Assert.Contains(BSPeymankarData.SelectAll(), p => p.GPeymankarID == gIdle && p.PeymankarName == "other");
+            Assert.Contains(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gActive);
+            Assert.DoesNotContain(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gIdle);
+
+            BSPeymankarData.UpdateActive(gIdle, 1);
+            BSPeymankarData.UpdateActive(gActive, 0);
+            Assert.Contains(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gIdle);
+            Assert.DoesNotContain(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gActive);
+            BSPeymankarData.Delete(gActive);
+            Assert.Equal(Guid.Empty, BSPeymankarData.Select(gActive).GPeymankarID);
+            Assert.DoesNotContain(BSPeymankarData.SelectAll(), p => p.GPeymankarID == gActive);
+        }
+
+        [Fact]
+        public void ContractorRatesAndTheirServicePricesAreStoredReadListedUpdatedAndDeleted()
+        {
+            string userName = Fresh("U");
+            Guid user = NewRow("INSERT INTO TUA_User (GuCode, uName) VALUES (@G, @Name)", "@Name", userName);
+            Guid gRate = BSPeymanNerkhData.Insert(new BSPeymanNerkhModel { PeymanNerkhNo = "N1", PNFromDate = "1402/01/01", PNToDate = "1402/06/31", CreatedBy = user, CreatedDate = "1402/01/01" });
+            Guid gOldRate = BSPeymanNerkhData.Insert(new BSPeymanNerkhModel { PeymanNerkhNo = "N0", PNFromDate = "1401/01/01", PNToDate = "1401/12/29" });
+
+            BSPeymanNerkhModel read = BSPeymanNerkhData.Select(gRate);
+            Assert.Equal(("N1", "1402/01/01", "1402/06/31", user, userName, "1402/01/01"), (read.PeymanNerkhNo, read.PNFromDate, read.PNToDate, read.CreatedBy, read.CreatedByName, read.CreatedDate));
+            Assert.Equal((Guid.Empty, ""), (read.LastUpdatedBy, read.LastUpdatedByName));
+            Assert.Contains(BSPeymanNerkhData.SelectAll(), r => r.GPeymanNerkhID == gOldRate && r.PeymanNerkhNo == "N0");
+            read.PNToDate = "1402/12/29";
+            read.LastUpdatedBy = user;
+            read.LastUpdatedDate = "1402/07/01";
+            BSPeymanNerkhData.Update(read);
+            read = BSPeymanNerkhData.Select(gRate);
+            Assert.Equal(("1402/12/29", userName, "1402/07/01"), (read.PNToDate, read.LastUpdatedByName, read.LastUpdatedDate));
+
+            string code = Fresh("V");
+            Guid gWelding = ServiceInfoDAL.Insert(Guid.Empty, Guid.Empty, code, "welding", "hour", 0, "arc"), gPainting = ServiceInfoDAL.Insert(Guid.Empty, Guid.Empty, Fresh("V"), "painting", "m2", 0, "");
+            Guid gWeldPrice = BSPeymanNerkhDetailData.Insert(new BSPeymanNerkhDetailModel { GPeymanNerkhID = gRate, GServiceID = gWelding, Price = 120 });
+            Guid gPaintPrice = BSPeymanNerkhDetailData.Insert(new BSPeymanNerkhDetailModel { GPeymanNerkhID = gRate, GServiceID = gPainting, Price = 80 });
+            BSPeymanNerkhDetailModel price = BSPeymanNerkhDetailData.Select(gWeldPrice);
+            Assert.Equal((gRate, gWelding, 120m, code, "welding", "hour", "arc"), (price.GPeymanNerkhID, price.GServiceID, price.Price, price.ServiceCode, price.ServiceName, price.vahed1, price.ServiceDesc));
+            Assert.Contains(BSPeymanNerkhDetailData.SelectAll(), d => d.GPeymanNerkhDetailID == gPaintPrice && d.Price == 80 && d.ServiceName == "painting");
+            price.Price = 150;
+            price.GServiceID = gPainting;
+            BSPeymanNerkhDetailData.Update(price);
+            Assert.Equal((150m, "painting"), (BSPeymanNerkhDetailData.Select(gWeldPrice).Price, BSPeymanNerkhDetailData.Select(gWeldPrice).ServiceName));
+            BSPeymanNerkhDetailData.Delete(gPaintPrice);
+            Assert.Equal(Guid.Empty, BSPeymanNerkhDetailData.Select(gPaintPrice).GPeymanNerkhDetailID);
+
+            // Deleting a rate deletes its prices.
+            BSPeymanNerkhData.Delete(gRate);
+            Assert.Equal(Guid.Empty, BSPeymanNerkhData.Select(gRate).GPeymanNerkhID);
+            Assert.Equal(Guid.Empty, BSPeymanNerkhDetailData.Select(gWeldPrice).GPeymanNerkhDetailID);
+            Assert.Contains(BSPeymanNerkhData.SelectAll(), r => r.GPeymanNerkhID == gOldRate);
+        }
     }
 }
