@@ -228,7 +228,7 @@ namespace Inventory.Data.Tests
 
             BSPeymankarModel read = BSPeymankarData.Select(gActive);
             Assert.Equal((gPerson, 2, 1, name), (read.GPersonID, read.PerosnKindCode, read.StatusCode, read.PeymankarName));
-            Assert.StartsWith("C", read.PeymankarNo);
+            Assert.Equal(Scalar("SELECT CustNo FROM tblCustomer WHERE GCustomerID = @G", "@G", gPerson), read.PeymankarNo);
             Assert.Contains(BSPeymankarData.SelectAll(), p => p.GPeymankarID == gIdle && p.PeymankarName == "other");
             Assert.Contains(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gActive);
             Assert.DoesNotContain(BSPeymankarData.SelectAllActive(), p => p.GPeymankarID == gIdle);
