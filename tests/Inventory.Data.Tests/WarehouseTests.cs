@@ -14,7 +14,7 @@ namespace Inventory.Data.Tests
     {
         static readonly Random Rnd = new Random();
         static int FreshYear() { lock (Rnd) return Rnd.Next(3000, 2000000000); }
-        static string FreshNumber() => Rnd.Next(100000000, 999999999).ToString();
+        static string FreshNumber() { lock (Rnd) return Rnd.Next(100000000, 999999999).ToString(); }
 
         static InvModel NewInvModel(string code, Guid gGroup = default, Guid gCustomer = default) =>
             new InvModel { InvCode = code, InvName = "Inv " + code, GInvGroupID = gGroup, GCustomerID = gCustomer };
@@ -22,15 +22,13 @@ namespace Inventory.Data.Tests
         static Guid NewInv(string code = null) => InvDAL.Insert(NewInvModel(code ?? FreshNumber()));
 
         // Rows of other areas (users, accounts, items, item groups, the stock ledger): plain SQL.
-        static Guid Row(string table, string keyColumn, string columns = "", params object[] values)
+        static Guid Row(string table, string keyColumn, string columns, params object[] values)
         {
             Guid id = Guid.NewGuid();
-            string names = columns == "" ? "" : ", " + columns;
-            string parameters = string.Concat(columns.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(c => ", @" + c.Trim()));
+            string[] names = columns.Split(", ");
             var args = new List<object> { "@Id", id };
-            string[] cols = columns.Split(',', StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < cols.Length; i++) { args.Add("@" + cols[i].Trim()); args.Add(values[i]); }
-            Scalar($"INSERT INTO {table} ({keyColumn}{names}) VALUES (@Id{parameters})", args.ToArray());
+            for (int i = 0; i < names.Length; i++) args.AddRange(new[] { "@" + names[i], values[i] });
+            Scalar($"INSERT INTO {table} ({keyColumn}, {columns}) VALUES (@Id, {string.Join(", ", names.Select(n => "@" + n))})", args.ToArray());
             return id;
         }
 
@@ -108,7 +106,7 @@ namespace Inventory.Data.Tests
             foreach (var (code, name) in new[] { (known, "from sheet"), (added, "new from sheet") })
                 Scalar("INSERT INTO InvExcel ([کد انبار], [نام انبار]) VALUES (@Code, @Name)", "@Code", code, "@Name", name);
 
-            Assert.True(InvDAL.FillDataFromInvExcel() >= 2);
+            Assert.Equal(2, InvDAL.FillDataFromInvExcel());
             Assert.Equal("from sheet", InvDAL.Select(gKnown).InvName);
             Assert.Equal("new from sheet", InvDAL.SelectByInvCode(added).InvName);
             InvDAL.EmptyInvExcel();
@@ -260,7 +258,7 @@ namespace Inventory.Data.Tests
             foreach (var (gKala, amount, price) in new[] { (gKalaA, 8m, 2m), (gKalaB, 3m, 4m) })
                 Scalar("INSERT INTO InvKalaExcel (GINVID, [کد انبار], GKALAID, [مقدار اول دوره], [مبلغ واحد], [سال]) VALUES (@I, @C, @K, @A, @P, @Y)",
                     "@I", gInv, "@C", code, "@K", gKala, "@A", amount, "@P", price, "@Y", year);
-            Assert.True(InvKalaDAL.FillDataFromInvKalaExcel() > 0);
+            Assert.Equal(3, InvKalaDAL.FillDataFromInvKalaExcel());
             InvKalaDAL.EmptyInvKalaExcel();
 
             Assert.Equal(new[] { (kalaNoA, 8m, 16m), (kalaNoB, 3m, 12m) }.OrderBy(r => r.Item1),
