@@ -171,6 +171,7 @@ CREATE TABLE SanadKala (
     GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaID uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
+    OperKind tinyint NOT NULL,
     FinancialYear int NOT NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     Sadere decimal(18, 4) NOT NULL DEFAULT 0,
@@ -180,7 +181,7 @@ CREATE TABLE SanadKala (
 GO
 
 CREATE VIEW View_SanadKala AS
-    SELECT GSanadKalaID, GKalaID, GInvID, FinancialYear, Varede, Sadere, RadyabiNo, SefareshNo FROM SanadKala
+    SELECT GSanadKalaID, GKalaID, GInvID, OperKind, FinancialYear, Varede, Sadere, RadyabiNo, SefareshNo FROM SanadKala
 GO
 
 -- Production: formula ingredients and the items of a production order

@@ -63,8 +63,8 @@ namespace Inventory.Data.Tests
                 Row("KalaOrderPoint", "GKalaId", g, "GInvID", inv);
             Row("InvUser", "GInvID", inv, "GuCode", user);
             Row("KalaGroupUser", "GuCode", user, "GKalaGroupId", group);
-            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "FinancialYear", 1405, "Varede", 10m, "Sadere", 0m);
-            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "FinancialYear", 1405, "Varede", 0m, "Sadere", 3m);
+            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 10m, "Sadere", 0m);
+            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 0m, "Sadere", 3m);
             Row("KalaBarcode", "GKalaId", ga, "Barcode", "B" + p);
             Row("KalaSerial", "GKalaSerialID", serial, "GKalaID", gb, "SerialNo", "S" + p);
             Row("Serial", "GKalaSerialId", serial, "GInvID", inv, "Varede", 1m);
