@@ -54,7 +54,8 @@ namespace Inventory.Data.Tests
             Guid red = AttributeDetailDAL.Insert(new AttributeDetailModel { GAttributeID = colour, AttributeDetailCode = "01", AttributeDetailValue = "Red" });
             Attribute2TblKalaDAL.Insert(Guid.Empty, ga, group, colour, red, 1);
             KalaDAL.UpdateKalaLabel();
-            Assert.Equal((12.5m, "Red", "Red"), KalaDAL.SelectAll().Where(k => k.GKalaID == ga).Select(k => (k.SelPrice, k.AttribDesc1, k.KalaLabel)).Single());
+            Assert.Equal(new[] { (12.5m, "Red", "Red"), (3m, "", "") },
+                KalaDAL.SelectAll().Where(k => k.GKalaID == ga || k.GKalaID == gb).Select(k => (k.SelPrice, k.AttribDesc1, k.KalaLabel)));
             var redColour = new List<Attribute2TblKalaModel> { new Attribute2TblKalaModel { GAttributeID = colour, GAttributeDetailID = red } };
             Assert.Equal(ga, KalaDAL.SelectByKalaGroupAndAttribute(group, Guid.Empty, redColour).GKalaID);
 
