@@ -501,3 +501,39 @@ CREATE TABLE SaleRequestDetail (
     Descript nvarchar(500) NULL
 )
 GO
+
+-- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
+CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
+RETURNS nvarchar(10)
+AS
+BEGIN
+    IF @Date IS NULL
+        RETURN NULL
+    DECLARE @gy int = YEAR(@Date) - 1600
+    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
+    DECLARE @jy int = 979 + 33 * (@days / 12053)
+    SET @days = @days % 12053
+    SET @jy = @jy + 4 * (@days / 1461)
+    SET @days = @days % 1461
+    IF @days > 365
+    BEGIN
+        SET @jy = @jy + (@days - 1) / 365
+        SET @days = (@days - 1) % 365
+    END
+    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
+    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
+    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
+END
+GO
+
+-- Items sold online (sales) in a warehouse while it is being counted
+CREATE TABLE StoreWieldOnlineFactor (
+    GStoreWieldOnlineFactorID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    [Date] datetime NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    [Count] int NOT NULL DEFAULT 0
+)
+GO

@@ -1,0 +1,399 @@
+-- Stocktaking: stocktakings and their types, the warehouses and items of a stocktaking, their counts (and the counts
+-- imported from Excel), the serials counted; stock balancing documents and their types.
+-- (The ledger SanadKala/View_SanadKala, the online invoices StoreWieldOnlineFactor and DateMDToSHD2 are in 00_Shared.sql.)
+
+-- Stocktaking types (StoreWieldTypeDAL)
+CREATE TABLE StoreWieldType (
+    StoreWieldTypeID int IDENTITY(1,1) NOT NULL,
+    GStoreWieldTypeCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StoreWieldTypeTitle nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+CREATE PROCEDURE usp_StoreWieldTypeInsert
+    @StoreWieldTypeTitle nvarchar(200),
+    @GCompanyID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StoreWieldType (GStoreWieldTypeCode, StoreWieldTypeTitle, GCompanyID) VALUES (@GID, @StoreWieldTypeTitle, @GCompanyID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StoreWieldTypeSelect
+    @GStoreWieldTypeCode uniqueidentifier
+AS
+    SELECT * FROM StoreWieldType WHERE GStoreWieldTypeCode = @GStoreWieldTypeCode
+GO
+
+CREATE PROCEDURE usp_StoreWieldTypeSelectAll
+AS
+    SELECT * FROM StoreWieldType ORDER BY StoreWieldTypeID
+GO
+
+CREATE PROCEDURE usp_StoreWieldTypeUpdate
+    @StoreWieldTypeTitle nvarchar(200),
+    @GStoreWieldTypeCode uniqueidentifier,
+    @GCompanyID uniqueidentifier
+AS
+    UPDATE StoreWieldType SET StoreWieldTypeTitle = @StoreWieldTypeTitle, GCompanyID = @GCompanyID
+    WHERE GStoreWieldTypeCode = @GStoreWieldTypeCode
+GO
+
+CREATE PROCEDURE usp_StoreWieldTypeDelete
+    @GStoreWieldTypeCode uniqueidentifier
+AS
+    DELETE FROM StoreWieldType WHERE GStoreWieldTypeCode = @GStoreWieldTypeCode
+GO
+
+-- How many times the items are counted
+CREATE TABLE CountingType (
+    CountingTypeCode tinyint NOT NULL PRIMARY KEY,
+    CountingTypeTitle nvarchar(100) NULL
+)
+GO
+
+INSERT INTO CountingType (CountingTypeCode, CountingTypeTitle) VALUES (1, N'یک شمارش'), (2, N'دو شمارش'), (3, N'سه شمارش')
+GO
+
+-- Stocktakings (StoreWieldDAL)
+CREATE TABLE StoreWield (
+    StoreWieldID int IDENTITY(1,1) NOT NULL,
+    GStoreWieldID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StoreWieldNo nvarchar(50) NULL,
+    FinancialYear int NULL,
+    DateRegister datetime NULL,
+    StoreWieldNumber nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldTypeCode uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    CountingTypeCode tinyint NULL,
+    IsOffline bit NOT NULL DEFAULT 0,
+    StoreWieldDesc nvarchar(500) NULL,
+    SentStatusCode int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE VIEW View_StoreWield
+AS
+SELECT Sw.*, T.StoreWieldTypeTitle, Ct.CountingTypeTitle
+FROM StoreWield AS Sw LEFT OUTER JOIN StoreWieldType AS T ON Sw.GStoreWieldTypeCode = T.GStoreWieldTypeCode
+    LEFT OUTER JOIN CountingType AS Ct ON Sw.CountingTypeCode = Ct.CountingTypeCode
+GO
+
+CREATE PROCEDURE usp_StoreWieldInsert
+    @GStoreWieldID uniqueidentifier, @StoreWieldNo nvarchar(50), @Financialyear int, @DateRegister datetime, @StoreWieldNumber nvarchar(50),
+    @GCompanyID uniqueidentifier, @GStoreWieldTypeCode uniqueidentifier, @GSanadID uniqueidentifier, @CountingTypeCode tinyint,
+    @StoreWieldDesc nvarchar(500), @IsOffline bit
+AS
+BEGIN
+    INSERT INTO StoreWield (GStoreWieldID, StoreWieldNo, FinancialYear, DateRegister, StoreWieldNumber, GCompanyID, GStoreWieldTypeCode,
+        GSanadID, CountingTypeCode, StoreWieldDesc, IsOffline)
+    VALUES (@GStoreWieldID, @StoreWieldNo, @Financialyear, @DateRegister, @StoreWieldNumber, @GCompanyID, @GStoreWieldTypeCode,
+        @GSanadID, @CountingTypeCode, @StoreWieldDesc, @IsOffline)
+    SELECT @GStoreWieldID
+END
+GO
+
+CREATE PROCEDURE usp_StoreWieldSelect
+    @GStoreWieldID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWield WHERE GStoreWieldID = @GStoreWieldID
+GO
+
+CREATE PROCEDURE usp_StoreWieldSelectByGStoreWieldTypeCodeTop
+    @GStoreWieldTypeCode uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldID FROM StoreWield WHERE GStoreWieldTypeCode = @GStoreWieldTypeCode
+GO
+
+-- The stocktakings of a year none of whose warehouses the user is barred from
+CREATE PROCEDURE usp_StoreWieldSelectAll
+    @GuCode uniqueidentifier,
+    @FinancialYear int
+AS
+    SELECT * FROM View_StoreWield AS Sw
+    WHERE FinancialYear = @FinancialYear
+        AND NOT EXISTS (SELECT 1 FROM StoreWieldDetailInv AS Si WHERE Si.GStoreWieldID = Sw.GStoreWieldID
+                        AND NOT EXISTS (SELECT 1 FROM InvUser WHERE InvUser.GInvID = Si.GInvID AND InvUser.GuCode = @GuCode))
+    ORDER BY StoreWieldNo
+GO
+
+CREATE PROCEDURE usp_StoreWieldUpdate
+    @StoreWieldNo nvarchar(50), @DateRegister datetime, @StoreWieldNumber nvarchar(50), @GCompanyID uniqueidentifier,
+    @GStoreWieldID uniqueidentifier, @GStoreWieldTypeCode uniqueidentifier, @GSanadID uniqueidentifier, @CountingTypeCode tinyint,
+    @StoreWieldDesc nvarchar(500)
+AS
+    UPDATE StoreWield SET StoreWieldNo = @StoreWieldNo, DateRegister = @DateRegister, StoreWieldNumber = @StoreWieldNumber,
+        GCompanyID = @GCompanyID, GStoreWieldTypeCode = @GStoreWieldTypeCode, GSanadID = @GSanadID,
+        CountingTypeCode = @CountingTypeCode, StoreWieldDesc = @StoreWieldDesc
+    WHERE GStoreWieldID = @GStoreWieldID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDelete
+    @GStoreWieldID uniqueidentifier
+AS
+    DELETE FROM StoreWield WHERE GStoreWieldID = @GStoreWieldID
+GO
+
+-- Warehouses of a stocktaking (StoreWieldDetailInvDAL)
+CREATE TABLE StoreWieldDetailInv (
+    StoreWieldDetailInvID int IDENTITY(1,1) NOT NULL,
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE VIEW View_StoreWieldDetailInv
+AS
+SELECT Si.*, Inv.InvCode, Inv.InvName
+FROM StoreWieldDetailInv AS Si INNER JOIN tblInv AS Inv ON Si.GInvID = Inv.GInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvInsert
+    @GStoreWieldDetailInvID uniqueidentifier, @GCompanyID uniqueidentifier, @GStoreWieldID uniqueidentifier, @GInvID uniqueidentifier
+AS
+    INSERT INTO StoreWieldDetailInv (GStoreWieldDetailInvID, GCompanyID, GStoreWieldID, GInvID)
+    VALUES (@GStoreWieldDetailInvID, @GCompanyID, @GStoreWieldID, @GInvID)
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvSelect
+    @GStoreWieldDetailInvID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWieldDetailInv WHERE GStoreWieldDetailInvID = @GStoreWieldDetailInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvSelectByGStoreWieldID
+    @GStoreWieldID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWieldDetailInv WHERE GStoreWieldID = @GStoreWieldID ORDER BY StoreWieldDetailInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvSelectByGInvID
+    @GInvID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWieldDetailInv WHERE GInvID = @GInvID ORDER BY StoreWieldDetailInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvSelectByGStoreWieldIDTop
+    @GStoreWieldID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldDetailInvID FROM StoreWieldDetailInv WHERE GStoreWieldID = @GStoreWieldID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldDetailInvID FROM StoreWieldDetailInv WHERE GInvID = @GInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailInvDeleteByGStoreWieldID
+    @GStoreWieldID uniqueidentifier
+AS
+    DELETE FROM StoreWieldDetailInv WHERE GStoreWieldID = @GStoreWieldID
+GO
+
+-- Items of a stocktaking's warehouse (StoreWieldDetailKalaDAL)
+CREATE TABLE StoreWieldDetailKala (
+    StoreWieldDetailKalaID int IDENTITY(1,1) NOT NULL,
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_StoreWieldDetailKala
+AS
+SELECT Sk.*, Kala.KalaName, Kala.KalaNo, Kala.barCode AS BarCode, Kala.vahed1, Su.SecUnitName
+FROM StoreWieldDetailKala AS Sk INNER JOIN tblKala AS Kala ON Sk.GKalaID = Kala.GKalaID
+    LEFT OUTER JOIN tblSecondaryUnits AS Su ON Sk.GKalaSecUnitID = Su.GSecUnitID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaInsert
+    @GStoreWieldDetailKalaID uniqueidentifier, @GStoreWieldID uniqueidentifier, @GCompanyID uniqueidentifier,
+    @GStoreWieldDetailInvID uniqueidentifier, @GKalaID uniqueidentifier, @GInvID uniqueidentifier, @GKalaSecUnitID uniqueidentifier,
+    @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+    INSERT INTO StoreWieldDetailKala (GStoreWieldDetailKalaID, GStoreWieldID, GCompanyID, GStoreWieldDetailInvID, GKalaID, GInvID,
+        GKalaSecUnitID, SefareshNo, RadyabiNo)
+    VALUES (@GStoreWieldDetailKalaID, @GStoreWieldID, @GCompanyID, @GStoreWieldDetailInvID, @GKalaID, @GInvID,
+        @GKalaSecUnitID, @SefareshNo, @RadyabiNo)
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaSelectByGStoreWieldDetailInvID
+    @GStoreWieldDetailInvID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWieldDetailKala WHERE GStoreWieldDetailInvID = @GStoreWieldDetailInvID ORDER BY StoreWieldDetailKalaID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaSelectByGStoreWieldID
+    @GStoreWieldID uniqueidentifier
+AS
+    SELECT * FROM View_StoreWieldDetailKala WHERE GStoreWieldID = @GStoreWieldID ORDER BY StoreWieldDetailKalaID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldDetailKalaID FROM StoreWieldDetailKala WHERE GInvID = @GInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaSelectByGKalaIDTop
+    @GKalaID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldDetailKalaID FROM StoreWieldDetailKala WHERE GKalaID = @GKalaID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaSelectByGStoreWieldDetailInvIDTop
+    @GStoreWieldDetailInvID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldDetailKalaID FROM StoreWieldDetailKala WHERE GStoreWieldDetailInvID = @GStoreWieldDetailInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldDetailKalaDeleteByGStoreWieldDetailInvID
+    @GStoreWieldDetailInvID uniqueidentifier
+AS
+    DELETE FROM StoreWieldDetailKala WHERE GStoreWieldDetailInvID = @GStoreWieldDetailInvID
+GO
+
+-- Counts of the items of a stocktaking (StoreWieldCountingDAL)
+CREATE TABLE StoreWieldCounting (
+    GStoreWieldCountingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    Counting1 decimal(18, 4) NULL,
+    Counting2 decimal(18, 4) NULL,
+    Counting3 decimal(18, 4) NULL,
+    AmountDisparity decimal(18, 4) NOT NULL DEFAULT 0,
+    GStoreWieldID uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity1 decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitQuantity2 decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitQuantity3 decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE PROCEDURE usp_StoreWieldCountingInsert
+    @Counting1 decimal(18, 4), @Counting2 decimal(18, 4), @Counting3 decimal(18, 4), @AmountDisparity decimal(18, 4),
+    @GStoreWieldID uniqueidentifier, @GCompanyID uniqueidentifier, @GStoreWieldDetailKalaID uniqueidentifier, @GKalaID uniqueidentifier,
+    @GInvID uniqueidentifier, @GKalaSecUnitID uniqueidentifier, @SecUnitQuantity1 decimal(18, 4), @SecUnitQuantity2 decimal(18, 4),
+    @SecUnitQuantity3 decimal(18, 4), @SefareshNo nvarchar(50), @RadyabiNo nvarchar(50)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StoreWieldCounting (GStoreWieldCountingID, Counting1, Counting2, Counting3, AmountDisparity, GStoreWieldID, GCompanyID,
+        GStoreWieldDetailKalaID, GKalaID, GInvID, GKalaSecUnitID, SecUnitQuantity1, SecUnitQuantity2, SecUnitQuantity3, SefareshNo, RadyabiNo)
+    VALUES (@GID, @Counting1, @Counting2, @Counting3, @AmountDisparity, @GStoreWieldID, @GCompanyID,
+        @GStoreWieldDetailKalaID, @GKalaID, @GInvID, @GKalaSecUnitID, @SecUnitQuantity1, @SecUnitQuantity2, @SecUnitQuantity3, @SefareshNo, @RadyabiNo)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StoreWieldCountingSelectByGKalaIDTop
+    @GKalaID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldCountingID FROM StoreWieldCounting WHERE GKalaID = @GKalaID
+GO
+
+CREATE PROCEDURE usp_StoreWieldCountingSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GStoreWieldCountingID FROM StoreWieldCounting WHERE GInvID = @GInvID
+GO
+
+CREATE PROCEDURE usp_StoreWieldCountingUpdate
+    @GStoreWieldCountingID uniqueidentifier, @Counting1 decimal(18, 4), @Counting2 decimal(18, 4), @Counting3 decimal(18, 4),
+    @AmountDisparity decimal(18, 4), @GCompanyID uniqueidentifier, @GStoreWieldDetailKalaID uniqueidentifier, @GKalaID uniqueidentifier,
+    @GInvID uniqueidentifier, @GKalaSecUnitID uniqueidentifier, @SecUnitQuantity1 decimal(18, 4), @SecUnitQuantity2 decimal(18, 4),
+    @SecUnitQuantity3 decimal(18, 4)
+AS
+    UPDATE StoreWieldCounting SET Counting1 = @Counting1, Counting2 = @Counting2, Counting3 = @Counting3, AmountDisparity = @AmountDisparity,
+        GCompanyID = @GCompanyID, GStoreWieldDetailKalaID = @GStoreWieldDetailKalaID, GKalaID = @GKalaID, GInvID = @GInvID,
+        GKalaSecUnitID = @GKalaSecUnitID, SecUnitQuantity1 = @SecUnitQuantity1, SecUnitQuantity2 = @SecUnitQuantity2, SecUnitQuantity3 = @SecUnitQuantity3
+    WHERE GStoreWieldCountingID = @GStoreWieldCountingID
+GO
+
+-- Every item of a stocktaking's warehouse with its count, the stock the ledger holds on the stocktaking's date
+-- (the stocktaking's own documents left out) and the value of the disparity at the stock's average price
+CREATE PROCEDURE usp_StoreWieldCountingSelectByGStoreWieldDetailInvID
+    @GInvID uniqueidentifier, @GOperID uniqueidentifier, @OperDate nvarchar(10), @FinancialYear int, @GStoreWieldDetailInvID uniqueidentifier
+AS
+    SELECT Swc.Counting1, Swc.Counting2, Swc.Counting3, Swc.AmountDisparity, ISNULL(Mojodi.Amount, 0) AS Amount, Swc.GStoreWieldCountingID,
+        Sk.GStoreWieldID, Sk.GCompanyID, Sk.GStoreWieldDetailKalaID, Sk.GKalaID, Kala.KalaName, Kala.KalaNo, Kala.vahed1, Kala.barCode AS BarCode,
+        Sk.GInvID, Inv.InvCode, Inv.InvName, Kala.FaniNo, ISNULL(Sk.SefareshNo, '') AS SefareshNo, ISNULL(Sk.RadyabiNo, '') AS RadyabiNo,
+        Sk.GKalaSecUnitID, Su.SecUnitName, Su.MainUnitAmt, Su.SecUnitAmt, Swc.SecUnitQuantity1, Swc.SecUnitQuantity2, Swc.SecUnitQuantity3,
+        CASE WHEN Mojodi.Amount <> 0 THEN ABS(Swc.AmountDisparity) * Mojodi.Price / Mojodi.Amount ELSE 0 END AS TotalPrice, Kala.SerialForce
+    FROM StoreWieldDetailKala AS Sk INNER JOIN tblKala AS Kala ON Sk.GKalaID = Kala.GKalaID
+        INNER JOIN tblInv AS Inv ON Sk.GInvID = Inv.GInvID
+        LEFT OUTER JOIN StoreWieldCounting AS Swc ON Sk.GStoreWieldDetailKalaID = Swc.GStoreWieldDetailKalaID
+        LEFT OUTER JOIN tblSecondaryUnits AS Su ON Sk.GKalaSecUnitID = Su.GSecUnitID
+        LEFT OUTER JOIN (SELECT GKalaID, ISNULL(SefareshNo, '') AS SefareshNo, ISNULL(RadyabiNo, '') AS RadyabiNo,
+                SUM(Varede - Sadere) AS Amount, SUM(VaredePrice - SaderePrice) AS Price
+            FROM View_SanadKala
+            WHERE GInvID = @GInvID AND OperDate <= @OperDate AND FinancialYear = @FinancialYear AND (OperKind <> 139 OR GOperID <> @GOperID)
+            GROUP BY GKalaID, ISNULL(SefareshNo, ''), ISNULL(RadyabiNo, '')) AS Mojodi
+            ON Sk.GKalaID = Mojodi.GKalaID AND ISNULL(Sk.SefareshNo, '') = Mojodi.SefareshNo AND ISNULL(Sk.RadyabiNo, '') = Mojodi.RadyabiNo
+    WHERE Sk.GStoreWieldDetailInvID = @GStoreWieldDetailInvID
+    ORDER BY Kala.KalaNo
+GO
+
+-- Counts staged from the Excel sheet of a stocktaking (StoreWieldDAL.SelectAllByInvForExcel gives the sheet;
+-- StoreWieldCountingDAL.EmptyStoreWieldCountingExcel, FillDataFromStoreWieldCountingExcel): each staged row
+-- sets the counts of its item row, or adds them when the item row has none
+CREATE TABLE StoreWieldCountingExcel (
+    GSTOREWIELDID uniqueidentifier NULL,
+    GSTOREWIELDDETAILKALAID uniqueidentifier NULL,
+    GINVID uniqueidentifier NULL,
+    GKALAID uniqueidentifier NULL,
+    [کد انبار] nvarchar(50) NULL,
+    [نام انبار] nvarchar(200) NULL,
+    [کد کالا] nvarchar(50) NULL,
+    [نام کالا] nvarchar(200) NULL,
+    [واحد] nvarchar(50) NULL,
+    [شماره فنی] nvarchar(50) NULL,
+    [شماره سفارش] nvarchar(50) NULL,
+    [شماره ردیابی] nvarchar(50) NULL,
+    [شمارش اول] decimal(18, 4) NULL,
+    [شمارش دوم] decimal(18, 4) NULL,
+    [شمارش سوم] decimal(18, 4) NULL
+)
+GO
+
+CREATE PROCEDURE usp_StoreWieldCountingExcel
+AS
+BEGIN
+    UPDATE StoreWieldCounting SET Counting1 = E.[شمارش اول], Counting2 = E.[شمارش دوم], Counting3 = E.[شمارش سوم]
+    FROM StoreWieldCounting INNER JOIN StoreWieldCountingExcel AS E ON StoreWieldCounting.GStoreWieldDetailKalaID = E.GSTOREWIELDDETAILKALAID
+    INSERT INTO StoreWieldCounting (Counting1, Counting2, Counting3, GStoreWieldID, GCompanyID, GStoreWieldDetailKalaID, GKalaID, GInvID,
+        GKalaSecUnitID, SefareshNo, RadyabiNo)
+    SELECT E.[شمارش اول], E.[شمارش دوم], E.[شمارش سوم], Sk.GStoreWieldID, Sk.GCompanyID, Sk.GStoreWieldDetailKalaID, Sk.GKalaID, Sk.GInvID,
+        Sk.GKalaSecUnitID, ISNULL(Sk.SefareshNo, ''), ISNULL(Sk.RadyabiNo, '')
+    FROM StoreWieldCountingExcel AS E INNER JOIN StoreWieldDetailKala AS Sk ON E.GSTOREWIELDDETAILKALAID = Sk.GStoreWieldDetailKalaID
+    WHERE NOT EXISTS (SELECT 1 FROM StoreWieldCounting AS Swc WHERE Swc.GStoreWieldDetailKalaID = E.GSTOREWIELDDETAILKALAID)
+END
+GO
+
+-- Serials counted in a stocktaking (StoreWieldSerialDAL)
+CREATE TABLE StoreWieldSerial (
+    StoreWieldSerialID int IDENTITY(1,1) NOT NULL,
+    GStoreWieldSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldDetailKalaID uniqueidentifier NULL,
+    GStoreWieldID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
