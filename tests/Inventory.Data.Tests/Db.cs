@@ -10,6 +10,9 @@ namespace Inventory.Data.Tests
 
         public static string Fresh(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
+        /// <summary>A fresh item group code: digits, as group codes are (the Excel import compares them as numbers).</summary>
+        public static string FreshGroupCode() => Random.Shared.NextInt64(1_000_000_000, 10_000_000_000).ToString();
+
         public static object Scalar(string sql, params object[] namesAndValues)
         {
             using var connection = new SqlConnection(ConnectionString);

@@ -110,7 +110,7 @@ namespace Inventory.Data.Tests
         public void LabelsAndBarcodePrintBatchesAreStoredListedUpdatedAndDeleted()
         {
             // Labels: attribute values of items, listed for the groups a user sees.
-            string groupCode = Fresh("G"), colour = Fresh("A");
+            string groupCode = FreshGroupCode(), colour = Fresh("A");
             Guid gTop = Guid.NewGuid(), gGroup = Guid.NewGuid(), user = Guid.NewGuid();
             Scalar("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@A, @C, N'top'), (@B, @D, N'sub')", "@A", gTop, "@B", gGroup, "@C", groupCode, "@D", groupCode + "01");
             Scalar("INSERT INTO KalaGroupUser (GuCode, GKalaGroupId) VALUES (@U, @G)", "@U", user, "@G", gGroup);
