@@ -28,7 +28,29 @@ CREATE TABLE tblKala (
     HaveDaghi bit NULL,
     WarrantyMonth int NULL,
     SerialPazir bit NULL,
-    SaleInternet bit NULL
+    SaleInternet bit NULL,
+    MojodiCtrl nvarchar(50) NULL,
+    Effective bit NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GParentID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    InvKalaTypeID int NOT NULL DEFAULT 0,
+    KalaGroup bit NOT NULL DEFAULT 0,
+    Maliat bit NOT NULL DEFAULT 0,
+    TabletOrder int NOT NULL DEFAULT 0,
+    Active bit NOT NULL DEFAULT 1,
+    SaleInTablet bit NOT NULL DEFAULT 0,
+    zaribTablet int NOT NULL DEFAULT 0,
+    GVarietyId uniqueidentifier NULL,
+    GBrandId uniqueidentifier NULL,
+    GCountryId uniqueidentifier NULL,
+    GModelKalaId uniqueidentifier NULL,
+    KalaLabel nvarchar(500) NULL,
+    YektaIdentity nvarchar(50) NULL,
+    YektaVahed nvarchar(50) NULL,
+    YektaName nvarchar(200) NULL,
+    YektaDedicate nvarchar(50) NULL,
+    YektaDedicateName nvarchar(200) NULL
 )
 GO
 
@@ -176,5 +198,67 @@ CREATE TABLE StatementPrice (
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Lines of purchase and sales invoices and of their returns (purchases and sales): the item of a line
+CREATE TABLE tblBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+-- Sales: branches, customer groups, price types and the discount statements (per item, quantity range and customer group)
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE CustomerGroup (
+    GCustomerGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE PriceType (
+    PriceTypeCode int NOT NULL PRIMARY KEY,
+    PriceTypeName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE StatementDiscountMain (
+    GStatementDiscountMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementDiscountNo int NOT NULL,
+    GBranchId uniqueidentifier NULL,
+    StartDate nvarchar(10) NULL,
+    EndDate nvarchar(10) NULL,
+    StatementDiscountDesc nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE StatementDiscount (
+    StatementDiscountID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GStatementDiscountMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    FromQuantity decimal(18, 4) NULL,
+    ToQuantity decimal(18, 4) NULL,
+    Price decimal(18, 4) NULL,
+    PriceTypeCode int NULL
 )
 GO
