@@ -5,38 +5,39 @@ CREATE TABLE tblKala (
     GKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     KalaNo nvarchar(50) NULL,
     KalaName nvarchar(200) NULL,
-    Vahed1 nvarchar(50) NULL,
+    vahed1 nvarchar(50) NULL,
+    MojodiCtrl nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
-    IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0,
-    GGroupID uniqueidentifier NULL,
     PeygiriNo nvarchar(50) NULL,
-    barCode nvarchar(50) NULL,
-    KalaStatus nvarchar(50) NULL,
     Length nvarchar(50) NULL,
-    Width nvarchar(50) NULL,
     High nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
     Weight nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
     HEIGHT int NULL,
     SCALE int NULL,
+    Effective bit NOT NULL DEFAULT 0,
+    barCode nvarchar(50) NULL,
+    kImage varbinary(max) NULL,
     KalaDesc nvarchar(500) NULL,
     KalaDesc2 nvarchar(500) NULL,
     KalaDesc3 nvarchar(500) NULL,
-    KalaDesc4 nvarchar(500) NULL,
-    KalaBatch decimal(18, 4) NULL,
-    HaveWarranty bit NULL,
-    HaveDaghi bit NULL,
-    WarrantyMonth int NULL,
-    SerialPazir bit NULL,
-    SaleInternet bit NULL,
-    MojodiCtrl nvarchar(50) NULL,
-    Effective bit NOT NULL DEFAULT 0,
+    KalaDesc4 nvarchar(max) NULL,
+    IranCode nvarchar(50) NULL,
     GCompanyID uniqueidentifier NULL,
     GParentID uniqueidentifier NULL,
     GKalaUnitID uniqueidentifier NULL,
+    GGroupID uniqueidentifier NULL,
     InvKalaTypeID int NOT NULL DEFAULT 0,
     KalaGroup bit NOT NULL DEFAULT 0,
+    HaveWarranty bit NOT NULL DEFAULT 0,
+    HaveDaghi bit NOT NULL DEFAULT 0,
+    WarrantyMonth int NOT NULL DEFAULT 0,
+    SerialForce bit NOT NULL DEFAULT 0,
+    SerialPazir bit NOT NULL DEFAULT 0,
+    SaleInternet bit NOT NULL DEFAULT 0,
     Maliat bit NOT NULL DEFAULT 0,
+    KalaBatch decimal(18, 4) NOT NULL DEFAULT 0,
     TabletOrder int NOT NULL DEFAULT 0,
     Active bit NOT NULL DEFAULT 1,
     SaleInTablet bit NOT NULL DEFAULT 0,
@@ -50,7 +51,10 @@ CREATE TABLE tblKala (
     YektaVahed nvarchar(50) NULL,
     YektaName nvarchar(200) NULL,
     YektaDedicate nvarchar(50) NULL,
-    YektaDedicateName nvarchar(200) NULL
+    YektaDedicateName nvarchar(200) NULL,
+    SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0
 )
 GO
 
@@ -96,8 +100,103 @@ GO
 
 CREATE TABLE KalaGroup (
     GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupKind nvarchar(50) NULL,
     GroupCode nvarchar(50) NULL,
-    GroupName nvarchar(200) NULL
+    GroupName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentGroupID uniqueidentifier NULL
+)
+GO
+
+-- The lengths of the item group levels and of the item serial in an item code (one row)
+CREATE TABLE GroupKalaLenght (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GroupKala1 tinyint NOT NULL DEFAULT 0,
+    GroupKala2 tinyint NOT NULL DEFAULT 0,
+    GroupKala3 tinyint NOT NULL DEFAULT 0,
+    GroupKala4 tinyint NOT NULL DEFAULT 0,
+    GroupKala5 tinyint NOT NULL DEFAULT 0,
+    GroupKala6 tinyint NOT NULL DEFAULT 0,
+    SerialLength tinyint NOT NULL DEFAULT 0,
+    BarcodeLenght int NOT NULL DEFAULT 0,
+    BarcodeType int NOT NULL DEFAULT 0,
+    SerialStandard int NOT NULL DEFAULT 0,
+    KalaSerialCount int NOT NULL DEFAULT 0,
+    LeftKalaSerial int NOT NULL DEFAULT 0,
+    KalaName bit NOT NULL DEFAULT 0,
+    KalaNameGroup int NOT NULL DEFAULT 0,
+    KalaName1 int NOT NULL DEFAULT 0,
+    KalaName2 int NOT NULL DEFAULT 0,
+    KalaName3 int NOT NULL DEFAULT 0,
+    KalaName4 int NOT NULL DEFAULT 0,
+    KalaName5 int NOT NULL DEFAULT 0
+)
+GO
+
+-- The items a warehouse keeps (with their order points)
+CREATE TABLE KalaOrderPoint (
+    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+-- The warehouses a user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
+)
+GO
+
+-- Serial numbers of items, and their movements per warehouse
+CREATE TABLE KalaSerial (
+    GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    SerialNo nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE Serial (
+    GSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaSerialId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- The stock ledger: one row a movement of an item in a warehouse
+CREATE TABLE SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperKind tinyint NOT NULL,
+    FinancialYear int NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_SanadKala AS
+    SELECT GSanadKalaID, GKalaID, GInvID, OperKind, FinancialYear, Varede, Sadere, RadyabiNo, SefareshNo FROM SanadKala
+GO
+
+-- Production: formula ingredients and the items of a production order
+CREATE TABLE IngFormula (
+    GIngFormulaId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFormulaId uniqueidentifier NULL,
+    GProductId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE ProductionOrderDetail (
+    GProductionOrderDetailId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionOrderId uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL
 )
 GO
 

@@ -1,8 +1,16 @@
 using System.Configuration;
 using System.Data.SqlClient;
+using Xunit;
 
 namespace Inventory.Data.Tests
 {
+    /// <summary>Tests that switch the product (AHelper.SystemType, one setting for the whole process) run alone.</summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class SystemTypeCollection
+    {
+        public const string Name = "SystemType";
+    }
+
     /// <summary>What the tests share: fresh codes, and rows of neighbouring areas stored the way those areas would.</summary>
     static class Db
     {

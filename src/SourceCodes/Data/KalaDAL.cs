@@ -1941,7 +1941,7 @@ WHERE GKalaID IN (SELECT GKalaId FROM KalaBarcode WHERE @Barcode LIKE Barcode + 
     Kala.SCALE, Kala.barCode, Kala.InvKalaTypeID, Kala.KalaGroup, Kala.GKalaID, Kala.GGroupID, Kala.IranCode, Kala.GCompanyID, Kala.GParentID, Kala.GKalaUnitID, 
     ISNULL(T1.Amount, 0) AS TAmount, ISNULL(T1.RadyabiNo, '') AS RadyabiNo, ISNULL(T1.SefareshNo, '') AS SefareshNo, kala.HaveWarranty, kala.HaveDaghi, kala.WarrantyMonth, 
     Kala.SerialForce, Kala.SerialPazir, Kala.SaleInternet, kala.KalaBatch, kala.Active, kala.SaleInTablet, kala.TabletOrder, Kala.zaribTablet, Kala.Maliat, VarietyName, 
-    BrandName, CountryName, ModelKalaName, Kala.KalaLabel
+    BrandName, CountryName, ModelKalaName, Kala.KalaLabel, Kala.Effective, Kala.GVarietyId, Kala.GBrandId, Kala.GCountryId, Kala.GModelKalaId, Kala.YektaIdentity, Kala.YektaVahed, Kala.YektaName, Kala.YektaDedicate, Kala.YektaDedicateName
 FROM dbo.View_KalaService AS Kala OUTER APPLY 
 	(SELECT SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) AS Amount, 
 	ISNULL(dbo.View_SanadKala.RadyabiNo, '') AS RadyabiNo, ISNULL(dbo.View_SanadKala.SefareshNo, '') AS SefareshNo
@@ -2010,7 +2010,7 @@ AND  (Kala.InvKalaTypeID = @InvKalaTypeID OR @InvKalaTypeID = 0)";
     Kala.SCALE, Kala.barCode, Kala.InvKalaTypeID, Kala.KalaGroup, Kala.GKalaID, Kala.GGroupID, Kala.IranCode, Kala.GCompanyID, Kala.GParentID, Kala.GKalaUnitID, 
     ISNULL(T1.Amount, 0) AS TAmount, ISNULL(T1.RadyabiNo, '') AS RadyabiNo, ISNULL(T1.SefareshNo, '') AS SefareshNo, kala.HaveWarranty, kala.HaveDaghi, kala.WarrantyMonth, 
     Kala.SerialForce, Kala.SerialPazir, Kala.SaleInternet, kala.KalaBatch, kala.Active, kala.SaleInTablet, kala.TabletOrder, Kala.zaribTablet, Kala.Maliat, VarietyName, 
-    BrandName, CountryName, ModelKalaName, Kala.KalaLabel
+    BrandName, CountryName, ModelKalaName, Kala.KalaLabel, Kala.Effective, Kala.GVarietyId, Kala.GBrandId, Kala.GCountryId, Kala.GModelKalaId, Kala.YektaIdentity, Kala.YektaVahed, Kala.YektaName, Kala.YektaDedicate, Kala.YektaDedicateName
 FROM dbo.View_KalaService AS Kala OUTER APPLY 
 	(SELECT SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) AS Amount, 
 	ISNULL(dbo.View_SanadKala.RadyabiNo, '') AS RadyabiNo, ISNULL(dbo.View_SanadKala.SefareshNo, '') AS SefareshNo
