@@ -1,5 +1,6 @@
 using System.Configuration;
 using System.Data.SqlClient;
+using Inventory.Entity;
 using Xunit;
 
 namespace Inventory.Data.Tests
@@ -30,6 +31,16 @@ namespace Inventory.Data.Tests
                 command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
             return command.ExecuteScalar();
         }
+
+        /// <summary>An item to store with KalaDAL.Insert.</summary>
+        public static KalaModel NewKala(string no, string name, Guid group, decimal price) => new KalaModel
+        {
+            KalaNo = no, KalaName = name, vahed1 = "pcs", MojodiCtrl = "0", FaniNo = "F" + no, PeygiriNo = "P", Length = "1", High = "2",
+            Width = "3", Weight = "4", KalaStatus = "new", HEIGHT = 5, SCALE = 6, barCode = "", KalaDesc = "d1", KalaDesc2 = "d2",
+            KalaDesc3 = "d3", KalaDesc4 = "", IranCode = "IR" + no, GGroupID = group, InvKalaTypeID = 1, HaveWarranty = true, WarrantyMonth = 12,
+            KalaBatch = 10, Active = true, SaleInTablet = true, KalaLabel = "", YektaIdentity = "Y", YektaVahed = "", YektaName = "", YektaDedicate = "",
+            YektaDedicateName = "", SelPrice = price, BuyPrice = price - 1, Amount = 0
+        };
 
         // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
         public static void MarkUpdated(Guid gOper, string lastUpdatedDate)

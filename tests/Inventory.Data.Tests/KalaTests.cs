@@ -19,19 +19,10 @@ namespace Inventory.Data.Tests
                 columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).ToArray());
         }
 
-        static KalaModel NewKala(string no, string name, Guid group, decimal price) => new KalaModel
-        {
-            KalaNo = no, KalaName = name, vahed1 = "pcs", MojodiCtrl = "0", FaniNo = "F" + no, PeygiriNo = "P", Length = "1", High = "2",
-            Width = "3", Weight = "4", KalaStatus = "new", HEIGHT = 5, SCALE = 6, barCode = "", KalaDesc = "d1", KalaDesc2 = "d2",
-            KalaDesc3 = "d3", KalaDesc4 = "", IranCode = "IR" + no, GGroupID = group, InvKalaTypeID = 1, HaveWarranty = true, WarrantyMonth = 12,
-            KalaBatch = 10, Active = true, SaleInTablet = true, KalaLabel = "", YektaIdentity = "Y", YektaVahed = "", YektaName = "", YektaDedicate = "",
-            YektaDedicateName = "", SelPrice = price, BuyPrice = price - 1, Amount = 0
-        };
-
         [Fact]
         public void ItemsAreStoredReadLookedUpCheckedUpdatedAndDeleted()
         {
-            string p = Fresh(""), groupCode = Fresh("G");
+            string p = Fresh(""), groupCode = FreshGroupCode();
             Guid group = Guid.NewGuid(), user = Guid.NewGuid(), inv = Guid.NewGuid(), serial = Guid.NewGuid(), order = Guid.NewGuid(), formula = Guid.NewGuid();
             Row("KalaGroup", "GGroupID", group, "GroupCode", groupCode, "GroupName", "Bolts");
             KalaModel a = NewKala(p + "0007", "Bolt " + p, group, 12.5m), b = NewKala(p + "0012", "Nut " + p, group, 3m);
@@ -142,8 +133,8 @@ namespace Inventory.Data.Tests
             Guid parent = Guid.NewGuid(), group = Guid.NewGuid();
             var groups = new List<KalaGroupModel>
             {
-                new KalaGroupModel { GGroupID = parent, GroupKind = "1", GroupCode = Fresh("G"), GroupName = "Hardware" },
-                new KalaGroupModel { GGroupID = group, GroupKind = "2", GroupCode = Fresh("G"), GroupName = "Bolts", GParentGroupID = parent }
+                new KalaGroupModel { GGroupID = parent, GroupKind = "1", GroupCode = FreshGroupCode(), GroupName = "Hardware" },
+                new KalaGroupModel { GGroupID = group, GroupKind = "2", GroupCode = FreshGroupCode(), GroupName = "Bolts", GParentGroupID = parent }
             };
             string p = Fresh("");
             KalaModel a = NewKala(p + "1", "Bolt " + p, group, 2m), b = NewKala(p + "2", "Nut " + p, group, 1m);
