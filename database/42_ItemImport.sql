@@ -4,15 +4,7 @@
 CREATE PROCEDURE usp_tblKalaSelectAllBySaleInternet
     @SaleInternet bit
 AS
-    SELECT K.*, G.GroupCode, G.GroupName, V.VarietyName, B.BrandName, C.CountryName, M.ModelKalaName
-    FROM tblKala AS K
-        LEFT OUTER JOIN KalaGroup AS G ON K.GGroupID = G.GGroupID
-        LEFT OUTER JOIN Variety AS V ON K.GVarietyId = V.GVarietyId
-        LEFT OUTER JOIN Brand AS B ON K.GBrandId = B.GBrandId
-        LEFT OUTER JOIN Country AS C ON K.GCountryId = C.GCountryId
-        LEFT OUTER JOIN ModelKala AS M ON K.GModelKalaId = M.GModelKalaId
-    WHERE K.SaleInternet = @SaleInternet
-    ORDER BY K.KalaNo
+    SELECT * FROM View_KalaService WHERE SaleInternet = @SaleInternet ORDER BY KalaNo
 GO
 
 -- The rows of an Excel sheet being imported, under the sheet's column names (those KalaDAL.SelectForExcel writes);

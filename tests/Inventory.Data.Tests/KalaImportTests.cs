@@ -8,13 +8,13 @@ namespace Inventory.Data.Tests
 {
     public class KalaImportTests
     {
-        // An item as a bare row of tblKala; returns its key and its number (KalaID), which the invoice lines refer to.
+        // An item stored by KalaDAL.Insert; returns its key and its number (KalaID), which the invoice lines refer to.
         static (Guid, int) NewKala(string kalaNo, bool saleInternet, Guid gGroup = default)
         {
-            Guid gKala = Guid.NewGuid();
-            int kalaId = (int)Scalar("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, KalaDesc4, SaleInternet, GGroupID) VALUES (@GKalaID, @KalaNo, @KalaNo, '', @SaleInternet, @GGroupID); SELECT KalaID FROM tblKala WHERE GKalaID = @GKalaID",
-                "@GKalaID", gKala, "@KalaNo", kalaNo, "@SaleInternet", saleInternet, "@GGroupID", gGroup == default ? DBNull.Value : gGroup);
-            return (gKala, kalaId);
+            KalaModel kala = Db.NewKala(kalaNo, kalaNo, gGroup, 0);
+            kala.SaleInternet = saleInternet;
+            Guid gKala = KalaDAL.Insert(kala);
+            return (gKala, (int)Scalar("SELECT KalaID FROM tblKala WHERE GKalaID = @GKalaID", "@GKalaID", gKala));
         }
 
         // Item groups belong to another area: a bare row of KalaGroup.
@@ -77,6 +77,42 @@ namespace Inventory.Data.Tests
             Assert.Equal((boughtNo, "", false), offline.Where(k => k.GKalaID == gBought).Select(k => (k.KalaName, k.KalaDesc4, k.SaleInternet)).Single());
             Assert.DoesNotContain(online, k => k.GKalaID == gBought);
             Assert.DoesNotContain(offline, k => k.GKalaID == gSold);
+        }
+
+        [Fact]
+        public void ItemsAreExportedToAndImportedFromAnExcelSheet()
+        {
+            (Guid gOldGroup, string oldGroupCode) = NewKalaGroup("Old group");
+            (Guid gNewGroup, string newGroupCode) = NewKalaGroup("New group");
+            string oldNo = Fresh("K"), newNo = Fresh("K"), colour = "Colour " + Fresh("A");
+            (Guid gOld, _) = NewKala(oldNo, false, gOldGroup);
+            Guid gColour = AttributeDAL.Insert(new AttributeModel { AttributeName = colour, Description = "", AttributeTypeCode = 7 });
+            Guid gRed = AttributeDetailDAL.Insert(new AttributeDetailModel { GAttributeID = gColour, AttributeDetailCode = "0001", AttributeDetailValue = "Red" });
+            Attribute2TblKalaDAL.Insert(Guid.Empty, gOld, gOldGroup, gColour, gRed, 1);
+
+            // The attribute in use becomes a column of the sheet, in the export and in the staging table.
+            KalaDAL.ExecuteAttribute();
+            string column = colour.Replace(" ", "_");
+            DataRow exported = KalaDAL.SelectForExcel("N'" + gOld + "'").Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal((oldGroupCode, "Old group", oldNo, oldNo, "Red"), (exported["کد گروه"], exported["نام گروه"], exported["کد کالا"], exported["نام کالا"], exported[column]));
+
+            KalaDAL.EmptyKalaExcel();
+            string stage = "INSERT INTO KalaExcel ([کد گروه], [کد کالا], [نام کالا], [واحد], [شرح 4], [ارتفاع], [تعداد ست], [شناسه عمومی کالا], [" + column + "]) VALUES (@Group, @No, @Name, N'عدد', @Name, @Height, 6, N'2990001', N'Blue')";
+            Scalar(stage, "@Group", newGroupCode, "@No", oldNo, "@Name", "renamed", "@Height", 12);
+            Scalar(stage, "@Group", "0" + newGroupCode, "@No", newNo, "@Name", "new item", "@Height", 30);
+            DataTable staged = KalaDAL.SelectKalaExcel().Tables[0];
+            Assert.Equal(new[] { (oldNo, "به روز رسانی", newGroupCode, "New group", "Blue"), (newNo, "جدید", newGroupCode, "New group", "Blue") },
+                staged.Rows.Cast<DataRow>().Select(r => ((string)r["کد کالا"], (string)r["وضعیت رکورد"], (string)r["کد گروه موجود"], (string)r["عنوان گروه موجود"], (string)r[column])).OrderBy(r => r.Item2 == "جدید"));
+
+            Assert.Equal(2, KalaDAL.FillDataFromKalaExcel());
+            Guid gNew = (Guid)Scalar("SELECT GKalaID FROM tblKala WHERE KalaNo = @KalaNo", "@KalaNo", newNo);
+            DataTable items = KalaDAL.SelectForExcel("N'" + gOld + "', N'" + gNew + "'").Tables[0];
+            Assert.Equal(new[] { (gOld, oldNo, "renamed", newGroupCode, "عدد", "renamed", 12, 6, "2990001", "Red"), (gNew, newNo, "new item", newGroupCode, "عدد", "new item", 30, 6, "2990001", "") },
+                items.Rows.Cast<DataRow>().OrderBy(r => r["GKALAID"].Equals(gNew)).Select(r => ((Guid)r["GKALAID"], (string)r["کد کالا"], (string)r["نام کالا"], (string)r["کد گروه"], (string)r["واحد"],
+                    (string)r["شرح 4"], (int)r["ارتفاع"], (int)r["تعداد ست"], (string)r["شناسه عمومی کالا"], r[column].ToString())));
+
+            KalaDAL.EmptyKalaExcel();
+            Assert.Empty(KalaDAL.SelectKalaExcel().Tables[0].Rows);
         }
     }
 }
