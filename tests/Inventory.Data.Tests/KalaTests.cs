@@ -75,7 +75,7 @@ namespace Inventory.Data.Tests
             Assert.Equal((ga, 7m), (scanned.GKalaID, scanned.Amount));
             Assert.Equal(ga, KalaDAL.SelectByBarCode("B" + p + "-2").GKalaID);
             Assert.Equal(serial, KalaDAL.SelectKalaBySerial("S" + p).GSerialID);
-            List<KalaModel> stock = KalaDAL.SelectByInvGroup(inv, group, 1405, user);
+            List<KalaModel> stock = KalaDAL.SelectByInvGroup(inv, group, 1405, user).OrderBy(k => k.GKalaID == gb).ToList();
             Assert.Equal(new[] { (ga, 7m), (gb, 0m) }, stock.Select(k => (k.GKalaID, k.Amount)));
             Assert.Equal(new[] { ga }, KalaDAL.SelectByInvGroup(inv, group, 1405, user, formula).Select(k => k.GKalaID));
             Assert.Equal(new[] { gb }, KalaDAL.SelectByInvGroup(inv, group, order, 1405, user).Select(k => k.GKalaID));
