@@ -305,6 +305,68 @@ CREATE TABLE StatementPrice (
 )
 GO
 
+-- Lines of purchase and sales invoices and of their returns (purchases and sales): the item of a line
+CREATE TABLE tblBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+-- Sales: branches, customer groups, price types and the discount statements (per item, quantity range and customer group)
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE CustomerGroup (
+    GCustomerGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE PriceType (
+    PriceTypeCode int NOT NULL PRIMARY KEY,
+    PriceTypeName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE StatementDiscountMain (
+    GStatementDiscountMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementDiscountNo int NOT NULL,
+    GBranchId uniqueidentifier NULL,
+    StartDate nvarchar(10) NULL,
+    EndDate nvarchar(10) NULL,
+    StatementDiscountDesc nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE StatementDiscount (
+    StatementDiscountID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GStatementDiscountMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    FromQuantity decimal(18, 4) NULL,
+    ToQuantity decimal(18, 4) NULL,
+    Price decimal(18, 4) NULL,
+    PriceTypeCode int NULL
+)
+GO
+
 -- Warehouses with the names of their group, accounts, sub-details and contractor
 CREATE VIEW View_Inv
 AS
