@@ -352,7 +352,7 @@ WHERE  FinancialYear = @FinancialYear AND Amount <> 0 AND (SefareshNo <> '' OR R
         public static void DeleteByGStoreWieldID(Guid GStoreWieldID, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
             SqlCommand sqlcom = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
-            sqlcom.CommandText = "SELECT * FROM [StoreWieldCounting] WHERE GStoreWieldDetailKalaID IN (SELECT GStoreWieldDetailKalaID FROM [StoreWieldDetailKala] WHERE [GStoreWieldID] = @GStoreWieldID)";
+            sqlcom.CommandText = "DELETE FROM [StoreWieldCounting] WHERE GStoreWieldDetailKalaID IN (SELECT GStoreWieldDetailKalaID FROM [StoreWieldDetailKala] WHERE [GStoreWieldID] = @GStoreWieldID)";
             sqlcom.Parameters.AddWithValue("@GStoreWieldID", GStoreWieldID);
             sqlcom.ExecuteNonQuery();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
