@@ -143,5 +143,133 @@ namespace Inventory.Data.Tests
             Assert.Empty(StoreWieldDetailKalaDAL.SelectByGStoreWieldID(gStoreWield));
             Assert.Empty(StoreWieldDetailInvDAL.SelectByGStoreWieldID(gStoreWield));
         }
+            [Fact]
+        public void CountsAreStoredReadByItemRowWarehouseAndStocktakingUpdatedAndDeleted()
+        {
+            int year = FreshYear();
+            Guid gStoreWield = NewStocktaking(year), gInv = NewInv("W"), gKalaA = NewKala("A"), gKalaB = NewKala("B");
+            Guid gDetail = StoreWieldDetailInvDAL.Insert(Guid.Empty, Guid.Empty, gStoreWield, gInv);
+            Guid gRowA = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaA, gInv, Guid.Empty, "S1", "");
+            Guid gRowB = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaB, gInv, Guid.Empty, "", "");
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/01", 133, Guid.NewGuid(), 10, 0, 200, "S1");
+            Guid gCountA = StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowA, gKalaA, gInv, 7, 8, -2, "S1"));
+            Guid gCountB = StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowB, gKalaB, gInv, 3, 3, 3));
+
+            Assert.Equal(new[] { (gCountA, 7m, "", 8m, -2m, gKalaA, "S1"), (gCountB, 3m, "", 3m, 3m, gKalaB, "") }.OrderBy(c => c.Item1),
+                StoreWieldCountingDAL.SelectByGStoreWieldID(gStoreWield).Select(c => (c.GStoreWieldCountingID, c.DecimalCounting1, c.Counting2, c.DecimalCounting3, c.AmountDisparity, c.GKalaID, c.SefareshNo)).OrderBy(c => c.Item1));
+            Assert.Equal(new[] { (8m, "S1") }, StoreWieldCountingDAL.SelectByGStoreWieldDetailKalaID(gRowA).Select(c => (c.DecimalCounting3, c.SefareshNo)));
+            Assert.Empty(StoreWieldCountingDAL.SelectByGStoreWieldDetailKalaID(gRowB));
+            Assert.Equal((gCountA, (object)null), (StoreWieldCountingDAL.SelectByGKalaIDTop(gKalaA), StoreWieldCountingDAL.SelectByGKalaIDTop(Guid.NewGuid())));
+            Assert.NotNull(StoreWieldCountingDAL.SelectByGInvIDTop(gInv));
+            Assert.Null(StoreWieldCountingDAL.SelectByGInvIDTop(Guid.NewGuid()));
+            // by warehouse: each item with the stock of the ledger on the day and the value of the disparity at the stock's average price (200 / 10)
+            var byInv = StoreWieldCountingDAL.SelectByGStoreWieldDetailInvID(gDetail, gInv, gStoreWield, "1402/05/10", year).ToDictionary(c => c.GKalaID);
+            Assert.Equal((10m, -2m, 40m, "W", true, "S1"), (byInv[gKalaA].Amount, byInv[gKalaA].AmountDisparity, byInv[gKalaA].TotalPrice, byInv[gKalaA].InvName, byInv[gKalaA].SerialForce, byInv[gKalaA].SefareshNo));
+            Assert.Equal((0m, 3m, 0m), (byInv[gKalaB].Amount, byInv[gKalaB].DecimalCounting3, byInv[gKalaB].TotalPrice));
+
+            StoreWieldCountingModel changed = NewCount(gStoreWield, gRowB, gKalaB, gInv, 5, 4, 1);
+            changed.GStoreWieldCountingID = gCountB;
+            changed.Counting2 = "x";
+            changed.DecimalCounting2 = 6;
+            StoreWieldCountingDAL.Update(changed);
+            StoreWieldCountingDAL.DeleteByGStoreWieldDetailKalaID(gRowA);
+            Assert.Equal(new[] { (gCountB, 5m, 6m, 4m, 1m) }, StoreWieldCountingDAL.SelectByGStoreWieldID(gStoreWield).Select(c => (c.GStoreWieldCountingID, c.DecimalCounting1, c.DecimalCounting2, c.DecimalCounting3, c.AmountDisparity)));
+            StoreWieldCountingDAL.DeleteByGStoreWieldID(gStoreWield);
+            Assert.Empty(StoreWieldCountingDAL.SelectByGStoreWieldID(gStoreWield));
+        }
+
+        [Fact]
+        public void CountsAreImportedFromTheStocktakingsExcelSheet()
+        {
+            Guid gStoreWield = NewStocktaking(FreshYear()), gInv = NewInv("W"), gKalaA = NewKala("A"), gKalaB = NewKala("B");
+            Guid gDetail = StoreWieldDetailInvDAL.Insert(Guid.Empty, Guid.Empty, gStoreWield, gInv);
+            Guid gRowA = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaA, gInv, Guid.Empty, "", "");
+            Guid gRowB = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaB, gInv, Guid.Empty, "S1", "");
+            StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowA, gKalaA, gInv, 1, 1, 0));
+
+            // The application fills the counts into the sheet it exported and stages its rows.
+            StoreWieldCountingDAL.EmptyStoreWieldCountingExcel();
+            foreach (DataRow r in StoreWieldDAL.SelectAllByInvForExcel(gStoreWield).Tables[0].Rows)
+                Scalar(@"INSERT INTO StoreWieldCountingExcel (GSTOREWIELDID, GSTOREWIELDDETAILKALAID, GINVID, GKALAID, [کد کالا], [شماره سفارش], [شمارش اول], [شمارش دوم], [شمارش سوم])
+                    VALUES (@S, @D, @I, @K, @No, @Sf, @C1, @C2, @C3)", "@S", r["GSTOREWIELDID"], "@D", r["GSTOREWIELDDETAILKALAID"], "@I", r["GINVID"], "@K", r["GKALAID"],
+                    "@No", r["کد کالا"], "@Sf", r["شماره سفارش"], "@C1", (Guid)r["GKALAID"] == gKalaA ? 5 : 2, "@C2", 6, "@C3", (Guid)r["GKALAID"] == gKalaA ? 7 : 2);
+            Assert.Equal(2, StoreWieldCountingDAL.FillDataFromStoreWieldCountingExcel());
+            StoreWieldCountingDAL.EmptyStoreWieldCountingExcel();
+
+            Assert.Equal(new[] { (gRowA, 5m, 6m, 7m, ""), (gRowB, 2m, 6m, 2m, "S1") }.OrderBy(c => c.Item1),
+                StoreWieldCountingDAL.SelectByGStoreWieldID(gStoreWield).Select(c => (c.GStoreWieldDetailKalaID, c.DecimalCounting1, c.DecimalCounting2, c.DecimalCounting3, c.SefareshNo)).OrderBy(c => c.Item1));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM StoreWieldCountingExcel")));
+        }
+
+        [Fact]
+        public void StockDocumentsOfAStocktakingGiveEachItemsCountAgainstTheLedgerStock()
+        {
+            int year = FreshYear();
+            Guid gStoreWield = NewStocktaking(year), gInv = NewInv("W"), gKalaA = NewKala("A"), gKalaB = NewKala("B"), gUnit = NewSecUnit(gKalaA, "box");
+            Guid gDetail = StoreWieldDetailInvDAL.Insert(Guid.Empty, Guid.Empty, gStoreWield, gInv);
+            Guid gRowA = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaA, gInv, gUnit, "", "");
+            Guid gRowA8 = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaA, gInv, Guid.Empty, "S8", "");
+            Guid gRowB = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gStoreWield, Guid.Empty, gDetail, gKalaB, gInv, Guid.Empty, "", "");
+            StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowA, gKalaA, gInv, 6, 6, -2));
+            StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowA8, gKalaA, gInv, 2, 2, 0, "S8"));
+            StoreWieldCountingDAL.Insert(NewCount(gStoreWield, gRowB, gKalaB, gInv, 1, 1, 1));
+            // A: 10 in, 3 out, 1 from another stocktaking by the day; not counted: later rows, this stocktaking's own, other warehouses and years
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/01", 133, Guid.NewGuid(), 10, 0, 100);
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/05", 134, Guid.NewGuid(), 0, 3, 30);
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/02", 139, Guid.NewGuid(), 1, 0, 10);
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/20", 133, Guid.NewGuid(), 100, 0, 1000);
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/10", 139, gStoreWield, 50, 0, 500);
+            NewLedgerRow(NewInv("other"), gKalaA, year, "1402/05/01", 133, Guid.NewGuid(), 5, 0, 50);
+            NewLedgerRow(gInv, gKalaA, year + 1, "1402/05/01", 133, Guid.NewGuid(), 5, 0, 50);
+            // A by order number: S8 (counted) 2, S7 (not counted) 4
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/03", 133, Guid.NewGuid(), 2, 0, 20, "S8");
+            NewLedgerRow(gInv, gKalaA, year, "1402/05/03", 133, Guid.NewGuid(), 4, 0, 40, "S7");
+
+            var rows = StoreWieldCountingDAL.SelectForSanadKala(gDetail, gStoreWield, "1402/05/10", year).ToDictionary(c => c.GStoreWieldDetailKalaID);
+            Assert.Equal(3, rows.Count);
+            Assert.Equal((8m, 6m, -2m, "box", 12m, "W", ""), (rows[gRowA].Amount, rows[gRowA].DecimalCounting3, rows[gRowA].AmountDisparity, rows[gRowA].SecUnitName, rows[gRowA].MainUnitAmt, rows[gRowA].InvName, rows[gRowA].SefareshNo));
+            Assert.Equal((2m, 2m, "S8"), (rows[gRowA8].Amount, rows[gRowA8].DecimalCounting3, rows[gRowA8].SefareshNo));
+            Assert.Equal((0m, 1m, gKalaB), (rows[gRowB].Amount, rows[gRowB].DecimalCounting3, rows[gRowB].GKalaID));
+
+            // stock under an order number the stocktaking did not count: all of it is short
+            Assert.Equal(new[] { (gKalaA, gInv, "S7", 4m) },
+                StoreWieldCountingDAL.SelectForSanadKala_Sefaresh_Radyabi(gStoreWield, "1402/05/10", year).Select(c => (c.GKalaID, c.GInvID, c.SefareshNo, c.Amount)));
+        }
+
+        [Fact]
+        public void SerialsCountedAreStoredListedAndDeleted()
+        {
+            Guid gStoreWield = NewStocktaking(FreshYear()), gRowA = Guid.NewGuid(), gRowB = Guid.NewGuid();
+            string serialA = Fresh("SN"), serialB = Fresh("SN");
+            StoreWieldSerialDAL.Insert(new StoreWieldSerialModel { GStoreWieldID = gStoreWield, GStoreWieldDetailKalaID = gRowA, SerialNo = serialA, Quantity = 1 });
+            StoreWieldSerialDAL.Insert(new StoreWieldSerialModel { GStoreWieldID = gStoreWield, GStoreWieldDetailKalaID = gRowB, SerialNo = serialB, Quantity = 2 });
+
+            StoreWieldSerialModel read = StoreWieldSerialDAL.SelectByGStoreWieldDetailKalaID(gRowA).Single();
+            Assert.Equal((gStoreWield, serialA, 1m), (read.GStoreWieldID, read.SerialNo, read.Quantity));
+            Assert.NotEqual(Guid.Empty, read.GStoreWieldSerialID);
+            Assert.Equal(new[] { (gRowA, serialA), (gRowB, serialB) }, StoreWieldSerialDAL.SelectByGStoreWieldID(gStoreWield).OrderBy(s => s.StoreWieldSerialID).Select(s => (s.GStoreWieldDetailKalaID, s.SerialNo)));
+            Assert.Contains(StoreWieldSerialDAL.SelectAll(), s => s.SerialNo == serialB && s.Quantity == 2);
+
+            StoreWieldSerialDAL.DeleteByGStoreWieldDetailKalaID(gRowA);
+            Assert.Equal(new[] { serialB }, StoreWieldSerialDAL.SelectByGStoreWieldID(gStoreWield).Select(s => s.SerialNo));
+            StoreWieldSerialDAL.DeleteByGStoreWieldID(gStoreWield);
+            Assert.Empty(StoreWieldSerialDAL.SelectByGStoreWieldID(gStoreWield));
+        }
+
+        [Fact]
+        public void OnlineInvoicesDuringAStocktakingAreListedByWarehouseAndDay()
+        {
+            Guid gInv = NewInv("shop"), gKalaA = NewKala("A"), gKalaB = NewKala("B");
+            foreach (var (gKala, date, count) in new[] { (gKalaA, Day, 3), (gKalaB, Day.AddHours(5), 1), (gKalaA, Day.AddDays(1), 2) })
+                NewRow("INSERT INTO StoreWieldOnlineFactor (GStoreWieldOnlineFactorID, GInvID, GKalaID, [Date], SefareshNo, RadyabiNo, [Count]) VALUES (@G, @I, @K, @D, N'S1', N'R1', @C)",
+                    "@I", gInv, "@K", gKala, "@D", date, "@C", count);
+
+            Assert.Equal(new[] { "1402/05/11", "1402/05/10" }, StoreWieldOnlineFactorDAL.SelectDistinct().Where(f => f.GInvID == gInv).Select(f => f.ShamsiDate));
+            Assert.Equal("shop", StoreWieldOnlineFactorDAL.SelectDistinct().First(f => f.GInvID == gInv).InvName);
+            var day = StoreWieldOnlineFactorDAL.SelectAllByInvDate(gInv, "1402/05/10").OrderBy(f => f.Count).ToList();
+            Assert.Equal(new[] { ("B", 1, "kg", "B1", "F1", "S1", "R1"), ("A", 3, "kg", "B1", "F1", "S1", "R1") },
+                day.Select(f => (f.KalaName, f.Count, f.Vahed, f.Barcode, f.FaniNo, f.SefareshNo, f.RadyabiNo)));
+            Assert.Equal(("shop", "1402/05/10"), (day[0].InvName, day[0].ShamsiDate));
+        }
     }
 }
