@@ -267,7 +267,8 @@ GO
 CREATE TABLE tblSanad (
     GSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SanadNo int NULL,
-    OperKind int NULL
+    OperKind int NULL,
+    OkBy uniqueidentifier NULL
 )
 GO
 

@@ -397,3 +397,162 @@ CREATE TABLE StoreWieldSerial (
     Quantity decimal(18, 4) NOT NULL DEFAULT 0
 )
 GO
+
+-- Kinds of stock balancing (StockInventoryBalancingTypeDAL): 1 takes the difference out of stock, any other brings it in
+CREATE TABLE StockInventoryBalancingType (
+    GStockInventoryBalancingTypeCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StockInventoryBalancingTypeCode tinyint NOT NULL,
+    StockInventoryBalancingTypeTitle nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingTypeInsert
+    @StockInventoryBalancingTypeTitle nvarchar(200),
+    @GCompanyID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StockInventoryBalancingType (GStockInventoryBalancingTypeCode, StockInventoryBalancingTypeCode, StockInventoryBalancingTypeTitle, GCompanyID)
+    SELECT @GID, ISNULL(MAX(StockInventoryBalancingTypeCode), 0) + 1, @StockInventoryBalancingTypeTitle, @GCompanyID FROM StockInventoryBalancingType
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingTypeUpdate
+    @StockInventoryBalancingTypeTitle nvarchar(200),
+    @GStockInventoryBalancingTypeCode uniqueidentifier,
+    @GCompanyID uniqueidentifier
+AS
+    UPDATE StockInventoryBalancingType SET StockInventoryBalancingTypeTitle = @StockInventoryBalancingTypeTitle, GCompanyID = @GCompanyID
+    WHERE GStockInventoryBalancingTypeCode = @GStockInventoryBalancingTypeCode
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingTypeDelete
+    @GStockInventoryBalancingTypeCode uniqueidentifier
+AS
+    DELETE FROM StockInventoryBalancingType WHERE GStockInventoryBalancingTypeCode = @GStockInventoryBalancingTypeCode
+GO
+
+-- Stock balancing documents (StockInventoryBalancingDAL): one item's difference in one warehouse, its ledger row and its voucher
+CREATE TABLE StockInventoryBalancing (
+    GStockInventoryBalancingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StockInventoryBalancingNo nvarchar(50) NULL,
+    DateRegister datetime NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    Description nvarchar(500) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GSanadKalaID uniqueidentifier NULL,
+    StockInventoryBalancingTypeCode tinyint NOT NULL,
+    GDebitMoinId uniqueidentifier NULL,
+    GDebitTafzilId uniqueidentifier NULL,
+    GDebitTafzil5Id uniqueidentifier NULL,
+    GDebitTafzil6Id uniqueidentifier NULL,
+    GCreditMoinId uniqueidentifier NULL,
+    GCreditTafzilId uniqueidentifier NULL,
+    GCreditTafzil5Id uniqueidentifier NULL,
+    GCreditTafzil6Id uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    IsFromInd bit NOT NULL DEFAULT 0,
+    CreatedName nvarchar(100) NULL
+)
+GO
+
+CREATE VIEW View_StockInventoryBalancing
+AS
+SELECT B.*, Kala.KalaNo, Kala.KalaName, Kala.vahed1, Kala.FaniNo, Kala.SerialForce, Inv.InvCode, Inv.InvName,
+    DAcc.AccCode AS DebitAccCode, DAcc.AccName AS DebitAccName, DT.SubDetailCode AS DebitSubDetailCode, DT.SubDetailName AS DebitSubDetailName,
+    DT5.SubDetailCode AS DebitSubDetailCode5, DT5.SubDetailName AS DebitSubDetailName5, DT6.SubDetailCode AS DebitSubDetailCode6, DT6.SubDetailName AS DebitSubDetailName6,
+    CAcc.AccCode AS CreditAccCode, CAcc.AccName AS CreditAccName, CT.SubDetailCode AS CreditSubDetailCode, CT.SubDetailName AS CreditSubDetailName,
+    CT5.SubDetailCode AS CreditSubDetailCode5, CT5.SubDetailName AS CreditSubDetailName5, CT6.SubDetailCode AS CreditSubDetailCode6, CT6.SubDetailName AS CreditSubDetailName6,
+    T.StockInventoryBalancingTypeTitle, Su.SecUnitName, S.SanadNo, U.uName AS SanadOkName
+FROM StockInventoryBalancing AS B
+    LEFT OUTER JOIN tblKala AS Kala ON B.GKalaID = Kala.GKalaID
+    LEFT OUTER JOIN tblInv AS Inv ON B.GInvID = Inv.GInvID
+    LEFT OUTER JOIN tblCoding AS DAcc ON B.GDebitMoinId = DAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS DT ON B.GDebitTafzilId = DT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS DT5 ON B.GDebitTafzil5Id = DT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS DT6 ON B.GDebitTafzil6Id = DT6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS CAcc ON B.GCreditMoinId = CAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS CT ON B.GCreditTafzilId = CT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS CT5 ON B.GCreditTafzil5Id = CT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS CT6 ON B.GCreditTafzil6Id = CT6.GSubDetailID
+    LEFT OUTER JOIN StockInventoryBalancingType AS T ON B.StockInventoryBalancingTypeCode = T.StockInventoryBalancingTypeCode
+    LEFT OUTER JOIN tblSecondaryUnits AS Su ON B.GKalaSecUnitID = Su.GSecUnitID
+    LEFT OUTER JOIN tblSanad AS S ON B.GSanadID = S.GSanadID
+    LEFT OUTER JOIN TUA_User AS U ON S.OkBy = U.GuCode
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingInsert
+    @GStockInventoryBalancingID uniqueidentifier, @StockInventoryBalancingNo nvarchar(50), @DateRegister datetime, @Amount decimal(18, 4),
+    @Price decimal(18, 4), @Description nvarchar(500), @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50), @GCompanyID uniqueidentifier,
+    @GInvID uniqueidentifier, @GKalaID uniqueidentifier, @GSanadID uniqueidentifier, @GSanadKalaID uniqueidentifier, @InventoryBalancingTypeCode tinyint,
+    @GDebitMoinId uniqueidentifier, @GDebitTafzilId uniqueidentifier, @GDebitTafzil5Id uniqueidentifier, @GDebitTafzil6Id uniqueidentifier,
+    @GCreditMoinId uniqueidentifier, @GCreditTafzilId uniqueidentifier, @GCreditTafzil5Id uniqueidentifier, @GCreditTafzil6Id uniqueidentifier,
+    @GkalaSecUnitID uniqueidentifier, @SecUnitQuantity decimal(18, 4), @IsFromInd bit, @CreatedName nvarchar(100)
+AS
+    INSERT INTO StockInventoryBalancing (GStockInventoryBalancingID, StockInventoryBalancingNo, DateRegister, Amount, Price, Description, RadyabiNo,
+        SefareshNo, GCompanyID, GInvID, GKalaID, GSanadID, GSanadKalaID, StockInventoryBalancingTypeCode, GDebitMoinId, GDebitTafzilId, GDebitTafzil5Id,
+        GDebitTafzil6Id, GCreditMoinId, GCreditTafzilId, GCreditTafzil5Id, GCreditTafzil6Id, GKalaSecUnitID, SecUnitQuantity, IsFromInd, CreatedName)
+    VALUES (@GStockInventoryBalancingID, @StockInventoryBalancingNo, @DateRegister, @Amount, @Price, @Description, @RadyabiNo,
+        @SefareshNo, @GCompanyID, @GInvID, @GKalaID, @GSanadID, @GSanadKalaID, @InventoryBalancingTypeCode, @GDebitMoinId, @GDebitTafzilId, @GDebitTafzil5Id,
+        @GDebitTafzil6Id, @GCreditMoinId, @GCreditTafzilId, @GCreditTafzil5Id, @GCreditTafzil6Id, @GkalaSecUnitID, @SecUnitQuantity, @IsFromInd, @CreatedName)
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingSelectByGKalaIDTop
+    @GKalaID uniqueidentifier
+AS
+    SELECT TOP 1 GStockInventoryBalancingID FROM StockInventoryBalancing WHERE GKalaID = @GKalaID
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GStockInventoryBalancingID FROM StockInventoryBalancing WHERE GInvID = @GInvID
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingUpdate
+    @StockInventoryBalancingNo nvarchar(50), @DateRegister datetime, @Amount decimal(18, 4), @Price decimal(18, 4), @Description nvarchar(500),
+    @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50), @GCompanyID uniqueidentifier, @GStockInventoryBalancingID uniqueidentifier,
+    @GInvID uniqueidentifier, @GKalaID uniqueidentifier, @GSanadID uniqueidentifier, @GSanadKalaID uniqueidentifier, @InventoryBalancingTypeCode tinyint,
+    @GDebitMoinId uniqueidentifier, @GDebitTafzilId uniqueidentifier, @GDebitTafzil5Id uniqueidentifier, @GDebitTafzil6Id uniqueidentifier,
+    @GCreditMoinId uniqueidentifier, @GCreditTafzilId uniqueidentifier, @GCreditTafzil5Id uniqueidentifier, @GCreditTafzil6Id uniqueidentifier,
+    @GkalaSecUnitID uniqueidentifier, @SecUnitQuantity decimal(18, 4), @CreatedName nvarchar(100)
+AS
+    UPDATE StockInventoryBalancing SET StockInventoryBalancingNo = @StockInventoryBalancingNo, DateRegister = @DateRegister, Amount = @Amount,
+        Price = @Price, Description = @Description, RadyabiNo = @RadyabiNo, SefareshNo = @SefareshNo, GCompanyID = @GCompanyID, GInvID = @GInvID,
+        GKalaID = @GKalaID, GSanadID = @GSanadID, GSanadKalaID = @GSanadKalaID, StockInventoryBalancingTypeCode = @InventoryBalancingTypeCode,
+        GDebitMoinId = @GDebitMoinId, GDebitTafzilId = @GDebitTafzilId, GDebitTafzil5Id = @GDebitTafzil5Id, GDebitTafzil6Id = @GDebitTafzil6Id,
+        GCreditMoinId = @GCreditMoinId, GCreditTafzilId = @GCreditTafzilId, GCreditTafzil5Id = @GCreditTafzil5Id, GCreditTafzil6Id = @GCreditTafzil6Id,
+        GKalaSecUnitID = @GkalaSecUnitID, SecUnitQuantity = @SecUnitQuantity, CreatedName = @CreatedName
+    WHERE GStockInventoryBalancingID = @GStockInventoryBalancingID
+GO
+
+CREATE PROCEDURE usp_StockInventoryBalancingDelete
+    @GStockInventoryBalancingID uniqueidentifier
+AS
+    DELETE FROM StockInventoryBalancing WHERE GStockInventoryBalancingID = @GStockInventoryBalancingID
+GO
+
+-- The ledger row of a balancing document (@Kind: 1 a new document, 2 an edited one): written anew either way
+CREATE PROCEDURE stp_SanadKalaBalancing
+    @GSanadKalaID uniqueidentifier, @GOperID uniqueidentifier, @Kind int, @OperKind tinyint, @UnitPrice decimal(18, 4), @TotalPrice decimal(18, 4),
+    @GKalaID uniqueidentifier, @GInvID uniqueidentifier, @Date nvarchar(10), @OtherCost decimal(18, 4), @FinancialYear int,
+    @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50), @GKalaSecUnitID uniqueidentifier, @IsAward bit, @Varedeh decimal(18, 4),
+    @Sadere decimal(18, 4), @SecunitVarede decimal(18, 4), @SecunitSadere decimal(18, 4)
+AS
+BEGIN
+    DELETE FROM SanadKala WHERE GOperID = @GOperID AND OperKind = @OperKind
+    INSERT INTO SanadKala (GSanadKalaID, GOperID, OperKind, UnitPrice, TotalPrice, GKalaID, GInvID, OperDate, OtherCost, FinancialYear,
+        RadyabiNo, SefareshNo, GKalaSecUnitID, IsAward, Varede, Sadere, SecUnitVarede, SecUnitSadere)
+    VALUES (@GSanadKalaID, @GOperID, @OperKind, @UnitPrice, @TotalPrice, @GKalaID, @GInvID, @Date, @OtherCost, @FinancialYear,
+        @RadyabiNo, @SefareshNo, @GKalaSecUnitID, @IsAward, @Varedeh, @Sadere, @SecunitVarede, @SecunitSadere)
+END
+GO

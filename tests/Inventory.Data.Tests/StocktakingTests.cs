@@ -271,5 +271,61 @@ namespace Inventory.Data.Tests
                 day.Select(f => (f.KalaName, f.Count, f.Vahed, f.Barcode, f.FaniNo, f.SefareshNo, f.RadyabiNo)));
             Assert.Equal(("shop", "1402/05/10"), (day[0].InvName, day[0].ShamsiDate));
         }
+            [Fact]
+        public void StockBalancingTypesAreStoredReadListedUpdatedAndDeleted()
+        {
+            string first = Fresh("T"), second = Fresh("T");
+            Guid company = Guid.NewGuid();
+            Guid gFirst = StockInventoryBalancingTypeDAL.Insert(first, company), gSecond = StockInventoryBalancingTypeDAL.Insert(second, Guid.Empty);
+
+            StockInventoryBalancingTypeModel read = StockInventoryBalancingTypeDAL.Select(gFirst);
+            Assert.Equal((first, company), (read.StockInventoryBalancingTypeTitle, read.GCompanyID));
+            Assert.Equal(read.StockInventoryBalancingTypeCode + 1, StockInventoryBalancingTypeDAL.Select(gSecond).StockInventoryBalancingTypeCode);
+            Assert.Contains(StockInventoryBalancingTypeDAL.SelectAll(), t => t.GStockInventoryBalancingTypeCode == gSecond && t.StockInventoryBalancingTypeTitle == second);
+
+            StockInventoryBalancingTypeDAL.Update("renamed", gSecond, company);
+            StockInventoryBalancingTypeDAL.Delete(gFirst);
+            Assert.Null(StockInventoryBalancingTypeDAL.Select(gFirst));
+            Assert.Equal(("renamed", company), (StockInventoryBalancingTypeDAL.Select(gSecond).StockInventoryBalancingTypeTitle, StockInventoryBalancingTypeDAL.Select(gSecond).GCompanyID));
+        }
+
+        [Fact]
+        public void StockBalancingsAreStoredReadListedCheckedUpdatedDeletedAndNumbered()
+        {
+            Guid gInv = NewInv("W"), gKala = NewKala("A"), gUnit = NewSecUnit(gKala, "box"), gUser = Guid.NewGuid();
+            Scalar("INSERT INTO InvUser (GInvID, GuCode) VALUES (@I, @U)", "@I", gInv, "@U", gUser);
+            Guid gDebit = NewRow("INSERT INTO tblCoding (GAccID, AccCode, AccName) VALUES (@G, N'D1', N'stock')");
+            Guid gCredit = NewRow("INSERT INTO tblCoding (GAccID, AccCode, AccName) VALUES (@G, N'C1', N'differences')");
+            Guid gTafzil = NewRow("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G, N'T1', N'store')");
+            string firstNo = StockInventoryBalancingDAL.SelectNewCode();
+            // 1404/01/10 and 1404/01/11
+            DateTime day = new DateTime(2025, 3, 30);
+            Guid gShort = StockInventoryBalancingDAL.Insert(Guid.Empty, firstNo, day, 2, 40, "short", "R1", "S1", Guid.Empty, Guid.Empty, gInv, gKala, Guid.Empty, Guid.Empty,
+                1, gDebit, gTafzil, Guid.Empty, Guid.Empty, gCredit, Guid.Empty, Guid.Empty, Guid.Empty, gUnit, 1, true, "clerk");
+            Assert.Equal((long.Parse(firstNo) + 1).ToString().PadLeft(6, '0'), StockInventoryBalancingDAL.SelectNewCode());
+            Guid gOver = StockInventoryBalancingDAL.Insert(Guid.Empty, StockInventoryBalancingDAL.SelectNewCode(), day.AddDays(1), 3, 0, "over", "", "", Guid.Empty, Guid.Empty, gInv, gKala,
+                Guid.Empty, Guid.Empty, 2, gCredit, Guid.Empty, Guid.Empty, Guid.Empty, gDebit, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, 0, false, "clerk");
+
+            StockInventoryBalancingModel read = StockInventoryBalancingDAL.Select(gShort);
+            Assert.Equal((firstNo, day, 2m, 40m, "short", "R1", "S1", gInv, "W", gKala, "A", "kg", (byte)1, true), (read.StockInventoryBalancingNo, read.DateRegister, read.Amount, read.Price,
+                read.Description, read.RadyabiNo, read.SefareshNo, read.GInvID, read.InvName, read.GKalaID, read.KalaName, read.Vahed1, read.InventoryBalancingTypeCode, read.IsFromInd));
+            Assert.Equal((gDebit, "D1", "stock", gTafzil, "T1", gCredit, "C1", "differences", gUnit, "box", 1m, true, "clerk"), (read.GDebitMoinId, read.DebitAccCode, read.DebitAccName,
+                read.GDebitTafzilId, read.DebitSubDetailCode, read.GCreditMoinId, read.CreditAccCode, read.CreditAccName, read.GKalaSecUnitID, read.SecUnitName, read.SecUnitQuantity, read.SerialForce, read.CreatedName));
+            Assert.Equal(new[] { gOver, gShort }, StockInventoryBalancingDAL.SelectAll(gUser, "1404/01/10", "1404/01/11").Select(b => b.GStockInventoryBalancingID));
+            Assert.Equal(new[] { gShort }, StockInventoryBalancingDAL.SelectAll(gUser, "1404/01/01", "1404/01/10").Select(b => b.GStockInventoryBalancingID));
+            Assert.Empty(StockInventoryBalancingDAL.SelectAll(Guid.NewGuid(), "1404/01/10", "1404/01/11"));
+            Assert.Equal((gShort, (object)null), (StockInventoryBalancingDAL.SelectByGInvIDTop(gInv), StockInventoryBalancingDAL.SelectByGInvIDTop(Guid.NewGuid())));
+            Assert.NotNull(StockInventoryBalancingDAL.SelectByGKalaIDTop(gKala));
+            Assert.Null(StockInventoryBalancingDAL.SelectByGKalaIDTop(Guid.NewGuid()));
+            Assert.True(StockInventoryBalancingDAL.HaveZiroPrice("1404/01/11", "1404/01/11"));
+            Assert.False(StockInventoryBalancingDAL.HaveZiroPrice("1404/01/10", "1404/01/10"));
+
+            StockInventoryBalancingDAL.Update(read.StockInventoryBalancingNo, day, 4, 80, "shorter", "R1", "S1", Guid.Empty, gShort, gInv, gKala, Guid.Empty, Guid.Empty, 1,
+                gDebit, Guid.Empty, Guid.Empty, Guid.Empty, gCredit, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, 0, "boss");
+            StockInventoryBalancingDAL.Delete(gOver);
+            Assert.Null(StockInventoryBalancingDAL.Select(gOver));
+            read = StockInventoryBalancingDAL.Select(gShort);
+            Assert.Equal((4m, 80m, "shorter", Guid.Empty, "", "boss"), (read.Amount, read.Price, read.Description, read.GDebitTafzilId, read.SecUnitName, read.CreatedName));
+        }
     }
 }
