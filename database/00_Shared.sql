@@ -19,6 +19,10 @@ CREATE TABLE tblInv (
 )
 GO
 
+CREATE VIEW View_Inv AS
+SELECT GInvID, InvCode, InvName FROM tblInv
+GO
+
 CREATE TABLE TUA_User (
     GuCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     uName nvarchar(100) NULL
@@ -62,14 +66,19 @@ GO
 CREATE TABLE tblSubDetailGroup (
     GSubDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SubDetailCode nvarchar(50) NULL,
-    SubDetailName nvarchar(200) NULL
+    SubDetailName nvarchar(200) NULL,
+    GDetailID uniqueidentifier NULL
 )
 GO
 
 CREATE TABLE tblSanad (
     GSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SanadNo int NULL,
-    OperKind int NULL
+    OperKind int NULL,
+    SanadDate nvarchar(10) NULL,
+    SanadDesc nvarchar(500) NULL,
+    GOperID uniqueidentifier NULL,
+    FinancialYear int NULL
 )
 GO
 
@@ -86,5 +95,245 @@ CREATE TABLE tblSanadrad (
     GSubDetailID uniqueidentifier NULL,
     GSubDetailID5 uniqueidentifier NULL,
     GSubDetailID6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblDetailGroup (
+    GDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    DetailName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
+)
+GO
+
+-- the attachments database (DORSANEX_Attachment..AttachedFiles)
+CREATE TABLE AttachedFiles (
+    GAttachedFileID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleReturnFactorMaster (
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRecieptStockID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE CurrencyType (
+    GCurrencyTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    CurrencyTypeName nvarchar(100) NULL,
+    CurrencyTypeEName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchCode nvarchar(50) NULL,
+    BranchName nvarchar(200) NULL,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblOrderStock (
+    GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderStockNo nvarchar(50) NULL
+)
+GO
+
+-- supplementary fields of a document (C0001..C0026)
+CREATE TABLE TakmilDetail (
+    GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NULL,
+    OPERKINDCODE int NULL,
+    C0001 nvarchar(200) NULL,
+    C0002 nvarchar(200) NULL,
+    C0003 nvarchar(200) NULL,
+    C0004 nvarchar(200) NULL,
+    C0005 nvarchar(200) NULL,
+    C0006 nvarchar(200) NULL,
+    C0007 nvarchar(200) NULL,
+    C0008 nvarchar(200) NULL,
+    C0009 nvarchar(200) NULL,
+    C0010 nvarchar(200) NULL,
+    C0011 nvarchar(200) NULL,
+    C0012 nvarchar(200) NULL,
+    C0013 nvarchar(200) NULL,
+    C0014 nvarchar(200) NULL,
+    C0015 nvarchar(200) NULL,
+    C0016 nvarchar(200) NULL,
+    C0017 nvarchar(200) NULL,
+    C0018 nvarchar(200) NULL,
+    C0019 nvarchar(200) NULL,
+    C0020 nvarchar(200) NULL,
+    C0021 nvarchar(200) NULL,
+    C0022 nvarchar(200) NULL,
+    C0023 nvarchar(200) NULL,
+    C0024 nvarchar(200) NULL,
+    C0025 nvarchar(200) NULL,
+    C0026 nvarchar(200) NULL
+)
+GO
+
+-- transport of a receipt
+CREATE TABLE Transfers (
+    GTransfersID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NULL,
+    CarName nvarchar(100) NULL,
+    CarPelak nvarchar(50) NULL,
+    GovahiNameNo nvarchar(50) NULL,
+    DriverName nvarchar(100) NULL,
+    CompanyCode nvarchar(50) NULL,
+    CompanyName nvarchar(200) NULL,
+    BarnameNo nvarchar(50) NULL,
+    BarnameDate nvarchar(10) NULL,
+    Price decimal(18, 4) NULL,
+    BeforBargeNo nvarchar(50) NULL,
+    AfterbargeNo nvarchar(50) NULL,
+    FreeScale decimal(18, 4) NULL,
+    PoorScale decimal(18, 4) NULL,
+    PardakhtType nvarchar(50) NULL,
+    InvCostPrice decimal(18, 4) NULL,
+    DaryaftType nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL
+)
+GO
+
+-- Goods receipts (their procedures are in 70_Receipts.sql); here because the ledger's view reads them
+CREATE TABLE tblReceiptStock (
+    ReceiptStockID int IDENTITY(1,1) NOT NULL,
+    GReceiptStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    CreateBySaleRetFactor bit NOT NULL DEFAULT 0,
+    ReceiptStockNo nvarchar(50) NULL,
+    ReceiptStockDate nvarchar(10) NULL,
+    ReceiptStockTime nvarchar(10) NULL,
+    SetHandiOtherCost bit NOT NULL DEFAULT 0,
+    ReceiptStockDesc nvarchar(500) NULL,
+    TahvilDahande nvarchar(200) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    ReciveKindCode tinyint NOT NULL DEFAULT 0,
+    RegDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    FinalStatusCode tinyint NULL,
+    CreatedDate nvarchar(20) NULL,
+    LastUpdatedDate nvarchar(20) NULL,
+    OkDate nvarchar(20) NULL,
+    AtfNo nvarchar(50) NULL,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    Discount decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    Tax decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GCustID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpdatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    GTransferId uniqueidentifier NULL,
+    GMoinId uniqueidentifier NULL,
+    GTafzil5Id uniqueidentifier NULL,
+    GTafzil6Id uniqueidentifier NULL,
+    GAccId uniqueidentifier NULL,
+    GInvTafzilId uniqueidentifier NULL,
+    GInvTafzilId5 uniqueidentifier NULL,
+    GInvTafzilId6 uniqueidentifier NULL,
+    GBillStockID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GCurrencyTypeID uniqueidentifier NULL,
+    CurrencyRate decimal(18, 4) NOT NULL DEFAULT 0,
+    ReceiptStockDesc1 nvarchar(500) NULL,
+    ReceiptStockDesc2 nvarchar(500) NULL,
+    ReceiptStockDesc3 nvarchar(500) NULL,
+    ReceiptStockDesc4 nvarchar(500) NULL,
+    ReceiptStockDesc5 nvarchar(500) NULL,
+    GOrderStockID uniqueidentifier NULL,
+    IsLegal bit NOT NULL DEFAULT 0,
+    IsOffline bit NOT NULL DEFAULT 0,
+    MashmolKindCode int NOT NULL DEFAULT 0,
+    GBranchId uniqueidentifier NULL,
+    PishPardakhtPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GPishPardakhtAccId uniqueidentifier NULL,
+    GPishPardakhtTafzilId uniqueidentifier NULL,
+    GPishPardakhtTafzilId5 uniqueidentifier NULL,
+    GPishPardakhtTafzilId6 uniqueidentifier NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    GBuyRequestId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GPardakhtID uniqueidentifier NULL,
+    SentStatusCode int NULL,
+    TaxId nvarchar(100) NULL,
+    TaxIdDateTime datetime NULL,
+    TaxIdUserId uniqueidentifier NULL,
+    DeletedBy uniqueidentifier NULL,
+    DeletedDate nvarchar(20) NULL
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    ReceiptStockItemID int IDENTITY(1,1) NOT NULL,
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GAttachFileId uniqueidentifier NULL,
+    QualityCode tinyint NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    BrokenAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    SumBroken decimal(18, 4) NOT NULL DEFAULT 0,
+    BrokenDate nvarchar(10) NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATOption int NOT NULL DEFAULT 0,
+    RowCostPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    RowCostPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCostVAT decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    SaleRetReasonName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GAttributeDetailID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    GFOPayMahmolehID uniqueidentifier NULL,
+    GKalaOrderID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    GMuPayMahmooleID uniqueidentifier NULL,
+    GMuOrderID uniqueidentifier NULL,
+    BuyContractId uniqueidentifier NULL,
+    IsAward bit NOT NULL DEFAULT 0,
+    FromSerial nvarchar(50) NULL,
+    ToSerial nvarchar(50) NULL
 )
 GO

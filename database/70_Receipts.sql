@@ -1,0 +1,451 @@
+-- Goods receipts: receive kinds, the receipt documents (tblReceiptStock and tblReceiptStockItem are in
+-- 00_Shared.sql, since the stock ledger's view reads them), their view, the year's VAT settings and the
+-- link of a receipt to its accounting voucher.
+
+-- Receive kinds (StockReciveKindDAL)
+CREATE TABLE StockReciveKind (
+    ReciveKindCode int IDENTITY(1,1) NOT NULL,
+    GReciveKindCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ReciveKindName nvarchar(100) NULL,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+-- A receipt with the names of what it refers to. Sale requests, purchase requests and cost centres/projects
+-- have no table in this database yet: their numbers and names are NULL.
+CREATE VIEW View_ReceiptStock AS
+SELECT r.*, cu.uName, lu.uName AS LastUpdatedByName, ok.uName AS OkByName, tx.uName AS TaxIdUserName,
+    mo.AccCode AS MoinCode, mo.AccName AS MoinName, inv.InvCode, inv.InvName,
+    cs.SubDetailCode AS CustomerNo, cs.SubDetailName AS CustName, rk.ReciveKindName, fs.Title AS FinalStatusName,
+    sn.SanadNo, t5.SubDetailCode AS Tafzil5Code, t5.SubDetailName AS Tafzil5Name,
+    t6.SubDetailCode AS Tafzil6Code, t6.SubDetailName AS Tafzil6Name,
+    ct.CurrencyTypeName, ct.CurrencyTypeEName, os.OrderStockNo, br.BranchCode, br.BranchName, br.GSubDetailID AS GBranchSubDetailId,
+    pa.AccCode AS PishPardakhtAccCode, pa.AccName AS PishPardakhtAccName,
+    p4.SubDetailCode AS PishPardakhtTafzilCode, p4.SubDetailName AS PishPardakhtTafzilName,
+    p5.SubDetailCode AS PishPardakhtTafzilCode5, p5.SubDetailName AS PishPardakhtTafzilName5,
+    p6.SubDetailCode AS PishPardakhtTafzilCode6, p6.SubDetailName AS PishPardakhtTafzilName6,
+    mu.MasrafUnitCode, mu.MasrafUnitName,
+    CAST(NULL AS nvarchar(50)) AS SaleRequestNo, CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+    CAST(NULL AS nvarchar(50)) AS RequestNumber,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM tblReceiptStock AS r
+    LEFT OUTER JOIN TUA_User AS cu ON cu.GuCode = r.GCreatedBy
+    LEFT OUTER JOIN TUA_User AS lu ON lu.GuCode = r.GLastUpdatedBy
+    LEFT OUTER JOIN TUA_User AS ok ON ok.GuCode = r.GOkBy
+    LEFT OUTER JOIN TUA_User AS tx ON tx.GuCode = r.TaxIdUserId
+    LEFT OUTER JOIN tblCoding AS mo ON mo.GAccID = r.GMoinId
+    LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = r.GInvID
+    LEFT OUTER JOIN tblSubDetailGroup AS cs ON cs.GSubDetailID = r.GCustID
+    LEFT OUTER JOIN StockReciveKind AS rk ON rk.ReciveKindCode = r.ReciveKindCode
+    LEFT OUTER JOIN FinalStatus AS fs ON fs.Code = r.FinalStatusCode
+    LEFT OUTER JOIN tblSanad AS sn ON sn.GSanadID = r.GSanadID
+    LEFT OUTER JOIN tblSubDetailGroup AS t5 ON t5.GSubDetailID = r.GTafzil5Id
+    LEFT OUTER JOIN tblSubDetailGroup AS t6 ON t6.GSubDetailID = r.GTafzil6Id
+    LEFT OUTER JOIN CurrencyType AS ct ON ct.GCurrencyTypeID = r.GCurrencyTypeID
+    LEFT OUTER JOIN tblOrderStock AS os ON os.GOrderStockID = r.GOrderStockID
+    LEFT OUTER JOIN Branches AS br ON br.GBranchId = r.GBranchId
+    LEFT OUTER JOIN tblCoding AS pa ON pa.GAccID = r.GPishPardakhtAccId
+    LEFT OUTER JOIN tblSubDetailGroup AS p4 ON p4.GSubDetailID = r.GPishPardakhtTafzilId
+    LEFT OUTER JOIN tblSubDetailGroup AS p5 ON p5.GSubDetailID = r.GPishPardakhtTafzilId5
+    LEFT OUTER JOIN tblSubDetailGroup AS p6 ON p6.GSubDetailID = r.GPishPardakhtTafzilId6
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = r.MasrafUnitId
+GO
+
+-- Receipt documents (ReceiptStockDAL)
+CREATE PROCEDURE usp_tblReceiptStockInsert
+    @GReceiptStockID uniqueidentifier,
+    @CreateBySaleRetFactor bit,
+    @ReceiptStockNo nvarchar(50),
+    @ReceiptStockDate nvarchar(10),
+    @ReceiptStockTime nvarchar(10),
+    @SetHandiOtherCost bit,
+    @ReceiptStockDesc nvarchar(500),
+    @TahvilDahande nvarchar(200),
+    @TahvilGirande nvarchar(200),
+    @ReciveKindCode tinyint,
+    @RegDate nvarchar(10),
+    @FinancialYear int,
+    @FinalStatusCode tinyint,
+    @CreatedDate nvarchar(20),
+    @LastUpdatedDate nvarchar(20),
+    @OkDate nvarchar(20),
+    @AtfNo nvarchar(50),
+    @OtherCost decimal(18, 4),
+    @Discount decimal(18, 4),
+    @DiscountPercent decimal(18, 4),
+    @Tax decimal(18, 4),
+    @GCompanyID uniqueidentifier,
+    @GInvID uniqueidentifier,
+    @GCustID uniqueidentifier,
+    @GCreatedBy uniqueidentifier,
+    @GLastUpdatedBy uniqueidentifier,
+    @GOkBy uniqueidentifier,
+    @GFinalStatusCode uniqueidentifier,
+    @GTransferId uniqueidentifier,
+    @GMoinId uniqueidentifier,
+    @GTafzil5Id uniqueidentifier,
+    @GTafzil6Id uniqueidentifier,
+    @GAccId uniqueidentifier,
+    @GInvTafzilId uniqueidentifier,
+    @GInvTafzilId5 uniqueidentifier,
+    @GInvTafzilId6 uniqueidentifier,
+    @GBillStockID uniqueidentifier,
+    @GReciveKindCode uniqueidentifier,
+    @GSanadID uniqueidentifier,
+    @GCurrencyTypeID uniqueidentifier,
+    @CurrencyRate decimal(18, 4),
+    @ReceiptStockDesc1 nvarchar(500),
+    @ReceiptStockDesc2 nvarchar(500),
+    @ReceiptStockDesc3 nvarchar(500),
+    @ReceiptStockDesc4 nvarchar(500),
+    @ReceiptStockDesc5 nvarchar(500),
+    @GOrderStockID uniqueidentifier,
+    @IsLegal bit,
+    @MashmolKindCode int,
+    @GBranchId uniqueidentifier,
+    @PishPardakhtPrice decimal(18, 4),
+    @GPishPardakhtAccId uniqueidentifier,
+    @GPishPardakhtTafzilId uniqueidentifier,
+    @GPishPardakhtTafzilId5 uniqueidentifier,
+    @GPishPardakhtTafzilId6 uniqueidentifier,
+    @GSaleRequestID uniqueidentifier,
+    @GBuyRequestId uniqueidentifier,
+    @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier,
+    @MasrafUnitId uniqueidentifier,
+    @IsOffline bit
+AS
+BEGIN
+    INSERT INTO tblReceiptStock (GReceiptStockID, CreateBySaleRetFactor, ReceiptStockNo, ReceiptStockDate,
+        ReceiptStockTime, SetHandiOtherCost, ReceiptStockDesc, TahvilDahande, TahvilGirande, ReciveKindCode,
+        RegDate, FinancialYear, FinalStatusCode, CreatedDate, LastUpdatedDate, OkDate, AtfNo, OtherCost, Discount,
+        DiscountPercent, Tax, GCompanyID, GInvID, GCustID, GCreatedBy, GLastUpdatedBy, GOkBy, GTransferId,
+        GMoinId, GTafzil5Id, GTafzil6Id, GAccId, GInvTafzilId, GInvTafzilId5, GInvTafzilId6, GBillStockID,
+        GSanadID, GCurrencyTypeID, CurrencyRate, ReceiptStockDesc1, ReceiptStockDesc2, ReceiptStockDesc3,
+        ReceiptStockDesc4, ReceiptStockDesc5, GOrderStockID, IsLegal, MashmolKindCode, GBranchId,
+        PishPardakhtPrice, GPishPardakhtAccId, GPishPardakhtTafzilId, GPishPardakhtTafzilId5,
+        GPishPardakhtTafzilId6, GSaleRequestID, GBuyRequestId, CenterProjectId1, CenterProjectId2, MasrafUnitId,
+        IsOffline)
+    VALUES (@GReceiptStockID, @CreateBySaleRetFactor, @ReceiptStockNo, @ReceiptStockDate, @ReceiptStockTime,
+        @SetHandiOtherCost, @ReceiptStockDesc, @TahvilDahande, @TahvilGirande, @ReciveKindCode, @RegDate,
+        @FinancialYear, @FinalStatusCode, @CreatedDate, @LastUpdatedDate, @OkDate, @AtfNo, @OtherCost, @Discount,
+        @DiscountPercent, @Tax, @GCompanyID, @GInvID, @GCustID, @GCreatedBy, @GLastUpdatedBy, @GOkBy,
+        @GTransferId, @GMoinId, @GTafzil5Id, @GTafzil6Id, @GAccId, @GInvTafzilId, @GInvTafzilId5, @GInvTafzilId6,
+        @GBillStockID, @GSanadID, @GCurrencyTypeID, @CurrencyRate, @ReceiptStockDesc1, @ReceiptStockDesc2,
+        @ReceiptStockDesc3, @ReceiptStockDesc4, @ReceiptStockDesc5, @GOrderStockID, @IsLegal, @MashmolKindCode,
+        @GBranchId, @PishPardakhtPrice, @GPishPardakhtAccId, @GPishPardakhtTafzilId, @GPishPardakhtTafzilId5,
+        @GPishPardakhtTafzilId6, @GSaleRequestID, @GBuyRequestId, @CenterProjectId1, @CenterProjectId2,
+        @MasrafUnitId, @IsOffline)
+    SELECT @GReceiptStockID
+END
+GO
+
+CREATE PROCEDURE usp_ReceiptStockInsertWithId
+    @GReceiptStockID uniqueidentifier,
+    @CreateBySaleRetFactor bit,
+    @ReceiptStockNo nvarchar(50),
+    @ReceiptStockDate nvarchar(10),
+    @ReceiptStockTime nvarchar(10),
+    @SetHandiOtherCost bit,
+    @ReceiptStockDesc nvarchar(500),
+    @TahvilDahande nvarchar(200),
+    @TahvilGirande nvarchar(200),
+    @ReciveKindCode tinyint,
+    @RegDate nvarchar(10),
+    @FinancialYear int,
+    @FinalStatusCode tinyint,
+    @CreatedDate nvarchar(20),
+    @LastUpdatedDate nvarchar(20),
+    @OkDate nvarchar(20),
+    @AtfNo nvarchar(50),
+    @OtherCost decimal(18, 4),
+    @Discount decimal(18, 4),
+    @DiscountPercent decimal(18, 4),
+    @Tax decimal(18, 4),
+    @GCompanyID uniqueidentifier,
+    @GInvID uniqueidentifier,
+    @GCustID uniqueidentifier,
+    @GCreatedBy uniqueidentifier,
+    @GLastUpdatedBy uniqueidentifier,
+    @GOkBy uniqueidentifier,
+    @GFinalStatusCode uniqueidentifier,
+    @GTransferId uniqueidentifier,
+    @GMoinId uniqueidentifier,
+    @GTafzil5Id uniqueidentifier,
+    @GTafzil6Id uniqueidentifier,
+    @GAccId uniqueidentifier,
+    @GInvTafzilId uniqueidentifier,
+    @GInvTafzilId5 uniqueidentifier,
+    @GInvTafzilId6 uniqueidentifier,
+    @GBillStockID uniqueidentifier,
+    @GSanadID uniqueidentifier,
+    @GCurrencyTypeID uniqueidentifier,
+    @CurrencyRate decimal(18, 4),
+    @ReceiptStockDesc1 nvarchar(500),
+    @ReceiptStockDesc2 nvarchar(500),
+    @ReceiptStockDesc3 nvarchar(500),
+    @ReceiptStockDesc4 nvarchar(500),
+    @ReceiptStockDesc5 nvarchar(500),
+    @GOrderStockID uniqueidentifier,
+    @IsLegal bit,
+    @IsOffline bit,
+    @MashmolKindCode int,
+    @GBranchId uniqueidentifier,
+    @PishPardakhtPrice decimal(18, 4),
+    @GPishPardakhtAccId uniqueidentifier,
+    @GPishPardakhtTafzilId uniqueidentifier,
+    @GPishPardakhtTafzilId5 uniqueidentifier,
+    @GPishPardakhtTafzilId6 uniqueidentifier,
+    @GSaleRequestID uniqueidentifier,
+    @GBuyRequestId uniqueidentifier,
+    @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier,
+    @MasrafUnitId uniqueidentifier
+AS
+    INSERT INTO tblReceiptStock (GReceiptStockID, CreateBySaleRetFactor, ReceiptStockNo, ReceiptStockDate,
+        ReceiptStockTime, SetHandiOtherCost, ReceiptStockDesc, TahvilDahande, TahvilGirande, ReciveKindCode,
+        RegDate, FinancialYear, FinalStatusCode, CreatedDate, LastUpdatedDate, OkDate, AtfNo, OtherCost, Discount,
+        DiscountPercent, Tax, GCompanyID, GInvID, GCustID, GCreatedBy, GLastUpdatedBy, GOkBy, GTransferId,
+        GMoinId, GTafzil5Id, GTafzil6Id, GAccId, GInvTafzilId, GInvTafzilId5, GInvTafzilId6, GBillStockID,
+        GSanadID, GCurrencyTypeID, CurrencyRate, ReceiptStockDesc1, ReceiptStockDesc2, ReceiptStockDesc3,
+        ReceiptStockDesc4, ReceiptStockDesc5, GOrderStockID, IsLegal, IsOffline, MashmolKindCode, GBranchId,
+        PishPardakhtPrice, GPishPardakhtAccId, GPishPardakhtTafzilId, GPishPardakhtTafzilId5,
+        GPishPardakhtTafzilId6, GSaleRequestID, GBuyRequestId, CenterProjectId1, CenterProjectId2, MasrafUnitId)
+    VALUES (@GReceiptStockID, @CreateBySaleRetFactor, @ReceiptStockNo, @ReceiptStockDate, @ReceiptStockTime,
+        @SetHandiOtherCost, @ReceiptStockDesc, @TahvilDahande, @TahvilGirande, @ReciveKindCode, @RegDate,
+        @FinancialYear, @FinalStatusCode, @CreatedDate, @LastUpdatedDate, @OkDate, @AtfNo, @OtherCost, @Discount,
+        @DiscountPercent, @Tax, @GCompanyID, @GInvID, @GCustID, @GCreatedBy, @GLastUpdatedBy, @GOkBy,
+        @GTransferId, @GMoinId, @GTafzil5Id, @GTafzil6Id, @GAccId, @GInvTafzilId, @GInvTafzilId5, @GInvTafzilId6,
+        @GBillStockID, @GSanadID, @GCurrencyTypeID, @CurrencyRate, @ReceiptStockDesc1, @ReceiptStockDesc2,
+        @ReceiptStockDesc3, @ReceiptStockDesc4, @ReceiptStockDesc5, @GOrderStockID, @IsLegal, @IsOffline,
+        @MashmolKindCode, @GBranchId, @PishPardakhtPrice, @GPishPardakhtAccId, @GPishPardakhtTafzilId,
+        @GPishPardakhtTafzilId5, @GPishPardakhtTafzilId6, @GSaleRequestID, @GBuyRequestId, @CenterProjectId1,
+        @CenterProjectId2, @MasrafUnitId)
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockUpdate
+    @ReceiptStockNo nvarchar(50),
+    @ReceiptStockDate nvarchar(10),
+    @ReceiptStockTime nvarchar(10),
+    @SetHandiOtherCost bit,
+    @ReceiptStockDesc nvarchar(500),
+    @TahvilDahande nvarchar(200),
+    @TahvilGirande nvarchar(200),
+    @ReciveKindCode tinyint,
+    @RegDate nvarchar(10),
+    @FinancialYear int,
+    @FinalStatusCode tinyint,
+    @CreatedDate nvarchar(20),
+    @LastUpdatedDate nvarchar(20),
+    @OkDate nvarchar(20),
+    @AtfNo nvarchar(50),
+    @OtherCost decimal(18, 4),
+    @Discount decimal(18, 4),
+    @DiscountPercent decimal(18, 4),
+    @Tax decimal(18, 4),
+    @GReceiptStockID uniqueidentifier,
+    @GCompanyID uniqueidentifier,
+    @GInvID uniqueidentifier,
+    @GCustID uniqueidentifier,
+    @GCreatedBy uniqueidentifier,
+    @GLastUpdatedBy uniqueidentifier,
+    @GOkBy uniqueidentifier,
+    @GFinalStatusCode uniqueidentifier,
+    @GTransferId uniqueidentifier,
+    @GMoinId uniqueidentifier,
+    @GTafzil5Id uniqueidentifier,
+    @GTafzil6Id uniqueidentifier,
+    @GAccId uniqueidentifier,
+    @GInvTafzilId uniqueidentifier,
+    @GInvTafzilId5 uniqueidentifier,
+    @GInvTafzilId6 uniqueidentifier,
+    @GBillStockID uniqueidentifier,
+    @GReciveKindCode uniqueidentifier,
+    @GSanadID uniqueidentifier,
+    @GCurrencyTypeID uniqueidentifier,
+    @CurrencyRate decimal(18, 4),
+    @ReceiptStockDesc1 nvarchar(500),
+    @ReceiptStockDesc2 nvarchar(500),
+    @ReceiptStockDesc3 nvarchar(500),
+    @ReceiptStockDesc4 nvarchar(500),
+    @ReceiptStockDesc5 nvarchar(500),
+    @GOrderStockID uniqueidentifier,
+    @GSaleRequestID uniqueidentifier,
+    @GBuyRequestId uniqueidentifier,
+    @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier,
+    @MasrafUnitId uniqueidentifier,
+    @IsLegal bit,
+    @MashmolKindCode int,
+    @GBranchId uniqueidentifier,
+    @PishPardakhtPrice decimal(18, 4),
+    @GPishPardakhtAccId uniqueidentifier,
+    @GPishPardakhtTafzilId uniqueidentifier,
+    @GPishPardakhtTafzilId5 uniqueidentifier,
+    @GPishPardakhtTafzilId6 uniqueidentifier
+AS
+    UPDATE tblReceiptStock SET ReceiptStockNo = @ReceiptStockNo, ReceiptStockDate = @ReceiptStockDate,
+        ReceiptStockTime = @ReceiptStockTime, SetHandiOtherCost = @SetHandiOtherCost, ReceiptStockDesc =
+        @ReceiptStockDesc, TahvilDahande = @TahvilDahande, TahvilGirande = @TahvilGirande, ReciveKindCode =
+        @ReciveKindCode, RegDate = @RegDate, FinancialYear = @FinancialYear, FinalStatusCode = @FinalStatusCode,
+        CreatedDate = @CreatedDate, LastUpdatedDate = @LastUpdatedDate, OkDate = @OkDate, AtfNo = @AtfNo,
+        OtherCost = @OtherCost, Discount = @Discount, DiscountPercent = @DiscountPercent, Tax = @Tax, GCompanyID =
+        @GCompanyID, GInvID = @GInvID, GCustID = @GCustID, GCreatedBy = @GCreatedBy, GLastUpdatedBy =
+        @GLastUpdatedBy, GOkBy = @GOkBy, GTransferId = @GTransferId, GMoinId = @GMoinId, GTafzil5Id = @GTafzil5Id,
+        GTafzil6Id = @GTafzil6Id, GAccId = @GAccId, GInvTafzilId = @GInvTafzilId, GInvTafzilId5 = @GInvTafzilId5,
+        GInvTafzilId6 = @GInvTafzilId6, GBillStockID = @GBillStockID, GSanadID = @GSanadID, GCurrencyTypeID =
+        @GCurrencyTypeID, CurrencyRate = @CurrencyRate, ReceiptStockDesc1 = @ReceiptStockDesc1, ReceiptStockDesc2
+        = @ReceiptStockDesc2, ReceiptStockDesc3 = @ReceiptStockDesc3, ReceiptStockDesc4 = @ReceiptStockDesc4,
+        ReceiptStockDesc5 = @ReceiptStockDesc5, GOrderStockID = @GOrderStockID, GSaleRequestID = @GSaleRequestID,
+        GBuyRequestId = @GBuyRequestId, CenterProjectId1 = @CenterProjectId1, CenterProjectId2 =
+        @CenterProjectId2, MasrafUnitId = @MasrafUnitId, IsLegal = @IsLegal, MashmolKindCode = @MashmolKindCode,
+        GBranchId = @GBranchId, PishPardakhtPrice = @PishPardakhtPrice, GPishPardakhtAccId = @GPishPardakhtAccId,
+        GPishPardakhtTafzilId = @GPishPardakhtTafzilId, GPishPardakhtTafzilId5 = @GPishPardakhtTafzilId5,
+        GPishPardakhtTafzilId6 = @GPishPardakhtTafzilId6
+    WHERE GReceiptStockID = @GReceiptStockID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockSelect
+    @GReceiptStockID uniqueidentifier
+AS
+    SELECT * FROM View_ReceiptStock WHERE GReceiptStockID = @GReceiptStockID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockSelectByGBillStockIDTop
+    @GBillStockID uniqueidentifier
+AS
+    SELECT TOP 1 GReceiptStockID FROM tblReceiptStock WHERE GBillStockID = @GBillStockID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GReceiptStockID FROM tblReceiptStock WHERE GInvID = @GInvID
+GO
+
+-- The year's receipts of the user's warehouses with their VAT, payable total and the supplier's national id
+CREATE PROCEDURE usp_BuyFactorListReport
+    @FinancialYear int,
+    @GuCode uniqueidentifier
+AS
+    SELECT v.*, ISNULL(it.VatPrice, 0) AS VatPrice, ISNULL(it.QFPrice, 0) AS QFPrice, CAST(NULL AS nvarchar(20)) AS NationalId
+    FROM View_ReceiptStock AS v
+        INNER JOIN InvUser AS iu ON iu.GInvID = v.GInvID
+        LEFT OUTER JOIN (SELECT GReceiptStockID, SUM(VATPrice) AS VatPrice,
+                SUM(UnitPrice * Quantityv1 - DiscountPrice + RowCostPrice + VATPrice + OtherCost) AS QFPrice
+            FROM tblReceiptStockItem GROUP BY GReceiptStockID) AS it ON it.GReceiptStockID = v.GReceiptStockID
+    WHERE v.FinancialYear = @FinancialYear AND iu.GuCode = @GuCode
+    ORDER BY v.ReceiptStockNo DESC
+GO
+
+-- The accounting voucher of a receipt
+CREATE TABLE RecieveSanad (
+    GRecieveSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRecieveID uniqueidentifier NOT NULL,
+    GSanadID uniqueidentifier NOT NULL
+)
+GO
+
+-- The year's VAT and duty accounts, domestic (VAT, Avarez) and foreign (FoVAT, FoAvarez)
+CREATE TABLE tblGlobalValue (
+    FinancialYear int NOT NULL PRIMARY KEY,
+    GBuyServiceAccID uniqueidentifier NULL,
+    GVATAccId uniqueidentifier NULL,
+    VATSubDetail4 int NULL,
+    VATSubDetail5 int NULL,
+    VATSubDetail6 int NULL,
+    GVATSubDetailID4 uniqueidentifier NULL,
+    GVATSubDetailID5 uniqueidentifier NULL,
+    GVATSubDetailID6 uniqueidentifier NULL,
+    GAvarezAccId uniqueidentifier NULL,
+    AvarezSubDetail4 int NULL,
+    AvarezSubDetail5 int NULL,
+    AvarezSubDetail6 int NULL,
+    GAvarezSubDetailID4 uniqueidentifier NULL,
+    GAvarezSubDetailID5 uniqueidentifier NULL,
+    GAvarezSubDetailID6 uniqueidentifier NULL,
+    GFoVATAccId uniqueidentifier NULL,
+    FoVATSubDetail4 int NULL,
+    FoVATSubDetail5 int NULL,
+    FoVATSubDetail6 int NULL,
+    GFoVATSubDetailID4 uniqueidentifier NULL,
+    GFoVATSubDetailID5 uniqueidentifier NULL,
+    GFoVATSubDetailID6 uniqueidentifier NULL,
+    GFoAvarezAccId uniqueidentifier NULL,
+    FoAvarezSubDetail4 int NULL,
+    FoAvarezSubDetail5 int NULL,
+    FoAvarezSubDetail6 int NULL,
+    GFoAvarezSubDetailID4 uniqueidentifier NULL,
+    GFoAvarezSubDetailID5 uniqueidentifier NULL,
+    GFoAvarezSubDetailID6 uniqueidentifier NULL
+)
+GO
+
+-- Receipt items (ReceiptStockItemDAL)
+CREATE PROCEDURE usp_tblReceiptStockItemInsert
+    @GReceiptStockID uniqueidentifier,
+    @GInvId uniqueidentifier,
+    @GKalaID uniqueidentifier,
+    @GSaleRequestID uniqueidentifier,
+    @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier,
+    @MasrafUnitId uniqueidentifier,
+    @GAttachFileId uniqueidentifier,
+    @QualityCode tinyint,
+    @Quantityv1 decimal(18, 4),
+    @BrokenAmount decimal(18, 4),
+    @SumBroken decimal(18, 4),
+    @BrokenDate nvarchar(10),
+    @UnitPrice decimal(18, 4),
+    @VATOption int,
+    @RowCostPrice decimal(18, 4),
+    @RowCostPercent decimal(18, 4),
+    @OtherCost decimal(18, 4),
+    @OtherCostVAT decimal(18, 4),
+    @RadyabiNo nvarchar(50),
+    @SefareshNo nvarchar(50),
+    @SaleRetReasonName nvarchar(200),
+    @GCompanyID uniqueidentifier,
+    @GkalaSecUnitID uniqueidentifier,
+    @SecUnitQuantity decimal(18, 4),
+    @CurrencyPrice decimal(18, 4),
+    @VATPrice decimal(18, 4),
+    @Descript nvarchar(500),
+    @DiscountPercent decimal(18, 4),
+    @DiscountPrice decimal(18, 4),
+    @GAttributeDetailID uniqueidentifier,
+    @GAccID uniqueidentifier,
+    @GSubDetailID uniqueidentifier,
+    @GSubDetailID5 uniqueidentifier,
+    @GSubDetailID6 uniqueidentifier,
+    @GFOPayKalaID uniqueidentifier,
+    @GFOPayMahmolehID uniqueidentifier,
+    @GKalaOrderID uniqueidentifier,
+    @GMuPayKalaID uniqueidentifier,
+    @GMuPayMahmooleID uniqueidentifier,
+    @GMuOrderID uniqueidentifier,
+    @BuyContractId uniqueidentifier,
+    @IsAward bit,
+    @FromSerial nvarchar(50),
+    @ToSerial nvarchar(50)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO tblReceiptStockItem (GReceiptStockItemID, GReceiptStockID, GInvId, GKalaID, GSaleRequestID, CenterProjectId1, CenterProjectId2, MasrafUnitId,
+        GAttachFileId, QualityCode, Quantityv1, BrokenAmount, SumBroken, BrokenDate, UnitPrice, VATOption,
+        RowCostPrice, RowCostPercent, OtherCost, OtherCostVAT, RadyabiNo, SefareshNo, SaleRetReasonName,
+        GCompanyID, GKalaSecUnitID, SecUnitQuantity, CurrencyPrice, VATPrice, Descript, DiscountPercent,
+        DiscountPrice, GAttributeDetailID, GAccID, GSubDetailID, GSubDetailID5, GSubDetailID6, GFOPayKalaID,
+        GFOPayMahmolehID, GKalaOrderID, GMuPayKalaID, GMuPayMahmooleID, GMuOrderID, BuyContractId, IsAward,
+        FromSerial, ToSerial)
+    VALUES (@GID, @GReceiptStockID, @GInvId, @GKalaID, @GSaleRequestID, @CenterProjectId1, @CenterProjectId2,
+        @MasrafUnitId, @GAttachFileId, @QualityCode, @Quantityv1, @BrokenAmount, @SumBroken, @BrokenDate,
+        @UnitPrice, @VATOption, @RowCostPrice, @RowCostPercent, @OtherCost, @OtherCostVAT, @RadyabiNo,
+        @SefareshNo, @SaleRetReasonName, @GCompanyID, @GkalaSecUnitID, @SecUnitQuantity, @CurrencyPrice,
+        @VATPrice, @Descript, @DiscountPercent, @DiscountPrice, @GAttributeDetailID, @GAccID, @GSubDetailID,
+        @GSubDetailID5, @GSubDetailID6, @GFOPayKalaID, @GFOPayMahmolehID, @GKalaOrderID, @GMuPayKalaID,
+        @GMuPayMahmooleID, @GMuOrderID, @BuyContractId, @IsAward, @FromSerial, @ToSerial)
+    SELECT @GID
+END
+GO

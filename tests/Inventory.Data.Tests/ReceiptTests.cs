@@ -1,0 +1,145 @@
+using System.Data;
+using Inventory.Data;
+using Inventory.Entity;
+using Xunit;
+using static Inventory.Data.Tests.Db;
+
+namespace Inventory.Data.Tests
+{
+    public class ReceiptTests
+    {
+        // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
+        static int FreshYear() => Random.Shared.Next(10000, 99999);
+
+        // Rows of other areas (warehouses and their users, accounts, detail accounts, users): bare rows.
+        static Guid Row(string table, string key, params object[] namesAndValues)
+        {
+            Guid g = Guid.NewGuid();
+            var names = new List<string> { key };
+            for (int i = 0; i < namesAndValues.Length; i += 2) names.Add((string)namesAndValues[i]);
+            var args = new List<object> { "@" + key, g };
+            for (int i = 0; i < namesAndValues.Length; i += 2) { args.Add("@" + namesAndValues[i]); args.Add(namesAndValues[i + 1]); }
+            Scalar($"INSERT INTO {table} ({string.Join(", ", names)}) VALUES ({string.Join(", ", names.Select(n => "@" + n))})", args.ToArray());
+            return g;
+        }
+
+        static Guid NewUserOfWarehouse(Guid gInv)
+        {
+            Guid user = Row("TUA_User", "GuCode", "uName", Fresh("U"));
+            Row("InvUser", "GInvUserID", "GInvID", gInv, "GuCode", user);
+            return user;
+        }
+
+        static ReceiptStockModel NewReceipt(int year, string no, string date, int kind, Guid gInv, Guid gCust, Guid user) => new ReceiptStockModel
+        {
+            ReceiptStockNo = no, ReceiptStockDate = date, ReceiptStockTime = "10:30", ReceiptStockDesc = "receipt " + no, TahvilDahande = "giver",
+            TahvilGirande = "taker", ReciveKindCode = kind, RegDate = date, FinancialYear = year, FinalStatusCode = 1, CreatedDate = date,
+            LastUpdatedDate = date, OkDate = "", AtfNo = "A" + no, OtherCost = 5, Discount = 2, GInvID = gInv, GCustID = gCust, GCreatedBy = user,
+            ReceiptStockDesc1 = "d1", ReceiptStockDesc2 = "d2", ReceiptStockDesc3 = "d3", ReceiptStockDesc4 = "d4", ReceiptStockDesc5 = "d5", MashmolKindCode = 1
+        };
+
+        static Guid NewItem(Guid gReceipt, Guid gInv, decimal quantity, decimal unitPrice, decimal vat) =>
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gReceipt, GInvId = gInv, GKalaID = Guid.NewGuid(), Quantityv1 = quantity, UnitPrice = unitPrice, VATPrice = vat, DiscountPrice = 1, Descript = "item" });
+
+        [Fact]
+        public void ReceiptDocumentsAreStoredReadListedCheckedApprovedRenumberedUpdatedAndDeleted()
+        {
+            int year = FreshYear();
+            string invName = Fresh("W"), custCode = Fresh("C");
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", invName);
+            Guid user = NewUserOfWarehouse(gInv);
+            Guid gDetail = Row("tblDetailGroup", "GDetailID", "DetailName", "suppliers");
+            Guid gCust = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", custCode, "SubDetailName", "Supplier", "GDetailID", gDetail);
+            Guid gMoin = Row("tblCoding", "GAccID", "AccCode", Fresh("M"), "AccName", "Creditors");
+
+            ReceiptStockModel buy = NewReceipt(year, "000002", "1403/01/20", 1, gInv, gCust, user);
+            buy.GMoinId = gMoin;
+            Guid gBuy = ReceiptStockDAL.Insert(buy);
+            Guid gBill = Guid.NewGuid();
+            ReceiptStockModel ret = NewReceipt(year, "000001", "1403/01/25", 6, gInv, gCust, user);
+            ret.GBillStockID = gBill;
+            Guid gRet = ReceiptStockDAL.Insert(ret);
+            ReceiptStockModel other = NewReceipt(year, "000003", "1403/01/10", 1, gInv, Guid.NewGuid(), user);
+            other.GReceiptStockID = Guid.NewGuid();
+            ReceiptStockDAL.InsertWithId(other);
+            Guid gOther = other.GReceiptStockID;
+
+            ReceiptStockModel read = ReceiptStockDAL.Select(gBuy);
+            Assert.Equal(("000002", "1403/01/20", "10:30", 1, year, "A000002", 5m, "d5"), (read.ReceiptStockNo, read.ReceiptStockDate, read.ReceiptStockTime, read.ReciveKindCode, read.FinancialYear, read.AtfNo, read.OtherCost, read.ReceiptStockDesc5));
+            Assert.Equal((invName, custCode, "Supplier", "Creditors"), (read.InvName, read.CustNo, read.CustName, read.MoinName));
+            Assert.NotNull(ReceiptStockDAL.SelectByGCustID(gBuy, gCust));
+            Assert.Null(ReceiptStockDAL.SelectByGCustID(gOther, gCust));
+            Assert.Equal(gRet, ReceiptStockDAL.SelectByGBillStockIDTop(gBill));
+            Assert.Null(ReceiptStockDAL.SelectByGBillStockIDTop(Guid.NewGuid()));
+            Assert.NotNull(ReceiptStockDAL.SelectByGInvIDTop(gInv));
+            Assert.Null(ReceiptStockDAL.SelectByGInvIDTop(Guid.NewGuid()));
+            Assert.Equal("000004", ReceiptStockDAL.GetNextNo(year));
+            Assert.Equal(custCode, ReceiptStockDAL.custFilds(custCode).SubDetailCode);
+
+            // Lists of the user's warehouses: attachments counted, by kind, without price, for transfer
+            Row("AttachedFiles", "GAttachedFileID", "GOperID", gBuy);
+            Row("AttachedFiles", "GAttachedFileID", "GOperID", gBuy);
+            var all = ReceiptStockDAL.SelectAllFull(year, user);
+            Assert.Equal(new[] { (gOther, 0), (gBuy, 2), (gRet, 0) }, all.Select(r => (r.GReceiptStockID, r.ZamimeCount)));
+            Assert.Empty(ReceiptStockDAL.SelectAllFull(year, Guid.NewGuid()));
+            NewItem(gBuy, gInv, 2, 100, 18);
+            NewItem(gBuy, gInv, 1, 50, 9);
+            var report = ReceiptStockDAL.SelectAllFullReport(year, user).Single(r => r.GReceiptStockID == gBuy);
+            Assert.Equal((27m, 275m), (report.VatPrice, report.QFPrice));
+            Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID", "GRecieptStockID", gOther);
+            Assert.True(ReceiptStockDAL.CheckSaleReturnFactor(gOther));
+            Assert.False(ReceiptStockDAL.CheckSaleReturnFactor(gBuy));
+            Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 1, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(new[] { gBuy, gRet }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 0, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(new[] { "000001" }, ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29").Select(e => e.ECode));
+            Assert.Contains(ReceiptStockDAL.SelectAllByKindCode(year, 6, "1403/01/25"), r => r.GReceiptStockID == gRet);
+            Assert.Contains(ReceiptStockDAL.SelectAllForTransfer(), r => r.GReceiptStockID == gBuy);
+            ReceiptStockDAL.UpdateSentStatus(read, 1);
+            Assert.DoesNotContain(ReceiptStockDAL.SelectAllForTransfer(), r => r.GReceiptStockID == gBuy);
+
+            // Approval, status (emptying the prices of the receipt and of its ledger rows), voucher link
+            ReceiptStockDAL.UpdateOk(gBuy, user, "1403/01/21");
+            Assert.Equal(((byte)2, "1403/01/21"), (ReceiptStockDAL.Select(gBuy).FinalStatusCode, ReceiptStockDAL.Select(gBuy).OkDate));
+            ReceiptStockDAL.ReturnOk(gBuy);
+            Assert.Equal(new[] { "000002", "000003" }, ReceiptStockDAL.StockReciveNoPrice(year, "1403/12/29").Select(e => e.ECode).Order());
+            Row("SanadKala", "GSanadKalaID", "GKalaID", Guid.NewGuid(), "GInvID", gInv, "UnitPrice", 100m, "OperKind", 133, "GOperID", gBuy, "Varede", 2m, "OtherCost", 3m, "FinancialYear", year);
+            Assert.Equal(275m, ReceiptStockDAL.UpdateStatus(gBuy, 5, false));
+            Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllWithoutSanad(year, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(new[] { gOther }, ReceiptStockDAL.SelectAllKharidWithoutPrice(year, Guid.Empty, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(new[] { gOther, gBuy }, ReceiptStockDAL.SelectAllKharidWithoutPrice(year, gBuy, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(0m, ReceiptStockDAL.UpdateStatus(gBuy, 5, true));
+            Assert.Equal(0m, Scalar("SELECT SUM(UnitPrice + OtherCost) FROM SanadKala WHERE GOperID = @G", "@G", gBuy));
+
+            // Transport, payment, tax id
+            Guid gTransfer = Guid.NewGuid(), gPardakht = Guid.NewGuid();
+            ReceiptStockDAL.UpdateHaml(gTransfer, gBuy);
+            ReceiptStockDAL.UpdatePardakht(new ReceiptStockModel { GReceiptStockID = gBuy, GPardakhtID = gPardakht });
+            ReceiptStockDAL.UpdateTaxId(gOther, "TAX" + year, user);
+            read = ReceiptStockDAL.Select(gBuy);
+            Assert.Equal((gTransfer, gPardakht), (read.GTransferId, read.GPardakhtID));
+            Assert.Equal("TAX" + year, ReceiptStockDAL.Select(gOther).TaxId);
+            Assert.True(ReceiptStockDAL.IsDuplicateTaxId(gBuy, "TAX" + year));
+            Assert.False(ReceiptStockDAL.IsDuplicateTaxId(gOther, "TAX" + year));
+            Assert.Equal(gBuy, ReceiptStockDAL.SelectNext("000001", year).GReceiptStockID);
+            Assert.Equal(Guid.Empty, ReceiptStockDAL.SelectNext("000002", year).GReceiptStockID);
+
+            // The year's VAT accounts, the printout, renumbering by date, update and delete
+            Guid gVat = Row("tblCoding", "GAccID", "AccCode", Fresh("V"), "AccName", "VAT");
+            ReceiptStockDAL.SetGlobalValue(new GlobalValueModel { FinancialYear = year, GVATAccId = gMoin, VATSubDetail4 = 1 });
+            ReceiptStockDAL.SetGlobalValue(new GlobalValueModel { FinancialYear = year, GVATAccId = gVat, VATSubDetail4 = 2, GVATSubDetailID4 = gCust });
+            GlobalValueModel global = ReceiptStockDAL.GetGlobalValue(year);
+            Assert.Equal((gVat, 2, custCode), (global.GVATAccId, global.VATSubDetail4, global.VATTafzilCode));
+            DataRow printed = ReceiptStockDAL.SelectForPrint(gBuy).Tables[0].Rows[0];
+            Assert.Equal(("000002", invName, "Supplier"), (printed["شماره"], printed["نام انبار"], printed["نام تفصیل"]));
+            ReceiptStockDAL.UpdateNumbers(year, "", 0, 0);
+            Assert.Equal(new[] { ("000001", gOther), ("000002", gBuy), ("000003", gRet) },
+                ReceiptStockDAL.SelectAllFull(year, user).Select(r => (r.ReceiptStockNo, r.GReceiptStockID)).OrderBy(r => r.ReceiptStockNo));
+            read.ReceiptStockDesc = "changed";
+            read.ReceiptStockNo = "000009";
+            ReceiptStockDAL.Update(read);
+            Assert.Equal(("changed", "000009"), (ReceiptStockDAL.Select(gBuy).ReceiptStockDesc, ReceiptStockDAL.Select(gBuy).ReceiptStockNo));
+            ReceiptStockDAL.Delete(gRet, user);
+            Assert.Null(ReceiptStockDAL.Select(gRet));
+        }
+    }
+}
