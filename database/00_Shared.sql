@@ -9,6 +9,7 @@ CREATE TABLE tblKala (
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
     SerialForce bit NOT NULL DEFAULT 0,
+    GroupID int NULL,
     GGroupID uniqueidentifier NULL,
     PeygiriNo nvarchar(50) NULL,
     barCode nvarchar(50) NULL,
@@ -23,6 +24,7 @@ CREATE TABLE tblKala (
     KalaDesc2 nvarchar(500) NULL,
     KalaDesc3 nvarchar(500) NULL,
     KalaDesc4 nvarchar(500) NULL,
+    InvKalaTypeID int NOT NULL DEFAULT 1,
     KalaBatch decimal(18, 4) NULL,
     HaveWarranty bit NULL,
     HaveDaghi bit NULL,
@@ -62,7 +64,11 @@ GO
 CREATE TABLE tblInv (
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL
 )
 GO
 
@@ -287,6 +293,115 @@ CREATE TABLE SanadKala (
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
     FinancialYear int NOT NULL
+)
+GO
+
+-- transport of a receipt: scale weighings of its items
+CREATE TABLE TransfersDetail (
+    GTransfersDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockItemID uniqueidentifier NULL,
+    RowNo int NULL,
+    FreeScaleNo nvarchar(50) NULL,
+    FreeScaleWeith decimal(18, 4) NULL,
+    FullScaleNo nvarchar(50) NULL,
+    FullScaleWeith decimal(18, 4) NULL,
+    OwnCompanyScale bit NULL
+)
+GO
+
+-- Foreign purchases (FO: pro formas, item orders, their shipments, costs and payments per item)
+CREATE TABLE FOCostInfo (
+    GFOCostInfoID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GAccID uniqueidentifier NULL,
+    SubDetailKindCode int NULL,
+    SubDetailKindCode5 int NULL,
+    SubDetailKindCode6 int NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE Proferma (
+    GProfermaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOKalaOrder (
+    GKalaOrderID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProfermaID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOPayMahmoleh (
+    FOPayMahmolehID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaOrderID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOPayKala (
+    GFOPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOPayMahmolehID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE FOPay (
+    GFOPayID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOCostInfoID uniqueidentifier NULL,
+    FOPayMahmolehID uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    PayPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE FOPayToKala (
+    GFOPayToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOPayID uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Domestic purchases (Mu: orders, their shipments, costs and payments per item)
+CREATE TABLE MuOrder (
+    GMuOrderID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE MuPayMahmoole (
+    MuPayMahmooleID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuOrderID uniqueidentifier NULL,
+    MahmooleNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE MuPayKala (
+    GMuPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuPayMahmooleID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE MuPay (
+    GMuPayID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOCostInfoID uniqueidentifier NULL,
+    MuPayMahmooleID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    PayPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE MuPayToKala (
+    GMuPayToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuPayID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
 )
 GO
 

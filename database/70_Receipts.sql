@@ -449,3 +449,50 @@ BEGIN
     SELECT @GID
 END
 GO
+
+-- An item of a receipt with the names of what it refers to (the warehouse's accounts, the item, its second unit,
+-- the quality, the account of the row, the domestic shipment, the consumption unit, the attribute value).
+-- Purchase contracts, sale requests and cost centres/projects have no table in this database yet: NULL.
+CREATE VIEW View_ReceiptStockItem AS
+SELECT i.*, inv.GAccID AS GInvAccId, inv.GTafzilID AS GInvTafzilId4, inv.GTafzilID5 AS GInvTafzilId5,
+    inv.GTafzilID6 AS GInvTafzilId6, inv.InvCode, inv.InvName, k.KalaName, k.KalaNo, k.Vahed1, k.FaniNo, k.GroupID,
+    k.InvKalaTypeID, k.SerialForce, qr.QualityResultTitle AS QualityDesc, su.SecUnitName,
+    acc.AccCode, acc.AccName, s4.SubDetailCode, s4.SubDetailName, s5.SubDetailCode AS SubDetailCode5,
+    s5.SubDetailName AS SubDetailName5, s6.SubDetailCode AS SubDetailCode6, s6.SubDetailName AS SubDetailName6,
+    mm.MahmooleNo AS MuMahmooleNo, mu.MasrafUnitCode, mu.MasrafUnitName, ad.AttributeDetailCode, ad.AttributeDetailValue,
+    ad.AttributeDetailDesc1, ad.AttributeDetailDesc2, ad.AttributeDetailDesc3, ad.AttributeDetailDesc4,
+    CAST(NULL AS nvarchar(50)) AS BuyContractNo, CAST(NULL AS nvarchar(50)) AS SaleRequestNo,
+    CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM tblReceiptStockItem AS i
+    LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = i.GInvId
+    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+    LEFT OUTER JOIN QualityResultType AS qr ON qr.QualityResultCode = i.QualityCode
+    LEFT OUTER JOIN tblSecondaryUnits AS su ON su.GSecUnitID = i.GKalaSecUnitID
+    LEFT OUTER JOIN tblCoding AS acc ON acc.GAccID = i.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS s4 ON s4.GSubDetailID = i.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS s5 ON s5.GSubDetailID = i.GSubDetailID5
+    LEFT OUTER JOIN tblSubDetailGroup AS s6 ON s6.GSubDetailID = i.GSubDetailID6
+    LEFT OUTER JOIN MuPayMahmoole AS mm ON mm.MuPayMahmooleID = i.GMuPayMahmooleID
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = i.MasrafUnitId
+    LEFT OUTER JOIN AttributeDetail AS ad ON ad.GAttributeDetailID = i.GAttributeDetailID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockItemSelectByGReceiptStockID
+    @GReceiptStockID uniqueidentifier
+AS
+    SELECT * FROM View_ReceiptStockItem WHERE GReceiptStockID = @GReceiptStockID ORDER BY ReceiptStockItemID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockItemSelectByGKalaIDTop
+    @GKalaID uniqueidentifier
+AS
+    SELECT TOP 1 GReceiptStockItemID FROM tblReceiptStockItem WHERE GKalaID = @GKalaID
+GO
+
+CREATE PROCEDURE usp_tblReceiptStockItemDeleteByGReceiptStockID
+    @GReceiptStockID uniqueidentifier
+AS
+    DELETE FROM tblReceiptStockItem WHERE GReceiptStockID = @GReceiptStockID
+GO

@@ -141,5 +141,57 @@ namespace Inventory.Data.Tests
             ReceiptStockDAL.Delete(gRet, user);
             Assert.Null(ReceiptStockDAL.Select(gRet));
         }
+
+        [Fact]
+        public void ReceiptItemsAreStoredListedWithNamesPricedPrintedGivePurchaseArticlesAndAreDeleted()
+        {
+            int year = FreshYear();
+            string invName = Fresh("W"), kalaNo = Fresh("K");
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", invName);
+            Guid gKala = Row("tblKala", "GKalaID", "KalaNo", kalaNo, "KalaName", "Bolt", "Vahed1", "pcs");
+            Guid gUnit = Row("tblSecondaryUnits", "GSecUnitID", "GKalaID", gKala, "SecUnitName", "box");
+            Guid gAcc = Row("tblCoding", "GAccID", "AccCode", Fresh("A"), "AccName", "Purchases");
+            Guid gReceipt = ReceiptStockDAL.Insert(NewReceipt(year, "000001", "1403/02/01", 1, gInv, Guid.Empty, Guid.Empty));
+            Guid gFirst = ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gReceipt, GInvId = gInv, GKalaID = gKala, Quantityv1 = 3, UnitPrice = 40, DiscountPrice = 6, RowCostPrice = 2, VATPrice = 9, OtherCost = 1, GKalaSecUnitID = gUnit, SecUnitQuantity = 1, GAccID = gAcc, RadyabiNo = "R1", Descript = "first" });
+            Guid gSecond = NewItem(gReceipt, gInv, 2, 100, 18);
+
+            var items = ReceiptStockItemDAL.SelectByGReceiptStockID(gReceipt);
+            Assert.Equal(new[] { gFirst, gSecond }, items.Select(i => i.GReceiptStockItemID));
+            Assert.Equal((kalaNo, "Bolt", "pcs", invName, "box", "Purchases", 3m, 40m, "R1"), (items[0].KalaNo, items[0].KalaName, items[0].Vahed1, items[0].InvName, items[0].SecUnitName, items[0].AccName, items[0].Quantityv1, items[0].UnitPrice, items[0].RadyabiNo));
+            Assert.Equal(gFirst, ReceiptStockItemDAL.SelectByGKalaIDTop(gKala));
+            Assert.Null(ReceiptStockItemDAL.SelectByGKalaIDTop(Guid.NewGuid()));
+            Assert.Equal(3 * 40 - 6 + 2 + 9 + 1 + 217m, ReceiptStockItemDAL.GetTotalPrice(gReceipt));
+            DataTable printed = ReceiptStockItemDAL.SelectForPrint(gReceipt, false).Tables[0];
+            Assert.Equal(new object[] { kalaNo, DBNull.Value }, printed.Rows.Cast<DataRow>().Select(r => r["کد کالا"]));
+            DataRow priced = ReceiptStockItemDAL.SelectForPrint(gReceipt, true).Tables[0].Rows[0];
+            Assert.Equal((120m, 126m, "Purchases"), ((decimal)priced["مبلغ کالا"], (decimal)priced["مبلغ کل کالا"], priced["عنوان حساب"]));
+
+            // Foreign purchase: the cost paid straight to the item, and each payment shared by the item's price
+            Guid sdProforma = Guid.NewGuid(), sdOrder = Guid.NewGuid(), sd6 = Guid.NewGuid();
+            Guid gCost = Row("FOCostInfo", "GFOCostInfoID", "GAccID", gAcc, "SubDetailKindCode", 3, "SubDetailKindCode5", 2, "SubDetailKindCode6", 1, "GSubDetailID6", sd6);
+            Guid gProforma = Row("Proferma", "GProfermaID", "GSubDetailID", sdProforma);
+            Guid gOrder = Row("FOKalaOrder", "GKalaOrderID", "GProfermaID", gProforma, "GSubDetailID", sdOrder);
+            Guid gShipment = Row("FOPayMahmoleh", "FOPayMahmolehID", "GKalaOrderID", gOrder);
+            Guid gPayKala = Row("FOPayKala", "GFOPayKalaID", "GFOPayMahmolehID", gShipment, "GKalaID", gKala, "UnitPrice", 10m);
+            Guid gPay = Row("FOPay", "GFOPayID", "GFOCostInfoID", gCost, "FOPayMahmolehID", gShipment, "GFOPayKalaID", gPayKala, "PayPrice", 300m);
+            Row("FOPay", "GFOPayID", "GFOCostInfoID", gCost, "FOPayMahmolehID", gShipment, "GFOPayKalaID", gPayKala, "PayPrice", 100m);
+            Row("FOPayToKala", "GFOPayToKalaID", "GFOPayID", gPay, "GFOPayKalaID", gPayKala, "UnitPrice", 4m);
+            var foreign = ReceiptStockItemDAL.SelectKharidKharejiSanadArtikle(new ReceiptStockItemModel { GFOPayKalaID = gPayKala, GFOPayMahmolehID = gShipment, GKalaID = gKala, Quantityv1 = 2 });
+            Assert.Equal(new[] { 6m, 8m, 16m }, foreign.Select(a => a.Credit).Order());
+            Assert.All(foreign, a => Assert.Equal((gAcc, sdProforma, sdOrder, sd6), (a.GAccID, a.GSubDetailID, a.GSubDetailID5, a.GSubDetailID6)));
+
+            // Domestic purchase: the same, the order's detail account where the cost says so
+            Guid gCostMu = Row("FOCostInfo", "GFOCostInfoID", "GAccID", gAcc, "SubDetailKindCode", 2, "GSubDetailID5", sd6);
+            Guid gShipmentMu = Row("MuPayMahmoole", "MuPayMahmooleID", "GMuOrderID", Row("MuOrder", "GMuOrderID", "GSubDetailID", sdOrder));
+            Guid gPayKalaMu = Row("MuPayKala", "GMuPayKalaID", "GMuPayMahmooleID", gShipmentMu, "GKalaID", gKala, "UnitPrice", 20m);
+            Guid gPayMu = Row("MuPay", "GMuPayID", "GFOCostInfoID", gCostMu, "MuPayMahmooleID", gShipmentMu, "GMuPayKalaID", gPayKalaMu, "PayPrice", 50m);
+            Row("MuPayToKala", "GMuPayToKalaID", "GMuPayID", gPayMu, "GMuPayKalaID", gPayKalaMu, "UnitPrice", 5m);
+            var domestic = ReceiptStockItemDAL.SelectKharidDakheliSanadArtikle(new ReceiptStockItemModel { GMuPayKalaID = gPayKalaMu, GMuPayMahmooleID = gShipmentMu, GKalaID = gKala, Quantityv1 = 3 });
+            Assert.Equal(new[] { 15m, 60m }, domestic.Select(a => a.Credit).Order());
+            Assert.All(domestic, a => Assert.Equal((gAcc, sdOrder, sd6), (a.GAccID, a.GSubDetailID, a.GSubDetailID5)));
+
+            ReceiptStockItemDAL.DeleteByGReceiptStockID(gReceipt);
+            Assert.Empty(ReceiptStockItemDAL.SelectByGReceiptStockID(gReceipt));
+        }
     }
 }
