@@ -25,6 +25,12 @@ CREATE TABLE tblKala (
     KalaDesc3 nvarchar(500) NULL,
     KalaDesc4 nvarchar(500) NULL,
     InvKalaTypeID int NOT NULL DEFAULT 1,
+    KalaLabel nvarchar(200) NULL,
+    YektaIdentity nvarchar(50) NULL,
+    YektaVahed nvarchar(50) NULL,
+    YektaName nvarchar(200) NULL,
+    YektaDedicate nvarchar(50) NULL,
+    YektaDedicateName nvarchar(200) NULL,
     KalaBatch decimal(18, 4) NULL,
     HaveWarranty bit NULL,
     HaveDaghi bit NULL,
@@ -192,6 +198,13 @@ CREATE TABLE InvUser (
 )
 GO
 
+-- The warehouses a user may use
+CREATE FUNCTION dbo.fun_Inv (@GuCode uniqueidentifier)
+RETURNS TABLE
+AS
+RETURN (SELECT tblInv.GInvID, tblInv.InvCode, tblInv.InvName FROM tblInv INNER JOIN InvUser ON InvUser.GInvID = tblInv.GInvID WHERE InvUser.GuCode = @GuCode)
+GO
+
 -- the attachments database (DORSANEX_Attachment..AttachedFiles)
 CREATE TABLE AttachedFiles (
     GAttachedFileID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -222,7 +235,40 @@ GO
 
 CREATE TABLE tblOrderStock (
     GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    OrderStockNo nvarchar(50) NULL
+    OrderStockNo nvarchar(50) NULL,
+    OrderStockDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    OrderKindCode tinyint NOT NULL DEFAULT 0,
+    FinalStatusCode tinyint NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblOrderStockItems (
+    GOrderStockItemsID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    KalaDescript nvarchar(500) NULL,
+    Descript nvarchar(500) NULL,
+    FromSerial nvarchar(50) NULL,
+    ToSerial nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE StockOrderKind (
+    OrderKindCode tinyint NOT NULL PRIMARY KEY,
+    OrderKindName nvarchar(100) NULL
 )
 GO
 

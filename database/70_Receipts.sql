@@ -11,6 +11,10 @@ CREATE TABLE StockReciveKind (
 )
 GO
 
+-- Kind 1 is the purchase receipt (the code names it so: SelectAllBuy labels kind 1 N'خرید')
+INSERT INTO StockReciveKind (ReciveKindName) VALUES (N'خرید')
+GO
+
 -- A receipt with the names of what it refers to. Sale requests, purchase requests and cost centres/projects
 -- have no table in this database yet: their numbers and names are NULL.
 CREATE VIEW View_ReceiptStock AS
@@ -495,4 +499,192 @@ CREATE PROCEDURE usp_tblReceiptStockItemDeleteByGReceiptStockID
     @GReceiptStockID uniqueidentifier
 AS
     DELETE FROM tblReceiptStockItem WHERE GReceiptStockID = @GReceiptStockID
+GO
+
+-- Kinds of other costs (OtherCostStockTypeDAL)
+CREATE TABLE OtherCostStockType (
+    OtherCostStockTypeID int IDENTITY(1,1) NOT NULL,
+    GOtherCostStockTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OtherCostStockTypeCode nvarchar(50) NULL,
+    OtherCostStockTypeName nvarchar(200) NULL
+)
+GO
+
+-- Other costs of a receipt (OtherCostStockDAL): freight, duties... with their account, VAT and payment kind
+CREATE TABLE OtherCostStock (
+    Id bigint IDENTITY(1,1) NOT NULL,
+    GId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRecieptStockId uniqueidentifier NULL,
+    OtherCostTypeCode tinyint NOT NULL DEFAULT 0,
+    GMoinId uniqueidentifier NULL,
+    GTafzilId uniqueidentifier NULL,
+    GTafzil5Id uniqueidentifier NULL,
+    GTafzil6Id uniqueidentifier NULL,
+    Description nvarchar(500) NULL,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GOtherCostStockTypeID uniqueidentifier NULL,
+    PardakhtTypeCode tinyint NULL,
+    GCurrencyTypeID uniqueidentifier NULL,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyRate decimal(18, 4) NOT NULL DEFAULT 0,
+    TaxId nvarchar(100) NULL,
+    GAttachFileId uniqueidentifier NULL,
+    SupplierPayment bit NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+CREATE PROCEDURE usp_OtherCostStockInsert
+    @TaxId nvarchar(100),
+    @Description nvarchar(500),
+    @Price decimal(18, 4),
+    @VATPrice decimal(18, 4),
+    @SupplierPayment bit,
+    @GAttachFileId uniqueidentifier,
+    @GCompanyID uniqueidentifier,
+    @GRecieptStockId uniqueidentifier,
+    @OtherCostTypeCode tinyint,
+    @GMoinId uniqueidentifier,
+    @GTafzilId uniqueidentifier,
+    @GTafzil5Id uniqueidentifier,
+    @GTafzil6Id uniqueidentifier,
+    @GOtherCostStockTypeID uniqueidentifier,
+    @PardakhtTypeCode tinyint,
+    @GCurrencyTypeID uniqueidentifier,
+    @CurrencyPrice decimal(18, 4),
+    @CurrencyRate decimal(18, 4)
+AS
+BEGIN
+    DECLARE @GId uniqueidentifier = NEWID()
+    INSERT INTO OtherCostStock (GId, TaxId, Description, Price, VATPrice, SupplierPayment, GAttachFileId, GCompanyID, GRecieptStockId,
+        OtherCostTypeCode, GMoinId, GTafzilId, GTafzil5Id, GTafzil6Id, GOtherCostStockTypeID, PardakhtTypeCode, GCurrencyTypeID,
+        CurrencyPrice, CurrencyRate)
+    VALUES (@GId, @TaxId, @Description, @Price, @VATPrice, @SupplierPayment, @GAttachFileId, @GCompanyID, @GRecieptStockId,
+        @OtherCostTypeCode, @GMoinId, @GTafzilId, @GTafzil5Id, @GTafzil6Id, @GOtherCostStockTypeID, @PardakhtTypeCode, @GCurrencyTypeID,
+        @CurrencyPrice, @CurrencyRate)
+    SELECT @GId
+END
+GO
+
+CREATE PROCEDURE usp_OtherCostStockDeleteByGRecieptStockId
+    @GRecieptStockId uniqueidentifier
+AS
+    DELETE FROM OtherCostStock WHERE GRecieptStockId = @GRecieptStockId
+GO
+
+-- Receipt reports. A receipt is taken when it is of the year, dated within the range, of the supplier, of the
+-- warehouse and holds the item asked for (a NULL filter takes all).
+CREATE FUNCTION dbo.fun_ReceiptsOfReport (@FromDate nvarchar(10), @ToDate nvarchar(10), @GCustId uniqueidentifier,
+    @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int)
+RETURNS TABLE
+AS
+RETURN (SELECT GReceiptStockID, ReceiptStockNo, ReceiptStockDate, GCustID FROM tblReceiptStock AS r
+    WHERE r.FinancialYear = @FinancialYear AND r.ReceiptStockDate BETWEEN @FromDate AND @ToDate
+        AND (r.GCustID = @GCustId OR @GCustId IS NULL) AND (r.GInvID = @GInvId OR @GInvId IS NULL)
+        AND (@GKalaId IS NULL OR EXISTS (SELECT 1 FROM tblReceiptStockItem AS i WHERE i.GReceiptStockID = r.GReceiptStockID AND i.GKalaID = @GKalaId)))
+GO
+
+-- The other costs of the receipts with their accounts. No table names the payment kinds: PardakhtTypeName is NULL.
+CREATE VIEW View_OtherCostStockReport AS
+SELECT o.GRecieptStockId, o.Description, o.GMoinId, cd.AccCode AS MoinCode, CAST(NULL AS nvarchar(100)) AS PardakhtTypeName,
+    t.OtherCostStockTypeName AS BuyFactureOtherCostTypeName, o.Price, o.VATPrice, o.GTafzilId, s4.SubDetailCode AS TafzilCode,
+    o.GTafzil5Id, s5.SubDetailCode AS Tafzil5Code, o.GTafzil6Id, s6.SubDetailCode AS Tafzil6Code
+FROM OtherCostStock AS o
+    LEFT OUTER JOIN tblCoding AS cd ON cd.GAccID = o.GMoinId
+    LEFT OUTER JOIN OtherCostStockType AS t ON t.GOtherCostStockTypeID = o.GOtherCostStockTypeID
+    LEFT OUTER JOIN tblSubDetailGroup AS s4 ON s4.GSubDetailID = o.GTafzilId
+    LEFT OUTER JOIN tblSubDetailGroup AS s5 ON s5.GSubDetailID = o.GTafzil5Id
+    LEFT OUTER JOIN tblSubDetailGroup AS s6 ON s6.GSubDetailID = o.GTafzil6Id
+GO
+
+CREATE PROCEDURE usp_OtherCostStock_SelectRecieptKoliReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GCustId uniqueidentifier, @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT o.*, o.Price AS OtherCost, r.GReceiptStockID AS GReceiptStockId, r.ReceiptStockNo, r.ReceiptStockDate
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, @GCustId, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN View_OtherCostStockReport AS o ON o.GRecieptStockId = r.GReceiptStockID
+    ORDER BY r.ReceiptStockDate, r.ReceiptStockNo
+GO
+
+CREATE PROCEDURE usp_OtherCostStock_SelectKalaKoliReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GCustId uniqueidentifier, @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT o.Description, o.GMoinId, o.MoinCode, o.PardakhtTypeName, o.BuyFactureOtherCostTypeName, SUM(o.Price) AS SumOtherCost,
+        o.GTafzilId, o.TafzilCode, o.GTafzil5Id, o.Tafzil5Code, o.GTafzil6Id, o.Tafzil6Code
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, @GCustId, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN View_OtherCostStockReport AS o ON o.GRecieptStockId = r.GReceiptStockID
+    GROUP BY o.Description, o.GMoinId, o.MoinCode, o.PardakhtTypeName, o.BuyFactureOtherCostTypeName,
+        o.GTafzilId, o.TafzilCode, o.GTafzil5Id, o.Tafzil5Code, o.GTafzil6Id, o.Tafzil6Code
+GO
+
+-- The share of the other costs each item of the receipts took
+CREATE PROCEDURE usp_OtherCostStock_SelectRecieptTafkikReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GCustId uniqueidentifier, @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT i.GKalaID, k.KalaNo, k.KalaName, k.Vahed1, r.GReceiptStockID AS GReceiptStockId, r.ReceiptStockDate, r.ReceiptStockNo,
+        c.SubDetailName AS CustomerName, i.Quantityv1 AS Amount, i.UnitPrice, i.OtherCost, i.Quantityv1 * i.UnitPrice AS SumPrice
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, @GCustId, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN tblReceiptStockItem AS i ON i.GReceiptStockID = r.GReceiptStockID
+        INNER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+        LEFT OUTER JOIN tblSubDetailGroup AS c ON c.GSubDetailID = r.GCustID
+    WHERE i.GKalaID = @GKalaId OR @GKalaId IS NULL
+    ORDER BY r.ReceiptStockDate, r.ReceiptStockNo
+GO
+
+CREATE PROCEDURE usp_OtherCostStock_SelectKalaTafkikReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GCustId uniqueidentifier, @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT i.GKalaID, k.KalaNo, k.KalaName, k.Vahed1, SUM(i.Quantityv1) AS SumAmount, SUM(i.OtherCost) AS SumOtherCost,
+        SUM(i.Quantityv1 * i.UnitPrice) AS SumPrice
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, @GCustId, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN tblReceiptStockItem AS i ON i.GReceiptStockID = r.GReceiptStockID
+        INNER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+    WHERE i.GKalaID = @GKalaId OR @GKalaId IS NULL
+    GROUP BY i.GKalaID, k.KalaNo, k.KalaName, k.Vahed1
+GO
+
+-- The VAT of the other costs of the receipts
+CREATE PROCEDURE usp_VATStock_SelectRecieptKoliReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT o.*, o.VATPrice AS VAT, r.GReceiptStockID AS GReceiptStockId, r.ReceiptStockNo, r.ReceiptStockDate
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, NULL, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN View_OtherCostStockReport AS o ON o.GRecieptStockId = r.GReceiptStockID
+    WHERE o.VATPrice <> 0
+    ORDER BY r.ReceiptStockDate, r.ReceiptStockNo
+GO
+
+CREATE PROCEDURE usp_VATStock_SelectKalaKoliReport
+    @FromDate nvarchar(10), @ToDate nvarchar(10), @GKalaId uniqueidentifier, @GInvId uniqueidentifier, @FinancialYear int
+AS
+    SELECT o.Description, o.GMoinId, o.MoinCode, SUM(o.VATPrice) AS SumVAT,
+        o.GTafzilId, o.TafzilCode, o.GTafzil5Id, o.Tafzil5Code, o.GTafzil6Id, o.Tafzil6Code
+    FROM dbo.fun_ReceiptsOfReport(@FromDate, @ToDate, NULL, @GKalaId, @GInvId, @FinancialYear) AS r
+        INNER JOIN View_OtherCostStockReport AS o ON o.GRecieptStockId = r.GReceiptStockID
+    WHERE o.VATPrice <> 0
+    GROUP BY o.Description, o.GMoinId, o.MoinCode, o.GTafzilId, o.TafzilCode, o.GTafzil5Id, o.Tafzil5Code, o.GTafzil6Id, o.Tafzil6Code
+GO
+
+-- VAT credit: each receipt's items (SanadType 1) and each of its other costs (SanadType 2), with the supplier.
+-- No column holds the supplier's national id: CustNationalId is NULL.
+CREATE PROCEDURE usp_VATEtebarSelectReport
+    @FinancialYear int,
+    @FromDate nvarchar(10),
+    @ToDate nvarchar(10)
+AS
+    SELECT v.SanadType, r.ReceiptStockNo, r.ReceiptStockDate, inv.InvCode, inv.InvName, c.SubDetailCode AS CustNo, c.SubDetailName AS CustName,
+        CAST(NULL AS nvarchar(20)) AS CustNationalId, ISNULL(v.TaxId, r.TaxId) AS TaxId, ISNULL(s.SubDetailCode, c.SubDetailCode) AS SubDetailCode,
+        ISNULL(s.SubDetailName, c.SubDetailName) AS SubDetailName, v.KalaPrice, v.VATPrice, CAST(CASE WHEN v.VATPrice <> 0 THEN 1 ELSE 0 END AS bit) AS VATOption
+    FROM tblReceiptStock AS r
+        INNER JOIN (SELECT 1 AS SanadType, GReceiptStockID, CAST(NULL AS nvarchar(100)) AS TaxId, CAST(NULL AS uniqueidentifier) AS GTafzilId,
+                SUM(UnitPrice * Quantityv1 - DiscountPrice) AS KalaPrice, SUM(VATPrice) AS VATPrice
+            FROM tblReceiptStockItem GROUP BY GReceiptStockID
+            UNION ALL
+            SELECT 2, GRecieptStockId, TaxId, GTafzilId, Price, VATPrice FROM OtherCostStock) AS v ON v.GReceiptStockID = r.GReceiptStockID
+        LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = r.GInvID
+        LEFT OUTER JOIN tblSubDetailGroup AS c ON c.GSubDetailID = r.GCustID
+        LEFT OUTER JOIN tblSubDetailGroup AS s ON s.GSubDetailID = v.GTafzilId
+    WHERE r.FinancialYear = @FinancialYear AND r.ReceiptStockDate BETWEEN @FromDate AND @ToDate
+    ORDER BY r.ReceiptStockDate, r.ReceiptStockNo, v.SanadType
 GO

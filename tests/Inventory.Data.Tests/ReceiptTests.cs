@@ -193,5 +193,75 @@ namespace Inventory.Data.Tests
             ReceiptStockItemDAL.DeleteByGReceiptStockID(gReceipt);
             Assert.Empty(ReceiptStockItemDAL.SelectByGReceiptStockID(gReceipt));
         }
+
+        // A final status of the test's own (FinalStatus is a shared list the reports join)
+        static byte NewFinalStatus()
+        {
+            byte code = (byte)Random.Shared.Next(100, 256);
+            while (Scalar("SELECT COUNT(*) FROM FinalStatus WHERE Code = @C", "@C", code) is int n && n > 0) code = (byte)Random.Shared.Next(100, 256);
+            Scalar("INSERT INTO FinalStatus (Code, Title) VALUES (@C, @T)", "@C", code, "@T", Fresh("S"));
+            return code;
+        }
+
+        static Guid NewOtherCost(Guid gReceipt, string description, decimal price, decimal vat, Guid gMoin, Guid gType) =>
+            OtherCostStockDAL.Insert(new OtherCostStockModel { GRecieptStockId = gReceipt, Description = description, Price = price, VATPrice = vat, GMoinId = gMoin, GOtherCostStockTypeID = gType, OtherCostTypeCode = 1, PardakhtTypeCode = 1, TaxId = "" });
+
+        [Fact]
+        public void ReceiptReportsAddUpTheReceiptsItemsAndOtherCosts()
+        {
+            int year = FreshYear();
+            string from = "1403/03/01", to = "1403/03/31", fy = year.ToString();
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"));
+            Guid user = NewUserOfWarehouse(gInv);
+            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", Fresh("G"), "GroupName", "Fasteners");
+            Scalar("INSERT INTO KalaGroupUser (GuCode, GKalaGroupId) VALUES (@U, @G)", "@U", user, "@G", gGroup);
+            Guid gBolt = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt", "Vahed1", "pcs", "GGroupID", gGroup);
+            Guid gNut = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Nut", "Vahed1", "pcs", "GGroupID", gGroup);
+            Guid gSupplier = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", Fresh("C"), "SubDetailName", "Supplier");
+            Guid gMoin = Row("tblCoding", "GAccID", "AccCode", Fresh("M"), "AccName", "Freight");
+            byte status = NewFinalStatus();
+            ReceiptStockModel a = NewReceipt(year, "000001", "1403/03/01", 1, gInv, gSupplier, user), b = NewReceipt(year, "000002", "1403/03/05", 1, gInv, gSupplier, user);
+            a.FinalStatusCode = b.FinalStatusCode = status;
+            Guid gA = ReceiptStockDAL.Insert(a), gB = ReceiptStockDAL.Insert(b);
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gA, GInvId = gInv, GKalaID = gBolt, Quantityv1 = 2, UnitPrice = 100, DiscountPrice = 5, VATPrice = 10, OtherCost = 3, RowCostPrice = 1 });
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gA, GInvId = gInv, GKalaID = gNut, Quantityv1 = 1, UnitPrice = 50 });
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gB, GInvId = gInv, GKalaID = gBolt, Quantityv1 = 3, UnitPrice = 100, VATPrice = 20 });
+            string typeCode = OtherCostStockTypeDAL.GetNewCode();
+            OtherCostStockTypeDAL.Insert(new OtherCostStockTypeModel { OtherCostStockTypeCode = typeCode, OtherCostStockTypeName = "Transport" });
+            Guid gType = OtherCostStockTypeDAL.SelectAll().Single(t => t.OtherCostStockTypeCode == typeCode).GOtherCostStockTypeID;
+            NewOtherCost(gA, "freight", 30, 3, gMoin, gType);
+            NewOtherCost(gA, "loading", 20, 0, gMoin, gType);
+            NewOtherCost(gB, "freight", 10, 1, gMoin, gType);
+
+            // Other costs and VAT, by receipt and summed, then as shared by the items
+            Assert.Equal(new[] { ("000001", 30m), ("000001", 20m), ("000002", 10m) }, ReceiptStockDAL.SelectRecieptKoliReport(from, to, Guid.Empty, Guid.Empty, gInv, year).Select(r => (r.ReceiptStockNo, r.OtherCost)).OrderBy(r => r.Item1).ThenByDescending(r => r.Item2));
+            Assert.Equal(new[] { 20m, 30m }, ReceiptStockDAL.SelectRecieptKoliReport(from, to, gSupplier, gNut, Guid.Empty, year).Select(r => r.OtherCost).Order());
+            var summed = ReceiptStockDAL.SelectKalaKoliReport(from, to, Guid.Empty, Guid.Empty, gInv, year);
+            Assert.Equal(new[] { ("freight", 40m, "Transport"), ("loading", 20m, "Transport") }, summed.Select(r => (r.Description, r.SumOtherCost, r.BuyFactureOtherCostTypeName)).OrderBy(r => r.Item1));
+            Assert.Equal(new[] { ("000001", 2m, 3m, 200m), ("000001", 1m, 0m, 50m), ("000002", 3m, 0m, 300m) }, ReceiptStockDAL.SelectRecieptTafkikReport(from, to, Guid.Empty, Guid.Empty, gInv, year).Select(r => (r.ReceiptStockNo, r.Amount, r.OtherCost, r.SumPrice)).OrderBy(r => r.Item1).ThenByDescending(r => r.Item2 == 2));
+            Assert.Equal(new[] { ("Bolt", 5m, 3m, 500m), ("Nut", 1m, 0m, 50m) }, ReceiptStockDAL.SelectKalaTafkikReport(from, to, Guid.Empty, Guid.Empty, gInv, year).Select(r => (r.KalaName, r.SumAmount, r.SumOtherCost, r.SumPrice)).OrderBy(r => r.Item1));
+            Assert.Equal(new[] { 1m, 3m }, ReceiptStockDAL.SelectVATRecieptKoliReport(from, to, Guid.Empty, gInv, year).Select(r => r.VAT).Order());
+            Assert.Equal(4m, Assert.Single(ReceiptStockDAL.SelectVATKalaKoliReport(from, to, Guid.Empty, gInv, year)).SumVAT);
+            Assert.Equal(new[] { 0m, 10m, 20m }, ReceiptStockDAL.SelectVATRecieptTafkikReport(from, to, Guid.Empty, gInv, year).Select(r => r.VAT).Order());
+            Assert.Equal(30m, ReceiptStockDAL.SelectVATKalaTafkikReport(from, to, gBolt, gInv, year).Single().SumVAT);
+            var credit = ReceiptStockDAL.SelectVATEtebarReport(year, user, from, to, false);
+            Assert.Equal(new[] { ("000001", 1, 245m, 10m), ("000001", 2, 30m, 3m), ("000002", 1, 300m, 20m), ("000002", 2, 10m, 1m) }, credit.Select(r => (r.ReceiptStockNo, r.SanadType, r.KalaPrice, r.VATPrice)));
+            Assert.Equal(5, ReceiptStockDAL.SelectVATEtebarReport(year, user, from, to, true).Count);
+
+            // Item rows of the receipts of the user's warehouses, with a purchase return, summed by item, last purchase price
+            var rows = StockReceiptReportDAL.SelectAll("'" + gInv + "'", Guid.Empty, user, status.ToString(), "1", from, to, fy, "", "", false);
+            Assert.Equal(new[] { ("Bolt", 2m, 200m), ("Nut", 1m, 50m), ("Bolt", 3m, 300m) }, rows.Select(r => (r.KalaName, r.Quantityv1, r.QFPrice)).OrderBy(r => r.Item3 == 300m).ThenByDescending(r => r.Item3));
+            Guid gReturn = Row("tblOrderStock", "GOrderStockID", "OrderStockNo", "R1", "OrderStockDate", "1403/03/10", "FinancialYear", year, "OrderKindCode", 2, "FinalStatusCode", status, "GTafzilID", gSupplier);
+            Row("tblOrderStockItems", "GOrderStockItemsID", "GOrderStockID", gReturn, "GKalaID", gBolt, "GInvID", gInv, "Quantityv1", 1m, "UnitPrice", 100m);
+            Assert.Equal(-100m, StockReceiptReportDAL.SelectAll("'" + gInv + "'", gSupplier, user, status.ToString(), "1", from, to, fy, "", "", true).Single(r => r.FactKind == 2).QFPrice);
+            Assert.Equal(new[] { -100m, 200m, 300m }, StockReceiptReportDAL.SelectAllBuy("'" + gInv + "'", gSupplier, user, from, to, fy, "", "").Where(r => r.GKalaID == gBolt).Select(r => r.QFPrice).Order());
+            var ofBolt = new List<StockReceiptOrderByKalaReportModel> { new StockReceiptOrderByKalaReportModel { GKalaID = gBolt, GInvID = gInv, SefareshNo = "", RadyabiNo = "" } };
+            Assert.Equal(new[] { 200m, 300m }, StockReceiptReportDAL.SelectAllByKalaID_New(ofBolt, user, year, status.ToString(), "1", from, to).Select(r => r.QFPrice).Order());
+            var lastPrices = StockReceiptReportDAL.SelectAllBuyPrice(user, from, to, year);
+            Assert.Equal(new[] { ("Bolt", 100m), ("Nut", 50m) }, lastPrices.Select(r => (r.KalaName, r.UnitPrice)).OrderBy(r => r.Item1));
+            var byKala = StockReceiptOrderByKalaReportDAL.SelectAll("'" + gInv + "'", Guid.Empty, user, status.ToString(), "1", from, to, fy, "", "");
+            Assert.Equal(new[] { ("Bolt", 5m, 500m, 30m, 5m), ("Nut", 1m, 50m, 0m, 0m) }, byKala.Select(r => (r.KalaName, r.Quantityv1, r.QFPrice, r.VAT, r.Discount)).OrderBy(r => r.Item1));
+            Assert.All(StockReceiptOrderByKalaReportDAL.SelectAllByKalaCustomer("'" + gInv + "'", gSupplier, user, status.ToString(), "1", from, to, fy, "", ""), r => Assert.Equal("Supplier", r.SubDetailName));
+        }
     }
 }

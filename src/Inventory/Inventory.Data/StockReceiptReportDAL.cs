@@ -328,7 +328,7 @@ ORDER BY ReceiptStockDate";
 	Rsi.Quantityv1 * Rsi.UnitPrice AS QFPrice, ISNULL(Rsi.OtherCost, 0) AS OtherCost, ISNULL(Rsi.VATPrice, 0) AS VAT, Rs.GCustID, Rs.FinalStatusCode, 
 	Fs.Title, Cust.SubDetailName, Cust.SubDetailCode, Rsi.RadyabiNo, Rsi.SefareshNo, Kala.code1, Kala.name1, Kala.code2, Kala.name2, Kala.code3, 
     Kala.name3, Kala.code4, Kala.name4, Kala.code5, Kala.name5, Kala.code6, Kala.name6, Kala.FaniNo, Kala.PeygiriNo, Su.SecUnitName, Rsi.SecUnitQuantity, 
-    ISNULL(Rsi.DiscountPrice, 0) AS DiscountPrice, RowCostPrice, Descript, FromSerial, ToSerial, Kala.KalaLabel
+    ISNULL(Rsi.DiscountPrice, 0) AS DiscountPrice, RowCostPrice, Descript, FromSerial, ToSerial, Kala.KalaLabel, ISNULL((SELECT CurrencyTypeName FROM CurrencyType WHERE GCurrencyTypeID = Rs.GCurrencyTypeID), N'') AS CurrencyTypeName, Rsi.CurrencyPrice, Rsi.CurrencyPrice * Rsi.Quantityv1 AS QFPriceArzi
 FROM dbo.tblReceiptStock AS Rs INNER JOIN 
 	dbo.FinalStatus AS Fs ON Fs.Code = Rs.FinalStatusCode INNER JOIN
     dbo.tblReceiptStockItem AS Rsi ON Rs.GReceiptStockID = Rsi.GReceiptStockID INNER JOIN
@@ -356,7 +356,7 @@ SELECT N'برگشت از خرید' AS ReciveKindName, dbo.tblOrderStock.GOrderSt
 	0 AS OtherCost,VATPrice * -1 AS VAT,dbo.tblOrderStock.GTafzilID AS GCustID, dbo.tblOrderStock.FinalStatusCode,dbo.FinalStatus.Title,dbo.tblSubDetailGroup.SubDetailName, 
 	dbo.tblSubDetailGroup.SubDetailCode,dbo.tblOrderStockItems.RadyabiNo,dbo.tblOrderStockItems.SefareshNo, tblkala.code1, tblkala.name1, tblkala.code2, tblkala.name2, 
     tblkala.code3, tblkala.name3, tblkala.code4, tblkala.name4, tblkala.code5, tblkala.name5, tblkala.code6, tblkala.name6, tblkala.FaniNo, tblkala.PeygiriNo,
-    dbo.tblSecondaryUnits.SecUnitName, dbo.tblOrderStockItems.SecUnitQuantity * -1, -1 * tblOrderStockItems.DiscountPrice, 0, Descript, FromSerial, ToSerial, tblkala.KalaLabel
+    dbo.tblSecondaryUnits.SecUnitName, dbo.tblOrderStockItems.SecUnitQuantity * -1, -1 * tblOrderStockItems.DiscountPrice, 0, Descript, FromSerial, ToSerial, tblkala.KalaLabel, N'', 0, 0
 FROM  dbo.tblOrderStock INNER JOIN
         dbo.tblOrderStockItems ON dbo.tblOrderStock.GOrderStockID = dbo.tblOrderStockItems.GOrderStockID INNER JOIN
         dbo.View_KalaServiceWithGroup AS tblkala ON dbo.tblOrderStockItems.GKalaID = tblkala.GKalaID INNER JOIN
