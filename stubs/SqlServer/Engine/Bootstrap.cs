@@ -27,6 +27,16 @@ CREATE CAST (text AS integer) WITH FUNCTION tsql_text_int(text) AS ASSIGNMENT;
 CREATE EXTENSION citext;
 CREATE CAST (citext AS uuid) WITH INOUT AS IMPLICIT;
 CREATE CAST (citext AS timestamp) WITH INOUT AS IMPLICIT;
+-- a text column compared with an int: the text is converted to int, as SQL Server does
+DO $$DECLARE op text; fn text; BEGIN
+    FOREACH op IN ARRAY ARRAY['=', '<>', '<', '>', '<=', '>='] LOOP
+        fn := 'tsql_cmp_' || md5(op);
+        EXECUTE format('CREATE FUNCTION %I(citext, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS %L', fn, 'SELECT tsql_text_int($1::text) ' || op || ' $2');
+        EXECUTE format('CREATE FUNCTION %I(integer, citext) RETURNS boolean LANGUAGE sql IMMUTABLE AS %L', fn, 'SELECT $1 ' || op || ' tsql_text_int($2::text)');
+        EXECUTE format('CREATE OPERATOR %s (LEFTARG = citext, RIGHTARG = integer, FUNCTION = %I)', op, fn);
+        EXECUTE format('CREATE OPERATOR %s (LEFTARG = integer, RIGHTARG = citext, FUNCTION = %I)', op, fn);
+    END LOOP;
+END$$;
 
 -- string concatenation with +
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
