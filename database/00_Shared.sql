@@ -78,6 +78,11 @@ CREATE TABLE tblInv (
 )
 GO
 
+-- Items and services (minimum until the items' script defines it)
+CREATE VIEW View_KalaService AS
+SELECT GKalaID, KalaNo, KalaName, Vahed1 FROM tblKala
+GO
+
 CREATE VIEW View_Inv AS
 SELECT GInvID, InvCode, InvName FROM tblInv
 GO

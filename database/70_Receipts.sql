@@ -688,3 +688,167 @@ AS
     WHERE r.FinancialYear = @FinancialYear AND r.ReceiptStockDate BETWEEN @FromDate AND @ToDate
     ORDER BY r.ReceiptStockDate, r.ReceiptStockNo, v.SanadType
 GO
+
+-- Receipts imported from Excel: the sheet's rows as the importing application stores them (the columns of
+-- SelectForExcel, one row per item; a receipt's own columns repeat on each of its rows), its other costs and
+-- its supplementary fields. usp_ReceiptStockExcel makes the receipts that don't exist yet.
+CREATE TABLE ReceiptStockExcel (
+    GReceiptStockID uniqueidentifier NULL,
+    [شماره] nvarchar(200) NULL,
+    [عطف] nvarchar(200) NULL,
+    [تاریخ] nvarchar(200) NULL,
+    [شرح] nvarchar(200) NULL,
+    [ساعت] nvarchar(200) NULL,
+    [کد مشتری] nvarchar(200) NULL,
+    [نام مشتری] nvarchar(200) NULL,
+    [کد معین طرف حساب] nvarchar(200) NULL,
+    [عنوان معین] nvarchar(200) NULL,
+    [کد سطح پنجم] nvarchar(200) NULL,
+    [عنوان سطح پنجم] nvarchar(200) NULL,
+    [کد سطح ششم] nvarchar(200) NULL,
+    [عنوان سطح ششم] nvarchar(200) NULL,
+    [کد انبار] nvarchar(200) NULL,
+    [نام انبار] nvarchar(200) NULL,
+    [کد نوع رسید انبار] nvarchar(200) NULL,
+    [عنوان نوع رسید] nvarchar(200) NULL,
+    [شرح 1] nvarchar(200) NULL,
+    [شرح 2] nvarchar(200) NULL,
+    [شرح 3] nvarchar(200) NULL,
+    [شرح 4] nvarchar(200) NULL,
+    [شرح 5] nvarchar(200) NULL,
+    [تحویل گیرنده] nvarchar(200) NULL,
+    [تحویل دهنده] nvarchar(200) NULL,
+    [نوع ارز] nvarchar(200) NULL,
+    [نرخ ارز] nvarchar(200) NULL,
+    [کد مشمول مالیات] nvarchar(200) NULL,
+    [کد انبار کالا] nvarchar(200) NULL,
+    [نام انبار کالا] nvarchar(200) NULL,
+    [کد کالا] nvarchar(200) NULL,
+    [نام کالا] nvarchar(200) NULL,
+    [واحد شمارش] nvarchar(200) NULL,
+    [مقدار] nvarchar(200) NULL,
+    [مبلغ واحد] nvarchar(200) NULL,
+    [شماره ردیابی] nvarchar(200) NULL,
+    [شماره سفارش] nvarchar(200) NULL,
+    [مبلغ ارز] nvarchar(200) NULL,
+    [کیفیت محصول] nvarchar(200) NULL,
+    [درصد تخفیف] nvarchar(200) NULL,
+    [مبلغ تخفیف] nvarchar(200) NULL,
+    [واحد دوم] nvarchar(200) NULL,
+    [مقدار واحد 2] nvarchar(200) NULL,
+    [درصد اضافات] nvarchar(200) NULL,
+    [مبلغ اضافات] nvarchar(200) NULL,
+    [VATOPTION] nvarchar(200) NULL,
+    [مبلغ VAT] nvarchar(200) NULL,
+    [شرح کالا] nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE ReceiptStockExcelOtherCost (
+    [شماره رسید] nvarchar(200) NULL,
+    [کد معین] nvarchar(200) NULL,
+    [کد تفصیل] nvarchar(200) NULL,
+    [کد سطح 5] nvarchar(200) NULL,
+    [کد سطح 6] nvarchar(200) NULL,
+    [توضیحات] nvarchar(500) NULL,
+    [مبلغ] decimal(18, 4) NULL,
+    [ارزش افزوده] decimal(18, 4) NULL,
+    [کد نوع پرداخت] tinyint NULL,
+    [کد نوع هزینه] nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE ReceiptStockExcelTakmil (
+    [شماره فاکتور] nvarchar(200) NULL,
+    C0001 nvarchar(200) NULL,
+    C0002 nvarchar(200) NULL,
+    C0003 nvarchar(200) NULL,
+    C0004 nvarchar(200) NULL,
+    C0005 nvarchar(200) NULL,
+    C0006 nvarchar(200) NULL,
+    C0007 nvarchar(200) NULL,
+    C0008 nvarchar(200) NULL,
+    C0009 nvarchar(200) NULL,
+    C0010 nvarchar(200) NULL,
+    C0011 nvarchar(200) NULL,
+    C0012 nvarchar(200) NULL,
+    C0013 nvarchar(200) NULL,
+    C0014 nvarchar(200) NULL,
+    C0015 nvarchar(200) NULL,
+    C0016 nvarchar(200) NULL,
+    C0017 nvarchar(200) NULL,
+    C0018 nvarchar(200) NULL,
+    C0019 nvarchar(200) NULL,
+    C0020 nvarchar(200) NULL,
+    C0021 nvarchar(200) NULL,
+    C0022 nvarchar(200) NULL,
+    C0023 nvarchar(200) NULL,
+    C0024 nvarchar(200) NULL,
+    C0025 nvarchar(200) NULL,
+    C0026 nvarchar(200) NULL
+)
+GO
+
+CREATE PROCEDURE usp_ReceiptStockExcel
+    @FinancialYear int,
+    @GuCode uniqueidentifier
+AS
+BEGIN
+    SELECT d.No, NEWID() AS GReceiptStockID INTO #NewReceipt
+    FROM (SELECT DISTINCT [شماره] AS No FROM ReceiptStockExcel
+          WHERE ISNULL(GReceiptStockID, '00000000-0000-0000-0000-000000000000') NOT IN (SELECT GReceiptStockID FROM tblReceiptStock)) AS d
+
+    INSERT INTO tblReceiptStock (GReceiptStockID, ReceiptStockNo, AtfNo, ReceiptStockDate, RegDate, ReceiptStockTime, ReceiptStockDesc,
+        ReceiptStockDesc1, ReceiptStockDesc2, ReceiptStockDesc3, ReceiptStockDesc4, ReceiptStockDesc5, TahvilGirande, TahvilDahande,
+        ReciveKindCode, CurrencyRate, MashmolKindCode, GInvID, GCustID, GMoinId, GTafzil5Id, GTafzil6Id, FinancialYear, FinalStatusCode, GCreatedBy)
+    SELECT h.GReceiptStockID, h.No, h.AtfNo, h.Date, h.Date, h.Time, h.Descr, h.Desc1, h.Desc2, h.Desc3, h.Desc4, h.Desc5, h.Girande, h.Dahande,
+        CAST(h.Kind AS int), ISNULL(CAST(NULLIF(h.Rate, '') AS decimal(18, 4)), 0), ISNULL(CAST(NULLIF(h.Mashmol, '') AS int), 0),
+        inv.GInvID, cust.GSubDetailID, moin.GAccID, t5.GSubDetailID, t6.GSubDetailID, @FinancialYear, 1, @GuCode
+    FROM (SELECT n.GReceiptStockID, n.No, MAX(e.[عطف]) AS AtfNo, MAX(e.[تاریخ]) AS Date, MAX(e.[ساعت]) AS Time, MAX(e.[شرح]) AS Descr,
+              MAX(e.[شرح 1]) AS Desc1, MAX(e.[شرح 2]) AS Desc2, MAX(e.[شرح 3]) AS Desc3, MAX(e.[شرح 4]) AS Desc4, MAX(e.[شرح 5]) AS Desc5,
+              MAX(e.[تحویل گیرنده]) AS Girande, MAX(e.[تحویل دهنده]) AS Dahande, MAX(e.[کد نوع رسید انبار]) AS Kind, MAX(e.[نرخ ارز]) AS Rate,
+              MAX(e.[کد مشمول مالیات]) AS Mashmol, MAX(e.[کد انبار]) AS InvCode, MAX(e.[کد مشتری]) AS CustCode,
+              MAX(e.[کد معین طرف حساب]) AS MoinCode, MAX(e.[کد سطح پنجم]) AS Code5, MAX(e.[کد سطح ششم]) AS Code6
+          FROM #NewReceipt AS n INNER JOIN ReceiptStockExcel AS e ON e.[شماره] = n.No
+          GROUP BY n.GReceiptStockID, n.No) AS h
+        LEFT OUTER JOIN tblInv AS inv ON inv.InvCode = h.InvCode
+        LEFT OUTER JOIN tblSubDetailGroup AS cust ON cust.SubDetailCode = h.CustCode
+        LEFT OUTER JOIN tblCoding AS moin ON moin.AccCode = h.MoinCode
+        LEFT OUTER JOIN tblSubDetailGroup AS t5 ON t5.SubDetailCode = h.Code5
+        LEFT OUTER JOIN tblSubDetailGroup AS t6 ON t6.SubDetailCode = h.Code6
+
+    INSERT INTO tblReceiptStockItem (GReceiptStockID, GInvId, GKalaID, Quantityv1, UnitPrice, CurrencyPrice, DiscountPercent, DiscountPrice,
+        RowCostPercent, RowCostPrice, VATOption, VATPrice, SecUnitQuantity, RadyabiNo, SefareshNo, Descript)
+    SELECT n.GReceiptStockID, inv.GInvID, k.GKalaID, ISNULL(CAST(NULLIF(e.[مقدار], '') AS decimal(18, 4)), 0),
+        ISNULL(CAST(NULLIF(e.[مبلغ واحد], '') AS decimal(18, 4)), 0), ISNULL(CAST(NULLIF(e.[مبلغ ارز], '') AS decimal(18, 4)), 0),
+        ISNULL(CAST(NULLIF(e.[درصد تخفیف], '') AS decimal(18, 4)), 0), ISNULL(CAST(NULLIF(e.[مبلغ تخفیف], '') AS decimal(18, 4)), 0),
+        ISNULL(CAST(NULLIF(e.[درصد اضافات], '') AS decimal(18, 4)), 0), ISNULL(CAST(NULLIF(e.[مبلغ اضافات], '') AS decimal(18, 4)), 0),
+        ISNULL(CAST(NULLIF(e.VATOPTION, '') AS int), 0), ISNULL(CAST(NULLIF(e.[مبلغ VAT], '') AS decimal(18, 4)), 0),
+        ISNULL(CAST(NULLIF(e.[مقدار واحد 2], '') AS decimal(18, 4)), 0), e.[شماره ردیابی], e.[شماره سفارش], e.[شرح کالا]
+    FROM #NewReceipt AS n INNER JOIN ReceiptStockExcel AS e ON e.[شماره] = n.No
+        INNER JOIN tblKala AS k ON k.KalaNo = e.[کد کالا]
+        INNER JOIN tblInv AS inv ON inv.InvCode = e.[کد انبار کالا]
+
+    INSERT INTO OtherCostStock (GRecieptStockId, OtherCostTypeCode, GMoinId, GTafzilId, GTafzil5Id, GTafzil6Id, Description, Price, VATPrice,
+        PardakhtTypeCode, GOtherCostStockTypeID)
+    SELECT n.GReceiptStockID, 1, moin.GAccID, t4.GSubDetailID, t5.GSubDetailID, t6.GSubDetailID, o.[توضیحات], ISNULL(o.[مبلغ], 0),
+        ISNULL(o.[ارزش افزوده], 0), o.[کد نوع پرداخت], t.GOtherCostStockTypeID
+    FROM #NewReceipt AS n INNER JOIN ReceiptStockExcelOtherCost AS o ON o.[شماره رسید] = n.No
+        INNER JOIN tblCoding AS moin ON moin.AccCode = o.[کد معین]
+        LEFT OUTER JOIN tblSubDetailGroup AS t4 ON t4.SubDetailCode = o.[کد تفصیل]
+        LEFT OUTER JOIN tblSubDetailGroup AS t5 ON t5.SubDetailCode = o.[کد سطح 5]
+        LEFT OUTER JOIN tblSubDetailGroup AS t6 ON t6.SubDetailCode = o.[کد سطح 6]
+        LEFT OUTER JOIN OtherCostStockType AS t ON t.OtherCostStockTypeCode = o.[کد نوع هزینه]
+
+    INSERT INTO TakmilDetail (GOperID, OPERKINDCODE, C0001, C0002, C0003, C0004, C0005, C0006, C0007, C0008, C0009, C0010, C0011, C0012, C0013,
+        C0014, C0015, C0016, C0017, C0018, C0019, C0020, C0021, C0022, C0023, C0024, C0025, C0026)
+    SELECT n.GReceiptStockID, 133, C0001, C0002, C0003, C0004, C0005, C0006, C0007, C0008, C0009, C0010, C0011, C0012, C0013,
+        C0014, C0015, C0016, C0017, C0018, C0019, C0020, C0021, C0022, C0023, C0024, C0025, C0026
+    FROM #NewReceipt AS n INNER JOIN ReceiptStockExcelTakmil AS t ON t.[شماره فاکتور] = n.No
+
+    UPDATE ReceiptStockExcel SET GReceiptStockID = n.GReceiptStockID
+    FROM ReceiptStockExcel INNER JOIN #NewReceipt AS n ON ReceiptStockExcel.[شماره] = n.No
+
+    DROP TABLE #NewReceipt
+END
+GO

@@ -11,15 +11,19 @@ namespace Inventory.Data.Tests
         // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
         static int FreshYear() => Random.Shared.Next(10000, 99999);
 
-        // Rows of other areas (warehouses and their users, accounts, detail accounts, users): bare rows.
+        // Rows of other areas (warehouses and their users, accounts, detail accounts, users) and staged rows: bare rows.
+        static void Insert(string table, params object[] namesAndValues)
+        {
+            var columns = new List<string>();
+            var args = new List<object>();
+            for (int i = 0; i < namesAndValues.Length; i += 2) { columns.Add("[" + namesAndValues[i] + "]"); args.Add("@p" + i); args.Add(namesAndValues[i + 1]); }
+            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", args.Where((a, i) => i % 2 == 0))})", args.ToArray());
+        }
+
         static Guid Row(string table, string key, params object[] namesAndValues)
         {
             Guid g = Guid.NewGuid();
-            var names = new List<string> { key };
-            for (int i = 0; i < namesAndValues.Length; i += 2) names.Add((string)namesAndValues[i]);
-            var args = new List<object> { "@" + key, g };
-            for (int i = 0; i < namesAndValues.Length; i += 2) { args.Add("@" + namesAndValues[i]); args.Add(namesAndValues[i + 1]); }
-            Scalar($"INSERT INTO {table} ({string.Join(", ", names)}) VALUES ({string.Join(", ", names.Select(n => "@" + n))})", args.ToArray());
+            Insert(table, new object[] { key, g }.Concat(namesAndValues).ToArray());
             return g;
         }
 
@@ -262,6 +266,55 @@ namespace Inventory.Data.Tests
             var byKala = StockReceiptOrderByKalaReportDAL.SelectAll("'" + gInv + "'", Guid.Empty, user, status.ToString(), "1", from, to, fy, "", "");
             Assert.Equal(new[] { ("Bolt", 5m, 500m, 30m, 5m), ("Nut", 1m, 50m, 0m, 0m) }, byKala.Select(r => (r.KalaName, r.Quantityv1, r.QFPrice, r.VAT, r.Discount)).OrderBy(r => r.Item1));
             Assert.All(StockReceiptOrderByKalaReportDAL.SelectAllByKalaCustomer("'" + gInv + "'", gSupplier, user, status.ToString(), "1", from, to, fy, "", ""), r => Assert.Equal("Supplier", r.SubDetailName));
+        }
+
+        static void StageRow(string no, string date, string invCode, string custCode, string moinCode, string kalaNo, string quantity, string unitPrice) =>
+            Insert("ReceiptStockExcel", "شماره", no, "تاریخ", date, "شرح", "imported " + no, "کد انبار", invCode, "کد مشتری", custCode, "کد معین طرف حساب", moinCode,
+                "کد نوع رسید انبار", "1", "کد انبار کالا", invCode, "کد کالا", kalaNo, "مقدار", quantity, "مبلغ واحد", unitPrice, "VATOPTION", "1", "شرح کالا", kalaNo);
+
+        [Fact]
+        public void ReceiptsImportedFromExcelAreListedBeforeAndMadeWithTheirItemsCostsAndFields()
+        {
+            int year = FreshYear();
+            string invCode = Fresh("I"), custCode = Fresh("C"), moinCode = Fresh("M"), bolt = Fresh("K"), nut = Fresh("K"), n1 = Fresh("N"), n2 = Fresh("N");
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", invCode, "InvName", "Main store");
+            Guid user = NewUserOfWarehouse(gInv);
+            Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", custCode, "SubDetailName", "Supplier");
+            Row("tblCoding", "GAccID", "AccCode", moinCode, "AccName", "Creditors");
+            Row("tblKala", "GKalaID", "KalaNo", bolt, "KalaName", "Bolt", "Vahed1", "pcs");
+            Row("tblKala", "GKalaID", "KalaNo", nut, "KalaName", "Nut", "Vahed1", "pcs");
+            string typeCode = OtherCostStockTypeDAL.GetNewCode();
+            OtherCostStockTypeDAL.Insert(new OtherCostStockTypeModel { OtherCostStockTypeCode = typeCode, OtherCostStockTypeName = "Transport" });
+
+            ReceiptStockDAL.EmptyReceiptStockExcel();
+            StageRow(n1, "1403/04/01", invCode, custCode, moinCode, bolt, "2", "10");
+            StageRow(n1, "1403/04/01", invCode, custCode, moinCode, nut, "1", "5");
+            StageRow(n2, "1403/04/02", invCode, custCode, moinCode, bolt, "4", "12");
+            Insert("ReceiptStockExcelOtherCost", "شماره رسید", n1, "کد معین", moinCode, "توضیحات", "freight", "مبلغ", 7m, "ارزش افزوده", 1m, "کد نوع پرداخت", (byte)2, "کد نوع هزینه", typeCode);
+            Insert("ReceiptStockExcelTakmil", "شماره فاکتور", n1, "C0001", "field one");
+
+            var staged = ReceiptStockDAL.SelectFromExcel().OrderBy(r => r.ReceiptStockNo == n2).ToList();
+            Assert.Equal(new[] { (true, n1, "Main store", "Supplier", "Creditors", "خرید"), (true, n2, "Main store", "Supplier", "Creditors", "خرید") },
+                staged.Select(r => (r.ForCreate, r.ReceiptStockNo, r.InvName, r.CustName, r.MoinName, r.ReciveKindName)));
+            Assert.Equal(new[] { ("Bolt", 2m, 10m), ("Nut", 1m, 5m) }, ReceiptStockDAL.SelectFromExcel_Detail(n1).Select(i => (i.KalaName, i.Quantityv1, i.UnitPrice)).OrderBy(i => i.KalaName));
+            var cost = Assert.Single(ReceiptStockDAL.SelectFromExcel_OtherCost(n1));
+            Assert.Equal((7m, 1m, "Creditors", "Transport", (byte)2), (cost.Price, cost.VATPrice, cost.MoinName, cost.OtherCostStockTypeName, cost.PardakhtTypeCode));
+
+            Assert.True(ReceiptStockDAL.FillDataFromReceiptStockExcel(year, user) > 0);
+            var made = ReceiptStockDAL.SelectAllFull(year, user).OrderBy(r => r.ReceiptStockNo == n2).ToList();
+            Assert.Equal(new[] { (n1, "1403/04/01", "imported " + n1, "Supplier"), (n2, "1403/04/02", "imported " + n2, "Supplier") }, made.Select(r => (r.ReceiptStockNo, r.ReceiptStockDate, r.ReceiptStockDesc, r.CustName)));
+            Assert.Equal(new[] { ("Bolt", 2m, 10m), ("Nut", 1m, 5m) }, ReceiptStockItemDAL.SelectByGReceiptStockID(made[0].GReceiptStockID).Select(i => (i.KalaName, i.Quantityv1, i.UnitPrice)).OrderBy(i => i.KalaName));
+            Assert.Equal(new[] { ("freight", 7m) }, OtherCostStockDAL.SelectByGRecieptStockId_OtherCostTypeCode(made[0].GReceiptStockID, 1).Select(o => (o.Description, o.Price)));
+            Assert.All(ReceiptStockDAL.SelectFromExcel(), r => Assert.False(r.ForCreate));
+            ReceiptStockDAL.FillDataFromReceiptStockExcel(year, user);
+            Assert.Equal(2, ReceiptStockDAL.SelectAllFull(year, user).Count);
+
+            // Exported back: the receipts with their items, and their supplementary fields
+            string ids = string.Join(",", made.Select(r => "'" + r.GReceiptStockID + "'"));
+            DataTable sheet = ReceiptStockDAL.SelectForExcel(ids).Tables[0];
+            Assert.Equal(new[] { (n1, bolt, "2.0000"), (n1, nut, "1.0000"), (n2, bolt, "4.0000") }, sheet.Rows.Cast<DataRow>().Select(r => ((string)r["شماره"], (string)r["کد کالا"], (string)r["مقدار"])).OrderBy(r => r.Item1 == n2).ThenBy(r => r.Item2 != bolt));
+            DataRow fields = ReceiptStockDAL.SelectTakmilForExcel(ids).Tables[0].Rows.Cast<DataRow>().Single();
+            Assert.Equal((n1, "field one"), (fields["شماره فاکتور"], fields["C0001"]));
         }
     }
 }
