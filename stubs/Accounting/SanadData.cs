@@ -1,5 +1,7 @@
 // Stand-in for the maker's accounting system (not available): the voucher (Sanad) data calls the
-// inventory library makes. It stores vouchers through the accounting procedures of the same database.
+// inventory library makes. It stores vouchers through the accounting procedures of the same database
+// (stubs/Accounting/Sanad.sql). Nira's credit check of a voucher is the accounting system's own rule, which
+// the stand-in can't know: CheckCredSanad lets every voucher through.
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -10,17 +12,19 @@ namespace JalnovoAccData
 {
     public static class SanadData
     {
-        /// <summary>Nira's credit check of a voucher's accounts; the stand-in has no credit rules to apply.</summary>
+        /// <summary>Nira's credit check of a voucher's accounts; the stand-in has no credit rules to apply and lets it through.</summary>
         public static void CheckCredSanad(SanadModel sanad, int kind, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
-            throw new NotSupportedException("The accounting system's credit check is not part of this stand-in.");
         }
+
+        static object OrNull(Guid g) => g == Guid.Empty ? DBNull.Value : g;
 
         public static Guid Insert(SanadModel sanad, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
             SqlCommand cmd = DpaConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             cmd.CommandText = "usp_SanadInsert";
             cmd.CommandType = CommandType.StoredProcedure;
+            cmd.Parameters.AddWithValue("@GSanadID", OrNull(sanad.GSanadID));
             cmd.Parameters.AddWithValue("@SanadDate", sanad.SanadDate);
             cmd.Parameters.AddWithValue("@SanadDesc", sanad.SanadDesc);
             cmd.Parameters.AddWithValue("@OperKind", sanad.OperKind);
@@ -33,8 +37,15 @@ namespace JalnovoAccData
                     cmd.Parameters.Clear();
                     cmd.CommandText = "usp_SanadradInsert";
                     cmd.Parameters.AddWithValue("@GSanadID", gSanadID);
-                    cmd.Parameters.AddWithValue("@GAccID", sanadrad.GAccID);
-                    cmd.Parameters.AddWithValue("@GSubDetailID", sanadrad.GSubDetailID);
+                    cmd.Parameters.AddWithValue("@GAccID", OrNull(sanadrad.GAccID));
+                    cmd.Parameters.AddWithValue("@GSubDetailID", OrNull(sanadrad.GSubDetailID));
+                    cmd.Parameters.AddWithValue("@GSubDetailID5", OrNull(sanadrad.GSubDetailID5));
+                    cmd.Parameters.AddWithValue("@GSubDetailID6", OrNull(sanadrad.GSubDetailID6));
+                    cmd.Parameters.AddWithValue("@GSubDetailIDVAT", OrNull(sanadrad.GSubDetailIDVAT));
+                    cmd.Parameters.AddWithValue("@AccKind", sanadrad.AccKind);
+                    cmd.Parameters.AddWithValue("@GCurrencyTypeID", OrNull(sanadrad.GCurrencyTypeID));
+                    cmd.Parameters.AddWithValue("@CurrencyPrice", sanadrad.CurrencyPrice);
+                    cmd.Parameters.AddWithValue("@CurrencyRate", sanadrad.CurrencyRate);
                     cmd.Parameters.AddWithValue("@Debit", sanadrad.Debit);
                     cmd.Parameters.AddWithValue("@Credit", sanadrad.Credit);
                     cmd.Parameters.AddWithValue("@Description", (object)sanadrad.Description ?? "");

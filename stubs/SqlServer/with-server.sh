@@ -59,7 +59,8 @@ dotnet build "$ROOT/stubs/SqlServer" -c Release -v q -nologo >"$TMP/build.log" 2
 DLL="$ROOT/stubs/SqlServer/bin/Release/net10.0/SqlServer.dll"
 [ -f "$DLL" ] || die "$DLL not found after the build"
 SCRIPTS=()
-for f in "$ROOT"/database/*.sql; do [ -f "$f" ] && SCRIPTS+=("$f"); done
+# database/, then the procedures of the accounting stand-in (stubs/Accounting)
+for f in "$ROOT"/database/*.sql "$ROOT"/stubs/Accounting/*.sql; do [ -f "$f" ] && SCRIPTS+=("$f"); done
 LOAD=()
 # the second database, Inventory2, has the same schema: the DAL's InsertToOtherDB copies rows into it
 [ ${#SCRIPTS[@]} -gt 0 ] && LOAD=(--load "${SCRIPTS[@]}" --also-into Inventory2)

@@ -1,4 +1,6 @@
 using System.Data;
+using System.Data.SqlClient;
+using DORSANEX.CommonLibrary;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
@@ -315,6 +317,83 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { (n1, bolt, "2.0000"), (n1, nut, "1.0000"), (n2, bolt, "4.0000") }, sheet.Rows.Cast<DataRow>().Select(r => ((string)r["شماره"], (string)r["کد کالا"], (string)r["مقدار"])).OrderBy(r => r.Item1 == n2).ThenBy(r => r.Item2 != bolt));
             DataRow fields = ReceiptStockDAL.SelectTakmilForExcel(ids).Tables[0].Rows.Cast<DataRow>().Single();
             Assert.Equal((n1, "field one"), (fields["شماره فاکتور"], fields["C0001"]));
+        }
+
+        // The voucher rows the accounting stand-in stored: account, debit, credit, level-5 detail account
+        static List<(Guid Acc, decimal Debit, decimal Credit, object Detail5)> VoucherRows(Guid gSanad)
+        {
+            using var connection = new SqlConnection(ConnectionString);
+            connection.Open();
+            using var command = new SqlCommand("SELECT GAccID, Debit, Credit, GSubDetailID5 FROM tblSanadrad WHERE GSanadID = @G", connection);
+            command.Parameters.AddWithValue("@G", gSanad);
+            using var reader = command.ExecuteReader();
+            var rows = new List<(Guid, decimal, decimal, object)>();
+            while (reader.Read()) rows.Add((reader.GetGuid(0), reader.GetDecimal(1), reader.GetDecimal(2), reader[3]));
+            return rows;
+        }
+
+        [Fact]
+        public void ReceiptVoucherIsStoredBalancedWithTheAccountsOfTheReceiptAndRemovedWithoutArticles()
+        {
+            int year = FreshYear();
+            Guid gStockAcc = Guid.NewGuid(), gSupplierAcc = Guid.NewGuid(), gServiceAcc = Guid.NewGuid(), gVatAcc = Guid.NewGuid(), gAvarezAcc = Guid.NewGuid(), gFreightAcc = Guid.NewGuid(), gBuyServiceAcc = Guid.NewGuid();
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"), "GAccID", gStockAcc);
+            Guid user = NewUserOfWarehouse(gInv);
+            Guid gSupplier = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", Fresh("C"), "SubDetailName", "Supplier");
+            Guid gGoods = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt", "GroupID", 1);
+            ReceiptStockModel receipt = NewReceipt(year, "000001", "1403/05/01", 1, gInv, gSupplier, user);
+            (receipt.GMoinId, receipt.GAccId, receipt.Discount) = (gSupplierAcc, gStockAcc, 0);
+            Guid gReceipt = ReceiptStockDAL.Insert(receipt);
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gReceipt, GInvId = gInv, GKalaID = gGoods, Quantityv1 = 2, UnitPrice = 100, VATPrice = 9, OtherCost = 10 });
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gReceipt, GInvId = gInv, GKalaID = Guid.NewGuid(), Quantityv1 = 1, UnitPrice = 50, GAccID = gServiceAcc });
+            NewOtherCost(gReceipt, "freight", 10, 0, gFreightAcc, Guid.Empty);
+            ReceiptStockDAL.SetGlobalValue(new GlobalValueModel { FinancialYear = year, GVATAccId = gVatAcc, GAvarezAccId = gAvarezAcc });
+            GlobalValueModel global = ReceiptStockDAL.GetGlobalValue(year);
+            global.GBuyServiceAccID = gBuyServiceAcc;
+            var taxVat = new TaxVatModel { TaxPercent = 6, VatPercent = 3, SumPercent = 9 };
+
+            // Goods on the warehouse's account with their share of other costs, the service on its own account, VAT split
+            // into tax and duty, against the supplier and the freight account
+            ReceiptStockModel read = ReceiptStockDAL.Select(gReceipt);
+            var articles = KalaDAL.GetReceiveSanadArticle(read, true, global, taxVat, Guid.Empty, Guid.Empty);
+            var expected = new[] { (gStockAcc, 200m, 0m), (gStockAcc, 10m, 0m), (gServiceAcc, 50m, 0m), (gVatAcc, 6m, 0m), (gAvarezAcc, 3m, 0m), (gSupplierAcc, 0m, 259m), (gFreightAcc, 0m, 10m) };
+            Assert.Equal(expected.OrderBy(a => a.ToString()), articles.Select(a => (a.GAccID, a.Debit, a.Credit)).OrderBy(a => a.ToString()));
+            AHelper.SystemType = Aplus.Nira;
+            Guid gSanad = KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty);
+            AHelper.SystemType = Aplus.None;
+            var rows = VoucherRows(gSanad);
+            Assert.Equal((269m, 269m), (rows.Sum(r => r.Debit), rows.Sum(r => r.Credit)));
+            Assert.Equal(210m, rows.Single(r => r.Acc == gStockAcc).Debit);
+            Assert.All(rows, r => Assert.Equal(DBNull.Value, r.Detail5));
+            read = ReceiptStockDAL.Select(gReceipt);
+            Assert.Equal((gSanad, (byte)6), (read.GSanadID, read.FinalStatusCode));
+            Assert.False(string.IsNullOrEmpty(read.SanadNo));
+
+            // Saved again, the same voucher is written anew; the link to the voucher, then without it
+            Assert.Equal(gSanad, KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty));
+            Assert.Equal(6, VoucherRows(gSanad).Count);
+            ReceiptStockDAL.UpdateGSanadID(read, gSanad);
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM RecieveSanad WHERE GRecieveID = @R AND GSanadID = @S", "@R", gReceipt, "@S", gSanad));
+            ReceiptStockDAL.DeleteGSanadID(read, gSanad);
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM RecieveSanad WHERE GSanadID = @S", "@S", gSanad));
+            Assert.Equal(((byte)5, Guid.Empty), (ReceiptStockDAL.Select(gReceipt).FinalStatusCode, ReceiptStockDAL.Select(gReceipt).GSanadID));
+
+            // For a transfer: goods on the receipt's account, services on the year's purchased-services account
+            read.lstOtherCostStock = OtherCostStockDAL.SelectByGRecieptStockId_OtherCostTypeCode(gReceipt, 1);
+            Guid gSd4 = Guid.NewGuid(), gSd5 = Guid.NewGuid();
+            Guid gTransferSanad = KalaDAL.SaveReceiveSanad_ForTransfer(read, 1, user, global, taxVat, gSd4, gSd5);
+            var transferRows = VoucherRows(gTransferSanad);
+            Assert.Equal((269m, 269m), (transferRows.Sum(r => r.Debit), transferRows.Sum(r => r.Credit)));
+            Assert.Equal((210m, 50m), (transferRows.Single(r => r.Acc == gStockAcc).Debit, transferRows.Single(r => r.Acc == gBuyServiceAcc).Debit));
+            Assert.Equal(gSd4, transferRows.Single(r => r.Acc == gSupplierAcc).Detail5);
+
+            // Without articles the receipt's voucher is removed
+            ReceiptStockItemDAL.DeleteByGReceiptStockID(gReceipt);
+            OtherCostStockDAL.DeleteByGRecieptStockId(gReceipt);
+            read.GSanadID = gSanad;
+            Assert.Equal(Guid.Empty, KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanad WHERE GSanadID = @S", "@S", gSanad));
+            Assert.Empty(VoucherRows(gSanad));
         }
     }
 }
