@@ -209,6 +209,14 @@ namespace Inventory.Data.Tests
             return code;
         }
 
+        // A kind of other cost with a numeric code of its own (codes are numbers: the next code is the largest + 1)
+        static OtherCostStockTypeModel NewCostType(string name)
+        {
+            string code = Random.Shared.Next(100000, 999999999).ToString();
+            OtherCostStockTypeDAL.Insert(new OtherCostStockTypeModel { OtherCostStockTypeCode = code, OtherCostStockTypeName = name });
+            return OtherCostStockTypeDAL.SelectAll().Single(t => t.OtherCostStockTypeCode == code);
+        }
+
         static Guid NewOtherCost(Guid gReceipt, string description, decimal price, decimal vat, Guid gMoin, Guid gType) =>
             OtherCostStockDAL.Insert(new OtherCostStockModel { GRecieptStockId = gReceipt, Description = description, Price = price, VATPrice = vat, GMoinId = gMoin, GOtherCostStockTypeID = gType, OtherCostTypeCode = 1, PardakhtTypeCode = 1, TaxId = "" });
 
@@ -232,9 +240,7 @@ namespace Inventory.Data.Tests
             ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gA, GInvId = gInv, GKalaID = gBolt, Quantityv1 = 2, UnitPrice = 100, DiscountPrice = 5, VATPrice = 10, OtherCost = 3, RowCostPrice = 1 });
             ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gA, GInvId = gInv, GKalaID = gNut, Quantityv1 = 1, UnitPrice = 50 });
             ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gB, GInvId = gInv, GKalaID = gBolt, Quantityv1 = 3, UnitPrice = 100, VATPrice = 20 });
-            string typeCode = OtherCostStockTypeDAL.GetNewCode();
-            OtherCostStockTypeDAL.Insert(new OtherCostStockTypeModel { OtherCostStockTypeCode = typeCode, OtherCostStockTypeName = "Transport" });
-            Guid gType = OtherCostStockTypeDAL.SelectAll().Single(t => t.OtherCostStockTypeCode == typeCode).GOtherCostStockTypeID;
+            Guid gType = NewCostType("Transport").GOtherCostStockTypeID;
             NewOtherCost(gA, "freight", 30, 3, gMoin, gType);
             NewOtherCost(gA, "loading", 20, 0, gMoin, gType);
             NewOtherCost(gB, "freight", 10, 1, gMoin, gType);
@@ -285,8 +291,7 @@ namespace Inventory.Data.Tests
             Row("tblCoding", "GAccID", "AccCode", moinCode, "AccName", "Creditors");
             Row("tblKala", "GKalaID", "KalaNo", bolt, "KalaName", "Bolt", "Vahed1", "pcs");
             Row("tblKala", "GKalaID", "KalaNo", nut, "KalaName", "Nut", "Vahed1", "pcs");
-            string typeCode = OtherCostStockTypeDAL.GetNewCode();
-            OtherCostStockTypeDAL.Insert(new OtherCostStockTypeModel { OtherCostStockTypeCode = typeCode, OtherCostStockTypeName = "Transport" });
+            string typeCode = NewCostType("Transport").OtherCostStockTypeCode;
 
             ReceiptStockDAL.EmptyReceiptStockExcel();
             StageRow(n1, "1403/04/01", invCode, custCode, moinCode, bolt, "2", "10");
@@ -394,6 +399,47 @@ namespace Inventory.Data.Tests
             Assert.Equal(Guid.Empty, KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty));
             Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanad WHERE GSanadID = @S", "@S", gSanad));
             Assert.Empty(VoucherRows(gSanad));
+        }
+
+        [Fact]
+        public void OtherCostsOfAReceiptAndTheirKindsAreStoredListedExportedPrintedAndDeleted()
+        {
+            OtherCostStockTypeModel transport = NewCostType("Transport"), customs = NewCostType("Customs");
+            Assert.True(int.Parse(OtherCostStockTypeDAL.GetNewCode()) > int.Parse(customs.OtherCostStockTypeCode));
+            Assert.Equal(("Transport", transport.OtherCostStockTypeCode), (OtherCostStockTypeDAL.Select(transport.GOtherCostStockTypeID).OtherCostStockTypeName, OtherCostStockTypeDAL.Select(transport.GOtherCostStockTypeID).OtherCostStockTypeCode));
+            Assert.True(customs.OtherCostStockTypeID > transport.OtherCostStockTypeID);
+
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"));
+            Guid gReceipt = ReceiptStockDAL.Insert(NewReceipt(FreshYear(), "000001", "1403/06/01", 1, gInv, Guid.Empty, Guid.Empty));
+            string accCode = Fresh("M"), tafzilCode = Fresh("T");
+            Guid gMoin = Row("tblCoding", "GAccID", "AccCode", accCode, "AccName", "Freight");
+            Guid gTafzil = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", tafzilCode, "SubDetailName", "Carrier");
+            Guid gCurrency = Row("CurrencyType", "GCurrencyTypeID", "CurrencyTypeName", "Dollar", "CurrencyTypeEName", "USD");
+            Guid gFreight = OtherCostStockDAL.Insert(new OtherCostStockModel { GRecieptStockId = gReceipt, OtherCostTypeCode = 1, Description = "freight", Price = 30, VATPrice = 3, GMoinId = gMoin, GTafzilId = gTafzil, GOtherCostStockTypeID = transport.GOtherCostStockTypeID, PardakhtTypeCode = 2, GCurrencyTypeID = gCurrency, CurrencyPrice = 1, CurrencyRate = 30, TaxId = "T1", SupplierPayment = true });
+            OtherCostStockDAL.Insert(new OtherCostStockModel { GRecieptStockId = gReceipt, OtherCostTypeCode = 1, Description = "duty", Price = 12, GOtherCostStockTypeID = customs.GOtherCostStockTypeID, TaxId = "" });
+            OtherCostStockDAL.Insert(new OtherCostStockModel { GRecieptStockId = gReceipt, OtherCostTypeCode = 2, Description = "other kind", Price = 5, TaxId = "" });
+
+            var costs = OtherCostStockDAL.SelectByGRecieptStockId_OtherCostTypeCode(gReceipt, 1).OrderBy(c => c.Description).ToList();
+            Assert.Equal(new[] { "duty", "freight" }, costs.Select(c => c.Description));
+            OtherCostStockModel freight = costs[1];
+            Assert.Equal((gFreight, 30m, 3m, accCode, "Freight", tafzilCode, "Carrier", "Transport", (byte)2, "Dollar", 30m, "T1", true),
+                (freight.GId, freight.Price, freight.VATPrice, freight.MoinCode, freight.MoinName, freight.TafzilCode, freight.TafzilName, freight.OtherCostStockTypeName, freight.PardakhtTypeCode, freight.CurrencyTypeName, freight.CurrencyRate, freight.TaxId, freight.SupplierPayment));
+            Assert.Equal(new object[] { 30m, 12m }.Order(), OtherCostStockDAL.SelectByGRecieptStockIdForExcel("'" + gReceipt + "'", 1).Tables[0].Rows.Cast<DataRow>().Select(r => r["مبلغ"]).Order());
+            DataTable printed = OtherCostStockDAL.SelectForPrint(gReceipt, 2).Tables[0];
+            Assert.Equal(("other kind", 5m), ((string)printed.Rows[0]["شرح"], (decimal)printed.Rows[0]["مبلغ"]));
+
+            // A kind in use can't be deleted; renamed, then deleted once unused
+            Assert.False(OtherCostStockTypeDAL.CanDelete(transport.GOtherCostStockTypeID));
+            Assert.True(OtherCostStockTypeDAL.CanDelete(NewCostType("Unused").GOtherCostStockTypeID));
+            transport.OtherCostStockTypeName = "Carriage";
+            OtherCostStockTypeDAL.Update(transport);
+            Assert.Equal("Carriage", OtherCostStockDAL.SelectByGRecieptStockId_OtherCostTypeCode(gReceipt, 1).Single(c => c.GId == gFreight).OtherCostStockTypeName);
+            OtherCostStockDAL.DeleteByGRecieptStockId(gReceipt);
+            Assert.Empty(OtherCostStockDAL.SelectByGRecieptStockId_OtherCostTypeCode(gReceipt, 1));
+            Assert.True(OtherCostStockTypeDAL.CanDelete(transport.GOtherCostStockTypeID));
+            OtherCostStockTypeDAL.Delete(transport.GOtherCostStockTypeID);
+            Assert.Null(OtherCostStockTypeDAL.Select(transport.GOtherCostStockTypeID));
+            Assert.Contains(OtherCostStockTypeDAL.SelectAll(), t => t.GOtherCostStockTypeID == customs.GOtherCostStockTypeID);
         }
     }
 }
