@@ -163,6 +163,13 @@ CREATE TABLE tblSubDetailGroup (
 )
 GO
 
+-- The accounts each form of the accounting system may use
+CREATE TABLE FormsToTblCoding (
+    FormsID int NOT NULL,
+    GAccID uniqueidentifier NOT NULL
+)
+GO
+
 CREATE TABLE tblSanad (
     GSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SanadNo int NULL,

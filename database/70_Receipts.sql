@@ -15,6 +15,127 @@ GO
 INSERT INTO StockReciveKind (ReciveKindName) VALUES (N'خرید')
 GO
 
+CREATE PROCEDURE usp_StockReciveKindInsert
+    @ReciveKindName nvarchar(100),
+    @GCompanyID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StockReciveKind (GReciveKindCode, ReciveKindName, GCompanyID) VALUES (@GID, @ReciveKindName, @GCompanyID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StockReciveKindSelect
+    @GReciveKindCode uniqueidentifier
+AS
+    SELECT ReciveKindCode, GReciveKindCode, ReciveKindName, GCompanyID FROM StockReciveKind WHERE GReciveKindCode = @GReciveKindCode
+GO
+
+CREATE PROCEDURE usp_StockReciveKindSelectAll
+AS
+    SELECT ReciveKindCode, GReciveKindCode, ReciveKindName, GCompanyID FROM StockReciveKind ORDER BY ReciveKindCode
+GO
+
+CREATE PROCEDURE usp_StockReciveKindUpdate
+    @ReciveKindName nvarchar(100),
+    @GReciveKindCode uniqueidentifier,
+    @GCompanyID uniqueidentifier
+AS
+    UPDATE StockReciveKind SET ReciveKindName = @ReciveKindName, GCompanyID = @GCompanyID WHERE GReciveKindCode = @GReciveKindCode
+GO
+
+CREATE PROCEDURE usp_StockReciveKindDelete
+    @GReciveKindCode uniqueidentifier
+AS
+    DELETE FROM StockReciveKind WHERE GReciveKindCode = @GReciveKindCode
+GO
+
+-- The order kinds ('ord') and receive kinds ('rec') and the detail groups and accounts each allows (StockRecOrd2DetailDAL)
+CREATE TABLE StockRecOrd2Detail (
+    StockRecOrd2DetailID int IDENTITY(1,1) NOT NULL,
+    GStockRecOrd2DetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCompanyID uniqueidentifier NULL,
+    GDetailID uniqueidentifier NULL,
+    GOrderKindCode uniqueidentifier NULL,
+    GReciveKindCode uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    RecOrdKind nvarchar(10) NULL,
+    OrderKindCode int NOT NULL DEFAULT 0,
+    ReciveKindCode int NOT NULL DEFAULT 0
+)
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailInsert
+    @GCompanyID uniqueidentifier,
+    @GDetailID uniqueidentifier,
+    @GOrderKindCode uniqueidentifier,
+    @GReciveKindCode uniqueidentifier,
+    @GAccID uniqueidentifier,
+    @RecOrdKind nvarchar(10),
+    @OrderKindCode int,
+    @ReciveKindCode int
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StockRecOrd2Detail (GStockRecOrd2DetailID, GCompanyID, GDetailID, GOrderKindCode, GReciveKindCode, GAccID, RecOrdKind,
+        OrderKindCode, ReciveKindCode)
+    VALUES (@GID, @GCompanyID, @GDetailID, @GOrderKindCode, @GReciveKindCode, @GAccID, @RecOrdKind, @OrderKindCode, @ReciveKindCode)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailSelect
+    @GStockRecOrd2DetailID uniqueidentifier
+AS
+    SELECT * FROM StockRecOrd2Detail WHERE GStockRecOrd2DetailID = @GStockRecOrd2DetailID
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailSelectByGOrderKindCode
+    @GOrderKindCode uniqueidentifier
+AS
+    SELECT * FROM StockRecOrd2Detail WHERE GOrderKindCode = @GOrderKindCode ORDER BY StockRecOrd2DetailID
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailSelectByGOrderKindCodeTop
+    @OrderKindCode int
+AS
+    SELECT TOP 1 GStockRecOrd2DetailID FROM StockRecOrd2Detail WHERE OrderKindCode = @OrderKindCode
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailSelectAll
+AS
+    SELECT * FROM StockRecOrd2Detail ORDER BY StockRecOrd2DetailID
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailUpdate
+    @GStockRecOrd2DetailID uniqueidentifier,
+    @GCompanyID uniqueidentifier,
+    @GDetailID uniqueidentifier,
+    @GOrderKindCode uniqueidentifier,
+    @GReciveKindCode uniqueidentifier,
+    @GAccID uniqueidentifier,
+    @RecOrdKind nvarchar(10),
+    @OrderKindCode int,
+    @ReciveKindCode int
+AS
+    UPDATE StockRecOrd2Detail SET GCompanyID = @GCompanyID, GDetailID = @GDetailID, GOrderKindCode = @GOrderKindCode,
+        GReciveKindCode = @GReciveKindCode, GAccID = @GAccID, RecOrdKind = @RecOrdKind, OrderKindCode = @OrderKindCode, ReciveKindCode = @ReciveKindCode
+    WHERE GStockRecOrd2DetailID = @GStockRecOrd2DetailID
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailDelete
+    @GStockRecOrd2DetailID uniqueidentifier
+AS
+    DELETE FROM StockRecOrd2Detail WHERE GStockRecOrd2DetailID = @GStockRecOrd2DetailID
+GO
+
+CREATE PROCEDURE usp_StockRecOrd2DetailDeleteByGOrderKindCode
+    @GOrderKindCode uniqueidentifier
+AS
+    DELETE FROM StockRecOrd2Detail WHERE GOrderKindCode = @GOrderKindCode
+GO
+
 -- A receipt with the names of what it refers to. Sale requests, purchase requests and cost centres/projects
 -- have no table in this database yet: their numbers and names are NULL.
 CREATE VIEW View_ReceiptStock AS
@@ -687,6 +808,20 @@ AS
         LEFT OUTER JOIN tblSubDetailGroup AS s ON s.GSubDetailID = v.GTafzilId
     WHERE r.FinancialYear = @FinancialYear AND r.ReceiptStockDate BETWEEN @FromDate AND @ToDate
     ORDER BY r.ReceiptStockDate, r.ReceiptStockNo, v.SanadType
+GO
+
+-- How a receipt is to be paid, in instalments, and what was paid of each (ReceiptNahvePardakhtDAL)
+CREATE TABLE ReceiptNahvePardakht (
+    GReceiptNahvePardakhtId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    Radif int NOT NULL DEFAULT 0,
+    NahvePardakhtDate nvarchar(10) NULL,
+    NahvePardakhtPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    NahvePardakhtDesc nvarchar(500) NULL,
+    PardakhtDate nvarchar(10) NULL,
+    PardakhtPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    PardakhtDesc nvarchar(500) NULL
+)
 GO
 
 -- Receipts imported from Excel: the sheet's rows as the importing application stores them (the columns of

@@ -441,5 +441,89 @@ namespace Inventory.Data.Tests
             Assert.Null(OtherCostStockTypeDAL.Select(transport.GOtherCostStockTypeID));
             Assert.Contains(OtherCostStockTypeDAL.SelectAll(), t => t.GOtherCostStockTypeID == customs.GOtherCostStockTypeID);
         }
+
+        [Fact]
+        public void PaymentInstalmentsOfAReceiptAreStoredListedPaidReportedAndDeleted()
+        {
+            int year = FreshYear();
+            Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"));
+            Guid user = NewUserOfWarehouse(gInv);
+            string custCode = Fresh("C");
+            Guid gSupplier = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", custCode, "SubDetailName", "Supplier");
+            Guid gA = ReceiptStockDAL.Insert(NewReceipt(year, "000001", "1403/07/01", 1, gInv, gSupplier, user));
+            Guid gB = ReceiptStockDAL.Insert(NewReceipt(year, "000002", "1403/07/09", 1, gInv, gSupplier, user));
+            ReceiptNahvePardakhtDAL.Insert(new List<ReceiptNahvePardakhtModel>
+            {
+                new ReceiptNahvePardakhtModel { GReceiptStockID = gA, Radif = 2, NahvePardakhtDate = "1403/09/01", NahvePardakhtPrice = 400, NahvePardakhtDesc = "cheque" },
+                new ReceiptNahvePardakhtModel { GReceiptStockID = gA, Radif = 1, NahvePardakhtDate = "1403/08/01", NahvePardakhtPrice = 600 },
+                new ReceiptNahvePardakhtModel { GReceiptStockID = gB, Radif = 1, NahvePardakhtDate = "1403/08/15", NahvePardakhtPrice = 250 }
+            });
+
+            var ofA = ReceiptNahvePardakhtDAL.SelectAll(gA);
+            Assert.Equal(new[] { (1, "1403/08/01", 600m, ""), (2, "1403/09/01", 400m, "cheque") }, ofA.Select(p => (p.Radif, p.NahvePardakhtDate, p.NahvePardakhtPrice, p.NahvePardakhtDesc)).OrderBy(p => p.Radif));
+            var first = ofA.Single(p => p.Radif == 1);
+            (first.PardakhtDate, first.PardakhtPrice, first.PardakhtDesc) = ("1403/08/02", 600, "paid");
+            ReceiptNahvePardakhtDAL.Update_Pardakht(first);
+            Assert.Equal(("1403/08/02", 600m, "paid"), ReceiptNahvePardakhtDAL.SelectAll(gA).Where(p => p.Radif == 1).Select(p => (p.PardakhtDate, p.PardakhtPrice, p.PardakhtDesc)).Single());
+
+            // The report: instalments of the receipts of the user's warehouses, all, paid or not paid
+            string invs = "'" + gInv + "'";
+            var all = ReceiptNahvePardakhtDAL.SelectReport(invs, gSupplier, user, "1403/07/01", "1403/07/31", year, true, true);
+            Assert.Equal(new[] { ("000001", 1, 600m), ("000001", 2, 0m), ("000002", 1, 0m) }, all.Select(p => (p.ReceiptStockNo, p.Radif, p.PardakhtPrice)));
+            Assert.All(all, p => Assert.Equal((custCode, "Supplier", year), (p.CustNo, p.CustName, p.FinancialYear)));
+            Assert.Equal(new[] { 600m }, ReceiptNahvePardakhtDAL.SelectReport(invs, Guid.Empty, user, "1403/07/01", "1403/07/31", year, true, false).Select(p => p.NahvePardakhtPrice));
+            Assert.Equal(new[] { 400m }, ReceiptNahvePardakhtDAL.SelectReport(invs, Guid.Empty, user, "1403/07/01", "1403/07/05", year, false, true).Select(p => p.NahvePardakhtPrice));
+            Assert.Empty(ReceiptNahvePardakhtDAL.SelectReport(invs, Guid.Empty, Guid.NewGuid(), "1403/07/01", "1403/07/31", year, true, true));
+
+            ReceiptNahvePardakhtDAL.Delete(gA);
+            Assert.Empty(ReceiptNahvePardakhtDAL.SelectAll(gA));
+            Assert.Single(ReceiptNahvePardakhtDAL.SelectAll(gB));
+        }
+
+        [Fact]
+        public void ReceiveKindsAndTheOrderKindsDetailsAndAccountsTheyAllowAreStoredReadListedUpdatedAndDeleted()
+        {
+            Guid company = Guid.NewGuid();
+            string consignment = Fresh("R"), gift = Fresh("R");
+            Guid gConsignment = StockReciveKindDAL.Insert(consignment, company), gGift = StockReciveKindDAL.Insert(gift, Guid.Empty);
+            StockReciveKindModel read = StockReciveKindDAL.Select(gConsignment);
+            Assert.Equal((consignment, company), (read.ReciveKindName, read.GCompanyID));
+            var kinds = StockReciveKindDAL.SelectAll();
+            Assert.True(kinds.Single(k => k.ReciveKindName == gift).ReciveKindCode > read.ReciveKindCode && read.ReciveKindCode > 1);
+            Assert.Equal("خرید", kinds.Single(k => k.ReciveKindCode == 1).ReciveKindName);
+            StockReciveKindDAL.Update("gift in kind", gGift, company);
+            Assert.Equal(("gift in kind", company), (StockReciveKindDAL.Select(gGift).ReciveKindName, StockReciveKindDAL.Select(gGift).GCompanyID));
+            StockReciveKindDAL.Delete(gGift);
+            Assert.Null(StockReciveKindDAL.Select(gGift));
+
+            int orderCode = Random.Shared.Next(1000, 1000000000);
+            Guid gOrderKind = Guid.NewGuid(), gDetail = Guid.NewGuid(), gDetail2 = Guid.NewGuid();
+            string accCode = Fresh("A");
+            Guid gAcc = Row("tblCoding", "GAccID", "AccCode", accCode, "AccName", "Consigned goods");
+            Insert("FormsToTblCoding", "FormsID", 23, "GAccID", gAcc);
+            Guid first = StockRecOrd2DetailDAL.Insert(company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode, 0);
+            Guid second = StockRecOrd2DetailDAL.Insert(company, gDetail2, gOrderKind, Guid.Empty, Guid.Empty, "ord", orderCode, 0);
+            Guid ofKind = StockRecOrd2DetailDAL.Insert(company, gDetail, Guid.Empty, gConsignment, gAcc, "rec", 0, read.ReciveKindCode);
+
+            StockRecOrd2DetailModel row = StockRecOrd2DetailDAL.Select(first);
+            Assert.Equal((company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord"), (row.GCompanyID, row.GDetailID, row.GOrderKindCode, row.GReciveKindCode, row.GAccID, row.RecOrdKind));
+            Assert.Equal(new[] { first, second }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            Assert.Contains((Guid)StockRecOrd2DetailDAL.SelectByGOrderKindCodeTop(orderCode), new[] { first, second });
+            Assert.Null(StockRecOrd2DetailDAL.SelectByGOrderKindCodeTop(orderCode + 1));
+            Assert.Contains(StockRecOrd2DetailDAL.SelectAll(), r => r.GStockRecOrd2DetailID == ofKind && r.GReciveKindCode == gConsignment);
+            Assert.Contains(StockRecOrd2DetailDAL.SelectByData(orderCode, "ord").GStockRecOrd2DetailID, new[] { first, second });
+            Assert.Null(StockRecOrd2DetailDAL.SelectByData(orderCode, "rec"));
+            Assert.Equal((gAcc, accCode), (StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).GAccID, StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).AccCode));
+
+            StockRecOrd2DetailDAL.Update(second, company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode, 0);
+            Assert.Equal((gDetail, gAcc), (StockRecOrd2DetailDAL.Select(second).GDetailID, StockRecOrd2DetailDAL.Select(second).GAccID));
+            StockRecOrd2DetailDAL.DeleteByKind(read.ReciveKindCode, "rec");
+            StockRecOrd2DetailDAL.DeleteByKind(orderCode, "ord");
+            Assert.Null(StockRecOrd2DetailDAL.Select(ofKind));
+            StockRecOrd2DetailDAL.Delete(first);
+            Assert.Equal(new[] { second }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            StockRecOrd2DetailDAL.DeleteByGOrderKindCode(gOrderKind);
+            Assert.Empty(StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind));
+        }
     }
 }

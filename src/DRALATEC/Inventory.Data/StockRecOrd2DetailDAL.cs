@@ -168,10 +168,10 @@ namespace Inventory.Data
         public static StockRecOrd2DetailModel SelectByData(int orderKindCode, string recOrdKind, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
             StockRecOrd2DetailModel sroModel = null;
-            string sqlSelect = @"SELECT [StockRecOrd2DetailID], [ReciveKindCode], StockRecOrd2Detail.[DetailID],
-                            	[OrderKindCode], [RecOrdKind], StockRecOrd2Detail.[AccID], tblCoding.AccCode, tblCoding.AccName
+            string sqlSelect = @"SELECT [GStockRecOrd2DetailID], StockRecOrd2Detail.GCompanyID, [GReciveKindCode], StockRecOrd2Detail.[GDetailID], [GOrderKindCode],
+                            	[OrderKindCode], [RecOrdKind], StockRecOrd2Detail.[GAccID], tblCoding.AccCode, tblCoding.AccName
                                FROM [StockRecOrd2Detail] Left Outer Join tblCoding
-            	                On StockRecOrd2Detail.AccID = tblCoding.AccID
+            	                On StockRecOrd2Detail.GAccID = tblCoding.GAccID
                                WHERE OrderKindCode = @OrderKindCode And RecOrdKind = @RecOrdKind";
             SqlCommand cmdSelect = Data.DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             cmdSelect.CommandText = sqlSelect;
