@@ -136,8 +136,8 @@ AS
     DELETE FROM StockRecOrd2Detail WHERE GOrderKindCode = @GOrderKindCode
 GO
 
--- A receipt with the names of what it refers to. Sale requests, purchase requests and cost centres/projects
--- have no table in this database yet: their numbers and names are NULL.
+-- A receipt with the names of what it refers to. Purchase requests and cost centres/projects have no table in
+-- this database yet: their numbers and names are NULL.
 CREATE VIEW View_ReceiptStock AS
 SELECT r.*, cu.uName, lu.uName AS LastUpdatedByName, ok.uName AS OkByName, tx.uName AS TaxIdUserName,
     mo.AccCode AS MoinCode, mo.AccName AS MoinName, inv.InvCode, inv.InvName,
@@ -149,8 +149,7 @@ SELECT r.*, cu.uName, lu.uName AS LastUpdatedByName, ok.uName AS OkByName, tx.uN
     p4.SubDetailCode AS PishPardakhtTafzilCode, p4.SubDetailName AS PishPardakhtTafzilName,
     p5.SubDetailCode AS PishPardakhtTafzilCode5, p5.SubDetailName AS PishPardakhtTafzilName5,
     p6.SubDetailCode AS PishPardakhtTafzilCode6, p6.SubDetailName AS PishPardakhtTafzilName6,
-    mu.MasrafUnitCode, mu.MasrafUnitName,
-    CAST(NULL AS nvarchar(50)) AS SaleRequestNo, CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+    mu.MasrafUnitCode, mu.MasrafUnitName, sr.SaleRequestNo, src.CustName AS SaleReqCustName,
     CAST(NULL AS nvarchar(50)) AS RequestNumber,
     CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
     CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
@@ -175,6 +174,8 @@ FROM tblReceiptStock AS r
     LEFT OUTER JOIN tblSubDetailGroup AS p5 ON p5.GSubDetailID = r.GPishPardakhtTafzilId5
     LEFT OUTER JOIN tblSubDetailGroup AS p6 ON p6.GSubDetailID = r.GPishPardakhtTafzilId6
     LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = r.MasrafUnitId
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = r.GSaleRequestID
+    LEFT OUTER JOIN tblCustomer AS src ON src.GCustomerID = sr.GCustomerID
 GO
 
 -- Receipt documents (ReceiptStockDAL)
@@ -576,8 +577,8 @@ END
 GO
 
 -- An item of a receipt with the names of what it refers to (the warehouse's accounts, the item, its second unit,
--- the quality, the account of the row, the domestic shipment, the consumption unit, the attribute value).
--- Purchase contracts, sale requests and cost centres/projects have no table in this database yet: NULL.
+-- the quality, the account of the row, the domestic shipment, the consumption unit, the attribute value, the sale request).
+-- Purchase contracts and cost centres/projects have no table in this database yet: NULL.
 CREATE VIEW View_ReceiptStockItem AS
 SELECT i.*, inv.GAccID AS GInvAccId, inv.GTafzilID AS GInvTafzilId4, inv.GTafzilID5 AS GInvTafzilId5,
     inv.GTafzilID6 AS GInvTafzilId6, inv.InvCode, inv.InvName, k.KalaName, k.KalaNo, k.Vahed1, k.FaniNo, k.GroupID,
@@ -586,8 +587,7 @@ SELECT i.*, inv.GAccID AS GInvAccId, inv.GTafzilID AS GInvTafzilId4, inv.GTafzil
     s5.SubDetailName AS SubDetailName5, s6.SubDetailCode AS SubDetailCode6, s6.SubDetailName AS SubDetailName6,
     mm.MahmooleNo AS MuMahmooleNo, mu.MasrafUnitCode, mu.MasrafUnitName, ad.AttributeDetailCode, ad.AttributeDetailValue,
     ad.AttributeDetailDesc1, ad.AttributeDetailDesc2, ad.AttributeDetailDesc3, ad.AttributeDetailDesc4,
-    CAST(NULL AS nvarchar(50)) AS BuyContractNo, CAST(NULL AS nvarchar(50)) AS SaleRequestNo,
-    CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+    sr.SaleRequestNo, src.CustName AS SaleReqCustName, CAST(NULL AS nvarchar(50)) AS BuyContractNo,
     CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
     CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
 FROM tblReceiptStockItem AS i
@@ -602,6 +602,8 @@ FROM tblReceiptStockItem AS i
     LEFT OUTER JOIN MuPayMahmoole AS mm ON mm.MuPayMahmooleID = i.GMuPayMahmooleID
     LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = i.MasrafUnitId
     LEFT OUTER JOIN AttributeDetail AS ad ON ad.GAttributeDetailID = i.GAttributeDetailID
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = i.GSaleRequestID
+    LEFT OUTER JOIN tblCustomer AS src ON src.GCustomerID = sr.GCustomerID
 GO
 
 CREATE PROCEDURE usp_tblReceiptStockItemSelectByGReceiptStockID

@@ -60,6 +60,7 @@ namespace Inventory.Data.Tests
 
             ReceiptStockModel buy = NewReceipt(year, "000002", "1403/01/20", 1, gInv, gCust, user);
             buy.GMoinId = gMoin;
+            buy.GSaleRequestID = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo", "SR1", "GCustomerID", Row("tblCustomer", "GCustomerID", "CustName", "Buyer"));
             Guid gBuy = ReceiptStockDAL.Insert(buy);
             Guid gBill = Guid.NewGuid();
             ReceiptStockModel ret = NewReceipt(year, "000001", "1403/01/25", 6, gInv, gCust, user);
@@ -72,7 +73,7 @@ namespace Inventory.Data.Tests
 
             ReceiptStockModel read = ReceiptStockDAL.Select(gBuy);
             Assert.Equal(("000002", "1403/01/20", "10:30", 1, year, "A000002", 5m, "d5"), (read.ReceiptStockNo, read.ReceiptStockDate, read.ReceiptStockTime, read.ReciveKindCode, read.FinancialYear, read.AtfNo, read.OtherCost, read.ReceiptStockDesc5));
-            Assert.Equal((invName, custCode, "Supplier", "Creditors"), (read.InvName, read.CustNo, read.CustName, read.MoinName));
+            Assert.Equal((invName, custCode, "Supplier", "Creditors", "SR1", "Buyer"), (read.InvName, read.CustNo, read.CustName, read.MoinName, read.SaleRequestNo, read.SaleReqCustName));
             Assert.NotNull(ReceiptStockDAL.SelectByGCustID(gBuy, gCust));
             Assert.Null(ReceiptStockDAL.SelectByGCustID(gOther, gCust));
             Assert.Equal(gRet, ReceiptStockDAL.SelectByGBillStockIDTop(gBill));
