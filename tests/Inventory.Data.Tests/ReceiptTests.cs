@@ -99,6 +99,8 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 1, user).Select(r => r.GReceiptStockID));
             Assert.Equal(new[] { gBuy, gRet }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 0, user).Select(r => r.GReceiptStockID));
             Assert.Equal(new[] { "000001" }, ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29").Select(e => e.ECode));
+            Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID", "GRecieptStockID", gRet);
+            Assert.Empty(ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29"));
             Assert.Contains(ReceiptStockDAL.SelectAllByKindCode(year, 6, "1403/01/25"), r => r.GReceiptStockID == gRet);
             Assert.Contains(ReceiptStockDAL.SelectAllForTransfer(), r => r.GReceiptStockID == gBuy);
             ReceiptStockDAL.UpdateSentStatus(read, 1);
@@ -112,6 +114,7 @@ namespace Inventory.Data.Tests
             Row("SanadKala", "GSanadKalaID", "GKalaID", Guid.NewGuid(), "GInvID", gInv, "UnitPrice", 100m, "OperKind", 133, "GOperID", gBuy, "Varede", 2m, "OtherCost", 3m, "FinancialYear", year);
             Assert.Equal(275m, ReceiptStockDAL.UpdateStatus(gBuy, 5, false));
             Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllWithoutSanad(year, user).Select(r => r.GReceiptStockID));
+            Assert.Equal(new[] { "000003" }, ReceiptStockDAL.StockReciveNoPrice(year, "1403/12/29").Select(e => e.ECode));
             Assert.Equal(new[] { gOther }, ReceiptStockDAL.SelectAllKharidWithoutPrice(year, Guid.Empty, user).Select(r => r.GReceiptStockID));
             Assert.Equal(new[] { gOther, gBuy }, ReceiptStockDAL.SelectAllKharidWithoutPrice(year, gBuy, user).Select(r => r.GReceiptStockID));
             Assert.Equal(0m, ReceiptStockDAL.UpdateStatus(gBuy, 5, true));
