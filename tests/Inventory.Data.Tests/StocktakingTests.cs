@@ -326,6 +326,20 @@ namespace Inventory.Data.Tests
             Assert.Null(StockInventoryBalancingDAL.Select(gOver));
             read = StockInventoryBalancingDAL.Select(gShort);
             Assert.Equal((4m, 80m, "shorter", Guid.Empty, "", "boss"), (read.Amount, read.Price, read.Description, read.GDebitTafzilId, read.SecUnitName, read.CreatedName));
+
+            // its voucher: stock account debited, differences credited; written anew under the same voucher
+            Scalar("INSERT INTO TUA_User (GuCode, uName) VALUES (@U, N'approver')", "@U", gUser);
+            int year = FreshYear();
+            read.ShamsiDateRegister = "1404/01/10";
+            StockInventoryBalancingDAL.UpdateSanadRecord(read, gUser, year);
+            Guid gSanad = read.GSanadID;
+            read.Price = 90;
+            StockInventoryBalancingDAL.UpdateSanadRecord(read, gUser, year);
+            Assert.Equal(gSanad, read.GSanadID);
+            read = StockInventoryBalancingDAL.Select(gShort);
+            Assert.Equal((gSanad, "1", "approver"), (read.GSanadID, read.SanadNo, read.SanadOkName));
+            Assert.Equal("90.00/0.00|0.00/90.00", Scalar(@"SELECT STRING_AGG(CAST(Debit AS nvarchar(20)) + '/' + CAST(Credit AS nvarchar(20)), '|') WITHIN GROUP (ORDER BY Credit)
+                FROM tblSanadrad WHERE GSanadID = @S AND GAccID IN (@D, @C)", "@S", gSanad, "@D", gDebit, "@C", gCredit));
         }
     }
 }
