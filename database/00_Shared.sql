@@ -88,7 +88,11 @@ GO
 CREATE TABLE tblInv (
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL
 )
 GO
 
@@ -172,6 +176,7 @@ CREATE TABLE SanadKala (
     GKalaID uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
     OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
     FinancialYear int NOT NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     Sadere decimal(18, 4) NOT NULL DEFAULT 0,
@@ -288,7 +293,8 @@ GO
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL
 )
 GO
 
@@ -296,6 +302,57 @@ CREATE TABLE StatementPrice (
     GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
-    Price decimal(18, 2) NOT NULL DEFAULT 0
+    Price decimal(18, 2) NOT NULL DEFAULT 0,
+    FromQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    ToQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Supplementary fields (C0001…C0026) of a document or document row, printed with it
+CREATE TABLE TakmilDetail (
+    GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NOT NULL,
+    C0001 nvarchar(500) NULL,
+    C0002 nvarchar(500) NULL,
+    C0003 nvarchar(500) NULL,
+    C0004 nvarchar(500) NULL,
+    C0005 nvarchar(500) NULL,
+    C0006 nvarchar(500) NULL,
+    C0007 nvarchar(500) NULL,
+    C0008 nvarchar(500) NULL,
+    C0009 nvarchar(500) NULL,
+    C0010 nvarchar(500) NULL,
+    C0011 nvarchar(500) NULL,
+    C0012 nvarchar(500) NULL,
+    C0013 nvarchar(500) NULL,
+    C0014 nvarchar(500) NULL,
+    C0015 nvarchar(500) NULL,
+    C0016 nvarchar(500) NULL,
+    C0017 nvarchar(500) NULL,
+    C0018 nvarchar(500) NULL,
+    C0019 nvarchar(500) NULL,
+    C0020 nvarchar(500) NULL,
+    C0021 nvarchar(500) NULL,
+    C0022 nvarchar(500) NULL,
+    C0023 nvarchar(500) NULL,
+    C0024 nvarchar(500) NULL,
+    C0025 nvarchar(500) NULL,
+    C0026 nvarchar(500) NULL
+)
+GO
+
+-- Rows of a request for goods (transfers made from a request point at them)
+CREATE TABLE RequestKalaDetail (
+    GRequestKalaDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRequestKalaMasterID uniqueidentifier NOT NULL
+)
+GO
+
+-- Contractors (BSPeymankarDAL; the services of a transfer name them)
+CREATE TABLE BSPeymankar (
+    GPeymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPersonID uniqueidentifier NOT NULL,
+    PerosnKindCode int NOT NULL DEFAULT 0,
+    StatusCode int NOT NULL DEFAULT 1
 )
 GO

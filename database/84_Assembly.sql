@@ -643,14 +643,6 @@ AS
 GO
 
 -- Contractors (BSPeymankarData): a person (a customer) with its kind and status (1 = active)
-CREATE TABLE BSPeymankar (
-    GPeymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GPersonID uniqueidentifier NOT NULL,
-    PerosnKindCode int NOT NULL DEFAULT 0,
-    StatusCode int NOT NULL DEFAULT 1
-)
-GO
-
 CREATE VIEW View_BSPeymankar
 AS
 SELECT P.GPeymankarID, P.GPersonID, P.PerosnKindCode, P.StatusCode, C.CustName AS PeymankarName, C.CustNo AS PeymankarNo

@@ -8,23 +8,9 @@ namespace Inventory.Data.Tests
     public class AssemblyTests
     {
         // Items, warehouses, secondary units, customers and users belong to other areas: bare rows of them.
-        static Guid NewRow(string sql, params object[] namesAndValues)
-        {
-            Guid g = Guid.NewGuid();
-            Scalar(sql, namesAndValues.Prepend(g).Prepend("@G").ToArray());
-            return g;
-        }
-
-        static Guid NewKala(string name) => NewRow("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, Vahed1, FaniNo, barCode, SerialForce) VALUES (@G, @No, @Name, N'kg', N'F1', N'B1', 1)",
-            "@No", Fresh("K"), "@Name", name);
-
-        static Guid NewInv(string name) => NewRow("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Code, @Name)", "@Code", Fresh("I"), "@Name", name);
-
         static Guid NewSecUnit(Guid gKala, string name) => NewRow("INSERT INTO tblSecondaryUnits (GSecUnitID, GKalaID, SecUnitName) VALUES (@G, @K, @Name)", "@K", gKala, "@Name", name);
 
         static Guid NewCustomer(string name) => NewRow("INSERT INTO tblCustomer (GCustomerID, CustNo, CustName) VALUES (@G, @No, @Name)", "@No", Fresh("C"), "@Name", name);
-
-        static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
 
         [Fact]
         public void AssemblyDocumentsWithProductsAndConsumedPartsAreStoredNumberedListedUpdatedAndDeleted()

@@ -28,6 +28,20 @@ namespace Inventory.Data.Tests
             return command.ExecuteScalar();
         }
 
+        public static Guid NewRow(string sql, params object[] namesAndValues)
+        {
+            Guid g = Guid.NewGuid();
+            Scalar(sql, namesAndValues.Prepend(g).Prepend("@G").ToArray());
+            return g;
+        }
+
+        public static Guid NewKala(string name, Guid gGroup = default) => NewRow("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, Vahed1, FaniNo, barCode, SerialForce, GGroupID) VALUES (@G, @No, @Name, N'kg', N'F1', N'B1', 1, @Group)",
+            "@No", Fresh("K"), "@Name", name, "@Group", gGroup == default ? DBNull.Value : gGroup);
+
+        public static Guid NewInv(string name) => NewRow("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Code, @Name)", "@Code", Fresh("I"), "@Name", name);
+
+        public static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
+
         // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
         public static void MarkUpdated(Guid gOper, string lastUpdatedDate)
         {
