@@ -1,7 +1,7 @@
 -- Transfers between warehouses (tblTransfer) with their items and services, their import from Excel, transfer
 -- requests with their items, the links of a transfer to its accounting voucher, and the definitions of the exchange
 -- of data between sites (SystemTransfer, SystemTransferItem).
--- Sales requests and cost centres/projects are not part of this database: their numbers and names are empty.
+-- Cost centres/projects are not part of this database: their codes and names are empty.
 
 -- Transfers (TransferDAL)
 CREATE TABLE tblTransfer (
@@ -45,8 +45,8 @@ GO
 CREATE VIEW View_Transfer
 AS
 SELECT T.*, FI.InvCode AS FromInvCode, FI.InvName AS FromInvName, TI.InvCode AS ToInvCode, TI.InvName AS ToInvName,
-    FS.Title AS FinalStatusName, U.uName, S.SanadNo, CAST(NULL AS nvarchar(50)) AS SaleRequestNo,
-    CAST(NULL AS nvarchar(200)) AS SaleReqCustName, CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    FS.Title AS FinalStatusName, U.uName, S.SanadNo, SR.SaleRequestNo,
+    SRC.CustName AS SaleReqCustName, CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
     CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2, MU.MasrafUnitCode, MU.MasrafUnitName,
     SD.SubDetailCode, SD.SubDetailName, SD5.SubDetailCode AS SubDetailCode5, SD5.SubDetailName AS SubDetailName5,
     SD6.SubDetailCode AS SubDetailCode6, SD6.SubDetailName AS SubDetailName6
@@ -55,6 +55,8 @@ FROM dbo.tblTransfer AS T LEFT OUTER JOIN dbo.tblInv AS FI ON T.GFromInvID = FI.
     LEFT OUTER JOIN dbo.FinalStatus AS FS ON T.FinalStatusCode = FS.Code
     LEFT OUTER JOIN dbo.TUA_User AS U ON T.GCreatedBy = U.GuCode
     LEFT OUTER JOIN dbo.tblSanad AS S ON T.GSanadID = S.GSanadID
+    LEFT OUTER JOIN dbo.SaleRequestMaster AS SR ON T.GSaleRequestID = SR.GSaleRequestMasterID
+    LEFT OUTER JOIN dbo.tblCustomer AS SRC ON SR.GCustomerID = SRC.GCustomerID
     LEFT OUTER JOIN dbo.MasrafUnit AS MU ON T.MasrafUnitId = MU.MasrafUnitId
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS SD ON T.GTafzilID = SD.GSubDetailID
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS SD5 ON T.GTafzilID5 = SD5.GSubDetailID
@@ -181,12 +183,14 @@ CREATE VIEW View_TransferItems
 AS
 SELECT TI.*, K.KalaNo, K.KalaName, K.vahed1, K.FaniNo, K.barCode AS Barcode, K.SerialForce, K.PeygiriNo, K.KalaDesc, K.KalaDesc2,
     K.KalaDesc3, K.KalaDesc4, K.GroupName, K.name1, K.name2, K.name3, K.name4, SU.SecUnitName,
-    CAST(NULL AS nvarchar(200)) AS QualityDesc, CAST(NULL AS nvarchar(50)) AS SaleRequestNo, CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+    CAST(NULL AS nvarchar(200)) AS QualityDesc, SR.SaleRequestNo, SRC.CustName AS SaleReqCustName,
     CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1, CAST(NULL AS nvarchar(50)) AS VcpCode2,
     CAST(NULL AS nvarchar(200)) AS VcpName2, MU.MasrafUnitCode, MU.MasrafUnitName
 FROM dbo.tblTransferItems AS TI LEFT OUTER JOIN dbo.View_KalaServiceWithGroup AS K ON TI.GKalaID = K.GKalaID
     LEFT OUTER JOIN dbo.tblSecondaryUnits AS SU ON TI.GKalaSecUnitID = SU.GSecUnitID
     LEFT OUTER JOIN dbo.MasrafUnit AS MU ON TI.MasrafUnitId = MU.MasrafUnitId
+    LEFT OUTER JOIN dbo.SaleRequestMaster AS SR ON TI.GSaleRequestID = SR.GSaleRequestMasterID
+    LEFT OUTER JOIN dbo.tblCustomer AS SRC ON SR.GCustomerID = SRC.GCustomerID
 GO
 
 CREATE PROCEDURE usp_tblTransferItemsInsert
@@ -315,7 +319,7 @@ GO
 CREATE VIEW View_TransferRequest
 AS
 SELECT R.*, FI.InvCode AS FromInvCode, FI.InvName AS FromInvName, TI.InvCode AS ToInvCode, TI.InvName AS ToInvName,
-    CAST(NULL AS nvarchar(50)) AS SaleRequestNo, CAST(NULL AS nvarchar(200)) AS SaleRequestCustName,
+    SR.SaleRequestNo, SRC.CustName AS SaleRequestCustName,
     CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1, CAST(NULL AS nvarchar(50)) AS VcpCode2,
     CAST(NULL AS nvarchar(200)) AS VcpName2, MU.MasrafUnitCode, MU.MasrafUnitName,
     SD.SubDetailCode, SD.SubDetailName, SD5.SubDetailCode AS SubDetailCode5, SD5.SubDetailName AS SubDetailName5,
@@ -323,6 +327,8 @@ SELECT R.*, FI.InvCode AS FromInvCode, FI.InvName AS FromInvName, TI.InvCode AS 
 FROM dbo.TransferRequest AS R LEFT OUTER JOIN dbo.tblInv AS FI ON R.GFromInvID = FI.GInvID
     LEFT OUTER JOIN dbo.tblInv AS TI ON R.GToInvID = TI.GInvID
     LEFT OUTER JOIN dbo.MasrafUnit AS MU ON R.MasrafUnitId = MU.MasrafUnitId
+    LEFT OUTER JOIN dbo.SaleRequestMaster AS SR ON R.GSaleRequestID = SR.GSaleRequestMasterID
+    LEFT OUTER JOIN dbo.tblCustomer AS SRC ON SR.GCustomerID = SRC.GCustomerID
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS SD ON R.GTafzilID = SD.GSubDetailID
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS SD5 ON R.GTafzilID5 = SD5.GSubDetailID
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS SD6 ON R.GTafzilID6 = SD6.GSubDetailID
@@ -442,13 +448,15 @@ AS
     SELECT RI.*, K.code1 AS Code1, K.name1 AS Name1, K.code2 AS Code2, K.name2 AS Name2, K.code3 AS Code3, K.name3 AS Name3,
         K.code4 AS Code4, K.name4 AS Name4, K.code5 AS Code5, K.name5 AS Name5, K.code6 AS Code6, K.name6 AS Name6,
         K.KalaDesc, K.KalaDesc2, K.KalaDesc3, K.KalaDesc4, K.KalaNo, K.KalaName, K.vahed1, SU.SecUnitName, I.InvCode, I.InvName,
-        CAST(NULL AS nvarchar(50)) AS SaleRequestNo, CAST(NULL AS nvarchar(200)) AS SaleReqCustName,
+        SR.SaleRequestNo, SRC.CustName AS SaleReqCustName,
         CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1, CAST(NULL AS nvarchar(50)) AS VcpCode2,
         CAST(NULL AS nvarchar(200)) AS VcpName2, MU.MasrafUnitCode, MU.MasrafUnitName
     FROM TransferRequestItems AS RI LEFT OUTER JOIN View_KalaServiceWithGroup AS K ON RI.GKalaID = K.GKalaID
         LEFT OUTER JOIN tblSecondaryUnits AS SU ON RI.GKalaSecUnitID = SU.GSecUnitID
         LEFT OUTER JOIN tblInv AS I ON RI.GInvId = I.GInvID
         LEFT OUTER JOIN MasrafUnit AS MU ON RI.MasrafUnitId = MU.MasrafUnitId
+        LEFT OUTER JOIN SaleRequestMaster AS SR ON RI.GSaleRequestID = SR.GSaleRequestMasterID
+        LEFT OUTER JOIN tblCustomer AS SRC ON SR.GCustomerID = SRC.GCustomerID
     WHERE RI.GTransferRequestID = @GTransferRequestID
     ORDER BY RI.TransferRequestItemID
 GO

@@ -20,24 +20,30 @@ namespace Inventory.Data.Tests
             TransferItemsDesc = "item " + quantity, KalaMojodi = 50, SecUnitQuantity = 0, ProductionOrderNo = "P1", BasisTransferCode = "B"
         });
 
-        // Transfer dates are yyyy/mm/dd: a year of four digits that no other test uses (most likely).
-        static int FreshYear() => Random.Shared.Next(1000, 10000);
+        // A sale request (sales) of a customer, that a transfer or request row is made for.
+        static Guid NewSaleRequest(string no, string customer) => NewRow("INSERT INTO SaleRequestMaster (GSaleRequestMasterID, SaleRequestNo, GCustomerID) VALUES (@G, @No, @C)",
+            "@No", no, "@C", NewRow("INSERT INTO tblCustomer (GCustomerID, CustName) VALUES (@G, @Name)", "@Name", customer));
 
-        // A final status of the transfers (another area's list): a code no other row uses.
-        static byte NewFinalStatus(string title)
+        // Transfer dates are yyyy/mm/dd: each test numbers its transfers in a year of four digits of its own.
+        static int lastYear = Random.Shared.Next(1000, 9000);
+        static int FreshYear() => Interlocked.Increment(ref lastYear);
+
+        // A final status of the transfers (another area's list), stored once under a code no other row uses.
+        static readonly Lazy<(byte Code, string Title)> Status = new(() =>
         {
             byte code = Enumerable.Range(1, 255).Select(c => (byte)c).Except(FinalStatusDAL.SelectAll().Select(f => f.Code)).OrderBy(c => Guid.NewGuid()).First();
+            string title = Fresh("S");
             Scalar("INSERT INTO FinalStatus (Code, Title) VALUES (@Code, @Title)", "@Code", code, "@Title", title);
-            return code;
-        }
+            return (code, title);
+        });
 
         [Fact]
         public void TransfersAreNumberedStoredCheckedListedApprovedDeliveredAndDeleted()
         {
             int year = FreshYear();
-            string fromName = Fresh("From"), toName = Fresh("To"), creator = Fresh("U"), status = Fresh("S");
+            string fromName = Fresh("From"), toName = Fresh("To"), creator = Fresh("U");
+            (byte code, string status) = Status.Value;
             Guid from = NewInv(fromName), to = NewInv(toName), request = Guid.NewGuid(), user = Guid.NewGuid(), okBy = Guid.NewGuid();
-            byte code = NewFinalStatus(status);
             Scalar("INSERT INTO TUA_User (GuCode, uName) VALUES (@G, @Name)", "@G", user, "@Name", creator);
             Scalar("INSERT INTO InvUser (GInvID, GuCode) VALUES (@Inv, @User)", "@Inv", to, "@User", user);
             Assert.Equal("000001", TransferDAL.GetNextNo(year));
@@ -46,6 +52,7 @@ namespace Inventory.Data.Tests
             TransferModel first = NewTransferModel(year, "000001", "05", from, to, code);
             first.GCreatedBy = user;
             first.GTransferRequestID = request;
+            first.GSaleRequestID = NewSaleRequest("SR1", "Reza");
             Guid g1 = TransferDAL.Insert(first);
             TransferModel second = NewTransferModel(year, "000002", "20", from, to, code);
             second.GTransferID = Guid.NewGuid();
@@ -58,6 +65,7 @@ namespace Inventory.Data.Tests
             TransferModel read = TransferDAL.Select(g1);
             Assert.Equal(("000001", $"{year}/01/05", "moved 000001", "A000001", year), (read.TransferNo, read.TransferDate, read.Description, read.AtfNo, read.FinancialYear));
             Assert.Equal((from, to, fromName, toName, status, creator, request), (read.GFromInvID, read.GToInvID, read.FromInvName, read.ToInvName, read.FinalStatusName, read.CreateByName, read.GTransferRequestID));
+            Assert.Equal(("SR1", "Reza"), (read.SaleRequestNo, read.SaleRequestCustName));
             Assert.Equal("000008", TransferDAL.GetNextNo(year));
             Assert.Contains((Guid)TransferDAL.SelectByGFromInvIDTop(from), new[] { g1, g2 });
             Assert.Equal(g3, TransferDAL.SelectByGToInvIDTop(from));
@@ -182,17 +190,18 @@ namespace Inventory.Data.Tests
             Assert.Null(TransferRequestDAL.Select(r2));
 
             // The items of a request
+            Guid saleRequest = NewSaleRequest("SR2", "Sara");
             Assert.Null(TransferRequestItemsDAL.SelectByGKalaIDTop(kala));
             TransferRequestItemsModel NewRequestItem(decimal quantity) => new TransferRequestItemsModel
             {
                 GTransferRequestID = r1, GKalaID = kala, GInvId = from, Quantityv1 = quantity, ApproveAmount = quantity - 1, QualityCode = 1, RadyabiNo = "R", SefareshNo = "S",
-                GCompanyID = company, TransferItemsDesc = "row " + quantity, BasisTransferType = 2
+                GCompanyID = company, TransferItemsDesc = "row " + quantity, BasisTransferType = 2, GSaleRequestID = saleRequest
             };
             Guid i1 = TransferRequestItemsDAL.Insert(NewRequestItem(5)), i2 = TransferRequestItemsDAL.Insert(NewRequestItem(8));
             List<TransferRequestItemsModel> items = TransferRequestItemsDAL.SelectByGTransferRequestID(r1);
             Assert.Equal(new[] { (i1, 5m, 4m, "row 5", fromName, 2), (i2, 8m, 7m, "row 8", fromName, 2) },
                 items.Select(i => (i.GTransferRequestItemID, i.Quantityv1, i.ApproveAmount, i.TransferItemsDesc, i.InvName, i.BasisTransferType)));
-            Assert.Equal((kala, "kg", ""), (items[0].GKalaID, items[0].vahed1, items[0].BasisTransferCode));
+            Assert.Equal((kala, "kg", "", "SR2", "Sara"), (items[0].GKalaID, items[0].vahed1, items[0].BasisTransferCode, items[1].SaleRequestNo, items[1].SaleRequestCustName));
             Assert.Contains((Guid)TransferRequestItemsDAL.SelectByGKalaIDTop(kala), new[] { i1, i2 });
             TransferRequestItemsDAL.DeleteByGTransferRequestID(r1);
             Assert.Empty(TransferRequestItemsDAL.SelectByGTransferRequestID(r1));
@@ -243,8 +252,8 @@ namespace Inventory.Data.Tests
         public void TransferReportListsEachTransferredItemAndSumsThemByItem()
         {
             int year = FreshYear();
-            string status = Fresh("S"), fromName = Fresh("From"), kalaName = Fresh("K");
-            byte code = NewFinalStatus(status);
+            string fromName = Fresh("From"), kalaName = Fresh("K");
+            (byte code, string status) = Status.Value;
             Guid group = NewRow("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, N'Parts')", "@Code", Fresh("G"));
             Guid from = NewInv(fromName), to = NewInv(Fresh("To")), other = NewInv(Fresh("O"));
             Guid kala = NewKala(kalaName, group), kala2 = NewKala(Fresh("K"), group);
