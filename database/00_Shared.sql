@@ -672,39 +672,6 @@ CREATE TABLE StatementPrice (
 )
 GO
 
--- Supplementary fields (C0001…C0026) of a document or document row, printed with it
-CREATE TABLE TakmilDetail (
-    GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GOperID uniqueidentifier NOT NULL,
-    C0001 nvarchar(500) NULL,
-    C0002 nvarchar(500) NULL,
-    C0003 nvarchar(500) NULL,
-    C0004 nvarchar(500) NULL,
-    C0005 nvarchar(500) NULL,
-    C0006 nvarchar(500) NULL,
-    C0007 nvarchar(500) NULL,
-    C0008 nvarchar(500) NULL,
-    C0009 nvarchar(500) NULL,
-    C0010 nvarchar(500) NULL,
-    C0011 nvarchar(500) NULL,
-    C0012 nvarchar(500) NULL,
-    C0013 nvarchar(500) NULL,
-    C0014 nvarchar(500) NULL,
-    C0015 nvarchar(500) NULL,
-    C0016 nvarchar(500) NULL,
-    C0017 nvarchar(500) NULL,
-    C0018 nvarchar(500) NULL,
-    C0019 nvarchar(500) NULL,
-    C0020 nvarchar(500) NULL,
-    C0021 nvarchar(500) NULL,
-    C0022 nvarchar(500) NULL,
-    C0023 nvarchar(500) NULL,
-    C0024 nvarchar(500) NULL,
-    C0025 nvarchar(500) NULL,
-    C0026 nvarchar(500) NULL
-)
-GO
-
 -- Rows of a request for goods (transfers made from a request point at them)
 CREATE TABLE RequestKalaDetail (
     GRequestKalaDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,

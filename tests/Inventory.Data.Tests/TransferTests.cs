@@ -113,7 +113,7 @@ namespace Inventory.Data.Tests
         public void TransferItemsAreStoredListedPricedPrintedCheckedImportedAndDeleted()
         {
             int year = FreshYear();
-            Guid group = NewRow("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, N'Tools')", "@Code", Fresh("G"));
+            Guid group = NewRow("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, N'Tools')", "@Code", FreshGroupCode());
             string name1 = Fresh("K"), name2 = Fresh("K");
             Guid kala1 = NewKala(name1, group), kala2 = NewKala(name2), master = Guid.NewGuid(), detail = Guid.NewGuid();
             Guid gTransfer = TransferDAL.Insert(NewTransferModel(year, "000001", "10", NewInv(Fresh("I")), NewInv(Fresh("I"))));
@@ -254,7 +254,7 @@ namespace Inventory.Data.Tests
             int year = FreshYear();
             string fromName = Fresh("From"), kalaName = Fresh("K");
             (byte code, string status) = Status.Value;
-            Guid group = NewRow("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, N'Parts')", "@Code", Fresh("G"));
+            Guid group = NewRow("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, N'Parts')", "@Code", FreshGroupCode());
             Guid from = NewInv(fromName), to = NewInv(Fresh("To")), other = NewInv(Fresh("O"));
             Guid kala = NewKala(kalaName, group), kala2 = NewKala(Fresh("K"), group);
             Guid t1 = TransferDAL.Insert(NewTransferModel(year, "000001", "03", from, to, code));
