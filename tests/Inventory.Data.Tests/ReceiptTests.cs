@@ -231,7 +231,7 @@ namespace Inventory.Data.Tests
             string from = "1403/03/01", to = "1403/03/31", fy = year.ToString();
             Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"));
             Guid user = NewUserOfWarehouse(gInv);
-            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", Fresh("G"), "GroupName", "Fasteners");
+            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", FreshGroupCode(), "GroupName", "Fasteners");
             Scalar("INSERT INTO KalaGroupUser (GuCode, GKalaGroupId) VALUES (@U, @G)", "@U", user, "@G", gGroup);
             Guid gBolt = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt", "Vahed1", "pcs", "GGroupID", gGroup);
             Guid gNut = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Nut", "Vahed1", "pcs", "GGroupID", gGroup);

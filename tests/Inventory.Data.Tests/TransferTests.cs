@@ -1,6 +1,7 @@
 using System.Data;
 using Inventory.Data;
 using Inventory.Entity;
+using JalnovoAccModel;
 using Xunit;
 using static Inventory.Data.Tests.Db;
 
@@ -277,6 +278,55 @@ namespace Inventory.Data.Tests
             List<TransferKalaReportModel> summed = TransferKalaReportDAL.SelectAll_Tajmi(from, Guid.Empty, first, last, year, "0", "0", "0", "0", "0", "0");
             Assert.Equal(new[] { (kala, "R1", 7m), (kala2, "R2", 1m) }, summed.OrderBy(r => r.RadyabiNo).Select(r => (r.GKalaID, r.RadyabiNo, r.Quantityv1)));
             Assert.Equal(107m, TransferKalaReportDAL.SelectAll_Tajmi(Guid.Empty, to, first, last, year, "0", "R1", "0", "0", "0", "0").Sum(r => r.Quantityv1));
+        }
+
+        [Fact]
+        public void TransferVouchersAreWrittenLinkedMergedAndDeletedAndMarkTheirTransfers()
+        {
+            int year = FreshYear();
+            Guid inv = NewInv(Fresh("I")), acc = Guid.NewGuid(), other = Guid.NewGuid(), company = Guid.NewGuid();
+            Guid t1 = TransferDAL.Insert(NewTransferModel(year, "000001", "02", inv, inv)), t2 = TransferDAL.Insert(NewTransferModel(year, "000002", "03", inv, inv));
+            Guid unlinked = TransferDAL.Insert(NewTransferModel(year, "000003", "04", inv, inv));
+
+            // The links themselves
+            Assert.Null(TransferToSanadradDAL.SelectByGTransferIDTop(t1));
+            Guid link = TransferToSanadradDAL.Insert(new TransferToSanadradModel { GTransferID = t1, GSanadradID = Guid.NewGuid(), GSanadID = Guid.NewGuid(), GCompanyID = company });
+            Guid link2 = TransferToSanadradDAL.Insert(new TransferToSanadradModel { GTransferID = t1, GSanadradID = Guid.NewGuid(), GSanadID = Guid.NewGuid() });
+            Assert.Equal(t1, TransferToSanadradDAL.Select(link).GTransferID);
+            Assert.Equal(new[] { link, link2 }.OrderBy(g => g), TransferToSanadradDAL.SelectByGTransferID(t1).Select(l => l.GTransferToSanadradID).OrderBy(g => g));
+            Assert.Contains((Guid)TransferToSanadradDAL.SelectByGTransferIDTop(t1), new[] { link, link2 });
+            Assert.Contains(TransferToSanadradDAL.SelectAll(), l => l.GTransferToSanadradID == link2 && l.GTransferID == t1);
+            Guid sanadradOf2 = Guid.NewGuid();
+            TransferToSanadradDAL.Update(link2, company, t2, sanadradOf2, Guid.Empty);
+            Assert.Equal((t2, sanadradOf2, Guid.Empty), (TransferToSanadradDAL.Select(link2).GTransferID, TransferToSanadradDAL.Select(link2).GSanadradID, TransferToSanadradDAL.Select(link2).GSanadID));
+            TransferToSanadradDAL.Delete(link2);
+            Assert.Null(TransferToSanadradDAL.Select(link2));
+            TransferToSanadradDAL.DeleteByGTransferID(t1);
+            Assert.Empty(TransferToSanadradDAL.SelectByGTransferID(t1));
+
+            // A voucher of the two transfers: its rows are written, each linked to the transfer it is for (GSerialID).
+            SanadradModel Row(Guid transfer, Guid account, decimal debit, decimal credit) =>
+                new SanadradModel { GSerialID = transfer, GAccID = account, Debit = debit, Credit = credit, Description = "transfer", GCompanyID = company };
+            var sanad = new SanadModel { GSanadID = Guid.NewGuid(), SanadDate = $"{year}/01/05", SanadDesc = "transfers", OperKind = 135, FinancialYear = year, OkDate = "",
+                lstSanadrad = new List<SanadradModel> { Row(t1, acc, 10, 0), Row(t1, other, 0, 10), Row(t2, acc, 5, 0), Row(t2, other, 0, 5) } };
+            Guid gSanad = TransferToSanadradDAL.InsertSanad(sanad);
+            Assert.Equal(sanad.GSanadID, gSanad);
+            Assert.Equal(1, Scalar("SELECT SanadNo FROM tblSanad WHERE GSanadID = @G", "@G", gSanad));
+            Assert.Equal(new[] { gSanad, gSanad }, TransferToSanadradDAL.SelectByGTransferID(t2).Select(l => l.GSanadID));
+            var links = new List<TransferToSanadradModel> { new() { GTransferID = t1 }, new() { GTransferID = t2 } };
+            Assert.Equal(new[] { gSanad }, TransferToSanadradDAL.SelectDistinctSanad(links).Select(l => l.GSanadID));
+            Assert.Empty(TransferToSanadradDAL.SelectDistinctSanad(new List<TransferToSanadradModel> { new() { GTransferID = unlinked } }));
+
+            TransferToSanadradDAL.UpdateTransferStatus();
+            Assert.Equal(new byte[] { 6, 6, 1 }, new[] { t1, t2, unlinked }.Select(t => TransferDAL.Select(t).FinalStatusCode));
+            TransferToSanadradDAL.TajmiSanad(gSanad);
+            Assert.Equal(2, Scalar("SELECT COUNT(*) FROM tblSanadrad WHERE GSanadID = @G", "@G", gSanad));
+            Assert.Equal(15m, Scalar("SELECT Debit FROM tblSanadrad WHERE GSanadID = @G AND GAccID = @A", "@G", gSanad, "@A", acc));
+
+            TransferToSanadradDAL.DeleteAll(TransferToSanadradDAL.SelectDistinctSanad(links));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanad WHERE GSanadID = @G", "@G", gSanad));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanadrad WHERE GSanadID = @G", "@G", gSanad));
+            Assert.Empty(TransferToSanadradDAL.SelectByGTransferID(t2));
         }
     }
 
