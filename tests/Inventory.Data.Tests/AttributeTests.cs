@@ -7,6 +7,8 @@ using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
+    // The paging check counts every attribute value: no other test class may add values meanwhile.
+    [CollectionDefinition(nameof(AttributeTests), DisableParallelization = true), Collection(nameof(AttributeTests))]
     public class AttributeTests
     {
 
