@@ -49,6 +49,7 @@ namespace Inventory.Data.Tests
             Scalar("INSERT INTO InvUser (GInvID, GuCode) VALUES (@Inv, @User)", "@Inv", to, "@User", user);
             Assert.Equal("000001", TransferDAL.GetNextNo(year));
             Assert.Null(TransferDAL.SelectByGFromInvIDTop(from));
+            Assert.Null(TransferDAL.SelectByGToInvIDTop(to));
 
             TransferModel first = NewTransferModel(year, "000001", "05", from, to, code);
             first.GCreatedBy = user;
