@@ -8,7 +8,8 @@ CREATE TABLE tblKala (
     Vahed1 nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0
+    SerialForce bit NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL
 )
 GO
 
@@ -25,9 +26,59 @@ CREATE TABLE TUA_User (
 )
 GO
 
+-- Item groups (a tree: a group's code starts with the code of the group above it), each with the accounts
+-- (and detail accounts 4 to 6) that sales, discounts, additions, taxes, returns and transfers of its items post to
 CREATE TABLE KalaGroup (
-    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY
+    GroupID int IDENTITY(1,1) NOT NULL,
+    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupKind int NULL,
+    GroupName nvarchar(200) NULL,
+    GroupCode nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentGroupID uniqueidentifier NULL,
+    RecivableAccID uniqueidentifier NULL, RecivableTafzil4Kind int NULL, RecivableTafzilID4 uniqueidentifier NULL,
+        RecivableTafzil5Kind int NULL, RecivableTafzilID5 uniqueidentifier NULL, RecivableTafzil6Kind int NULL, RecivableTafzilID6 uniqueidentifier NULL,
+    ForoshAccID uniqueidentifier NULL, ForoshTafzil4Kind int NULL, ForoshTafzilID4 uniqueidentifier NULL,
+        ForoshTafzil5Kind int NULL, ForoshTafzilID5 uniqueidentifier NULL, ForoshTafzil6Kind int NULL, ForoshTafzilID6 uniqueidentifier NULL,
+    DiscountAccID uniqueidentifier NULL, DiscountTafzil4Kind int NULL, DiscountTafzilID4 uniqueidentifier NULL,
+        DiscountTafzil5Kind int NULL, DiscountTafzilID5 uniqueidentifier NULL, DiscountTafzil6Kind int NULL, DiscountTafzilID6 uniqueidentifier NULL,
+    EzafatAccID uniqueidentifier NULL, EzafatTafzil4Kind int NULL, EzafatTafzilID4 uniqueidentifier NULL,
+        EzafatTafzil5Kind int NULL, EzafatTafzilID5 uniqueidentifier NULL, EzafatTafzil6Kind int NULL, EzafatTafzilID6 uniqueidentifier NULL,
+    TaxAccID uniqueidentifier NULL, TaxTafzil4Kind int NULL, TaxTafzilID4 uniqueidentifier NULL,
+        TaxTafzil5Kind int NULL, TaxTafzilID5 uniqueidentifier NULL, TaxTafzil6Kind int NULL, TaxTafzilID6 uniqueidentifier NULL,
+    VatAccID uniqueidentifier NULL, VatTafzil4Kind int NULL, VatTafzilID4 uniqueidentifier NULL,
+        VatTafzil5Kind int NULL, VatTafzilID5 uniqueidentifier NULL, VatTafzil6Kind int NULL, VatTafzilID6 uniqueidentifier NULL,
+    BForoshAccID uniqueidentifier NULL, BForoshTafzil4Kind int NULL, BForoshTafzilID4 uniqueidentifier NULL,
+        BForoshTafzil5Kind int NULL, BForoshTafzilID5 uniqueidentifier NULL, BForoshTafzil6Kind int NULL, BForoshTafzilID6 uniqueidentifier NULL,
+    BTAccID uniqueidentifier NULL, BTTafzil4Kind int NULL, BTTafzilID4 uniqueidentifier NULL,
+        BTTafzil5Kind int NULL, BTTafzilID5 uniqueidentifier NULL, BTTafzil6Kind int NULL, BTTafzilID6 uniqueidentifier NULL
 )
+GO
+
+-- Item groups a user may see
+CREATE TABLE KalaGroupUser (
+    GuCode uniqueidentifier NOT NULL,
+    GKalaGroupId uniqueidentifier NOT NULL
+)
+GO
+
+-- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
+-- code1/name1 the top level
+CREATE VIEW View_KalaServiceWithGroup
+AS
+SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName,
+    Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
+FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
+    SELECT GGroupID,
+        MAX(CASE WHEN Lvl = 1 THEN GroupCode END) AS code1, MAX(CASE WHEN Lvl = 1 THEN GroupName END) AS name1,
+        MAX(CASE WHEN Lvl = 2 THEN GroupCode END) AS code2, MAX(CASE WHEN Lvl = 2 THEN GroupName END) AS name2,
+        MAX(CASE WHEN Lvl = 3 THEN GroupCode END) AS code3, MAX(CASE WHEN Lvl = 3 THEN GroupName END) AS name3,
+        MAX(CASE WHEN Lvl = 4 THEN GroupCode END) AS code4, MAX(CASE WHEN Lvl = 4 THEN GroupName END) AS name4,
+        MAX(CASE WHEN Lvl = 5 THEN GroupCode END) AS code5, MAX(CASE WHEN Lvl = 5 THEN GroupName END) AS name5,
+        MAX(CASE WHEN Lvl = 6 THEN GroupCode END) AS code6, MAX(CASE WHEN Lvl = 6 THEN GroupName END) AS name6
+    FROM (SELECT G.GGroupID, Up.GroupCode, Up.GroupName, ROW_NUMBER() OVER (PARTITION BY G.GGroupID ORDER BY LEN(Up.GroupCode)) AS Lvl
+          FROM dbo.KalaGroup AS G INNER JOIN dbo.KalaGroup AS Up ON G.GroupCode LIKE Up.GroupCode + '%') AS Anc
+    GROUP BY GGroupID) AS Lv ON tblKala.GGroupID = Lv.GGroupID
 GO
 
 CREATE TABLE SyncLastUpdate (
@@ -87,4 +138,29 @@ CREATE TABLE tblSanadrad (
     GSubDetailID5 uniqueidentifier NULL,
     GSubDetailID6 uniqueidentifier NULL
 )
+GO
+
+-- Groups of services (sales; the services are in ServiceInfo)
+CREATE TABLE ServiceGroup (
+    SGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SGroupCode nvarchar(50) NULL,
+    SGroupName nvarchar(200) NULL
+)
+GO
+
+-- The stock ledger: what came into (Varede) and went out of (Sadere) a warehouse, per item and financial year
+CREATE TABLE SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL
+)
+GO
+
+CREATE VIEW View_SanadKala
+AS
+SELECT SanadKala.*, tblKala.GGroupID
+FROM dbo.SanadKala INNER JOIN dbo.tblKala ON SanadKala.GKalaID = tblKala.GKalaID
 GO

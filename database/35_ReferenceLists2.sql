@@ -146,7 +146,8 @@ CREATE TABLE ServiceInfo (
     ServiceName nvarchar(200) NOT NULL,
     vahed1 nvarchar(50) NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0,
-    ServiceDesc nvarchar(500) NULL
+    ServiceDesc nvarchar(500) NULL,
+    SGroupID uniqueidentifier NULL
 )
 GO
 
