@@ -9,7 +9,53 @@ CREATE TABLE tblKala (
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
     SerialForce bit NOT NULL DEFAULT 0,
-    GGroupID uniqueidentifier NULL
+    GGroupID uniqueidentifier NULL,
+    PeygiriNo nvarchar(50) NULL,
+    barCode nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
+    Length nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
+    High nvarchar(50) NULL,
+    Weight nvarchar(50) NULL,
+    HEIGHT int NULL,
+    SCALE int NULL,
+    KalaDesc nvarchar(500) NULL,
+    KalaDesc2 nvarchar(500) NULL,
+    KalaDesc3 nvarchar(500) NULL,
+    KalaDesc4 nvarchar(500) NULL,
+    KalaBatch decimal(18, 4) NULL,
+    HaveWarranty bit NULL,
+    HaveDaghi bit NULL,
+    WarrantyMonth int NULL,
+    SerialPazir bit NULL,
+    SaleInternet bit NULL
+)
+GO
+
+-- Barcodes of an item (KalaBarcodeDAL; KalaDAL looks items up by them)
+CREATE TABLE KalaBarcode (
+    KalaBarcodeId int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GKalaId uniqueidentifier NOT NULL,
+    Barcode nvarchar(100) NULL,
+    CreateType tinyint NULL
+)
+GO
+
+-- Secondary units of an item (SecondaryUnitsDAL; the stock documents name them)
+CREATE TABLE tblSecondaryUnits (
+    SecUnitID int IDENTITY(1,1) NOT NULL,
+    GSecUnitID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NULL,
+    SecUnitName nvarchar(100) NULL,
+    SecUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    MainUnitAmt decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL
+)
+GO
+
+-- Attribute values of each item, one column per attribute (filled by usp_AttributeKala_Fill_tblKalaAttributes)
+CREATE TABLE tblKalaAttributes (
+    GKalaID uniqueidentifier NOT NULL PRIMARY KEY
 )
 GO
 
@@ -163,4 +209,19 @@ CREATE VIEW View_SanadKala
 AS
 SELECT SanadKala.*, tblKala.GGroupID
 FROM dbo.SanadKala INNER JOIN dbo.tblKala ON SanadKala.GKalaID = tblKala.GKalaID
+GO
+
+-- Price lists (sales): their heads and the price of each item in them
+CREATE TABLE StatementPriceMain (
+    GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementPriceNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE StatementPrice (
+    GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStatementPriceMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Price decimal(18, 2) NOT NULL DEFAULT 0
+)
 GO
