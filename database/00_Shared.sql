@@ -199,6 +199,7 @@ CREATE TABLE SanadKala (
     GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaID uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
+    OperKind tinyint NOT NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     Sadere decimal(18, 4) NOT NULL DEFAULT 0,
     FinancialYear int NOT NULL

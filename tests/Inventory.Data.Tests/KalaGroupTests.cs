@@ -25,14 +25,13 @@ namespace Inventory.Data.Tests
         static Guid NewItem(Guid gGroup) => Row("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, GGroupID) VALUES (@Id, @No, @No, @GGroupID)", "@No", Fresh("K"), "@GGroupID", gGroup);
 
         static void Stock(Guid gKala, Guid gInv, int year, decimal varede, decimal sadere) =>
-            Row("INSERT INTO SanadKala (GSanadKalaID, GKalaID, GInvID, Varede, Sadere, FinancialYear) VALUES (@Id, @GKalaID, @GInvID, @Varede, @Sadere, @Year)",
+            Row("INSERT INTO SanadKala (GSanadKalaID, GKalaID, GInvID, OperKind, Varede, Sadere, FinancialYear) VALUES (@Id, @GKalaID, @GInvID, 1, @Varede, @Sadere, @Year)",
                 "@GKalaID", gKala, "@GInvID", gInv, "@Varede", varede, "@Sadere", sadere, "@Year", year);
 
         [Fact]
         public void ItemGroups()
         {
-            string top = FreshCode();
-            string forosh = Fresh("F"), tafzil = Fresh("T");
+            string top = FreshCode(), forosh = Fresh("F"), tafzil = Fresh("T");
             Guid company = Guid.NewGuid(), gForosh = NewAccount(forosh), gTafzil = NewSubDetail(tafzil), gTax = NewAccount(Fresh("X"));
             Guid gTop = KalaGroupDAL.Insert("1", "Top", top, company, Guid.Empty);
             Assert.Equal("1", KalaGroupDAL.GetNextGroupCode(gTop));
@@ -108,19 +107,21 @@ namespace Inventory.Data.Tests
             KalaGroupDAL.InsertUpdate(new List<KalaGroupModel> { synced, a });
             Assert.Equal(("C", gTax), (KalaGroupDAL.Select(synced.GGroupID).GroupName, KalaGroupDAL.Select(synced.GGroupID).VatAccID));
             Assert.Equal("A3", KalaGroupDAL.Select(gA).GroupName);
-            Scalar("INSERT INTO SyncLastUpdate (GOperId, LastUpdatedDate) VALUES (@G, '9999/12/31')", "@G", synced.GGroupID);
+            MarkUpdated(synced.GGroupID, "9999/12/31");
             Assert.Contains(KalaGroupDAL.SelectAll(0, "9999/12/31"), g => g.GGroupID == synced.GGroupID && g.GroupName == "C");
             Assert.DoesNotContain(KalaGroupDAL.SelectAll(0, "9999/12/31"), g => g.GGroupID == gA);
             KalaGroupDAL.Delete(synced.GGroupID);
             Assert.Null(KalaGroupDAL.Select(synced.GGroupID));
         }
 
+        static Guid InsertLengths(int leftSerial, byte level1) =>
+            GroupKalaLenghtDAL.Insert(level1, 4, 2, 0, 0, 0, 5, 13, 1, Guid.Empty, 0, 0, true, 1, 3, 4, 5, 6, 7, leftSerial);
+
         [Fact]
         public void GroupCodeLengths()
         {
             int first = Random.Shared.Next(), second = Random.Shared.Next();
-            KalaGroupLenghtInsert(first, 2);
-            KalaGroupLenghtInsert(second, 3);
+            Assert.NotEqual(InsertLengths(first, 2), InsertLengths(second, 3));
             var all = GroupKalaLenghtDAL.SelectAll();
             GroupKalaLenghtModel row = all.Single(r => r.LeftKalaSerial == first);
             Assert.Contains(all, r => r.LeftKalaSerial == second && r.GroupKala1 == 3);
@@ -131,9 +132,6 @@ namespace Inventory.Data.Tests
             row = GroupKalaLenghtDAL.Select(row.Id);
             Assert.Equal(((byte)3, (byte)6, 12, 9, false, 2, 5), (row.GroupKala3, row.SerialLength, row.BarcodeLenght, row.KalaSerialCount, row.KalaName, row.KalaNameGroup, row.KalaName5));
         }
-
-        static Guid KalaGroupLenghtInsert(int leftSerial, byte level1) =>
-            GroupKalaLenghtDAL.Insert(level1, 4, 2, 0, 0, 0, 5, 13, 1, Guid.Empty, 0, 0, true, 1, 3, 4, 5, 6, 7, leftSerial);
 
         [Fact]
         public void SecondItemGroups()
