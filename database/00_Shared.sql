@@ -72,8 +72,8 @@ CREATE TABLE TUA_User (
 )
 GO
 
--- Item groups (a tree: a group's code starts with the code of the group above it), each with the accounts
--- (and detail accounts 4 to 6) that sales, discounts, additions, taxes, returns and transfers of its items post to
+-- Item groups: a tree (a group's code starts with the code of the group above it), each group with the accounts
+-- and detail accounts (levels 4 to 6) that the sales of its items post to
 CREATE TABLE KalaGroup (
     GroupID int IDENTITY(1,1) NOT NULL,
     GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
