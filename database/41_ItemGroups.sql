@@ -150,32 +150,7 @@ AS
     ORDER BY Kg.GroupCode
 GO
 
--- The length of each part of an item code: the group levels, the serial; barcodes; how item names are made
-CREATE TABLE GroupKalaLenght (
-    Id int IDENTITY(1,1) NOT NULL,
-    GGroupKalaLenghtID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GroupKala1 tinyint NOT NULL DEFAULT 0,
-    GroupKala2 tinyint NOT NULL DEFAULT 0,
-    GroupKala3 tinyint NOT NULL DEFAULT 0,
-    GroupKala4 tinyint NOT NULL DEFAULT 0,
-    GroupKala5 tinyint NOT NULL DEFAULT 0,
-    GroupKala6 tinyint NOT NULL DEFAULT 0,
-    SerialLength tinyint NOT NULL DEFAULT 0,
-    BarcodeLenght int NOT NULL DEFAULT 0,
-    BarcodeType int NOT NULL DEFAULT 0,
-    SerialStandard int NOT NULL DEFAULT 0,
-    KalaSerialCount int NOT NULL DEFAULT 0,
-    LeftKalaSerial int NOT NULL DEFAULT 0,
-    KalaName bit NOT NULL DEFAULT 0,
-    KalaNameGroup int NOT NULL DEFAULT 0,
-    KalaName1 int NOT NULL DEFAULT 0,
-    KalaName2 int NOT NULL DEFAULT 0,
-    KalaName3 int NOT NULL DEFAULT 0,
-    KalaName4 int NOT NULL DEFAULT 0,
-    KalaName5 int NOT NULL DEFAULT 0
-)
-GO
-
+-- Code lengths (GroupKalaLenght is in 00_Shared.sql)
 CREATE PROCEDURE usp_GroupKalaLenghtInsert
     @GroupKala1 tinyint, @GroupKala2 tinyint, @GroupKala3 tinyint, @GroupKala4 tinyint, @GroupKala5 tinyint, @GroupKala6 tinyint,
     @SerialLength tinyint, @BarcodeLenght int, @BarcodeType int, @SerialStandard int, @KalaSerialCount int, @LeftKalaSerial int,
