@@ -54,7 +54,9 @@ CREATE TABLE tblKala (
     YektaDedicateName nvarchar(200) NULL,
     SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
     BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
-    Amount decimal(18, 4) NOT NULL DEFAULT 0
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    GroupID int NULL,
+    Price decimal(18, 4) NULL
 )
 GO
 
@@ -86,15 +88,48 @@ CREATE TABLE tblKalaAttributes (
 GO
 
 CREATE TABLE tblInv (
+    InvID int IDENTITY(1,1) NOT NULL,
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    GKasrAccID uniqueidentifier NULL,
+    GKasrTafzilID uniqueidentifier NULL,
+    GKasrTafzilID5 uniqueidentifier NULL,
+    GKasrTafzilID6 uniqueidentifier NULL,
+    GInvGroupID uniqueidentifier NULL,
+    NoCalc bit NOT NULL DEFAULT 0,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    CloseInvDate nvarchar(10) NULL
+)
+GO
+
+-- Warehouse groups
+CREATE TABLE InvGroup (
+    InvGroupID int IDENTITY(1,1) NOT NULL,
+    GInvGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    InvGroupCode nvarchar(50) NULL,
+    InvGroupName nvarchar(200) NULL
+)
+GO
+
+-- The warehouses each user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE TUA_User (
     GuCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    uName nvarchar(100) NULL
+    uName nvarchar(100) NULL,
+    uTitle nvarchar(100) NULL
 )
 GO
 
@@ -153,22 +188,6 @@ CREATE TABLE GroupKalaLenght (
 )
 GO
 
--- The items a warehouse keeps (with their order points)
-CREATE TABLE KalaOrderPoint (
-    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GKalaId uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL
-)
-GO
-
--- The warehouses a user may use
-CREATE TABLE InvUser (
-    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GInvID uniqueidentifier NOT NULL,
-    GuCode uniqueidentifier NOT NULL
-)
-GO
-
 -- Serial numbers of items, and their movements per warehouse
 CREATE TABLE KalaSerial (
     GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -184,25 +203,6 @@ CREATE TABLE Serial (
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     Sadere decimal(18, 4) NOT NULL DEFAULT 0
 )
-GO
-
--- The stock ledger: one row a movement of an item in a warehouse
-CREATE TABLE SanadKala (
-    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GKalaID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL,
-    OperKind tinyint NOT NULL,
-    FinancialYear int NOT NULL,
-    Varede decimal(18, 4) NOT NULL DEFAULT 0,
-    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
-    RadyabiNo nvarchar(50) NULL,
-    SefareshNo nvarchar(50) NULL
-)
-GO
-
-CREATE VIEW View_SanadKala AS
-    SELECT Sk.GSanadKalaID, Sk.GKalaID, Sk.GInvID, Sk.OperKind, Sk.FinancialYear, Sk.Varede, Sk.Sadere, Sk.RadyabiNo, Sk.SefareshNo, Kala.GGroupID
-    FROM SanadKala AS Sk LEFT OUTER JOIN tblKala AS Kala ON Sk.GKalaID = Kala.GKalaID
 GO
 
 -- Production: formula ingredients and the items of a production order
@@ -258,7 +258,8 @@ CREATE TABLE tblCustomer (
     CustNo nvarchar(50) NULL,
     CustTitle nvarchar(50) NULL,
     CustName nvarchar(200) NULL,
-    Mobile nvarchar(50) NULL
+    Mobile nvarchar(50) NULL,
+    Phone nvarchar(50) NULL
 )
 GO
 
@@ -279,14 +280,26 @@ GO
 CREATE TABLE tblSubDetailGroup (
     GSubDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SubDetailCode nvarchar(50) NULL,
-    SubDetailName nvarchar(200) NULL
+    SubDetailName nvarchar(200) NULL,
+    GDetailID uniqueidentifier NULL
+)
+GO
+
+-- The accounts each form of the accounting system may use
+CREATE TABLE FormsToTblCoding (
+    FormsID int NOT NULL,
+    GAccID uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE tblSanad (
     GSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     SanadNo int NULL,
-    OperKind int NULL
+    OperKind int NULL,
+    SanadDate nvarchar(10) NULL,
+    SanadDesc nvarchar(500) NULL,
+    GOperID uniqueidentifier NULL,
+    FinancialYear int NULL
 )
 GO
 
@@ -306,6 +319,359 @@ CREATE TABLE tblSanadrad (
 )
 GO
 
+CREATE TABLE tblDetailGroup (
+    GDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    DetailName nvarchar(200) NULL
+)
+GO
+
+-- The warehouses a user may use
+CREATE FUNCTION dbo.fun_Inv (@GuCode uniqueidentifier)
+RETURNS TABLE
+AS
+RETURN (SELECT tblInv.GInvID, tblInv.InvCode, tblInv.InvName FROM tblInv INNER JOIN InvUser ON InvUser.GInvID = tblInv.GInvID WHERE InvUser.GuCode = @GuCode)
+GO
+
+-- the attachments database (DORSANEX_Attachment..AttachedFiles)
+CREATE TABLE AttachedFiles (
+    GAttachedFileID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleReturnFactorMaster (
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRecieptStockID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE CurrencyType (
+    GCurrencyTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    CurrencyTypeName nvarchar(100) NULL,
+    CurrencyTypeEName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE tblOrderStock (
+    GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderStockNo nvarchar(50) NULL,
+    OrderStockDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    OrderKindCode tinyint NOT NULL DEFAULT 0,
+    FinalStatusCode tinyint NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblOrderStockItems (
+    GOrderStockItemsID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    KalaDescript nvarchar(500) NULL,
+    Descript nvarchar(500) NULL,
+    FromSerial nvarchar(50) NULL,
+    ToSerial nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE StockOrderKind (
+    OrderKindCode tinyint NOT NULL PRIMARY KEY,
+    OrderKindName nvarchar(100) NULL
+)
+GO
+
+-- supplementary fields of a document (C0001..C0026)
+CREATE TABLE TakmilDetail (
+    GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NULL,
+    OPERKINDCODE int NULL,
+    C0001 nvarchar(200) NULL,
+    C0002 nvarchar(200) NULL,
+    C0003 nvarchar(200) NULL,
+    C0004 nvarchar(200) NULL,
+    C0005 nvarchar(200) NULL,
+    C0006 nvarchar(200) NULL,
+    C0007 nvarchar(200) NULL,
+    C0008 nvarchar(200) NULL,
+    C0009 nvarchar(200) NULL,
+    C0010 nvarchar(200) NULL,
+    C0011 nvarchar(200) NULL,
+    C0012 nvarchar(200) NULL,
+    C0013 nvarchar(200) NULL,
+    C0014 nvarchar(200) NULL,
+    C0015 nvarchar(200) NULL,
+    C0016 nvarchar(200) NULL,
+    C0017 nvarchar(200) NULL,
+    C0018 nvarchar(200) NULL,
+    C0019 nvarchar(200) NULL,
+    C0020 nvarchar(200) NULL,
+    C0021 nvarchar(200) NULL,
+    C0022 nvarchar(200) NULL,
+    C0023 nvarchar(200) NULL,
+    C0024 nvarchar(200) NULL,
+    C0025 nvarchar(200) NULL,
+    C0026 nvarchar(200) NULL
+)
+GO
+
+-- transport of a receipt
+CREATE TABLE Transfers (
+    GTransfersID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NULL,
+    CarName nvarchar(100) NULL,
+    CarPelak nvarchar(50) NULL,
+    GovahiNameNo nvarchar(50) NULL,
+    DriverName nvarchar(100) NULL,
+    CompanyCode nvarchar(50) NULL,
+    CompanyName nvarchar(200) NULL,
+    BarnameNo nvarchar(50) NULL,
+    BarnameDate nvarchar(10) NULL,
+    Price decimal(18, 4) NULL,
+    BeforBargeNo nvarchar(50) NULL,
+    AfterbargeNo nvarchar(50) NULL,
+    FreeScale decimal(18, 4) NULL,
+    PoorScale decimal(18, 4) NULL,
+    PardakhtType nvarchar(50) NULL,
+    InvCostPrice decimal(18, 4) NULL,
+    DaryaftType nvarchar(50) NULL
+)
+GO
+
+-- transport of a receipt: scale weighings of its items
+CREATE TABLE TransfersDetail (
+    GTransfersDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockItemID uniqueidentifier NULL,
+    RowNo int NULL,
+    FreeScaleNo nvarchar(50) NULL,
+    FreeScaleWeith decimal(18, 4) NULL,
+    FullScaleNo nvarchar(50) NULL,
+    FullScaleWeith decimal(18, 4) NULL,
+    OwnCompanyScale bit NULL
+)
+GO
+
+-- Foreign purchases (FO: pro formas, item orders, their shipments, costs and payments per item)
+CREATE TABLE FOCostInfo (
+    GFOCostInfoID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GAccID uniqueidentifier NULL,
+    SubDetailKindCode int NULL,
+    SubDetailKindCode5 int NULL,
+    SubDetailKindCode6 int NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE Proferma (
+    GProfermaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOKalaOrder (
+    GKalaOrderID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProfermaID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOPayMahmoleh (
+    FOPayMahmolehID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaOrderID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE FOPay (
+    GFOPayID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOCostInfoID uniqueidentifier NULL,
+    FOPayMahmolehID uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    PayPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE FOPayToKala (
+    GFOPayToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOPayID uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Domestic purchases (Mu: orders, their shipments, costs and payments per item)
+CREATE TABLE MuOrder (
+    GMuOrderID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE MuPayMahmoole (
+    MuPayMahmooleID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuOrderID uniqueidentifier NULL,
+    MahmooleNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE MuPayKala (
+    GMuPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuPayMahmooleID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE MuPay (
+    GMuPayID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOCostInfoID uniqueidentifier NULL,
+    MuPayMahmooleID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    PayPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE MuPayToKala (
+    GMuPayToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GMuPayID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Goods receipts (their procedures are in 70_Receipts.sql); here because the ledger's view reads them
+CREATE TABLE tblReceiptStock (
+    ReceiptStockID int IDENTITY(1,1) NOT NULL,
+    GReceiptStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    CreateBySaleRetFactor bit NOT NULL DEFAULT 0,
+    ReceiptStockNo nvarchar(50) NULL,
+    ReceiptStockDate nvarchar(10) NULL,
+    ReceiptStockTime nvarchar(10) NULL,
+    SetHandiOtherCost bit NOT NULL DEFAULT 0,
+    ReceiptStockDesc nvarchar(500) NULL,
+    TahvilDahande nvarchar(200) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    ReciveKindCode tinyint NOT NULL DEFAULT 0,
+    RegDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    FinalStatusCode tinyint NULL,
+    CreatedDate nvarchar(20) NULL,
+    LastUpdatedDate nvarchar(20) NULL,
+    OkDate nvarchar(20) NULL,
+    AtfNo nvarchar(50) NULL,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    Discount decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    Tax decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GCustID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpdatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    GTransferId uniqueidentifier NULL,
+    GMoinId uniqueidentifier NULL,
+    GTafzil5Id uniqueidentifier NULL,
+    GTafzil6Id uniqueidentifier NULL,
+    GAccId uniqueidentifier NULL,
+    GInvTafzilId uniqueidentifier NULL,
+    GInvTafzilId5 uniqueidentifier NULL,
+    GInvTafzilId6 uniqueidentifier NULL,
+    GBillStockID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GCurrencyTypeID uniqueidentifier NULL,
+    CurrencyRate decimal(18, 4) NOT NULL DEFAULT 0,
+    ReceiptStockDesc1 nvarchar(500) NULL,
+    ReceiptStockDesc2 nvarchar(500) NULL,
+    ReceiptStockDesc3 nvarchar(500) NULL,
+    ReceiptStockDesc4 nvarchar(500) NULL,
+    ReceiptStockDesc5 nvarchar(500) NULL,
+    GOrderStockID uniqueidentifier NULL,
+    IsLegal bit NOT NULL DEFAULT 0,
+    IsOffline bit NOT NULL DEFAULT 0,
+    MashmolKindCode int NOT NULL DEFAULT 0,
+    GBranchId uniqueidentifier NULL,
+    PishPardakhtPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GPishPardakhtAccId uniqueidentifier NULL,
+    GPishPardakhtTafzilId uniqueidentifier NULL,
+    GPishPardakhtTafzilId5 uniqueidentifier NULL,
+    GPishPardakhtTafzilId6 uniqueidentifier NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    GBuyRequestId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GPardakhtID uniqueidentifier NULL,
+    SentStatusCode int NULL,
+    TaxId nvarchar(100) NULL,
+    TaxIdDateTime datetime NULL,
+    TaxIdUserId uniqueidentifier NULL,
+    DeletedBy uniqueidentifier NULL,
+    DeletedDate nvarchar(20) NULL
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    ReceiptStockItemID int IDENTITY(1,1) NOT NULL,
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GAttachFileId uniqueidentifier NULL,
+    QualityCode tinyint NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    BrokenAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    SumBroken decimal(18, 4) NOT NULL DEFAULT 0,
+    BrokenDate nvarchar(10) NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATOption int NOT NULL DEFAULT 0,
+    RowCostPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    RowCostPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCostVAT decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    SaleRetReasonName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GAttributeDetailID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL,
+    GFOPayKalaID uniqueidentifier NULL,
+    GFOPayMahmolehID uniqueidentifier NULL,
+    GKalaOrderID uniqueidentifier NULL,
+    GMuPayKalaID uniqueidentifier NULL,
+    GMuPayMahmooleID uniqueidentifier NULL,
+    GMuOrderID uniqueidentifier NULL,
+    BuyContractId uniqueidentifier NULL,
+    IsAward bit NOT NULL DEFAULT 0,
+    FromSerial nvarchar(50) NULL,
+    ToSerial nvarchar(50) NULL
+)
+GO
+
 -- Groups of services (sales; the services are in ServiceInfo)
 CREATE TABLE ServiceGroup (
     SGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -317,7 +683,10 @@ GO
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    GBranchId uniqueidentifier NULL
 )
 GO
 
@@ -326,5 +695,257 @@ CREATE TABLE StatementPrice (
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Lines of purchase and sales invoices and of their returns (purchases and sales): the item of a line
+CREATE TABLE tblBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+-- Sales: branches, customer groups, price types and the discount statements (per item, quantity range and customer group)
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchCode nvarchar(50) NULL,
+    BranchName nvarchar(200) NULL,
+    GSubDetailID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE CustomerGroup (
+    GCustomerGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE PriceType (
+    PriceTypeCode int NOT NULL PRIMARY KEY,
+    PriceTypeName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE StatementDiscountMain (
+    GStatementDiscountMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementDiscountNo int NOT NULL,
+    GBranchId uniqueidentifier NULL,
+    StartDate nvarchar(10) NULL,
+    EndDate nvarchar(10) NULL,
+    StatementDiscountDesc nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE StatementDiscount (
+    StatementDiscountID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GStatementDiscountMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    FromQuantity decimal(18, 4) NULL,
+    ToQuantity decimal(18, 4) NULL,
+    Price decimal(18, 4) NULL,
+    PriceTypeCode int NULL
+)
+GO
+
+-- Warehouses with the names of their group, accounts, sub-details and contractor
+CREATE VIEW View_Inv
+AS
+SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
+    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
+    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
+    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
+    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
+FROM tblInv AS Inv
+    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
+    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
+    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
+GO
+
+-- Opening stock of an item in a warehouse for a financial year
+CREATE TABLE tblInvKala (
+    GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    FirstAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FirstPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    AveragePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    StockAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Order point of an item in a warehouse (InvID and KalaID: the int keys of older reports)
+CREATE TABLE KalaOrderPoint (
+    KalaOrderPointId int IDENTITY(1,1) NOT NULL,
+    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    InvId int NULL,
+    KalaId int NULL,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    MaxInventory decimal(18, 4) NOT NULL DEFAULT 0,
+    AutoOrder bit NOT NULL DEFAULT 0,
+    OrderAmountTypeCode tinyint NULL,
+    OrderAmountFixed decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    BuyDeadLine int NOT NULL DEFAULT 0,
+    DescGuCode uniqueidentifier NULL,
+    DescDate nvarchar(10) NULL,
+    DescDesc nvarchar(500) NULL
+)
+GO
+
+-- Kinds of stock operation (OperKind of the ledger)
+CREATE TABLE OperKind (
+    Code int NOT NULL PRIMARY KEY,
+    Title nvarchar(100) NULL
+)
+GO
+
+INSERT INTO OperKind (Code, Title) VALUES
+    (132, N'موجودی اول دوره'), (133, N'رسید انبار'), (134, N'حواله انبار'), (135, N'انتقال بین انباری'),
+    (136, N'انتقال وارده'), (139, N'انبار گردانی'), (140, N'کالا ساز'), (141, N'مونتاژ'), (150, N'تولید')
+GO
+
+-- The stock ledger: one row per item movement of a stock document
+CREATE TABLE SanadKala (
+    SanadKalaID int IDENTITY(1,1) NOT NULL,
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    OperNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitSadere decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
+    IsAward bit NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL,
+    Filo int NOT NULL DEFAULT 0
+)
+GO
+
+-- The ledger with the value and scale quantities of each movement and the name of its operation kind
+CREATE VIEW View_SanadKala AS
+SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
+    sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo, Kala.GGroupID,
+    CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
+    CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
+    sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
+    ok.Title AS OperKindName, ok.Title AS OperName
+FROM SanadKala AS sk
+    LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
+    LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+GO
+
+-- Items of foreign purchase orders (foreign purchases; the receipt lines that brought them in are
+-- tblReceiptStockItem's): what is still on its way
+CREATE TABLE FOPayKala (
+    GFOPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFOPayMahmolehID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    QuantityV1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Stock of each item in each warehouse and financial year
+CREATE VIEW View_Mojodi AS
+SELECT GInvID, GKalaID, FinancialYear, SUM(Varede - Sadere) AS Mojodi
+FROM SanadKala
+GROUP BY GInvID, GKalaID, FinancialYear
+GO
+
+-- Item prices of the price lists, with the list's number, start date, customer group and branch
+CREATE VIEW View_StatementPrice
+AS
+SELECT Sp.GStatementPriceID, Sp.GKalaID, Sp.Price, Spm.GStatementPriceMainID, Spm.StatementPriceNo, Spm.StartDate, Spm.GCustomerGroupID, Spm.GBranchId
+FROM StatementPrice AS Sp INNER JOIN StatementPriceMain AS Spm ON Sp.GStatementPriceMainID = Spm.GStatementPriceMainID
+GO
+
+-- Pre-invoices and sale requests (sales): the stock they reserve
+CREATE TABLE PreFactorMaster (
+    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PreFactorNo nvarchar(50) NULL,
+    PreFactorDate nvarchar(10) NULL,
+    PreFactorStatusCode tinyint NOT NULL DEFAULT 0,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE PreFactorDetail (
+    GPreFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPreFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE SaleRequestMaster (
+    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleRequestNo nvarchar(50) NULL,
+    SaleRequestDate nvarchar(10) NULL,
+    SaleRequestStatusCode tinyint NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleRequestDetail (
+    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleRequestMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
 )
 GO

@@ -7,9 +7,6 @@ namespace Inventory.Data.Tests
 {
     public class KalaGroupTests
     {
-        // Group codes are numbers (the library orders and counts them as BIGINT): a fresh 13-digit top code per test.
-        static string FreshCode() => "9" + Random.Shared.NextInt64(1_000_000_000_000).ToString("D12");
-
         // Accounts, detail accounts, services, items and the stock ledger belong to other areas: bare rows of them.
         static Guid Row(string sql, params object[] namesAndValues)
         {
@@ -31,7 +28,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void ItemGroups()
         {
-            string top = FreshCode(), forosh = Fresh("F"), tafzil = Fresh("T");
+            string top = FreshGroupCode(), forosh = Fresh("F"), tafzil = Fresh("T");
             Guid company = Guid.NewGuid(), gForosh = NewAccount(forosh), gTafzil = NewSubDetail(tafzil), gTax = NewAccount(Fresh("X"));
             Guid gTop = KalaGroupDAL.Insert("1", "Top", top, company, Guid.Empty);
             Assert.Equal("1", KalaGroupDAL.GetNextGroupCode(gTop));
