@@ -32,6 +32,22 @@ namespace Inventory.Data.Tests
             return command.ExecuteScalar();
         }
 
+        // Rows of other areas' tables and staged rows: bare rows, the columns given (Row: with a fresh key, returned).
+        public static void Insert(string table, params object[] namesAndValues)
+        {
+            var columns = new List<string>();
+            var args = new List<object>();
+            for (int i = 0; i < namesAndValues.Length; i += 2) { columns.Add("[" + namesAndValues[i] + "]"); args.Add("@p" + i); args.Add(namesAndValues[i + 1]); }
+            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", args.Where((a, i) => i % 2 == 0))})", args.ToArray());
+        }
+
+        public static Guid Row(string table, string key, params object[] namesAndValues)
+        {
+            Guid g = Guid.NewGuid();
+            Insert(table, new object[] { key, g }.Concat(namesAndValues).ToArray());
+            return g;
+        }
+
         /// <summary>An item to store with KalaDAL.Insert.</summary>
         public static KalaModel NewKala(string no, string name, Guid group, decimal price) => new KalaModel
         {

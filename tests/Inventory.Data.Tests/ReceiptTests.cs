@@ -13,22 +13,6 @@ namespace Inventory.Data.Tests
         // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
         static int FreshYear() => Random.Shared.Next(10000, 99999);
 
-        // Rows of other areas (warehouses and their users, accounts, detail accounts, users) and staged rows: bare rows.
-        static void Insert(string table, params object[] namesAndValues)
-        {
-            var columns = new List<string>();
-            var args = new List<object>();
-            for (int i = 0; i < namesAndValues.Length; i += 2) { columns.Add("[" + namesAndValues[i] + "]"); args.Add("@p" + i); args.Add(namesAndValues[i + 1]); }
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", args.Where((a, i) => i % 2 == 0))})", args.ToArray());
-        }
-
-        static Guid Row(string table, string key, params object[] namesAndValues)
-        {
-            Guid g = Guid.NewGuid();
-            Insert(table, new object[] { key, g }.Concat(namesAndValues).ToArray());
-            return g;
-        }
-
         static Guid NewUserOfWarehouse(Guid gInv)
         {
             Guid user = Row("TUA_User", "GuCode", "uName", Fresh("U"));
@@ -231,7 +215,7 @@ namespace Inventory.Data.Tests
             string from = "1403/03/01", to = "1403/03/31", fy = year.ToString();
             Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"));
             Guid user = NewUserOfWarehouse(gInv);
-            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", Fresh("G"), "GroupName", "Fasteners");
+            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", FreshGroupCode(), "GroupName", "Fasteners");
             Scalar("INSERT INTO KalaGroupUser (GuCode, GKalaGroupId) VALUES (@U, @G)", "@U", user, "@G", gGroup);
             Guid gBolt = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt", "Vahed1", "pcs", "GGroupID", gGroup);
             Guid gNut = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Nut", "Vahed1", "pcs", "GGroupID", gGroup);
