@@ -133,19 +133,39 @@ CREATE TABLE TUA_User (
 )
 GO
 
+-- Item groups: a tree (a group's code starts with the code of the group above it), each group with the accounts
+-- and detail accounts (levels 4 to 6) that the sales of its items post to
 CREATE TABLE KalaGroup (
+    GroupID int IDENTITY(1,1) NOT NULL,
     GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GroupKind nvarchar(50) NULL,
-    GroupCode nvarchar(50) NULL,
+    GroupKind int NULL,
     GroupName nvarchar(200) NULL,
+    GroupCode nvarchar(50) NULL,
     GCompanyID uniqueidentifier NULL,
-    GParentGroupID uniqueidentifier NULL
+    GParentGroupID uniqueidentifier NULL,
+    RecivableAccID uniqueidentifier NULL, RecivableTafzil4Kind int NULL, RecivableTafzilID4 uniqueidentifier NULL,
+        RecivableTafzil5Kind int NULL, RecivableTafzilID5 uniqueidentifier NULL, RecivableTafzil6Kind int NULL, RecivableTafzilID6 uniqueidentifier NULL,
+    ForoshAccID uniqueidentifier NULL, ForoshTafzil4Kind int NULL, ForoshTafzilID4 uniqueidentifier NULL,
+        ForoshTafzil5Kind int NULL, ForoshTafzilID5 uniqueidentifier NULL, ForoshTafzil6Kind int NULL, ForoshTafzilID6 uniqueidentifier NULL,
+    DiscountAccID uniqueidentifier NULL, DiscountTafzil4Kind int NULL, DiscountTafzilID4 uniqueidentifier NULL,
+        DiscountTafzil5Kind int NULL, DiscountTafzilID5 uniqueidentifier NULL, DiscountTafzil6Kind int NULL, DiscountTafzilID6 uniqueidentifier NULL,
+    EzafatAccID uniqueidentifier NULL, EzafatTafzil4Kind int NULL, EzafatTafzilID4 uniqueidentifier NULL,
+        EzafatTafzil5Kind int NULL, EzafatTafzilID5 uniqueidentifier NULL, EzafatTafzil6Kind int NULL, EzafatTafzilID6 uniqueidentifier NULL,
+    TaxAccID uniqueidentifier NULL, TaxTafzil4Kind int NULL, TaxTafzilID4 uniqueidentifier NULL,
+        TaxTafzil5Kind int NULL, TaxTafzilID5 uniqueidentifier NULL, TaxTafzil6Kind int NULL, TaxTafzilID6 uniqueidentifier NULL,
+    VatAccID uniqueidentifier NULL, VatTafzil4Kind int NULL, VatTafzilID4 uniqueidentifier NULL,
+        VatTafzil5Kind int NULL, VatTafzilID5 uniqueidentifier NULL, VatTafzil6Kind int NULL, VatTafzilID6 uniqueidentifier NULL,
+    BForoshAccID uniqueidentifier NULL, BForoshTafzil4Kind int NULL, BForoshTafzilID4 uniqueidentifier NULL,
+        BForoshTafzil5Kind int NULL, BForoshTafzilID5 uniqueidentifier NULL, BForoshTafzil6Kind int NULL, BForoshTafzilID6 uniqueidentifier NULL,
+    BTAccID uniqueidentifier NULL, BTTafzil4Kind int NULL, BTTafzilID4 uniqueidentifier NULL,
+        BTTafzil5Kind int NULL, BTTafzilID5 uniqueidentifier NULL, BTTafzil6Kind int NULL, BTTafzilID6 uniqueidentifier NULL
 )
 GO
 
 -- The lengths of the item group levels and of the item serial in an item code (one row)
 CREATE TABLE GroupKalaLenght (
     Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GGroupKalaLenghtID uniqueidentifier NOT NULL DEFAULT NEWID(),
     GroupKala1 tinyint NOT NULL DEFAULT 0,
     GroupKala2 tinyint NOT NULL DEFAULT 0,
     GroupKala3 tinyint NOT NULL DEFAULT 0,
@@ -652,6 +672,14 @@ CREATE TABLE tblReceiptStockItem (
 )
 GO
 
+-- Groups of services (sales; the services are in ServiceInfo)
+CREATE TABLE ServiceGroup (
+    SGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SGroupCode nvarchar(50) NULL,
+    SGroupName nvarchar(200) NULL
+)
+GO
+
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -666,7 +694,25 @@ CREATE TABLE StatementPrice (
     GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
-    Price decimal(18, 2) NOT NULL DEFAULT 0
+    Price decimal(18, 2) NOT NULL DEFAULT 0,
+    FromQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    ToQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Rows of a request for goods (transfers made from a request point at them)
+CREATE TABLE RequestKalaDetail (
+    GRequestKalaDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRequestKalaMasterID uniqueidentifier NOT NULL
+)
+GO
+
+-- Contractors (BSPeymankarDAL; the services of a transfer name them)
+CREATE TABLE BSPeymankar (
+    GPeymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPersonID uniqueidentifier NOT NULL,
+    PerosnKindCode int NOT NULL DEFAULT 0,
+    StatusCode int NOT NULL DEFAULT 1
 )
 GO
 
