@@ -28,7 +28,14 @@ CREATE TABLE tblKala (
     HaveDaghi bit NULL,
     WarrantyMonth int NULL,
     SerialPazir bit NULL,
-    SaleInternet bit NULL
+    SaleInternet bit NULL,
+    GroupID int NULL,
+    KalaLabel nvarchar(200) NULL,
+    YektaIdentity nvarchar(50) NULL,
+    YektaVahed nvarchar(50) NULL,
+    YektaName nvarchar(200) NULL,
+    YektaDedicate nvarchar(50) NULL,
+    YektaDedicateName nvarchar(200) NULL
 )
 GO
 
@@ -62,7 +69,8 @@ GO
 CREATE TABLE tblInv (
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GTafzilID uniqueidentifier NULL
 )
 GO
 
@@ -167,7 +175,8 @@ GO
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL
 )
 GO
 
@@ -176,5 +185,264 @@ CREATE TABLE StatementPrice (
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Goods issues (their procedures are in 74_GoodsIssues.sql); here because the ledger and receipts read them
+CREATE TABLE tblOrderStock (
+    OrderStockID int IDENTITY(1,1) NOT NULL,
+    GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderStockNo nvarchar(50) NULL,
+    AtfNo nvarchar(50) NULL,
+    IsLegal bit NULL,
+    IsOffline bit NULL,
+    MashmolKindCode int NULL,
+    OrderStockDate nvarchar(10) NULL,
+    OrderStockTime nvarchar(10) NULL,
+    OrderStockDesc nvarchar(500) NULL,
+    TahvilDahande nvarchar(200) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    RegDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    CreatedDate nvarchar(20) NULL,
+    LastUpdatedDate nvarchar(20) NULL,
+    OkDate nvarchar(20) NULL,
+    GPreFactorID uniqueidentifier NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GBillStockId uniqueidentifier NULL,
+    GInvAccId uniqueidentifier NULL,
+    GInvTafzil4ID uniqueidentifier NULL,
+    GInvTafzil5ID uniqueidentifier NULL,
+    GInvTafzil6ID uniqueidentifier NULL,
+    OrderKindCode int NOT NULL DEFAULT 0,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpdatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    FinalStatusCode tinyint NULL,
+    OrderStockDesc1 nvarchar(500) NULL,
+    OrderStockDesc2 nvarchar(500) NULL,
+    OrderStockDesc3 nvarchar(500) NULL,
+    OrderStockDesc4 nvarchar(500) NULL,
+    OrderStockDesc5 nvarchar(500) NULL,
+    GReturnBuyAccID uniqueidentifier NULL,
+    SendSMSCheck bit NULL,
+    GSaleFactorMasterId uniqueidentifier NULL,
+    CreateBySaleFactor bit NOT NULL DEFAULT 0,
+    GOrderTransfersId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GReasonBy uniqueidentifier NULL,
+    ReasonDate nvarchar(10) NULL,
+    ReasonTime nvarchar(10) NULL,
+    ReasonDesc nvarchar(500) NULL,
+    SentStatusCode int NULL,
+    DeletedBy uniqueidentifier NULL,
+    DeletedDate nvarchar(20) NULL
+)
+GO
+
+CREATE TABLE tblOrderStockItems (
+    OrderStockItemsID int IDENTITY(1,1) NOT NULL,
+    GOrderStockItemsID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NOT NULL,
+    RowId int NULL,
+    UniqueId uniqueidentifier NULL,
+    SaleUniqueId uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    DiscountPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    QualityCode tinyint NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GAccID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL,
+    IsAward bit NOT NULL DEFAULT 0,
+    RequestUniqueId uniqueidentifier NULL,
+    PreFactorUniqueId uniqueidentifier NULL,
+    GRequestKalaDetailID uniqueidentifier NULL,
+    RequestKalaRemain decimal(18, 4) NULL,
+    GSaleRequestMasterId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    KalaDescript nvarchar(500) NULL,
+    GAttributeDetailID uniqueidentifier NULL,
+    FromSerial nvarchar(50) NULL,
+    ToSerial nvarchar(50) NULL
+)
+GO
+
+-- Kinds of goods issue (StockOrderKindDAL)
+CREATE TABLE StockOrderKind (
+    OrderKindCode int IDENTITY(1,1) NOT NULL,
+    GOrderKindCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderKindName nvarchar(100) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL
+)
+GO
+
+-- Sales (sales subsystem): invoices, the issues made for them, their marketers, pre-invoices, sale requests
+CREATE TABLE SaleFactorMaster (
+    GSaleFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleFactorNo nvarchar(50) NULL,
+    SaleFactorDate nvarchar(10) NULL,
+    SaleFactorTime nvarchar(10) NULL,
+    AtfNo nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_SaleFactorMaster AS
+SELECT * FROM SaleFactorMaster
+GO
+
+CREATE TABLE SalefactorOrderStock (
+    SalefactorId uniqueidentifier NOT NULL,
+    OrderStockId uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE PreFactorMaster (
+    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PreFactorNo nvarchar(50) NULL,
+    PreFactorDate nvarchar(10) NULL,
+    AtfNo nvarchar(50) NULL
+)
+GO
+
+-- Marketers of an invoice and of a pre-invoice, their names in one text
+CREATE TABLE SaleFactorToVisitor (
+    GSaleFactorId uniqueidentifier NOT NULL,
+    VisitorName nvarchar(200) NULL
+)
+GO
+
+CREATE VIEW View_SaleFactorToVisitor AS
+SELECT GSaleFactorId, STRING_AGG(VisitorName, N', ') AS Visitors FROM SaleFactorToVisitor GROUP BY GSaleFactorId
+GO
+
+CREATE TABLE PreFactorToVisitor (
+    GPreFactorId uniqueidentifier NOT NULL,
+    VisitorName nvarchar(200) NULL
+)
+GO
+
+CREATE VIEW View_PreFactorToVisitor AS
+SELECT GPreFactorId, STRING_AGG(VisitorName, N', ') AS Visitors FROM PreFactorToVisitor GROUP BY GPreFactorId
+GO
+
+CREATE TABLE SaleRequestMaster (
+    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleRequestNo nvarchar(50) NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleRequestDetail (
+    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleRequestMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    KalaDescript nvarchar(500) NULL
+)
+GO
+
+-- Goods sent for an issue or an invoice (distribution)
+CREATE TABLE ProductSend (
+    GProductSendID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NULL,
+    GSaleFactorMasterId uniqueidentifier NULL
+)
+GO
+
+-- Services of a CRM invoice (CRM subsystem)
+CREATE TABLE CRMFactorService (
+    GCRMFactorServiceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NULL
+)
+GO
+
+-- Goods requests (requests subsystem): the rows of a request
+CREATE TABLE RequestKalaDetail (
+    GRequestKalaDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GRequestKalaMasterID uniqueidentifier NOT NULL
+)
+GO
+
+-- Customers with their details (sales subsystem)
+CREATE VIEW View_Customer AS
+SELECT sd.GSubDetailID AS GSDID, sd.SubDetailCode AS Code, c.CustTitle AS PreName, sd.SubDetailName AS Name, CAST(NULL AS nvarchar(500)) AS Address,
+    CAST(NULL AS nvarchar(50)) AS Phone, c.Mobile, CAST(NULL AS nvarchar(50)) AS FaxNo, CAST(NULL AS nvarchar(50)) AS EshterakNo,
+    c.CustName AS CompanyName, CAST(NULL AS nvarchar(50)) AS EconomNo, CAST(NULL AS nvarchar(50)) AS RegistNo, CAST(NULL AS nvarchar(50)) AS PostCode,
+    CAST(NULL AS nvarchar(100)) AS WebSite, CAST(NULL AS nvarchar(500)) AS CustDesc, CAST(NULL AS nvarchar(10)) AS CityTelCode,
+    CAST(NULL AS nvarchar(100)) AS CityNameFarsi, CAST(NULL AS nvarchar(100)) AS ProvinceName, CAST(NULL AS nvarchar(100)) AS CrmIndustryTitle,
+    CAST(NULL AS nvarchar(50)) AS NationalID, CAST(NULL AS nvarchar(100)) AS EshterakTypeName, CAST(NULL AS nvarchar(100)) AS RouteName,
+    CAST(NULL AS nvarchar(100)) AS AreaGeoghrafiName
+FROM tblSubDetailGroup AS sd LEFT OUTER JOIN tblCustomer AS c ON c.GCustomerID = sd.GSubDetailID
+GO
+
+CREATE VIEW View_Inv AS
+SELECT GInvID, InvCode, InvName FROM tblInv
+GO
+
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
+)
+GO
+
+-- supplementary fields of a document (C0001..C0026)
+CREATE TABLE TakmilDetail (
+    GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOperID uniqueidentifier NULL,
+    C0001 nvarchar(200) NULL, C0002 nvarchar(200) NULL, C0003 nvarchar(200) NULL, C0004 nvarchar(200) NULL, C0005 nvarchar(200) NULL,
+    C0006 nvarchar(200) NULL, C0007 nvarchar(200) NULL, C0008 nvarchar(200) NULL, C0009 nvarchar(200) NULL, C0010 nvarchar(200) NULL,
+    C0011 nvarchar(200) NULL, C0012 nvarchar(200) NULL, C0013 nvarchar(200) NULL, C0014 nvarchar(200) NULL, C0015 nvarchar(200) NULL,
+    C0016 nvarchar(200) NULL, C0017 nvarchar(200) NULL, C0018 nvarchar(200) NULL, C0019 nvarchar(200) NULL, C0020 nvarchar(200) NULL,
+    C0021 nvarchar(200) NULL, C0022 nvarchar(200) NULL, C0023 nvarchar(200) NULL, C0024 nvarchar(200) NULL, C0025 nvarchar(200) NULL,
+    C0026 nvarchar(200) NULL
+)
+GO
+
+-- Transfers between warehouses (transfers area), as far as the issue checks read them
+CREATE TABLE tblTransfer (
+    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0
+)
+GO
+
+-- Prices of an item by start date
+CREATE VIEW View_StatementPrice AS
+SELECT sp.GStatementPriceID, sp.GStatementPriceMainID, sp.GKalaID, sp.Price, spm.StatementPriceNo, spm.StartDate
+FROM StatementPrice AS sp INNER JOIN StatementPriceMain AS spm ON spm.GStatementPriceMainID = sp.GStatementPriceMainID
+GO
+
+-- The stock ledger: one row per item movement of a stock document
+CREATE TABLE SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL
 )
 GO

@@ -1,0 +1,408 @@
+-- Goods issues (orders): the issue documents and their items (tblOrderStock and tblOrderStockItems are in
+-- 00_Shared.sql, since the ledger and the receipts read them), their views, other costs of an issue,
+-- internal sales between warehouses, transport of issued and of received goods.
+
+-- An issue with the names of what it refers to. Cost centres/projects have no table in this database yet:
+-- their codes and names are NULL.
+CREATE VIEW View_OrderStock AS
+SELECT o.*, t5.SubDetailCode AS SubDetailCode5, t5.SubDetailName AS SubDetailName5, t6.SubDetailCode AS SubDetailCode6,
+    t6.SubDetailName AS SubDetailName6, cu.uName, lu.uName AS LastUpdatedByName, ok.uName AS OkByName, ok2.OrderKindName,
+    inv.InvName, inv.InvCode, sd.SubDetailCode, sd.SubDetailName, fs.Title AS FinalStatusName, rb.AccCode AS ReturnBuyAccCode,
+    ia.AccCode, ia.AccName, sr.SaleRequestNo, src.SubDetailName AS SaleRequestCustName, mu.MasrafUnitCode, mu.MasrafUnitName,
+    rs.uName AS ReasonByName,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM tblOrderStock AS o
+    LEFT OUTER JOIN tblSubDetailGroup AS t5 ON t5.GSubDetailID = o.GTafzilID5
+    LEFT OUTER JOIN tblSubDetailGroup AS t6 ON t6.GSubDetailID = o.GTafzilID6
+    LEFT OUTER JOIN tblSubDetailGroup AS sd ON sd.GSubDetailID = o.GTafzilID
+    LEFT OUTER JOIN TUA_User AS cu ON cu.GuCode = o.GCreatedBy
+    LEFT OUTER JOIN TUA_User AS lu ON lu.GuCode = o.GLastUpdatedBy
+    LEFT OUTER JOIN TUA_User AS ok ON ok.GuCode = o.GOkBy
+    LEFT OUTER JOIN TUA_User AS rs ON rs.GuCode = o.GReasonBy
+    LEFT OUTER JOIN StockOrderKind AS ok2 ON ok2.OrderKindCode = o.OrderKindCode
+    LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = o.GInvID
+    LEFT OUTER JOIN FinalStatus AS fs ON fs.Code = o.FinalStatusCode
+    LEFT OUTER JOIN tblCoding AS rb ON rb.GAccID = o.GReturnBuyAccID
+    LEFT OUTER JOIN tblCoding AS ia ON ia.GAccID = o.GInvAccId
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = o.GSaleRequestID
+    LEFT OUTER JOIN tblSubDetailGroup AS src ON src.GSubDetailID = sr.GCustomerID
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = o.MasrafUnitId
+GO
+
+-- Issue documents (OrderStockDAL)
+CREATE PROCEDURE usp_tblOrderStockInsert
+    @GOrderStockID uniqueidentifier, @OrderStockNo nvarchar(50), @AtfNo nvarchar(50), @OrderStockDate nvarchar(10),
+    @OrderStockTime nvarchar(10), @OrderStockDesc nvarchar(500), @TahvilDahande nvarchar(200), @TahvilGirande nvarchar(200),
+    @RegDate nvarchar(10), @FinancialYear int, @CreatedDate nvarchar(20), @LastUpdatedDate nvarchar(20), @OkDate nvarchar(20),
+    @GPreFactorID uniqueidentifier, @GSaleRequestID uniqueidentifier, @GTafzilID5 uniqueidentifier, @GTafzilID6 uniqueidentifier,
+    @GTafzilID uniqueidentifier, @GInvID uniqueidentifier, @GSanadID uniqueidentifier, @GBillStockId uniqueidentifier,
+    @GInvAccId uniqueidentifier, @GInvTafzil4ID uniqueidentifier, @GInvTafzil5ID uniqueidentifier, @GInvTafzil6ID uniqueidentifier,
+    @OrderKindCode int, @GCreatedBy uniqueidentifier, @GLastUpdatedBy uniqueidentifier, @GOkBy uniqueidentifier,
+    @FinalStatusCode tinyint, @OrderStockDesc1 nvarchar(500), @OrderStockDesc2 nvarchar(500), @OrderStockDesc3 nvarchar(500),
+    @OrderStockDesc4 nvarchar(500), @OrderStockDesc5 nvarchar(500), @GReturnBuyAccID uniqueidentifier, @SendSMSCheck bit,
+    @GSaleFactorMasterID uniqueidentifier, @CreateBySaleFactor bit, @MashmolKindCode int, @IsLegal bit,
+    @CenterProjectId1 uniqueidentifier, @CenterProjectId2 uniqueidentifier, @MasrafUnitId uniqueidentifier, @IsOffline bit
+AS
+BEGIN
+    INSERT INTO tblOrderStock (GOrderStockID, OrderStockNo, AtfNo, OrderStockDate, OrderStockTime, OrderStockDesc, TahvilDahande,
+        TahvilGirande, RegDate, FinancialYear, CreatedDate, LastUpdatedDate, OkDate, GPreFactorID, GSaleRequestID, GTafzilID5,
+        GTafzilID6, GTafzilID, GInvID, GSanadID, GBillStockId, GInvAccId, GInvTafzil4ID, GInvTafzil5ID, GInvTafzil6ID,
+        OrderKindCode, GCreatedBy, GLastUpdatedBy, GOkBy, FinalStatusCode, OrderStockDesc1, OrderStockDesc2, OrderStockDesc3,
+        OrderStockDesc4, OrderStockDesc5, GReturnBuyAccID, SendSMSCheck, GSaleFactorMasterId, CreateBySaleFactor,
+        MashmolKindCode, IsLegal, CenterProjectId1, CenterProjectId2, MasrafUnitId, IsOffline)
+    VALUES (@GOrderStockID, @OrderStockNo, @AtfNo, @OrderStockDate, @OrderStockTime, @OrderStockDesc, @TahvilDahande,
+        @TahvilGirande, @RegDate, @FinancialYear, @CreatedDate, @LastUpdatedDate, @OkDate, @GPreFactorID, @GSaleRequestID, @GTafzilID5,
+        @GTafzilID6, @GTafzilID, @GInvID, @GSanadID, @GBillStockId, @GInvAccId, @GInvTafzil4ID, @GInvTafzil5ID, @GInvTafzil6ID,
+        @OrderKindCode, @GCreatedBy, @GLastUpdatedBy, @GOkBy, @FinalStatusCode, @OrderStockDesc1, @OrderStockDesc2, @OrderStockDesc3,
+        @OrderStockDesc4, @OrderStockDesc5, @GReturnBuyAccID, @SendSMSCheck, @GSaleFactorMasterID, @CreateBySaleFactor,
+        @MashmolKindCode, @IsLegal, @CenterProjectId1, @CenterProjectId2, @MasrafUnitId, @IsOffline)
+    SELECT @GOrderStockID
+END
+GO
+
+CREATE PROCEDURE usp_tblOrderStockSelect
+    @GOrderStockID uniqueidentifier
+AS
+    SELECT * FROM View_OrderStock WHERE GOrderStockID = @GOrderStockID
+GO
+
+CREATE PROCEDURE usp_tblOrderStockSelectAll
+AS
+    SELECT * FROM View_OrderStock ORDER BY OrderStockID
+GO
+
+-- Whether a warehouse has an issue
+CREATE PROCEDURE usp_tblOrderStockSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GOrderStockID FROM tblOrderStock WHERE GInvID = @GInvID
+GO
+
+CREATE PROCEDURE usp_tblOrderStockUpdate
+    @GOrderStockID uniqueidentifier, @OrderStockNo nvarchar(50), @AtfNo nvarchar(50), @OrderStockDate nvarchar(10),
+    @OrderStockTime nvarchar(10), @OrderStockDesc nvarchar(500), @TahvilDahande nvarchar(200), @TahvilGirande nvarchar(200),
+    @RegDate nvarchar(10), @FinancialYear int, @CreatedDate nvarchar(20), @LastUpdatedDate nvarchar(20), @OkDate nvarchar(20),
+    @GPreFactorID uniqueidentifier, @GSaleRequestID uniqueidentifier, @GTafzilID5 uniqueidentifier, @GTafzilID6 uniqueidentifier,
+    @GTafzilID uniqueidentifier, @GInvID uniqueidentifier, @GSanadID uniqueidentifier, @GBillStockId uniqueidentifier,
+    @GInvAccId uniqueidentifier, @GInvTafzil4ID uniqueidentifier, @GInvTafzil5ID uniqueidentifier, @GInvTafzil6ID uniqueidentifier,
+    @OrderKindCode int, @GCreatedBy uniqueidentifier, @GLastUpdatedBy uniqueidentifier, @GOkBy uniqueidentifier,
+    @FinalStatusCode tinyint, @OrderStockDesc1 nvarchar(500), @OrderStockDesc2 nvarchar(500), @OrderStockDesc3 nvarchar(500),
+    @OrderStockDesc4 nvarchar(500), @OrderStockDesc5 nvarchar(500), @GReturnBuyAccID uniqueidentifier, @SendSMSCheck bit,
+    @MashmolKindCode int, @IsLegal bit, @CenterProjectId1 uniqueidentifier, @CenterProjectId2 uniqueidentifier, @MasrafUnitId uniqueidentifier
+AS
+    UPDATE tblOrderStock SET OrderStockNo = @OrderStockNo, AtfNo = @AtfNo, OrderStockDate = @OrderStockDate,
+        OrderStockTime = @OrderStockTime, OrderStockDesc = @OrderStockDesc, TahvilDahande = @TahvilDahande,
+        TahvilGirande = @TahvilGirande, RegDate = @RegDate, FinancialYear = @FinancialYear, CreatedDate = @CreatedDate,
+        LastUpdatedDate = @LastUpdatedDate, OkDate = @OkDate, GPreFactorID = @GPreFactorID, GSaleRequestID = @GSaleRequestID,
+        GTafzilID5 = @GTafzilID5, GTafzilID6 = @GTafzilID6, GTafzilID = @GTafzilID, GInvID = @GInvID, GSanadID = @GSanadID,
+        GBillStockId = @GBillStockId, GInvAccId = @GInvAccId, GInvTafzil4ID = @GInvTafzil4ID, GInvTafzil5ID = @GInvTafzil5ID,
+        GInvTafzil6ID = @GInvTafzil6ID, OrderKindCode = @OrderKindCode, GCreatedBy = @GCreatedBy, GLastUpdatedBy = @GLastUpdatedBy,
+        GOkBy = @GOkBy, FinalStatusCode = @FinalStatusCode, OrderStockDesc1 = @OrderStockDesc1, OrderStockDesc2 = @OrderStockDesc2,
+        OrderStockDesc3 = @OrderStockDesc3, OrderStockDesc4 = @OrderStockDesc4, OrderStockDesc5 = @OrderStockDesc5,
+        GReturnBuyAccID = @GReturnBuyAccID, SendSMSCheck = @SendSMSCheck, MashmolKindCode = @MashmolKindCode, IsLegal = @IsLegal,
+        CenterProjectId1 = @CenterProjectId1, CenterProjectId2 = @CenterProjectId2, MasrafUnitId = @MasrafUnitId
+    WHERE GOrderStockID = @GOrderStockID
+GO
+
+-- A purchase-return issue's voucher: its stock articles carry the ledger's value, the difference goes to the return account
+CREATE PROCEDURE usp_RetBuySanadChange
+    @GOrderStockID uniqueidentifier, @SumRetBuy decimal(18, 4), @SumKardex decimal(18, 4)
+AS
+    UPDATE tblSanadrad SET Credit = @SumKardex
+    WHERE GSanadID = (SELECT GSanadID FROM tblOrderStock WHERE GOrderStockID = @GOrderStockID) AND Credit = @SumRetBuy
+GO
+
+-- Issue items with the names of what they refer to
+CREATE VIEW View_OrderStockItems AS
+SELECT i.*, k.GroupID, k.GGroupID, CAST(NULL AS nvarchar(200)) AS QualityDesc, k.KalaNo, k.KalaName, k.Vahed1 AS vahed1, k.FaniNo,
+    k.SerialForce, k.SerialPazir, sd.SubDetailCode, sd.SubDetailName, s5.SubDetailCode AS SubDetailCode5, s5.SubDetailName AS SubDetailName5,
+    s6.SubDetailCode AS SubDetailCode6, s6.SubDetailName AS SubDetailName6, acc.AccCode, acc.AccName, su.SecUnitName, inv.InvCode, inv.InvName,
+    sr.SaleRequestNo, src.SubDetailName AS SaleRequestCustName, mu.MasrafUnitCode, mu.MasrafUnitName,
+    ad.AttributeDetailCode, ad.AttributeDetailValue, ad.AttributeDetailDesc1, ad.AttributeDetailDesc2, ad.AttributeDetailDesc3, ad.AttributeDetailDesc4,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM tblOrderStockItems AS i
+    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+    LEFT OUTER JOIN tblSubDetailGroup AS sd ON sd.GSubDetailID = i.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS s5 ON s5.GSubDetailID = i.GSubDetailID5
+    LEFT OUTER JOIN tblSubDetailGroup AS s6 ON s6.GSubDetailID = i.GSubDetailID6
+    LEFT OUTER JOIN tblCoding AS acc ON acc.GAccID = i.GAccID
+    LEFT OUTER JOIN tblSecondaryUnits AS su ON su.GSecUnitID = i.GKalaSecUnitID
+    LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = i.GInvID
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = i.GSaleRequestMasterId
+    LEFT OUTER JOIN tblSubDetailGroup AS src ON src.GSubDetailID = sr.GCustomerID
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = i.MasrafUnitId
+    LEFT OUTER JOIN AttributeDetail AS ad ON ad.GAttributeDetailID = i.GAttributeDetailID
+GO
+
+-- Issue items (OrderStockItemsDAL)
+CREATE PROCEDURE usp_tblOrderStockItemsInsert
+    @GOrderStockID uniqueidentifier, @UniqueId uniqueidentifier, @RowId int, @SaleUniqueId uniqueidentifier, @GKalaID uniqueidentifier,
+    @Quantityv1 decimal(18, 4), @UnitPrice decimal(18, 4), @DiscountPercent decimal(18, 4), @DiscountPrice decimal(18, 4),
+    @VATPrice decimal(18, 4), @QualityCode tinyint, @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50), @GKalaSecUnitID uniqueidentifier,
+    @SecUnitQuantity decimal(18, 4), @GCompanyID uniqueidentifier, @GAccID uniqueidentifier, @GSubDetailID uniqueidentifier,
+    @GSubDetailID5 uniqueidentifier, @GSubDetailID6 uniqueidentifier, @IsAward bit, @RequestUniqueId uniqueidentifier,
+    @PreFactorUniqueId uniqueidentifier, @GRequestKalaDetailID uniqueidentifier, @RequestKalaRemain decimal(18, 4),
+    @GInvId uniqueidentifier, @GSaleRequestMasterId uniqueidentifier, @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier, @MasrafUnitId uniqueidentifier, @KalaDescript nvarchar(500),
+    @GAttributeDetailID uniqueidentifier, @FromSerial nvarchar(50), @ToSerial nvarchar(50)
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO tblOrderStockItems (GOrderStockItemsID, GOrderStockID, UniqueId, RowId, SaleUniqueId, GKalaID, Quantityv1, UnitPrice,
+        DiscountPercent, DiscountPrice, VATPrice, QualityCode, RadyabiNo, SefareshNo, GKalaSecUnitID, SecUnitQuantity, GCompanyID,
+        GAccID, GSubDetailID, GSubDetailID5, GSubDetailID6, IsAward, RequestUniqueId, PreFactorUniqueId, GRequestKalaDetailID,
+        RequestKalaRemain, GInvID, GSaleRequestMasterId, CenterProjectId1, CenterProjectId2, MasrafUnitId, KalaDescript,
+        GAttributeDetailID, FromSerial, ToSerial)
+    VALUES (@GID, @GOrderStockID, @UniqueId, @RowId, @SaleUniqueId, @GKalaID, @Quantityv1, @UnitPrice,
+        @DiscountPercent, @DiscountPrice, @VATPrice, @QualityCode, @RadyabiNo, @SefareshNo, @GKalaSecUnitID, @SecUnitQuantity, @GCompanyID,
+        @GAccID, @GSubDetailID, @GSubDetailID5, @GSubDetailID6, @IsAward, @RequestUniqueId, @PreFactorUniqueId, @GRequestKalaDetailID,
+        @RequestKalaRemain, @GInvId, @GSaleRequestMasterId, @CenterProjectId1, @CenterProjectId2, @MasrafUnitId, @KalaDescript,
+        @GAttributeDetailID, @FromSerial, @ToSerial)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_tblOrderStockItemsSelectByGOrderStockID
+    @GOrderStockID uniqueidentifier
+AS
+    SELECT * FROM View_OrderStockItems WHERE GOrderStockID = @GOrderStockID ORDER BY OrderStockItemsID
+GO
+
+-- The items for a sales invoice: with the price net of discount, the sale request and the pre-invoice they came from
+CREATE PROCEDURE usp_tblOrderStockItemsSelectByGOrderStockID_ForFactor
+    @GOrderStockID uniqueidentifier
+AS
+    SELECT i.*, CASE WHEN i.Quantityv1 = 0 THEN i.UnitPrice ELSE (i.Quantityv1 * i.UnitPrice - i.DiscountPrice) / i.Quantityv1 END AS UnitPrice2,
+        o.GSaleRequestID AS GSaleRequestMasterID, o.GPreFactorID AS GPreFactorMasterID
+    FROM View_OrderStockItems AS i INNER JOIN tblOrderStock AS o ON o.GOrderStockID = i.GOrderStockID
+    WHERE i.GOrderStockID = @GOrderStockID ORDER BY i.OrderStockItemsID
+GO
+
+-- Whether an item is on an issue
+CREATE PROCEDURE usp_tblOrderStockItemsSelectByGKalaIDTop
+    @GKalaID uniqueidentifier
+AS
+    SELECT TOP 1 GOrderStockItemsID FROM tblOrderStockItems WHERE GKalaID = @GKalaID
+GO
+
+CREATE PROCEDURE usp_tblOrderStockItemsDeleteByGOrderStockID
+    @GOrderStockID uniqueidentifier
+AS
+    DELETE FROM tblOrderStockItems WHERE GOrderStockID = @GOrderStockID
+GO
+
+-- An issue's items for printing; @IsCoding adds the account and detail codes of each item
+CREATE PROCEDURE usp_tblOrderStockItemsSelectForPrint
+    @GOrderStockID uniqueidentifier, @IsCoding bit
+AS
+    SELECT GOrderStockID, OrderStockItemsID, KalaNo AS [کد کالا], KalaName AS [نام کالا], vahed1 AS [واحد شمارش], Quantityv1 AS مقدار,
+        UnitPrice AS [مبلغ واحد], DiscountPrice AS [مبلغ تخفیف], RadyabiNo AS [شماره ردیابی], SefareshNo AS [شماره سفارش],
+        CASE WHEN @IsCoding = 1 THEN AccCode END AS [کد حساب], CASE WHEN @IsCoding = 1 THEN SubDetailCode END AS [کد تفصیل],
+        InvCode AS [کد انبار], InvName AS [نام انبار], KalaDescript AS [شرح آرتیکل]
+    FROM View_OrderStockItems WHERE GOrderStockID = @GOrderStockID ORDER BY OrderStockItemsID
+GO
+
+-- What of a sale request is still to be issued: its quantities less those on its other issues
+CREATE PROCEDURE usp_OrderStockSelectSaleRequestRemain
+    @GOrderStockID uniqueidentifier, @GSaleRequestMasterID uniqueidentifier
+AS
+    SELECT d.GKalaID, d.KalaDescript, d.Quantity - ISNULL((SELECT SUM(i.Quantityv1) FROM tblOrderStockItems AS i INNER JOIN tblOrderStock AS o
+            ON o.GOrderStockID = i.GOrderStockID WHERE o.GSaleRequestID = @GSaleRequestMasterID AND i.GKalaID = d.GKalaID
+            AND o.GOrderStockID <> @GOrderStockID), 0) AS KalaRemain
+    FROM SaleRequestDetail AS d WHERE d.GSaleRequestMasterID = @GSaleRequestMasterID
+GO
+
+-- Other costs of an issue (OtherCostOrderStockDAL)
+CREATE TABLE OtherCostOrderStock (
+    Id bigint IDENTITY(1,1) NOT NULL,
+    GId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockId uniqueidentifier NOT NULL,
+    TaxId nvarchar(50) NULL,
+    Description nvarchar(500) NULL,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    VATPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GAttachFileId uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    OtherCostTypeCode tinyint NULL,
+    GMoinId_C uniqueidentifier NULL,
+    GTafzilId_C uniqueidentifier NULL,
+    GTafzil5Id_C uniqueidentifier NULL,
+    GTafzil6Id_C uniqueidentifier NULL,
+    GOtherCostStockTypeID uniqueidentifier NULL,
+    PardakhtTypeCode tinyint NULL,
+    GMoinId_D uniqueidentifier NULL,
+    GTafzilId_D uniqueidentifier NULL,
+    GTafzil5Id_D uniqueidentifier NULL,
+    GTafzil6Id_D uniqueidentifier NULL
+)
+GO
+
+CREATE PROCEDURE usp_OtherCostOrderStockInsert
+    @TaxId nvarchar(50), @Description nvarchar(500), @Price decimal(18, 4), @VATPrice decimal(18, 4), @GAttachFileId uniqueidentifier,
+    @GCompanyID uniqueidentifier, @GOrderStockId uniqueidentifier, @OtherCostTypeCode tinyint, @GMoinId_C uniqueidentifier,
+    @GTafzilId_C uniqueidentifier, @GTafzil5Id_C uniqueidentifier, @GTafzil6Id_C uniqueidentifier, @GOtherCostStockTypeID uniqueidentifier,
+    @PardakhtTypeCode tinyint, @GMoinId_D uniqueidentifier, @GTafzilId_D uniqueidentifier, @GTafzil5Id_D uniqueidentifier,
+    @GTafzil6Id_D uniqueidentifier
+AS
+    INSERT INTO OtherCostOrderStock (TaxId, Description, Price, VATPrice, GAttachFileId, GCompanyID, GOrderStockId, OtherCostTypeCode,
+        GMoinId_C, GTafzilId_C, GTafzil5Id_C, GTafzil6Id_C, GOtherCostStockTypeID, PardakhtTypeCode, GMoinId_D, GTafzilId_D,
+        GTafzil5Id_D, GTafzil6Id_D)
+    VALUES (@TaxId, @Description, @Price, @VATPrice, @GAttachFileId, @GCompanyID, @GOrderStockId, @OtherCostTypeCode,
+        @GMoinId_C, @GTafzilId_C, @GTafzil5Id_C, @GTafzil6Id_C, @GOtherCostStockTypeID, @PardakhtTypeCode, @GMoinId_D, @GTafzilId_D,
+        @GTafzil5Id_D, @GTafzil6Id_D)
+GO
+
+CREATE PROCEDURE usp_OtherCostOrderStockDelete
+    @GOrderStockId uniqueidentifier
+AS
+    DELETE FROM OtherCostOrderStock WHERE GOrderStockId = @GOrderStockId
+GO
+
+-- Kinds of goods issue (StockOrderKindDAL)
+CREATE PROCEDURE usp_StockOrderKindInsert
+    @OrderKindName nvarchar(100), @GCompanyID uniqueidentifier, @GAccID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO StockOrderKind (GOrderKindCode, OrderKindName, GCompanyID, GAccID) VALUES (@GID, @OrderKindName, @GCompanyID, @GAccID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_StockOrderKindSelect
+    @GOrderKindCode uniqueidentifier
+AS
+    SELECT OrderKindCode, GOrderKindCode, OrderKindName, GCompanyID, GAccID FROM StockOrderKind WHERE GOrderKindCode = @GOrderKindCode
+GO
+
+CREATE PROCEDURE usp_StockOrderKindSelectByStockOrderKindId
+    @OrderKindCode int
+AS
+    SELECT OrderKindCode, GOrderKindCode, OrderKindName, GCompanyID, GAccID FROM StockOrderKind WHERE OrderKindCode = @OrderKindCode
+GO
+
+CREATE PROCEDURE usp_StockOrderKindSelectAll
+AS
+    SELECT OrderKindCode, GOrderKindCode, OrderKindName, GCompanyID, GAccID FROM StockOrderKind ORDER BY OrderKindCode
+GO
+
+CREATE PROCEDURE usp_StockOrderKindUpdate
+    @OrderKindName nvarchar(100), @GOrderKindCode uniqueidentifier, @GCompanyID uniqueidentifier, @GAccID uniqueidentifier
+AS
+    UPDATE StockOrderKind SET OrderKindName = @OrderKindName, GCompanyID = @GCompanyID, GAccID = @GAccID WHERE GOrderKindCode = @GOrderKindCode
+GO
+
+CREATE PROCEDURE usp_StockOrderKindDelete
+    @GOrderKindCode uniqueidentifier
+AS
+    DELETE FROM StockOrderKind WHERE GOrderKindCode = @GOrderKindCode
+GO
+
+-- Issued quantities of each item of a warehouse (or of all) between two dates, approved and not yet approved,
+-- with the ledger's stock of the year and that stock less what is issued but not yet approved
+CREATE PROCEDURE OrderStockSelectAllApproved
+    @GInvID uniqueidentifier, @FromDate nvarchar(10), @ToDate nvarchar(10), @FinancialYear int
+AS
+    SELECT q.GInvID, q.GKalaID, kg.GroupCode, kg.GroupName, inv.InvName, k.KalaName, k.KalaNo, k.Vahed1 AS vahed1, q.Approved, q.NotApprove,
+        ISNULL(st.Mojodi, 0) AS RealMojodi, ISNULL(st.Mojodi, 0) - q.NotApprove AS PhisicalMojodi
+    FROM (SELECT i.GInvID, i.GKalaID,
+            SUM(CASE WHEN o.FinalStatusCode >= 2 THEN i.Quantityv1 ELSE 0 END) AS Approved,
+            SUM(CASE WHEN o.FinalStatusCode >= 2 THEN 0 ELSE i.Quantityv1 END) AS NotApprove
+          FROM tblOrderStock AS o INNER JOIN tblOrderStockItems AS i ON i.GOrderStockID = o.GOrderStockID
+          WHERE o.FinancialYear = @FinancialYear AND o.OrderStockDate BETWEEN @FromDate AND @ToDate AND (i.GInvID = @GInvID OR @GInvID IS NULL)
+          GROUP BY i.GInvID, i.GKalaID) AS q
+        INNER JOIN tblKala AS k ON k.GKalaID = q.GKalaID
+        INNER JOIN tblInv AS inv ON inv.GInvID = q.GInvID
+        LEFT OUTER JOIN KalaGroup AS kg ON kg.GGroupID = k.GGroupID
+        OUTER APPLY (SELECT SUM(Varede - Sadere) AS Mojodi FROM SanadKala
+                     WHERE GKalaID = q.GKalaID AND GInvID = q.GInvID AND FinancialYear = @FinancialYear) AS st
+GO
+
+-- Transport of issued goods (OrderTransfersDAL) and the scale weighings of its items (OrderTransfersDetailDAL)
+CREATE TABLE OrderTransfers (
+    GOrderTransfersID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NULL,
+    CarName nvarchar(100) NULL,
+    CarPelak nvarchar(50) NULL,
+    GovahiNameNo nvarchar(50) NULL,
+    DriverName nvarchar(100) NULL,
+    CompanyCode nvarchar(50) NULL,
+    CompanyName nvarchar(200) NULL,
+    BarnameNo nvarchar(50) NULL,
+    BarnameDate nvarchar(10) NULL,
+    Price decimal(18, 4) NULL,
+    BeforBargeNo nvarchar(50) NULL,
+    AfterbargeNo nvarchar(50) NULL,
+    FreeScale decimal(18, 4) NULL,
+    PoorScale decimal(18, 4) NULL,
+    UnitName nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    InvCostPrice decimal(18, 4) NULL,
+    PardakhtType nvarchar(50) NULL,
+    DaryaftType nvarchar(50) NULL
+)
+GO
+
+CREATE PROCEDURE usp_OrderTransfersInsert
+    @GOrderStockID uniqueidentifier, @InvCostPrice decimal(18, 4), @DaryaftType nvarchar(50), @PardakhtType nvarchar(50),
+    @CarName nvarchar(100), @CarPelak nvarchar(50), @GovahiNameNo nvarchar(50), @DriverName nvarchar(100), @CompanyCode nvarchar(50),
+    @CompanyName nvarchar(200), @BarnameNo nvarchar(50), @BarnameDate nvarchar(10), @Price decimal(18, 4), @BeforBargeNo nvarchar(50),
+    @AfterbargeNo nvarchar(50), @FreeScale decimal(18, 4), @PoorScale decimal(18, 4), @UnitName nvarchar(50), @GCompanyID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO OrderTransfers (GOrderTransfersID, GOrderStockID, InvCostPrice, DaryaftType, PardakhtType, CarName, CarPelak, GovahiNameNo,
+        DriverName, CompanyCode, CompanyName, BarnameNo, BarnameDate, Price, BeforBargeNo, AfterbargeNo, FreeScale, PoorScale, UnitName, GCompanyID)
+    VALUES (@GID, @GOrderStockID, @InvCostPrice, @DaryaftType, @PardakhtType, @CarName, @CarPelak, @GovahiNameNo,
+        @DriverName, @CompanyCode, @CompanyName, @BarnameNo, @BarnameDate, @Price, @BeforBargeNo, @AfterbargeNo, @FreeScale, @PoorScale, @UnitName, @GCompanyID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_OrderTransfersSelect
+    @GOrderTransfersID uniqueidentifier
+AS
+    SELECT * FROM OrderTransfers WHERE GOrderTransfersID = @GOrderTransfersID
+GO
+
+CREATE PROCEDURE usp_OrderTransfersSelectAll
+AS
+    SELECT * FROM OrderTransfers
+GO
+
+CREATE PROCEDURE usp_OrderTransfersUpdate
+    @GOrderStockID uniqueidentifier, @InvCostPrice decimal(18, 4), @DaryaftType nvarchar(50), @PardakhtType nvarchar(50),
+    @CarName nvarchar(100), @CarPelak nvarchar(50), @GovahiNameNo nvarchar(50), @DriverName nvarchar(100), @CompanyCode nvarchar(50),
+    @CompanyName nvarchar(200), @BarnameNo nvarchar(50), @BarnameDate nvarchar(10), @Price decimal(18, 4), @BeforBargeNo nvarchar(50),
+    @AfterbargeNo nvarchar(50), @FreeScale decimal(18, 4), @PoorScale decimal(18, 4), @UnitName nvarchar(50),
+    @GOrderTransfersID uniqueidentifier, @GCompanyID uniqueidentifier
+AS
+    UPDATE OrderTransfers SET GOrderStockID = @GOrderStockID, InvCostPrice = @InvCostPrice, DaryaftType = @DaryaftType,
+        PardakhtType = @PardakhtType, CarName = @CarName, CarPelak = @CarPelak, GovahiNameNo = @GovahiNameNo, DriverName = @DriverName,
+        CompanyCode = @CompanyCode, CompanyName = @CompanyName, BarnameNo = @BarnameNo, BarnameDate = @BarnameDate, Price = @Price,
+        BeforBargeNo = @BeforBargeNo, AfterbargeNo = @AfterbargeNo, FreeScale = @FreeScale, PoorScale = @PoorScale, UnitName = @UnitName,
+        GCompanyID = @GCompanyID
+    WHERE GOrderTransfersID = @GOrderTransfersID
+GO
+
+CREATE PROCEDURE usp_OrderTransfersDelete
+    @GOrderTransfersID uniqueidentifier
+AS
+    DELETE FROM OrderTransfers WHERE GOrderTransfersID = @GOrderTransfersID
+GO
+
+CREATE TABLE OrderTransfersDetail (
+    OrderTransfersDetailID int IDENTITY(1,1) NOT NULL,
+    GOrderTransfersDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderTransfersID uniqueidentifier NULL,
+    GOrderStockItemsID uniqueidentifier NULL,
+    RowNo int NULL,
+    FreeScaleNo nvarchar(50) NULL,
+    FreeScaleWeith decimal(18, 4) NULL,
+    FullScaleNo nvarchar(50) NULL,
+    FullScaleWeith decimal(18, 4) NULL,
+    OwnCompanyScale decimal(18, 4) NULL
+)
+GO
