@@ -446,3 +446,12 @@ CREATE TABLE SanadKala (
     FinancialYear int NOT NULL
 )
 GO
+
+-- Kinds of other cost of a stock document (receipts area)
+CREATE TABLE OtherCostStockType (
+    OtherCostStockTypeID int IDENTITY(1,1) NOT NULL,
+    GOtherCostStockTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OtherCostStockTypeCode nvarchar(50) NULL,
+    OtherCostStockTypeName nvarchar(200) NULL
+)
+GO

@@ -136,7 +136,7 @@ FROM tblOrderStockItems AS i
     LEFT OUTER JOIN AttributeDetail AS ad ON ad.GAttributeDetailID = i.GAttributeDetailID
 GO
 
--- Issue items (OrderStockItemsDAL)
+-- Issue items (OrderStockItemsDAL); an item without an account (GAccID empty) is stored with none, as CanSaveSanad looks for
 CREATE PROCEDURE usp_tblOrderStockItemsInsert
     @GOrderStockID uniqueidentifier, @UniqueId uniqueidentifier, @RowId int, @SaleUniqueId uniqueidentifier, @GKalaID uniqueidentifier,
     @Quantityv1 decimal(18, 4), @UnitPrice decimal(18, 4), @DiscountPercent decimal(18, 4), @DiscountPrice decimal(18, 4),
@@ -157,7 +157,7 @@ BEGIN
         GAttributeDetailID, FromSerial, ToSerial)
     VALUES (@GID, @GOrderStockID, @UniqueId, @RowId, @SaleUniqueId, @GKalaID, @Quantityv1, @UnitPrice,
         @DiscountPercent, @DiscountPrice, @VATPrice, @QualityCode, @RadyabiNo, @SefareshNo, @GKalaSecUnitID, @SecUnitQuantity, @GCompanyID,
-        @GAccID, @GSubDetailID, @GSubDetailID5, @GSubDetailID6, @IsAward, @RequestUniqueId, @PreFactorUniqueId, @GRequestKalaDetailID,
+        NULLIF(@GAccID, '00000000-0000-0000-0000-000000000000'), @GSubDetailID, @GSubDetailID5, @GSubDetailID6, @IsAward, @RequestUniqueId, @PreFactorUniqueId, @GRequestKalaDetailID,
         @RequestKalaRemain, @GInvId, @GSaleRequestMasterId, @CenterProjectId1, @CenterProjectId2, @MasrafUnitId, @KalaDescript,
         @GAttributeDetailID, @FromSerial, @ToSerial)
     SELECT @GID
@@ -170,12 +170,12 @@ AS
     SELECT * FROM View_OrderStockItems WHERE GOrderStockID = @GOrderStockID ORDER BY OrderStockItemsID
 GO
 
--- The items for a sales invoice: with the price net of discount, the sale request and the pre-invoice they came from
+-- The items for a sales invoice: with the price net of discount and the pre-invoice they came from
 CREATE PROCEDURE usp_tblOrderStockItemsSelectByGOrderStockID_ForFactor
     @GOrderStockID uniqueidentifier
 AS
     SELECT i.*, CASE WHEN i.Quantityv1 = 0 THEN i.UnitPrice ELSE (i.Quantityv1 * i.UnitPrice - i.DiscountPrice) / i.Quantityv1 END AS UnitPrice2,
-        o.GSaleRequestID AS GSaleRequestMasterID, o.GPreFactorID AS GPreFactorMasterID
+        o.GPreFactorID AS GPreFactorMasterID
     FROM View_OrderStockItems AS i INNER JOIN tblOrderStock AS o ON o.GOrderStockID = i.GOrderStockID
     WHERE i.GOrderStockID = @GOrderStockID ORDER BY i.OrderStockItemsID
 GO

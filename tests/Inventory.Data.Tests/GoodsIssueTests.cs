@@ -172,5 +172,128 @@ namespace Inventory.Data.Tests
             Row("CRMFactorService", "GCRMFactorServiceID", "GOrderStockID", gSale);
             Assert.True(OrderStockDAL.CheckCRMFactorService(gSale));
         }
+
+        [Fact]
+        public void IssueItems()
+        {
+            int year = FreshYear();
+            Guid gInv = Inv("items store"), gCust = SubDetail("c"), gBolt = Kala("bolt"), gNut = Kala("nut"), gAcc = Row("tblCoding", "GAccID", "AccCode", "81", "AccName", "use");
+            Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo", "SR");
+            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID", gRequest, "GKalaID", gBolt, "Quantity", 10m, "KalaDescript", "ten bolts");
+            OrderStockModel model = NewOrder(year, "000001", 3, gInv, gCust, "03/05");
+            model.GSaleRequestID = gRequest; model.GPreFactorID = Guid.NewGuid();
+            OrderStockModel earlier = NewOrder(year, "000002", 1, gInv, gCust);
+            earlier.GSaleRequestID = gRequest;
+            Guid gOrder = OrderStockDAL.Insert(model), gEarlier = OrderStockDAL.Insert(earlier);
+            Assert.Null(OrderStockItemsDAL.SelectByGKalaIDTop(gNut));
+            Assert.False(OrderStockItemsDAL.CanSaveSanad(year, 3));
+            Guid gFirst = NewItem(gOrder, gBolt, gInv, 4, 25, 10, gAcc), gSecond = NewItem(gOrder, gNut, gInv, 2, 5);
+            NewItem(gEarlier, gBolt, gInv, 1, 25);
+
+            List<OrderStockItemsModel> items = OrderStockItemsDAL.SelectByGOrderStockID(gOrder);
+            Assert.Equal(new[] { gFirst, gSecond }, items.Select(i => i.GOrderStockItemsID));
+            Assert.Equal(("bolt", 4m, 25m, 10m, "81", "items store", "about 4"), (items[0].KalaName, items[0].Quantityv1, items[0].UnitPrice, items[0].DiscountPrice, items[0].AccCode, items[0].InvName, items[0].KalaDescript));
+            OrderStockItemsModel forFactor = OrderStockItemsDAL.SelectByGOrderStockID(gOrder, true)[0];
+            Assert.Equal((22.5m, model.GPreFactorID), (forFactor.UnitPrice2, forFactor.GPreFactorMasterID));
+            Assert.Contains((Guid)OrderStockItemsDAL.SelectByGKalaIDTop(gNut), new[] { gSecond });
+            Assert.True(OrderStockItemsDAL.CanSaveSanad(year, 3));
+            Assert.False(OrderStockItemsDAL.CanSaveSanad(year, 4));
+            DataTable print = OrderStockItemsDAL.SelectForPrint(gOrder, true).Tables[0];
+            Assert.Equal(new object[] { "bolt", "nut" }, print.Rows.Cast<DataRow>().Select(r => r["نام کالا"]));
+            Assert.Equal("81", print.Rows[0]["کد حساب"]);
+            Guid gPrices = Row("StatementPriceMain", "GStatementPriceMainID", "StatementPriceNo", "1", "StartDate", year + "/01/01");
+            Row("StatementPrice", "GStatementPriceID", "GStatementPriceMainID", gPrices, "GKalaID", gBolt, "Price", 30m);
+            DataRow priced = OrderStockItemsDAL.SelectForPrintWithSalePrice(OrderStockDAL.Select(gOrder)).Tables[0].Rows[0];
+            Assert.Equal((30m, 120m), ((decimal)priced["فی فروش"], (decimal)priced["جمع کالا"]));
+
+            // 10 bolts requested, 1 issued on the other issue: 9 remain for this one
+            OrderStockItemsModel remain = Assert.Single(OrderStockItemsDAL.SelectSaleRequestRemain(gRequest, gOrder));
+            Assert.Equal((gBolt, 9m, "ten bolts"), (remain.GKalaID, remain.Quantityv1, remain.KalaDescript));
+
+            Guid gRequestKala = Guid.NewGuid(), gRequestRow = Row("RequestKalaDetail", "GRequestKalaDetailID", "GRequestKalaMasterID", gRequestKala);
+            Assert.False(OrderStockItemsDAL.SelectByGRequestKalaMasterID(gRequestKala));
+            OrderStockItemsDAL.Insert(new OrderStockItemsModel { GOrderStockID = gEarlier, GKalaID = gNut, GRequestKalaDetailID = gRequestRow, Quantityv1 = 1, KalaDescript = "" });
+            Assert.True(OrderStockItemsDAL.SelectByGRequestKalaMasterID(gRequestKala));
+
+            OrderStockItemsDAL.DeleteByGOrderStockID(gOrder);
+            Assert.Empty(OrderStockItemsDAL.SelectByGOrderStockID(gOrder));
+            Guid gFactor = Guid.NewGuid();
+            OrderStockModel made = NewOrder(year, "000003", 1, gInv, gCust);
+            made.GSaleFactorMasterID = gFactor; made.CreateBySaleFactor = true;
+            Guid gMade = OrderStockDAL.Insert(made);
+            NewItem(gMade, gBolt, gInv, 1, 1);
+            OrderStockItemsDAL.DeleteBySaleFactor(gFactor);
+            Assert.Empty(OrderStockItemsDAL.SelectByGOrderStockID(gMade));
+            Assert.Equal(2, OrderStockItemsDAL.SelectByGOrderStockID(gEarlier).Count);
+        }
+
+        [Fact]
+        public void IssueOtherCosts()
+        {
+            int year = FreshYear();
+            Guid gOrder = OrderStockDAL.Insert(NewOrder(year, "000001", 3, Inv("s"), SubDetail("c")));
+            Guid gAcc = Row("tblCoding", "GAccID", "AccCode", "62", "AccName", "freight"), gTafzil = SubDetail("carrier");
+            Guid gType = Row("OtherCostStockType", "GOtherCostStockTypeID", "OtherCostStockTypeCode", "1", "OtherCostStockTypeName", "transport");
+            OtherCostOrderStockDAL.Insert(new List<OtherCostOrderStockModel> {
+                new OtherCostOrderStockModel { GOrderStockId = gOrder, Description = "freight", Price = 100, VATPrice = 9, TaxId = "T1", GMoinId_C = gAcc, GTafzilId_C = gTafzil, GOtherCostStockTypeID = gType, PardakhtTypeCode = 2 },
+                new OtherCostOrderStockModel { GOrderStockId = gOrder, Description = "loading", Price = 40, TaxId = "T2", GMoinId_D = gAcc } });
+
+            List<OtherCostOrderStockModel> costs = OtherCostOrderStockDAL.SelectByGOrderStockId(gOrder).OrderBy(c => c.Id).ToList();
+            Assert.Equal(new[] { ("freight", 100m, 9m), ("loading", 40m, 0m) }, costs.Select(c => (c.Description, c.Price, c.VATPrice)));
+            Assert.Equal(("62", "freight", "carrier", "transport", (byte)2, "T1"), (costs[0].MoinCode_C, costs[0].MoinName_C, costs[0].TafzilName_C, costs[0].OtherCostStockTypeName, costs[0].PardakhtTypeCode, costs[0].TaxId));
+            Assert.Equal(("62", ""), (costs[1].MoinCode_D, costs[1].MoinCode_C));
+
+            OtherCostOrderStockDAL.DeleteByGOrderStockId(gOrder);
+            Assert.Empty(OtherCostOrderStockDAL.SelectByGOrderStockId(gOrder));
+        }
+
+        [Fact]
+        public void OrderKinds()
+        {
+            string sale = Fresh("K"), use = Fresh("K");
+            Guid company = Guid.NewGuid(), gAcc = Guid.NewGuid();
+            Guid gSale = StockOrderKindDAL.Insert(sale, company, gAcc), gUse = StockOrderKindDAL.Insert(use, Guid.Empty, Guid.Empty);
+
+            StockOrderKindModel read = StockOrderKindDAL.Select(gSale);
+            Assert.Equal((sale, company, gAcc), (read.OrderKindName, read.GCompanyID, read.GAccID));
+            Assert.Equal(sale, StockOrderKindDAL.Select(read.OrderKindCode).OrderKindName);
+            Assert.Contains(StockOrderKindDAL.SelectAll(), k => k.OrderKindName == use && k.GCompanyID == Guid.Empty);
+
+            StockOrderKindDAL.Update("renamed", gSale, company, Guid.Empty);
+            StockOrderKindDAL.Delete(gUse);
+            Assert.Equal(("renamed", Guid.Empty), (StockOrderKindDAL.Select(read.OrderKindCode).OrderKindName, StockOrderKindDAL.Select(gSale).GAccID));
+            Assert.Null(StockOrderKindDAL.Select(gUse));
+        }
+
+        [Fact]
+        public void IssueReports()
+        {
+            int year = FreshYear();
+            Status(1); Status(2);
+            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", Fresh("G"), "GroupName", "fasteners");
+            Guid gInv = Inv("report store"), gCust = SubDetail("buyer"), gBolt = Row("tblKala", "GKalaID", "KalaNo", "B1", "KalaName", "bolt", "Vahed1", "pcs", "GGroupID", gGroup);
+            Guid gKind = StockOrderKindDAL.Insert(Fresh("K"), Guid.Empty, Guid.Empty);
+            int kind = StockOrderKindDAL.Select(gKind).OrderKindCode;
+            Guid gFirst = OrderStockDAL.Insert(NewOrder(year, "000001", kind, gInv, gCust, "01/10"));
+            Guid gSecond = OrderStockDAL.Insert(NewOrder(year, "000002", kind, gInv, gCust, "01/20"));
+            NewItem(gFirst, gBolt, gInv, 3, 10, 5);
+            NewItem(gSecond, gBolt, gInv, 2, 10);
+            OrderStockDAL.Ok(Guid.Empty, "", gSecond);
+            Scalar("INSERT INTO SanadKala (GKalaID, GInvID, Varede, FinancialYear) VALUES (@K, @I, 20, @Y)", "@K", gBolt, "@I", gInv, "@Y", year);
+
+            List<StockOrderReportModel> all = StockOrderReportDAL.SelectAll(gCust, gInv.ToString(), kind.ToString(), "1,2", year + "/01/01", year + "/12/29", year, "", "", Guid.Empty, Guid.Empty)
+                .OrderBy(r => r.OrderStockNo).ToList();
+            Assert.Equal(new[] { (3m, 30m, 25m, 26m), (2m, 20m, 20m, 21m) }, all.Select(r => (r.Quantityv1, r.TotalPriceOfKala, r.TotalPriceWithDiscount, r.TotalPrice)));
+            Assert.Equal(("bolt", "fasteners", "buyer", "status 1"), (all[0].KalaName, all[0].GroupName, all[0].SubDetailName, all[0].Title));
+            Assert.Single(StockOrderReportDAL.SelectAll(gCust, gInv.ToString(), kind.ToString(), "2", year + "/01/01", year + "/12/29", year, "", "", Guid.Empty, Guid.Empty));
+            List<StockOrderReportModel> byKala = StockOrderReportDAL.SelectAllByKalaID(gBolt, gInv, year, "S", "R", 0, kind.ToString(), year + "/01/15", year + "/12/29", Guid.Empty, Guid.Empty);
+            Assert.Equal(new[] { ("000002", 2m) }, byKala.Select(r => (r.OrderStockNo, r.Quantityv1)));
+
+            PhisicalMojodiEntity approved = Assert.Single(StockOrderReportDAL.SelectAllApproved(gInv, year + "/01/01", year + "/12/29", year));
+            Assert.Equal((2m, 3m, 20m, 17m), (approved.Approved, approved.NotApprove, approved.RealMojodi, approved.PhisicalMojodi));
+
+            StockOrderByKalaReportModel total = Assert.Single(StockOrderByKalaReportDAL.SelectAll(Guid.Empty, gInv.ToString(), "1,2", kind.ToString(), year + "/01/01", year + "/12/29", year.ToString(), "", ""));
+            Assert.Equal((gBolt, "B1", 5m, "S", "R"), (total.GKalaID, total.KalaNo, total.Quantityv1, total.SefareshNo, total.RadyabiNo));
+        }
     }
 }
