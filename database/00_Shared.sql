@@ -441,6 +441,8 @@ CREATE TABLE SanadKala (
     GKalaID uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
     OperDate nvarchar(20) NULL,
+    OperKind tinyint NOT NULL DEFAULT 0,
+    GOperID uniqueidentifier NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
     Sadere decimal(18, 4) NOT NULL DEFAULT 0,
     FinancialYear int NOT NULL
@@ -453,5 +455,12 @@ CREATE TABLE OtherCostStockType (
     GOtherCostStockTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     OtherCostStockTypeCode nvarchar(50) NULL,
     OtherCostStockTypeName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchCode nvarchar(50) NULL,
+    BranchName nvarchar(200) NULL
 )
 GO

@@ -406,3 +406,190 @@ CREATE TABLE OrderTransfersDetail (
     OwnCompanyScale decimal(18, 4) NULL
 )
 GO
+
+-- Internal sales between warehouses (InternalSaleDAL) and their items (InternalSaleItemsDAL)
+CREATE TABLE InternalSale (
+    InternalSaleID int IDENTITY(1,1) NOT NULL,
+    GInternalSaleID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    InternalSaleNo nvarchar(50) NULL,
+    InternalSaleDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    RegDate nvarchar(10) NULL,
+    CreatedDate nvarchar(20) NULL,
+    LastUpdatedDate nvarchar(20) NULL,
+    OkDate nvarchar(20) NULL,
+    FinalStatusCode tinyint NULL,
+    FinancialYear int NOT NULL,
+    AtfNo nvarchar(50) NULL,
+    SaveSanadWithKardex bit NULL,
+    GCompanyID uniqueidentifier NULL,
+    GFromInvID uniqueidentifier NULL,
+    GToInvID uniqueidentifier NULL,
+    GFromBranchId uniqueidentifier NULL,
+    GToBranchId uniqueidentifier NULL,
+    GSellerId uniqueidentifier NULL,
+    GBuyerId uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpDatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    SRFromInv bit NULL,
+    SRToInv bit NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL
+)
+GO
+
+CREATE VIEW View_InternalSale AS
+SELECT s.*, fi.InvCode AS FromInvCode, fi.InvName AS FromInvName, ti.InvCode AS ToInvCode, ti.InvName AS ToInvName,
+    fb.BranchCode AS FromBranchCode, fb.BranchName AS FromBranchName, tb.BranchCode AS ToBranchCode, tb.BranchName AS ToBranchName,
+    se.SubDetailCode AS SellerCode, se.SubDetailName AS SellerName, bu.SubDetailCode AS BuyerCode, bu.SubDetailName AS BuyerName,
+    sn.SanadNo, cu.uName AS CreatedByName, lu.uName AS LastUpDatedByName, ok.uName AS OkByName, fs.Title AS FinalStatusName,
+    sr.SaleRequestNo, src.SubDetailName AS SaleReqCustName, mu.MasrafUnitCode, mu.MasrafUnitName,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM InternalSale AS s
+    LEFT OUTER JOIN tblInv AS fi ON fi.GInvID = s.GFromInvID
+    LEFT OUTER JOIN tblInv AS ti ON ti.GInvID = s.GToInvID
+    LEFT OUTER JOIN Branches AS fb ON fb.GBranchId = s.GFromBranchId
+    LEFT OUTER JOIN Branches AS tb ON tb.GBranchId = s.GToBranchId
+    LEFT OUTER JOIN tblSubDetailGroup AS se ON se.GSubDetailID = s.GSellerId
+    LEFT OUTER JOIN tblSubDetailGroup AS bu ON bu.GSubDetailID = s.GBuyerId
+    LEFT OUTER JOIN tblSanad AS sn ON sn.GSanadID = s.GSanadID
+    LEFT OUTER JOIN TUA_User AS cu ON cu.GuCode = s.GCreatedBy
+    LEFT OUTER JOIN TUA_User AS lu ON lu.GuCode = s.GLastUpDatedBy
+    LEFT OUTER JOIN TUA_User AS ok ON ok.GuCode = s.GOkBy
+    LEFT OUTER JOIN FinalStatus AS fs ON fs.Code = s.FinalStatusCode
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = s.GSaleRequestID
+    LEFT OUTER JOIN tblSubDetailGroup AS src ON src.GSubDetailID = sr.GCustomerID
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = s.MasrafUnitId
+GO
+
+CREATE PROCEDURE usp_InternalSaleInsert
+    @InternalSaleNo nvarchar(50), @InternalSaleDate nvarchar(10), @Description nvarchar(500), @RegDate nvarchar(10),
+    @CreatedDate nvarchar(20), @LastUpdatedDate nvarchar(20), @OkDate nvarchar(20), @FinalStatusCode tinyint, @FinancialYear int,
+    @AtfNo nvarchar(50), @SaveSanadWithKardex bit, @GCompanyID uniqueidentifier, @GFromInvID uniqueidentifier, @GToInvID uniqueidentifier,
+    @GSanadID uniqueidentifier, @GCreatedBy uniqueidentifier, @GLastUpDatedBy uniqueidentifier, @GOkBy uniqueidentifier,
+    @GFromBranchId uniqueidentifier, @GToBranchId uniqueidentifier, @GBuyerId uniqueidentifier, @GSellerId uniqueidentifier,
+    @SRFromInv bit, @SRToInv bit, @GSaleRequestID uniqueidentifier, @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier, @MasrafUnitId uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO InternalSale (GInternalSaleID, InternalSaleNo, InternalSaleDate, Description, RegDate, CreatedDate, LastUpdatedDate, OkDate,
+        FinalStatusCode, FinancialYear, AtfNo, SaveSanadWithKardex, GCompanyID, GFromInvID, GToInvID, GSanadID, GCreatedBy, GLastUpDatedBy,
+        GOkBy, GFromBranchId, GToBranchId, GBuyerId, GSellerId, SRFromInv, SRToInv, GSaleRequestID, CenterProjectId1, CenterProjectId2, MasrafUnitId)
+    VALUES (@GID, @InternalSaleNo, @InternalSaleDate, @Description, @RegDate, @CreatedDate, @LastUpdatedDate, @OkDate,
+        @FinalStatusCode, @FinancialYear, @AtfNo, @SaveSanadWithKardex, @GCompanyID, @GFromInvID, @GToInvID, @GSanadID, @GCreatedBy, @GLastUpDatedBy,
+        @GOkBy, @GFromBranchId, @GToBranchId, @GBuyerId, @GSellerId, @SRFromInv, @SRToInv, @GSaleRequestID, @CenterProjectId1, @CenterProjectId2, @MasrafUnitId)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_InternalSaleSelect
+    @GInternalSaleID uniqueidentifier
+AS
+    SELECT * FROM View_InternalSale WHERE GInternalSaleID = @GInternalSaleID
+GO
+
+CREATE PROCEDURE usp_InternalSaleSelectAll
+AS
+    SELECT * FROM View_InternalSale ORDER BY InternalSaleID
+GO
+
+-- Whether a warehouse is the source, or the target, of an internal sale
+CREATE PROCEDURE usp_InternalSaleSelectByGFromInvIDTop
+    @GFromInvID uniqueidentifier
+AS
+    SELECT TOP 1 GInternalSaleID FROM InternalSale WHERE GFromInvID = @GFromInvID
+GO
+
+CREATE PROCEDURE usp_InternalSaleSelectByGToInvIDTop
+    @GToInvID uniqueidentifier
+AS
+    SELECT TOP 1 GInternalSaleID FROM InternalSale WHERE GToInvID = @GToInvID
+GO
+
+CREATE PROCEDURE usp_InternalSaleUpdate
+    @GInternalSaleID uniqueidentifier, @InternalSaleNo nvarchar(50), @InternalSaleDate nvarchar(10), @Description nvarchar(500),
+    @RegDate nvarchar(10), @CreatedDate nvarchar(20), @LastUpdatedDate nvarchar(20), @OkDate nvarchar(20), @FinalStatusCode tinyint,
+    @FinancialYear int, @AtfNo nvarchar(50), @SaveSanadWithKardex bit, @GCompanyID uniqueidentifier, @GFromInvID uniqueidentifier,
+    @GToInvID uniqueidentifier, @GSanadID uniqueidentifier, @GCreatedBy uniqueidentifier, @GLastUpDatedBy uniqueidentifier,
+    @GOkBy uniqueidentifier, @GFromBranchId uniqueidentifier, @GToBranchId uniqueidentifier, @GBuyerId uniqueidentifier,
+    @GSellerId uniqueidentifier, @SRFromInv bit, @SRToInv bit, @GSaleRequestID uniqueidentifier, @CenterProjectId1 uniqueidentifier,
+    @CenterProjectId2 uniqueidentifier, @MasrafUnitId uniqueidentifier
+AS
+    UPDATE InternalSale SET InternalSaleNo = @InternalSaleNo, InternalSaleDate = @InternalSaleDate, Description = @Description,
+        RegDate = @RegDate, CreatedDate = @CreatedDate, LastUpdatedDate = @LastUpdatedDate, OkDate = @OkDate,
+        FinalStatusCode = @FinalStatusCode, FinancialYear = @FinancialYear, AtfNo = @AtfNo, SaveSanadWithKardex = @SaveSanadWithKardex,
+        GCompanyID = @GCompanyID, GFromInvID = @GFromInvID, GToInvID = @GToInvID, GSanadID = @GSanadID, GCreatedBy = @GCreatedBy,
+        GLastUpDatedBy = @GLastUpDatedBy, GOkBy = @GOkBy, GFromBranchId = @GFromBranchId, GToBranchId = @GToBranchId,
+        GBuyerId = @GBuyerId, GSellerId = @GSellerId, SRFromInv = @SRFromInv, SRToInv = @SRToInv, GSaleRequestID = @GSaleRequestID,
+        CenterProjectId1 = @CenterProjectId1, CenterProjectId2 = @CenterProjectId2, MasrafUnitId = @MasrafUnitId
+    WHERE GInternalSaleID = @GInternalSaleID
+GO
+
+CREATE PROCEDURE usp_InternalSaleDelete
+    @GInternalSaleID uniqueidentifier
+AS
+    DELETE FROM InternalSale WHERE GInternalSaleID = @GInternalSaleID
+GO
+
+CREATE TABLE InternalSaleItems (
+    InternalSaleItemID int IDENTITY(1,1) NOT NULL,
+    GInternalSaleItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInternalSaleId uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SaleUnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    BuyUnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    QualityCode tinyint NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    InternalSaleItemsDesc nvarchar(500) NULL,
+    KalaMojodi decimal(18, 4) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL
+)
+GO
+
+CREATE VIEW View_InternalSaleItems AS
+SELECT i.*, k.KalaNo, k.KalaName, k.Vahed1 AS vahed1, k.SerialForce, k.barCode AS BarCode, k.FaniNo, k.GroupName, k.PeygiriNo,
+    k.KalaDesc, k.KalaDesc2, k.KalaDesc3, k.KalaDesc4, k.name1, k.name2, k.name3, k.name4, su.SecUnitName,
+    sr.SaleRequestNo, src.SubDetailName AS SaleReqCustName, mu.MasrafUnitCode, mu.MasrafUnitName,
+    CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
+    CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
+FROM InternalSaleItems AS i
+    LEFT OUTER JOIN View_KalaServiceWithGroup AS k ON k.GKalaID = i.GKalaID
+    LEFT OUTER JOIN tblSecondaryUnits AS su ON su.GSecUnitID = i.GKalaSecUnitID
+    LEFT OUTER JOIN SaleRequestMaster AS sr ON sr.GSaleRequestMasterID = i.GSaleRequestID
+    LEFT OUTER JOIN tblSubDetailGroup AS src ON src.GSubDetailID = sr.GCustomerID
+    LEFT OUTER JOIN MasrafUnit AS mu ON mu.MasrafUnitId = i.MasrafUnitId
+GO
+
+CREATE PROCEDURE usp_InternalSaleItemsInsert
+    @GInternalSaleId uniqueidentifier, @GKalaID uniqueidentifier, @Quantityv1 decimal(18, 4), @UnitPrice decimal(18, 4),
+    @SaleUnitPrice decimal(18, 4), @BuyUnitPrice decimal(18, 4), @QualityCode tinyint, @RadyabiNo nvarchar(50), @SefareshNo nvarchar(50),
+    @InternalSaleItemsDesc nvarchar(500), @KalaMojodi decimal(18, 4), @GkalaSecUnitID uniqueidentifier, @SecUnitQuantity decimal(18, 4),
+    @GCompanyID uniqueidentifier, @GSaleRequestID uniqueidentifier, @CenterProjectId1 uniqueidentifier, @CenterProjectId2 uniqueidentifier,
+    @MasrafUnitId uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO InternalSaleItems (GInternalSaleItemID, GInternalSaleId, GKalaID, Quantityv1, UnitPrice, SaleUnitPrice, BuyUnitPrice,
+        QualityCode, RadyabiNo, SefareshNo, InternalSaleItemsDesc, KalaMojodi, GKalaSecUnitID, SecUnitQuantity, GCompanyID, GSaleRequestID,
+        CenterProjectId1, CenterProjectId2, MasrafUnitId)
+    VALUES (@GID, @GInternalSaleId, @GKalaID, @Quantityv1, @UnitPrice, @SaleUnitPrice, @BuyUnitPrice,
+        @QualityCode, @RadyabiNo, @SefareshNo, @InternalSaleItemsDesc, @KalaMojodi, @GkalaSecUnitID, @SecUnitQuantity, @GCompanyID, @GSaleRequestID,
+        @CenterProjectId1, @CenterProjectId2, @MasrafUnitId)
+    SELECT @GID
+END
+GO

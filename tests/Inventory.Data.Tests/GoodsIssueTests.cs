@@ -295,5 +295,75 @@ namespace Inventory.Data.Tests
             StockOrderByKalaReportModel total = Assert.Single(StockOrderByKalaReportDAL.SelectAll(Guid.Empty, gInv.ToString(), "1,2", kind.ToString(), year + "/01/01", year + "/12/29", year.ToString(), "", ""));
             Assert.Equal((gBolt, "B1", 5m, "S", "R"), (total.GKalaID, total.KalaNo, total.Quantityv1, total.SefareshNo, total.RadyabiNo));
         }
+
+        static InternalSaleModel NewInternalSale(int year, string no, Guid gFrom, Guid gTo) => new InternalSaleModel
+        {
+            InternalSaleNo = no, InternalSaleDate = year + "/02/02", Description = "sale " + no, RegDate = year + "/02/02", CreatedDate = "c", LastUpdatedDate = "",
+            OkDate = "", FinalStatusCode = 1, FinancialYear = year, AtfNo = "A" + no, GFromInvId = gFrom, GToInvId = gTo
+        };
+
+        static Guid NewInternalSaleItem(Guid gSale, Guid gKala, decimal qty, decimal price) => InternalSaleItemsDAL.Insert(new InternalSaleItemsModel
+        {
+            GInternalSaleId = gSale, GKalaID = gKala, Quantityv1 = qty, UnitPrice = price, SaleUnitPrice = price + 1, BuyUnitPrice = price - 1,
+            RadyabiNo = "R", SefareshNo = "S", InternalSaleItemsDesc = "row " + qty, SecUnitQuantity = 0, QualityCode = 1, KalaMojodi = 5,
+            GSaleRequestID = Guid.Empty, CenterProjectId1 = Guid.Empty, CenterProjectId2 = Guid.Empty, MasrafUnitId = Guid.Empty
+        });
+
+        [Fact]
+        public void InternalSales()
+        {
+            int year = FreshYear();
+            Guid gFrom = Inv("source"), gTo = Inv("target"), gUser = Row("TUA_User", "GuCode", "uName", "seller clerk"), gBolt = Kala("bolt");
+            Scalar("INSERT INTO InvUser (GInvID, GuCode) VALUES (@I, @U)", "@I", gTo, "@U", gUser);
+            Assert.Equal("000001", InternalSaleDAL.GetNextNo(year));
+            Assert.Null(InternalSaleDAL.SelectByGFromInvIDTop(gFrom));
+            Assert.Null(InternalSaleDAL.SelectByGToInvIDTop(gTo));
+            InternalSaleModel model = NewInternalSale(year, "000001", gFrom, gTo);
+            model.GSellerId = SubDetail("seller"); model.GBuyerId = SubDetail("buyer"); model.GCreatedBy = gUser;
+            model.GFromBranchId = Row("Branches", "GBranchId", "BranchCode", "B1", "BranchName", "north");
+            Guid gFirst = InternalSaleDAL.Insert(model), gSecond = InternalSaleDAL.Insert(NewInternalSale(year, "000002", gTo, gFrom));
+            Guid gItem = NewInternalSaleItem(gFirst, gBolt, 3, 10);
+            NewInternalSaleItem(gFirst, Kala("nut"), 1, 2);
+
+            InternalSaleModel read = InternalSaleDAL.Select(gFirst);
+            Assert.Equal(("000001", "sale 000001", "source", "target", "seller", "buyer", "north", "seller clerk"), (read.InternalSaleNo, read.Description, read.FromInvName, read.ToInvName, read.SellerName, read.BuyerName, read.FromBranchName, read.CreateByName));
+            Assert.Equal("000003", InternalSaleDAL.GetNextNo(year));
+            Assert.Contains(InternalSaleDAL.SelectByGFromInvIDTop(gFrom), new object[] { gFirst });
+            Assert.Contains(InternalSaleDAL.SelectByGToInvIDTop(gFrom), new object[] { gSecond });
+            Assert.Contains(InternalSaleDAL.SelectAll(), s => s.GInternalSaleId == gSecond && s.InternalSaleNo == "000002");
+            Assert.Equal(new[] { gSecond, gFirst }, InternalSaleDAL.SelectAllByFinancialYear(year, gUser).Select(s => s.GInternalSaleId));
+            Assert.Equal("seller", InternalSaleDAL.SelectForPrint(gFirst).Tables[0].Rows[0]["نام فروشنده"]);
+
+            List<InternalSaleItemsModel> items = InternalSaleItemsDAL.SelectByGInternalSaleId(gFirst);
+            Assert.Equal(new[] { ("bolt", 3m, 10m, 11m, 9m), ("nut", 1m, 2m, 3m, 1m) }, items.OrderBy(i => i.KalaName).Select(i => (i.KalaName, i.Quantityv1.Value, i.UnitPrice.Value, i.SaleUnitPrice.Value, i.BuyUnitPrice.Value)));
+            Assert.Equal(1, InternalSaleItemsDAL.SelectByGKalaIDTop(gBolt));
+            Assert.Null(InternalSaleItemsDAL.SelectByGKalaIDTop(Guid.NewGuid()));
+            DataRow printed = InternalSaleItemsDAL.SelectForPrint(gFirst).Tables[0].Rows[0];
+            Assert.Equal(("bolt", 30m, 33m, 27m), ((string)printed["نام کالا"], (decimal)printed["جمع مبلغ"], (decimal)printed["جمع مبلغ فروش"], (decimal)printed["جمع مبلغ خرید"]));
+
+            read.Description = "changed";
+            InternalSaleDAL.Update(read);
+            Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 77);
+            read.GSanadId = gSanad;
+            InternalSaleDAL.UpdateSanad(read, null, null, "");
+            InternalSaleDAL.UpdateForOK(gFirst, gUser, year + "/02/03", 2);
+            InternalSaleDAL.ChaneSanadByKardex(year + "/01/01", year + "/12/29", null, null, "");
+            read = InternalSaleDAL.Select(gFirst);
+            Assert.Equal(("changed", "77", (byte)2, year + "/02/03", "seller clerk"), (read.Description, read.SanadNo, read.FinalStatusCode, read.OkDate, read.OkByName));
+
+            // Deleting with its voucher and ledger rows, and by key
+            Scalar("INSERT INTO tblSanadrad (GSanadID) VALUES (@S)", "@S", gSanad);
+            Scalar("INSERT INTO SanadKala (GKalaID, GInvID, OperKind, GOperID, FinancialYear) VALUES (@K, @I, 135, @O, @Y)", "@K", gBolt, "@I", gFrom, "@O", gFirst, "@Y", year);
+            InternalSaleDAL.Delete(read, 135);
+            Assert.Null(InternalSaleDAL.Select(gFirst));
+            Assert.Empty(InternalSaleItemsDAL.SelectByGInternalSaleId(gFirst));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanadrad WHERE GSanadID = @S", "@S", gSanad));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM SanadKala WHERE GOperID = @O", "@O", gFirst));
+            NewInternalSaleItem(gSecond, gBolt, 1, 1);
+            InternalSaleItemsDAL.DeleteByGInternalSaleId(gSecond);
+            InternalSaleDAL.Delete(gSecond);
+            Assert.Null(InternalSaleDAL.Select(gSecond));
+            Assert.Empty(InternalSaleItemsDAL.SelectByGInternalSaleId(gSecond));
+        }
     }
 }
