@@ -464,3 +464,66 @@ CREATE TABLE Branches (
     BranchName nvarchar(200) NULL
 )
 GO
+
+-- Goods receipts (receipts area), as far as the transport of received goods reads them
+CREATE TABLE tblReceiptStock (
+    GReceiptStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ReceiptStockNo nvarchar(50) NULL,
+    ReceiptStockDate nvarchar(10) NULL,
+    GInvID uniqueidentifier NULL,
+    GCustID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    ReceiptStockItemID int IDENTITY(1,1) NOT NULL,
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    QualityCode tinyint NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL
+)
+GO
+
+-- Transport of a receipt (TransfersDAL; its procedures are in 74_GoodsIssues.sql) and the scale weighings of its items
+CREATE TABLE Transfers (
+    GTransfersID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NULL,
+    CarName nvarchar(100) NULL,
+    CarPelak nvarchar(50) NULL,
+    GovahiNameNo nvarchar(50) NULL,
+    DriverName nvarchar(100) NULL,
+    CompanyCode nvarchar(50) NULL,
+    CompanyName nvarchar(200) NULL,
+    BarnameNo nvarchar(50) NULL,
+    BarnameDate nvarchar(10) NULL,
+    Price decimal(18, 4) NULL,
+    BeforBargeNo nvarchar(50) NULL,
+    AfterbargeNo nvarchar(50) NULL,
+    FreeScale decimal(18, 4) NULL,
+    PoorScale decimal(18, 4) NULL,
+    UnitName nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    InvCostPrice decimal(18, 4) NULL,
+    PardakhtType nvarchar(50) NULL,
+    DaryaftType nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE TransfersDetail (
+    TransfersDetailID int IDENTITY(1,1) NOT NULL,
+    GTransfersDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GTransfersID uniqueidentifier NULL,
+    GReceiptStockItemID uniqueidentifier NULL,
+    RowNo int NULL,
+    FreeScaleNo nvarchar(50) NULL,
+    FreeScaleWeith decimal(18, 4) NULL,
+    FullScaleNo nvarchar(50) NULL,
+    FullScaleWeith decimal(18, 4) NULL,
+    OwnCompanyScale decimal(18, 4) NULL
+)
+GO

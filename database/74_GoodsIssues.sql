@@ -593,3 +593,52 @@ BEGIN
     SELECT @GID
 END
 GO
+
+-- Transport of received goods (TransfersDAL; Transfers and TransfersDetail are in 00_Shared.sql, since the receipts read them)
+CREATE PROCEDURE usp_TransfersInsert
+    @GReceiptStockID uniqueidentifier, @InvCostPrice decimal(18, 4), @DaryaftType nvarchar(50), @PardakhtType nvarchar(50),
+    @CarName nvarchar(100), @CarPelak nvarchar(50), @GovahiNameNo nvarchar(50), @DriverName nvarchar(100), @CompanyCode nvarchar(50),
+    @CompanyName nvarchar(200), @BarnameNo nvarchar(50), @BarnameDate nvarchar(10), @Price decimal(18, 4), @BeforBargeNo nvarchar(50),
+    @AfterbargeNo nvarchar(50), @FreeScale decimal(18, 4), @PoorScale decimal(18, 4), @UnitName nvarchar(50), @GCompanyID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO Transfers (GTransfersID, GReceiptStockID, InvCostPrice, DaryaftType, PardakhtType, CarName, CarPelak, GovahiNameNo,
+        DriverName, CompanyCode, CompanyName, BarnameNo, BarnameDate, Price, BeforBargeNo, AfterbargeNo, FreeScale, PoorScale, UnitName, GCompanyID)
+    VALUES (@GID, @GReceiptStockID, @InvCostPrice, @DaryaftType, @PardakhtType, @CarName, @CarPelak, @GovahiNameNo,
+        @DriverName, @CompanyCode, @CompanyName, @BarnameNo, @BarnameDate, @Price, @BeforBargeNo, @AfterbargeNo, @FreeScale, @PoorScale, @UnitName, @GCompanyID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_TransfersSelect
+    @GTransfersID uniqueidentifier
+AS
+    SELECT * FROM Transfers WHERE GTransfersID = @GTransfersID
+GO
+
+CREATE PROCEDURE usp_TransfersSelectAll
+AS
+    SELECT * FROM Transfers
+GO
+
+CREATE PROCEDURE usp_TransfersUpdate
+    @GReceiptStockID uniqueidentifier, @InvCostPrice decimal(18, 4), @DaryaftType nvarchar(50), @PardakhtType nvarchar(50),
+    @CarName nvarchar(100), @CarPelak nvarchar(50), @GovahiNameNo nvarchar(50), @DriverName nvarchar(100), @CompanyCode nvarchar(50),
+    @CompanyName nvarchar(200), @BarnameNo nvarchar(50), @BarnameDate nvarchar(10), @Price decimal(18, 4), @BeforBargeNo nvarchar(50),
+    @AfterbargeNo nvarchar(50), @FreeScale decimal(18, 4), @PoorScale decimal(18, 4), @UnitName nvarchar(50),
+    @GTransfersID uniqueidentifier, @GCompanyID uniqueidentifier
+AS
+    UPDATE Transfers SET GReceiptStockID = @GReceiptStockID, InvCostPrice = @InvCostPrice, DaryaftType = @DaryaftType,
+        PardakhtType = @PardakhtType, CarName = @CarName, CarPelak = @CarPelak, GovahiNameNo = @GovahiNameNo, DriverName = @DriverName,
+        CompanyCode = @CompanyCode, CompanyName = @CompanyName, BarnameNo = @BarnameNo, BarnameDate = @BarnameDate, Price = @Price,
+        BeforBargeNo = @BeforBargeNo, AfterbargeNo = @AfterbargeNo, FreeScale = @FreeScale, PoorScale = @PoorScale, UnitName = @UnitName,
+        GCompanyID = @GCompanyID
+    WHERE GTransfersID = @GTransfersID
+GO
+
+CREATE PROCEDURE usp_TransfersDelete
+    @GTransfersID uniqueidentifier
+AS
+    DELETE FROM Transfers WHERE GTransfersID = @GTransfersID
+GO

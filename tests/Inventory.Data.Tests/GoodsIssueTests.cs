@@ -365,5 +365,93 @@ namespace Inventory.Data.Tests
             Assert.Null(InternalSaleDAL.Select(gSecond));
             Assert.Empty(InternalSaleItemsDAL.SelectByGInternalSaleId(gSecond));
         }
+
+        // A transport model (of an issue or of a receipt) with every text filled: the car's name, the rest the start of their own names
+        static T Transport<T>(T model, string car, decimal price)
+        {
+            foreach (var p in typeof(T).GetProperties().Where(p => p.PropertyType == typeof(string) && p.CanWrite))
+                p.SetValue(model, p.Name == "CarName" ? car : p.Name.Substring(0, 4));
+            typeof(T).GetProperty("Price").SetValue(model, price);
+            return model;
+        }
+
+        [Fact]
+        public void TransportOfIssuedGoods()
+        {
+            int year = FreshYear();
+            Guid gInv = Inv("s"), gCust = SubDetail("receiver"), gBolt = Kala("bolt");
+            Guid gOrder = OrderStockDAL.Insert(NewOrder(year, "000001", 1, gInv, gCust)), gOther = OrderStockDAL.Insert(NewOrder(year, "000002", 1, gInv, gCust));
+            Guid gFirstItem = NewItem(gOrder, gBolt, gInv, 4, 1), gSecondItem = NewItem(gOrder, Kala("nut"), gInv, 6, 1);
+            Guid gTransfer = OrderTransfersDAL.Insert(Transport(new OrderTransfersModel { GOrderStockID = gOrder, FreeScale = 1000, PoorScale = 1500 }, "truck", 300));
+            Guid gOtherTransfer = OrderTransfersDAL.Insert(Transport(new OrderTransfersModel { GOrderStockID = gOther }, "van", 50));
+
+            OrderTransfersModel read = OrderTransfersDAL.Select(gTransfer);
+            Assert.Equal(("truck", "CarP", 300m, 1500m, gOrder), (read.CarName, read.CarPelak, read.Price, read.PoorScale, read.GOrderStockID));
+            Assert.Equal(gOtherTransfer, OrderTransfersDAL.SelectByGOrderStockID(gOther).GOrderTransfersID);
+            Assert.Contains(OrderTransfersDAL.SelectAll(), t => t.GOrderTransfersID == gOtherTransfer && t.CarName == "van");
+            DataRow[] report = OrderTransfersDAL.SelectReport(gCust, year + "/01/01", year + "/12/29", year).Tables[0].Rows.Cast<DataRow>().OrderBy(r => r["شماره"]).ToArray();
+            Assert.Equal(new object[] { "truck", "van" }, report.Select(r => r["نوع ماشین"]));
+            Assert.Equal(300m, report[0]["هزینه حمل بارنامه"]);
+
+            // Scale weighings: none yet, then one per item
+            Assert.Equal(new[] { (1, gFirstItem, 0m), (2, gSecondItem, 0m) }, OrderTransfersDetailDAL.SelectNew(gOrder).Select(d => (d.RowNo, d.GOrderStockItemsID, d.FullScaleWeith)));
+            OrderTransfersDetailDAL.Insert(new OrderTransfersDetailModel { GOrderTransfersID = gTransfer, GOrderStockItemsID = gFirstItem, RowNo = 1, FreeScaleNo = "F1", FreeScaleWeith = 1000, FullScaleNo = "P1", FullScaleWeith = 1200, OwnCompanyScale = 1 });
+            OrderTransfersDetailDAL.Insert(new OrderTransfersDetailModel { GOrderTransfersID = gTransfer, GOrderStockItemsID = gSecondItem, RowNo = 2, FreeScaleNo = "F2", FreeScaleWeith = 1200, FullScaleNo = "P2", FullScaleWeith = 1500 });
+            List<OrderTransfersDetailModel> details = OrderTransfersDetailDAL.SelectAll(gTransfer, gOrder).OrderBy(d => d.RowNo).ToList();
+            Assert.Equal(new[] { ("bolt", 4m, "P1", 1200m, 1m), ("nut", 6m, "P2", 1500m, 0m) }, details.Select(d => (d.KalaName, d.Quantityv1, d.FullScaleNo, d.FullScaleWeith, d.OwnCompanyScale)));
+            DataRow[] items = OrderTransfersDetailDAL.SelectReport(gCust, year + "/01/01", year + "/12/29", year).Tables[0].Rows.Cast<DataRow>()
+                .Where(r => r["شماره"].Equals("000001")).OrderBy(r => r["ردیف"]).ToArray();
+            Assert.Equal(new object[] { 1000m, 1200m }, items.Select(r => r["وزن خالی"]));
+            Assert.Equal(new object[] { "truck", "truck" }, items.Select(r => r["نوع ماشین"]));
+
+            read.CarName = "lorry";
+            OrderTransfersDAL.Update(read);
+            Assert.Equal("lorry", OrderTransfersDAL.Select(gTransfer).CarName);
+            OrderTransfersDetailDAL.Delete(gTransfer);
+            Assert.All(OrderTransfersDetailDAL.SelectAll(gTransfer, gOrder), d => Assert.Equal(Guid.Empty, d.GOrderTransfersDetailID));
+            OrderTransfersDetailDAL.Insert(new OrderTransfersDetailModel { GOrderTransfersID = gTransfer, GOrderStockItemsID = gFirstItem, RowNo = 1, FreeScaleNo = "", FullScaleNo = "" });
+            OrderTransfersDetailDAL.DeleteByGOrderStockID(gOrder);
+            Assert.DoesNotContain(OrderTransfersDetailDAL.SelectNew(gOrder), d => d.GOrderTransfersID == gTransfer);
+            OrderTransfersDAL.Delete(gTransfer);
+            Assert.Null(OrderTransfersDAL.Select(gTransfer));
+        }
+
+        [Fact]
+        public void TransportOfReceivedGoods()
+        {
+            Guid gInv = Inv("receiving"), gSupplier = SubDetail("supplier"), gBolt = Kala("bolt");
+            string date = FreshYear() + "/03/03";
+            Guid gReceipt = Row("tblReceiptStock", "GReceiptStockID", "ReceiptStockNo", "R1", "ReceiptStockDate", date, "GInvID", gInv, "GCustID", gSupplier);
+            Guid gFirstItem = Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", gReceipt, "GKalaID", gBolt, "GInvId", gInv, "Quantityv1", 8m, "QualityCode", 1);
+            Guid gSecondItem = Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", gReceipt, "GKalaID", Kala("nut"), "Quantityv1", 2m, "QualityCode", 2);
+            string car = Fresh("car");
+            Guid gTransfer = TransfersDAL.Insert(Transport(new TransfersModel { GReceiptStockID = gReceipt, InvCostPrice = 20 }, car, 400));
+            Guid gOther = TransfersDAL.Insert(Transport(new TransfersModel(), Fresh("car"), 10));
+
+            TransfersModel read = TransfersDAL.Select(gTransfer);
+            Assert.Equal((car, "Driv", 400m, 20m, gReceipt), (read.CarName, read.DriverName, read.Price, read.InvCostPrice, read.GReceiptStockID));
+            Assert.Equal(gTransfer, TransfersDAL.SelectByGReceiptStockID(gReceipt).GTransfersID);
+            Assert.Contains(TransfersDAL.SelectAll(), t => t.GTransfersID == gOther);
+            Assert.Single(TransfersDAL.SelectAll_Lov(), t => t.CarName == car && t.CompanyName == "Comp");
+
+            Assert.Equal(new[] { (1, gFirstItem, (byte)1), (2, gSecondItem, (byte)2) }, TransfersDetailDAL.SelectNew(gReceipt).Select(d => (d.RowNo, d.GReceiptStockItemID, d.QualityCode)));
+            TransfersDetailDAL.Insert(new TransfersDetailModel { GTransfersID = gTransfer, GReceiptStockItemID = gFirstItem, RowNo = 1, FreeScaleNo = "F1", FreeScaleWeith = 900, FullScaleNo = "P1", FullScaleWeith = 1700, OwnCompanyScale = 1 });
+            List<TransfersDetailModel> details = TransfersDetailDAL.SelectAll(gTransfer, gReceipt).OrderBy(d => d.KalaName).ToList();
+            Assert.Equal(new[] { ("bolt", 8m, "P1", 1700m), ("nut", 2m, "", 0m) }, details.Select(d => (d.KalaName, d.Quantityv1, d.FullScaleNo, d.FullScaleWeith)));
+            DataRow row = Assert.Single(TransfersDAL.SelectReport(date, date, "133", gSupplier).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal(("R1", car, 400m, "bolt", 8m, 1700m), ((string)row["شماره"], (string)row["نوع ماشین"], (decimal)row["هزینه حمل"], (string)row["نام کالا"], (decimal)row["مقدار"], (decimal)row["وزن بهمراه بار"]));
+            Assert.Empty(TransfersDAL.SelectReport(date, date, "134", gSupplier).Tables[0].Rows);
+
+            read.CarName = "lorry";
+            TransfersDAL.Update(read);
+            Assert.Equal("lorry", TransfersDAL.Select(gTransfer).CarName);
+            TransfersDetailDAL.Delete(gTransfer);
+            Assert.All(TransfersDetailDAL.SelectNew(gReceipt), d => Assert.Equal(Guid.Empty, d.GTransfersID));
+            TransfersDetailDAL.Insert(new TransfersDetailModel { GTransfersID = gTransfer, GReceiptStockItemID = gSecondItem, RowNo = 2, FreeScaleNo = "", FullScaleNo = "" });
+            TransfersDetailDAL.DeleteByGReceiptStockID(gReceipt);
+            Assert.All(TransfersDetailDAL.SelectNew(gReceipt), d => Assert.Equal(Guid.Empty, d.GTransfersID));
+            TransfersDAL.Delete(gTransfer);
+            Assert.Null(TransfersDAL.Select(gTransfer));
+        }
     }
 }
