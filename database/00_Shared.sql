@@ -5,37 +5,57 @@ CREATE TABLE tblKala (
     GKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     KalaNo nvarchar(50) NULL,
     KalaName nvarchar(200) NULL,
-    Vahed1 nvarchar(50) NULL,
+    vahed1 nvarchar(50) NULL,
+    MojodiCtrl nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
-    IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0,
-    GGroupID uniqueidentifier NULL,
     PeygiriNo nvarchar(50) NULL,
-    barCode nvarchar(50) NULL,
-    KalaStatus nvarchar(50) NULL,
     Length nvarchar(50) NULL,
-    Width nvarchar(50) NULL,
     High nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
     Weight nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
     HEIGHT int NULL,
     SCALE int NULL,
+    Effective bit NOT NULL DEFAULT 0,
+    barCode nvarchar(50) NULL,
+    kImage varbinary(max) NULL,
     KalaDesc nvarchar(500) NULL,
     KalaDesc2 nvarchar(500) NULL,
     KalaDesc3 nvarchar(500) NULL,
-    KalaDesc4 nvarchar(500) NULL,
-    KalaBatch decimal(18, 4) NULL,
-    HaveWarranty bit NULL,
-    HaveDaghi bit NULL,
-    WarrantyMonth int NULL,
-    SerialPazir bit NULL,
-    SaleInternet bit NULL,
-    GroupID int NULL,
-    KalaLabel nvarchar(200) NULL,
+    KalaDesc4 nvarchar(max) NULL,
+    IranCode nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    GGroupID uniqueidentifier NULL,
+    InvKalaTypeID int NOT NULL DEFAULT 0,
+    KalaGroup bit NOT NULL DEFAULT 0,
+    HaveWarranty bit NOT NULL DEFAULT 0,
+    HaveDaghi bit NOT NULL DEFAULT 0,
+    WarrantyMonth int NOT NULL DEFAULT 0,
+    SerialForce bit NOT NULL DEFAULT 0,
+    SerialPazir bit NOT NULL DEFAULT 0,
+    SaleInternet bit NOT NULL DEFAULT 0,
+    Maliat bit NOT NULL DEFAULT 0,
+    KalaBatch decimal(18, 4) NOT NULL DEFAULT 0,
+    TabletOrder int NOT NULL DEFAULT 0,
+    Active bit NOT NULL DEFAULT 1,
+    SaleInTablet bit NOT NULL DEFAULT 0,
+    zaribTablet int NOT NULL DEFAULT 0,
+    GVarietyId uniqueidentifier NULL,
+    GBrandId uniqueidentifier NULL,
+    GCountryId uniqueidentifier NULL,
+    GModelKalaId uniqueidentifier NULL,
+    KalaLabel nvarchar(500) NULL,
     YektaIdentity nvarchar(50) NULL,
     YektaVahed nvarchar(50) NULL,
     YektaName nvarchar(200) NULL,
     YektaDedicate nvarchar(50) NULL,
-    YektaDedicateName nvarchar(200) NULL
+    YektaDedicateName nvarchar(200) NULL,
+    SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    GroupID int NULL
 )
 GO
 
@@ -67,23 +87,116 @@ CREATE TABLE tblKalaAttributes (
 GO
 
 CREATE TABLE tblInv (
+    InvID int IDENTITY(1,1) NOT NULL,
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
     InvName nvarchar(200) NULL,
-    GTafzilID uniqueidentifier NULL
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    GKasrAccID uniqueidentifier NULL,
+    GKasrTafzilID uniqueidentifier NULL,
+    GKasrTafzilID5 uniqueidentifier NULL,
+    GKasrTafzilID6 uniqueidentifier NULL,
+    GInvGroupID uniqueidentifier NULL,
+    NoCalc bit NOT NULL DEFAULT 0,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    CloseInvDate nvarchar(10) NULL
+)
+GO
+
+-- Warehouse groups
+CREATE TABLE InvGroup (
+    InvGroupID int IDENTITY(1,1) NOT NULL,
+    GInvGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    InvGroupCode nvarchar(50) NULL,
+    InvGroupName nvarchar(200) NULL
+)
+GO
+
+-- The warehouses each user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE TUA_User (
     GuCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    uName nvarchar(100) NULL
+    uName nvarchar(100) NULL,
+    uTitle nvarchar(100) NULL
 )
 GO
 
 CREATE TABLE KalaGroup (
     GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupKind nvarchar(50) NULL,
     GroupCode nvarchar(50) NULL,
-    GroupName nvarchar(200) NULL
+    GroupName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentGroupID uniqueidentifier NULL
+)
+GO
+
+-- The lengths of the item group levels and of the item serial in an item code (one row)
+CREATE TABLE GroupKalaLenght (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GroupKala1 tinyint NOT NULL DEFAULT 0,
+    GroupKala2 tinyint NOT NULL DEFAULT 0,
+    GroupKala3 tinyint NOT NULL DEFAULT 0,
+    GroupKala4 tinyint NOT NULL DEFAULT 0,
+    GroupKala5 tinyint NOT NULL DEFAULT 0,
+    GroupKala6 tinyint NOT NULL DEFAULT 0,
+    SerialLength tinyint NOT NULL DEFAULT 0,
+    BarcodeLenght int NOT NULL DEFAULT 0,
+    BarcodeType int NOT NULL DEFAULT 0,
+    SerialStandard int NOT NULL DEFAULT 0,
+    KalaSerialCount int NOT NULL DEFAULT 0,
+    LeftKalaSerial int NOT NULL DEFAULT 0,
+    KalaName bit NOT NULL DEFAULT 0,
+    KalaNameGroup int NOT NULL DEFAULT 0,
+    KalaName1 int NOT NULL DEFAULT 0,
+    KalaName2 int NOT NULL DEFAULT 0,
+    KalaName3 int NOT NULL DEFAULT 0,
+    KalaName4 int NOT NULL DEFAULT 0,
+    KalaName5 int NOT NULL DEFAULT 0
+)
+GO
+
+-- Serial numbers of items, and their movements per warehouse
+CREATE TABLE KalaSerial (
+    GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    SerialNo nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE Serial (
+    GSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaSerialId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Production: formula ingredients and the items of a production order
+CREATE TABLE IngFormula (
+    GIngFormulaId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFormulaId uniqueidentifier NULL,
+    GProductId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE ProductionOrderDetail (
+    GProductionOrderDetailId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionOrderId uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL
 )
 GO
 
@@ -95,10 +208,10 @@ CREATE TABLE KalaGroupUser (
 GO
 
 -- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
--- code1/name1 the top level
+-- code1/name1 the top level; no price of its own (an item's price is in the price lists)
 CREATE VIEW View_KalaServiceWithGroup
 AS
-SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName,
+SELECT tblKala.*, CAST(NULL AS decimal(18, 4)) AS Price, KalaGroup.GroupCode, KalaGroup.GroupName,
     Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
 FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
     SELECT GGroupID,
@@ -124,7 +237,8 @@ CREATE TABLE tblCustomer (
     CustNo nvarchar(50) NULL,
     CustTitle nvarchar(50) NULL,
     CustName nvarchar(200) NULL,
-    Mobile nvarchar(50) NULL
+    Mobile nvarchar(50) NULL,
+    Phone nvarchar(50) NULL
 )
 GO
 
@@ -176,7 +290,9 @@ GO
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     StatementPriceNo nvarchar(50) NULL,
-    StartDate nvarchar(10) NULL
+    StartDate nvarchar(10) NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    GBranchId uniqueidentifier NULL
 )
 GO
 
@@ -185,6 +301,273 @@ CREATE TABLE StatementPrice (
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Lines of purchase and sales invoices and of their returns (purchases and sales): the item of a line
+CREATE TABLE tblBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+-- Sales: branches, customer groups, price types and the discount statements (per item, quantity range and customer group)
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchCode nvarchar(50) NULL,
+    BranchName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE CustomerGroup (
+    GCustomerGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE PriceType (
+    PriceTypeCode int NOT NULL PRIMARY KEY,
+    PriceTypeName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE StatementDiscountMain (
+    GStatementDiscountMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementDiscountNo int NOT NULL,
+    GBranchId uniqueidentifier NULL,
+    StartDate nvarchar(10) NULL,
+    EndDate nvarchar(10) NULL,
+    StatementDiscountDesc nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE StatementDiscount (
+    StatementDiscountID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GStatementDiscountMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    FromQuantity decimal(18, 4) NULL,
+    ToQuantity decimal(18, 4) NULL,
+    Price decimal(18, 4) NULL,
+    PriceTypeCode int NULL
+)
+GO
+
+-- Warehouses with the names of their group, accounts, sub-details and contractor
+CREATE VIEW View_Inv
+AS
+SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
+    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
+    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
+    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
+    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
+FROM tblInv AS Inv
+    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
+    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
+    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
+GO
+
+-- Opening stock of an item in a warehouse for a financial year
+CREATE TABLE tblInvKala (
+    GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    FirstAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FirstPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    AveragePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    StockAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Order point of an item in a warehouse (InvID and KalaID: the int keys of older reports)
+CREATE TABLE KalaOrderPoint (
+    KalaOrderPointId int IDENTITY(1,1) NOT NULL,
+    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    InvId int NULL,
+    KalaId int NULL,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    MaxInventory decimal(18, 4) NOT NULL DEFAULT 0,
+    AutoOrder bit NOT NULL DEFAULT 0,
+    OrderAmountTypeCode tinyint NULL,
+    OrderAmountFixed decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    BuyDeadLine int NOT NULL DEFAULT 0,
+    DescGuCode uniqueidentifier NULL,
+    DescDate nvarchar(10) NULL,
+    DescDesc nvarchar(500) NULL
+)
+GO
+
+-- Kinds of stock operation (OperKind of the ledger)
+CREATE TABLE OperKind (
+    Code int NOT NULL PRIMARY KEY,
+    Title nvarchar(100) NULL
+)
+GO
+
+INSERT INTO OperKind (Code, Title) VALUES
+    (132, N'موجودی اول دوره'), (133, N'رسید انبار'), (134, N'حواله انبار'), (135, N'انتقال بین انباری'),
+    (136, N'انتقال وارده'), (139, N'انبار گردانی'), (140, N'کالا ساز'), (141, N'مونتاژ'), (150, N'تولید')
+GO
+
+-- The stock ledger: one row per item movement of a stock document
+CREATE TABLE SanadKala (
+    SanadKalaID int IDENTITY(1,1) NOT NULL,
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    OperNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitSadere decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
+    IsAward bit NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL,
+    Filo int NOT NULL DEFAULT 0
+)
+GO
+
+-- The ledger with the value and scale quantities of each movement and the name of its operation kind
+CREATE VIEW View_SanadKala AS
+SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
+    sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo, Kala.GGroupID,
+    CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
+    CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
+    sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
+    ok.Title AS OperKindName, ok.Title AS OperName
+FROM SanadKala AS sk
+    LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
+    LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+GO
+
+-- Items of foreign purchase orders (foreign purchases) and the receipt lines that brought them in (receipts):
+-- what is still on its way
+CREATE TABLE FOPayKala (
+    GFOPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    QuantityV1 decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GFOPayKalaID uniqueidentifier NULL,
+    ReceiptStockItemID int IDENTITY(1,1) NOT NULL,
+    GInvId uniqueidentifier NULL,
+    QualityCode tinyint NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL
+)
+GO
+
+-- Stock of each item in each warehouse and financial year
+CREATE VIEW View_Mojodi AS
+SELECT GInvID, GKalaID, FinancialYear, SUM(Varede - Sadere) AS Mojodi
+FROM SanadKala
+GROUP BY GInvID, GKalaID, FinancialYear
+GO
+
+-- Item prices of the price lists, with the list's number, start date, customer group and branch
+CREATE VIEW View_StatementPrice
+AS
+SELECT Sp.GStatementPriceID, Sp.GKalaID, Sp.Price, Spm.GStatementPriceMainID, Spm.StatementPriceNo, Spm.StartDate, Spm.GCustomerGroupID, Spm.GBranchId
+FROM StatementPrice AS Sp INNER JOIN StatementPriceMain AS Spm ON Sp.GStatementPriceMainID = Spm.GStatementPriceMainID
+GO
+
+-- Pre-invoices and sale requests (sales): the stock they reserve
+CREATE TABLE PreFactorMaster (
+    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PreFactorNo nvarchar(50) NULL,
+    PreFactorDate nvarchar(10) NULL,
+    AtfNo nvarchar(50) NULL,
+    PreFactorStatusCode tinyint NOT NULL DEFAULT 0,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE PreFactorDetail (
+    GPreFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPreFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE SaleRequestMaster (
+    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleRequestNo nvarchar(50) NULL,
+    SaleRequestDate nvarchar(10) NULL,
+    SaleRequestStatusCode tinyint NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleRequestDetail (
+    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleRequestMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
 )
 GO
 
@@ -317,14 +700,6 @@ CREATE TABLE SalefactorOrderStock (
 )
 GO
 
-CREATE TABLE PreFactorMaster (
-    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    PreFactorNo nvarchar(50) NULL,
-    PreFactorDate nvarchar(10) NULL,
-    AtfNo nvarchar(50) NULL
-)
-GO
-
 -- Marketers of an invoice and of a pre-invoice, their names in one text
 CREATE TABLE SaleFactorToVisitor (
     GSaleFactorId uniqueidentifier NOT NULL,
@@ -344,22 +719,6 @@ GO
 
 CREATE VIEW View_PreFactorToVisitor AS
 SELECT GPreFactorId, STRING_AGG(VisitorName, N', ') AS Visitors FROM PreFactorToVisitor GROUP BY GPreFactorId
-GO
-
-CREATE TABLE SaleRequestMaster (
-    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    SaleRequestNo nvarchar(50) NULL,
-    GCustomerID uniqueidentifier NULL
-)
-GO
-
-CREATE TABLE SaleRequestDetail (
-    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GSaleRequestMasterID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
-    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
-    KalaDescript nvarchar(500) NULL
-)
 GO
 
 -- Goods sent for an issue or an invoice (distribution)
@@ -396,17 +755,6 @@ SELECT sd.GSubDetailID AS GSDID, sd.SubDetailCode AS Code, c.CustTitle AS PreNam
 FROM tblSubDetailGroup AS sd LEFT OUTER JOIN tblCustomer AS c ON c.GCustomerID = sd.GSubDetailID
 GO
 
-CREATE VIEW View_Inv AS
-SELECT GInvID, InvCode, InvName FROM tblInv
-GO
-
-CREATE TABLE InvUser (
-    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GInvID uniqueidentifier NOT NULL,
-    GuCode uniqueidentifier NOT NULL
-)
-GO
-
 -- supplementary fields of a document (C0001..C0026)
 CREATE TABLE TakmilDetail (
     GTakmilDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -429,39 +777,12 @@ CREATE TABLE tblTransfer (
 )
 GO
 
--- Prices of an item by start date
-CREATE VIEW View_StatementPrice AS
-SELECT sp.GStatementPriceID, sp.GStatementPriceMainID, sp.GKalaID, sp.Price, spm.StatementPriceNo, spm.StartDate
-FROM StatementPrice AS sp INNER JOIN StatementPriceMain AS spm ON spm.GStatementPriceMainID = sp.GStatementPriceMainID
-GO
-
--- The stock ledger: one row per item movement of a stock document
-CREATE TABLE SanadKala (
-    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GKalaID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL,
-    OperDate nvarchar(20) NULL,
-    OperKind tinyint NOT NULL DEFAULT 0,
-    GOperID uniqueidentifier NULL,
-    Varede decimal(18, 4) NOT NULL DEFAULT 0,
-    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
-    FinancialYear int NOT NULL
-)
-GO
-
 -- Kinds of other cost of a stock document (receipts area)
 CREATE TABLE OtherCostStockType (
     OtherCostStockTypeID int IDENTITY(1,1) NOT NULL,
     GOtherCostStockTypeID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     OtherCostStockTypeCode nvarchar(50) NULL,
     OtherCostStockTypeName nvarchar(200) NULL
-)
-GO
-
-CREATE TABLE Branches (
-    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    BranchCode nvarchar(50) NULL,
-    BranchName nvarchar(200) NULL
 )
 GO
 
@@ -472,20 +793,6 @@ CREATE TABLE tblReceiptStock (
     ReceiptStockDate nvarchar(10) NULL,
     GInvID uniqueidentifier NULL,
     GCustID uniqueidentifier NULL
-)
-GO
-
-CREATE TABLE tblReceiptStockItem (
-    ReceiptStockItemID int IDENTITY(1,1) NOT NULL,
-    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GReceiptStockID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
-    GInvId uniqueidentifier NULL,
-    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
-    QualityCode tinyint NULL,
-    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
-    RadyabiNo nvarchar(50) NULL,
-    SefareshNo nvarchar(50) NULL
 )
 GO
 

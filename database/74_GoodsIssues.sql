@@ -208,7 +208,7 @@ GO
 CREATE PROCEDURE usp_OrderStockSelectSaleRequestRemain
     @GOrderStockID uniqueidentifier, @GSaleRequestMasterID uniqueidentifier
 AS
-    SELECT d.GKalaID, d.KalaDescript, d.Quantity - ISNULL((SELECT SUM(i.Quantityv1) FROM tblOrderStockItems AS i INNER JOIN tblOrderStock AS o
+    SELECT d.GKalaID, d.Descript AS KalaDescript, d.Quantity - ISNULL((SELECT SUM(i.Quantityv1) FROM tblOrderStockItems AS i INNER JOIN tblOrderStock AS o
             ON o.GOrderStockID = i.GOrderStockID WHERE o.GSaleRequestID = @GSaleRequestMasterID AND i.GKalaID = d.GKalaID
             AND o.GOrderStockID <> @GOrderStockID), 0) AS KalaRemain
     FROM SaleRequestDetail AS d WHERE d.GSaleRequestMasterID = @GSaleRequestMasterID

@@ -179,7 +179,7 @@ namespace Inventory.Data.Tests
             int year = FreshYear();
             Guid gInv = Inv("items store"), gCust = SubDetail("c"), gBolt = Kala("bolt"), gNut = Kala("nut"), gAcc = Row("tblCoding", "GAccID", "AccCode", "81", "AccName", "use");
             Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo", "SR");
-            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID", gRequest, "GKalaID", gBolt, "Quantity", 10m, "KalaDescript", "ten bolts");
+            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID", gRequest, "GKalaID", gBolt, "Quantity", 10m, "Descript", "ten bolts");
             OrderStockModel model = NewOrder(year, "000001", 3, gInv, gCust, "03/05");
             model.GSaleRequestID = gRequest; model.GPreFactorID = Guid.NewGuid();
             OrderStockModel earlier = NewOrder(year, "000002", 1, gInv, gCust);
@@ -270,7 +270,7 @@ namespace Inventory.Data.Tests
         {
             int year = FreshYear();
             Status(1); Status(2);
-            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", Fresh("G"), "GroupName", "fasteners");
+            Guid gGroup = Row("KalaGroup", "GGroupID", "GroupCode", FreshGroupCode(), "GroupName", "fasteners");
             Guid gInv = Inv("report store"), gCust = SubDetail("buyer"), gBolt = Row("tblKala", "GKalaID", "KalaNo", "B1", "KalaName", "bolt", "Vahed1", "pcs", "GGroupID", gGroup);
             Guid gKind = StockOrderKindDAL.Insert(Fresh("K"), Guid.Empty, Guid.Empty);
             int kind = StockOrderKindDAL.Select(gKind).OrderKindCode;
@@ -279,7 +279,7 @@ namespace Inventory.Data.Tests
             NewItem(gFirst, gBolt, gInv, 3, 10, 5);
             NewItem(gSecond, gBolt, gInv, 2, 10);
             OrderStockDAL.Ok(Guid.Empty, "", gSecond);
-            Scalar("INSERT INTO SanadKala (GKalaID, GInvID, Varede, FinancialYear) VALUES (@K, @I, 20, @Y)", "@K", gBolt, "@I", gInv, "@Y", year);
+            Scalar("INSERT INTO SanadKala (GKalaID, GInvID, OperKind, Varede, FinancialYear) VALUES (@K, @I, 133, 20, @Y)", "@K", gBolt, "@I", gInv, "@Y", year);
 
             List<StockOrderReportModel> all = StockOrderReportDAL.SelectAll(gCust, gInv.ToString(), kind.ToString(), "1,2", year + "/01/01", year + "/12/29", year, "", "", Guid.Empty, Guid.Empty)
                 .OrderBy(r => r.OrderStockNo).ToList();
