@@ -472,7 +472,17 @@ CREATE TABLE SanadKala (
 )
 GO
 
--- The ledger with the value and scale quantities of each movement and the name of its operation kind
+-- Transfers between warehouses (transfers area), as far as the ledger's view and the issue checks read them
+CREATE TABLE tblTransfer (
+    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0
+)
+GO
+
+-- The ledger with the value and scale quantities of each movement, the name of its operation kind and, for a transfer,
+-- the transfer's status and date
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
@@ -480,10 +490,11 @@ SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.T
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
-    ok.Title AS OperKindName, ok.Title AS OperName
+    ok.Title AS OperKindName, ok.Title AS OperName, tr.FinalStatusCode, tr.TransferDate
 FROM SanadKala AS sk
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
     LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+    LEFT OUTER JOIN tblTransfer AS tr ON sk.OperKind IN (135, 136) AND tr.GTransferID = sk.GOperID
 GO
 
 -- Items of foreign purchase orders (foreign purchases) and the receipt lines that brought them in (receipts):
@@ -765,15 +776,6 @@ CREATE TABLE TakmilDetail (
     C0016 nvarchar(200) NULL, C0017 nvarchar(200) NULL, C0018 nvarchar(200) NULL, C0019 nvarchar(200) NULL, C0020 nvarchar(200) NULL,
     C0021 nvarchar(200) NULL, C0022 nvarchar(200) NULL, C0023 nvarchar(200) NULL, C0024 nvarchar(200) NULL, C0025 nvarchar(200) NULL,
     C0026 nvarchar(200) NULL
-)
-GO
-
--- Transfers between warehouses (transfers area), as far as the issue checks read them
-CREATE TABLE tblTransfer (
-    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    TransferDate nvarchar(10) NULL,
-    FinancialYear int NULL,
-    FinalStatusCode tinyint NOT NULL DEFAULT 0
 )
 GO
 

@@ -642,3 +642,68 @@ CREATE PROCEDURE usp_TransfersDelete
 AS
     DELETE FROM Transfers WHERE GTransfersID = @GTransfersID
 GO
+
+-- The voucher articles made for an issue (OrderStockToSanadradDAL)
+CREATE TABLE OrderStockToSanadrad (
+    GOrderStockToSanadradID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCompanyID uniqueidentifier NULL,
+    GOrderStockID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GSanadradID uniqueidentifier NULL
+)
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradInsert
+    @GCompanyID uniqueidentifier, @GOrderStockID uniqueidentifier, @GSanadID uniqueidentifier, @GSanadradID uniqueidentifier
+AS
+BEGIN
+    DECLARE @GID uniqueidentifier = NEWID()
+    INSERT INTO OrderStockToSanadrad (GOrderStockToSanadradID, GCompanyID, GOrderStockID, GSanadID, GSanadradID)
+    VALUES (@GID, @GCompanyID, @GOrderStockID, @GSanadID, @GSanadradID)
+    SELECT @GID
+END
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradSelect
+    @GOrderStockToSanadradID uniqueidentifier
+AS
+    SELECT * FROM OrderStockToSanadrad WHERE GOrderStockToSanadradID = @GOrderStockToSanadradID
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradSelectByGOrderStockID
+    @GOrderStockID uniqueidentifier
+AS
+    SELECT * FROM OrderStockToSanadrad WHERE GOrderStockID = @GOrderStockID
+GO
+
+-- Whether an issue has voucher articles
+CREATE PROCEDURE usp_OrderStockToSanadradSelectByGOrderStockIDTop
+    @GOrderStockID uniqueidentifier
+AS
+    SELECT TOP 1 GOrderStockToSanadradID FROM OrderStockToSanadrad WHERE GOrderStockID = @GOrderStockID
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradSelectAll
+AS
+    SELECT * FROM OrderStockToSanadrad
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradUpdate
+    @GCompanyID uniqueidentifier, @GOrderStockToSanadradID uniqueidentifier, @GOrderStockID uniqueidentifier,
+    @GSanadID uniqueidentifier, @GSanadradID uniqueidentifier
+AS
+    UPDATE OrderStockToSanadrad SET GCompanyID = @GCompanyID, GOrderStockID = @GOrderStockID, GSanadID = @GSanadID, GSanadradID = @GSanadradID
+    WHERE GOrderStockToSanadradID = @GOrderStockToSanadradID
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradDelete
+    @GOrderStockToSanadradID uniqueidentifier
+AS
+    DELETE FROM OrderStockToSanadrad WHERE GOrderStockToSanadradID = @GOrderStockToSanadradID
+GO
+
+CREATE PROCEDURE usp_OrderStockToSanadradDeleteByGOrderStockID
+    @GOrderStockID uniqueidentifier
+AS
+    DELETE FROM OrderStockToSanadrad WHERE GOrderStockID = @GOrderStockID
+GO

@@ -96,8 +96,11 @@ namespace Inventory.Data.Tests
             OrderStockDAL.Ok(gUser, "1403/01/04", gFirst);
             OrderStockModel changed = OrderStockDAL.Select(gFirst);
             Assert.Equal(("changed", "late", "clerk", (byte)2, "1403/01/04", "clerk"), (changed.OrderStockDesc, changed.ReasonDesc, changed.ReasonByName, changed.FinalStatusCode, changed.OkDate, changed.OkByName));
-            Guid gSanad = Guid.NewGuid(), gHaml = Guid.NewGuid();
+            Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 3), gHaml = Guid.NewGuid();
+            Guid gArticle = Row("tblSanadrad", "GSanadradID", "GSanadID", gSanad, "Credit", 100m);
             OrderStockDAL.UpdateSanadID(gFirst, gSanad, 6);
+            OrderStockDAL.ChangeRetBuySanad(gFirst, 100, 90);
+            Assert.Equal(90m, Scalar("SELECT Credit FROM tblSanadrad WHERE GSanadradID = @R", "@R", gArticle));
             OrderStockDAL.UpdateHaml(gHaml, gFirst);
             Assert.Equal((gSanad, (byte)6, gHaml), (OrderStockDAL.Select(gFirst).GSanadID, OrderStockDAL.Select(gFirst).FinalStatusCode, OrderStockDAL.Select(gFirst).GOrderTransfersId));
             OrderStockDAL.ReOk(gFirst);
@@ -153,8 +156,11 @@ namespace Inventory.Data.Tests
             Assert.Empty(OrderStockDAL.OrderStockNoFactor(year, year + "/12/29"));
 
             Assert.False(OrderStockDAL.HaveInvTransfer(year, 1));
-            Row("tblTransfer", "GTransferID", "TransferDate", year + "/01/15", "FinancialYear", year, "FinalStatusCode", 1);
+            Assert.False(OrderStockDAL.HaveInvTransfer(year, 1, new List<OrderStockModel>()));
+            Guid gTransfer = Row("tblTransfer", "GTransferID", "TransferDate", year + "/01/15", "FinancialYear", year, "FinalStatusCode", 1);
             Assert.True(OrderStockDAL.HaveInvTransfer(year, 1));
+            Scalar("INSERT INTO SanadKala (GKalaID, GInvID, OperKind, GOperID, Sadere, FinancialYear) VALUES (@K, @I, 135, @T, 1, @Y)", "@K", gKala, "@I", gInv, "@T", gTransfer, "@Y", year);
+            Assert.True(OrderStockDAL.HaveInvTransfer(year, 1, new List<OrderStockModel>()));
 
             // Non-sale issues need an account on every item; a purchase return (kind 2) needs its voucher
             Guid gUse = OrderStockDAL.Insert(NewOrder(year, "000003", 3, gInv, gCust));
@@ -294,6 +300,44 @@ namespace Inventory.Data.Tests
 
             StockOrderByKalaReportModel total = Assert.Single(StockOrderByKalaReportDAL.SelectAll(Guid.Empty, gInv.ToString(), "1,2", kind.ToString(), year + "/01/01", year + "/12/29", year.ToString(), "", ""));
             Assert.Equal((gBolt, "B1", 5m, "S", "R"), (total.GKalaID, total.KalaNo, total.Quantityv1, total.SefareshNo, total.RadyabiNo));
+        }
+
+        [Fact]
+        public void IssueVoucherLinks()
+        {
+            int year = FreshYear();
+            Guid gInv = Inv("s"), gCust = SubDetail("c"), gFactor = Guid.NewGuid(), gAcc = Row("tblCoding", "GAccID", "AccCode", "1", "AccName", "stock");
+            OrderStockModel made = NewOrder(year, "000001", 1, gInv, gCust);
+            made.GSaleFactorMasterID = gFactor; made.CreateBySaleFactor = true;
+            Guid gSaleIssue = OrderStockDAL.Insert(made), gOther = OrderStockDAL.Insert(NewOrder(year, "000002", 3, gInv, gCust));
+            Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 1), gOtherSanad = Row("tblSanad", "GSanadID", "SanadNo", 2);
+            Guid[] rows = new[] { (gSanad, 30m), (gSanad, 20m), (gOtherSanad, 5m) }.Select(r => Row("tblSanadrad", "GSanadradID", "GSanadID", r.Item1, "GAccID", gAcc, "Credit", r.Item2)).ToArray();
+            Assert.Null(OrderStockToSanadradDAL.SelectByGOrderStockIDTop(gSaleIssue));
+            Guid gFirst = OrderStockToSanadradDAL.Insert(new OrderStockToSanadradModel { GOrderStockID = gSaleIssue, GSanadID = gSanad, GSanadradID = rows[0] });
+            Guid gSecond = OrderStockToSanadradDAL.Insert(new OrderStockToSanadradModel { GOrderStockID = gSaleIssue, GSanadID = gSanad, GSanadradID = rows[0] });
+            Guid gThird = OrderStockToSanadradDAL.Insert(new OrderStockToSanadradModel { GOrderStockID = gOther, GSanadID = gOtherSanad, GSanadradID = rows[2] });
+
+            OrderStockToSanadradModel read = OrderStockToSanadradDAL.Select(gFirst);
+            Assert.Equal((gSaleIssue, gSanad, rows[0]), (read.GOrderStockID, read.GSanadID, read.GSanadradID));
+            Assert.Equal(gThird, OrderStockToSanadradDAL.SelectByGOrderStockID(gOther).GOrderStockToSanadradID);
+            Assert.Contains(OrderStockToSanadradDAL.SelectByGOrderStockIDTop(gSaleIssue), new object[] { gFirst, gSecond });
+            Assert.Contains(OrderStockToSanadradDAL.SelectAll(), l => l.GOrderStockToSanadradID == gThird && l.GSanadradID == rows[2]);
+            Assert.Equal(gSanad, OrderStockToSanadradDAL.SelectBySaleFactor(gFactor).GSanadID);
+            List<OrderStockToSanadradModel> both = new[] { gSaleIssue, gOther }.Select(g => new OrderStockToSanadradModel { GOrderStockID = g }).ToList();
+            Assert.Equal(new[] { gSanad, gOtherSanad }.OrderBy(g => g), OrderStockToSanadradDAL.SelectDistinctSanad(both).Select(l => l.GSanadID).OrderBy(g => g));
+
+            OrderStockToSanadradDAL.Update(Guid.Empty, gSecond, gSaleIssue, gSanad, rows[1]);
+            Assert.Equal(rows[1], OrderStockToSanadradDAL.Select(gSecond).GSanadradID);
+            OrderStockToSanadradDAL.UpdateOrderStockStatus();
+            Assert.Equal(((byte)6, (byte)6), (OrderStockDAL.Select(gSaleIssue).FinalStatusCode, OrderStockDAL.Select(gOther).FinalStatusCode));
+
+            OrderStockToSanadradDAL.Delete(gFirst);
+            Assert.Null(OrderStockToSanadradDAL.Select(gFirst));
+            OrderStockToSanadradDAL.DeleteAll(new List<OrderStockToSanadradModel> { new OrderStockToSanadradModel { GSanadID = gOtherSanad } });
+            Assert.Null(OrderStockToSanadradDAL.Select(gThird));
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM tblSanadrad WHERE GSanadID = @S", "@S", gOtherSanad));
+            OrderStockToSanadradDAL.DeleteByGOrderStockID(gSaleIssue);
+            Assert.Null(OrderStockToSanadradDAL.SelectByGOrderStockIDTop(gSaleIssue));
         }
 
         static InternalSaleModel NewInternalSale(int year, string no, Guid gFrom, Guid gTo) => new InternalSaleModel
