@@ -113,6 +113,9 @@ namespace Inventory.Data.Tests
             // Renumbering by date gives 1, 2 in date order
             OrderStockDAL.UpdateNumbers(year, "", 0, 0);
             Assert.Equal(("000001", "000002"), (OrderStockDAL.Select(gFirst).OrderStockNo, OrderStockDAL.Select(gSecond).OrderStockNo));
+            // by number, counted apart per order kind: the second kind from 10001
+            OrderStockDAL.UpdateNumbers(year, "", 1, 2);
+            Assert.Equal(("000001", "010001"), (OrderStockDAL.Select(gFirst).OrderStockNo, OrderStockDAL.Select(gSecond).OrderStockNo));
 
             // Synchronised copy: inserted, then updated
             OrderStockModel synced = NewOrder(year, "000009", 2, gInv, gCust);
