@@ -313,8 +313,15 @@ namespace Inventory.Data.Tests
             OrderStockModel made = NewOrder(year, "000001", 1, gInv, gCust);
             made.GSaleFactorMasterID = gFactor; made.CreateBySaleFactor = true;
             Guid gSaleIssue = OrderStockDAL.Insert(made), gOther = OrderStockDAL.Insert(NewOrder(year, "000002", 3, gInv, gCust));
-            Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 1), gOtherSanad = Row("tblSanad", "GSanadID", "SanadNo", 2);
-            Guid[] rows = new[] { (gSanad, 30m), (gSanad, 20m), (gOtherSanad, 5m) }.Select(r => Row("tblSanadrad", "GSanadradID", "GSanadID", r.Item1, "GAccID", gAcc, "Credit", r.Item2)).ToArray();
+            // Vouchers through the accounting system: two credits to the stock account for the sale issue, one for the other
+            Guid Voucher(Guid gIssue, params decimal[] credits) => JalnovoAccData.SanadData.Insert(new JalnovoAccModel.SanadModel
+            {
+                SanadDate = year + "/01/02", SanadDesc = "issue", OperKind = 134, GOperID = gIssue, FinancialYear = year,
+                lstSanadrad = credits.Select(c => new JalnovoAccModel.SanadradModel { GAccID = gAcc, Credit = c, Description = "stock" }).ToList()
+            });
+            Guid gSanad = Voucher(gSaleIssue, 30, 20), gOtherSanad = Voucher(gOther, 5);
+            Guid[] rows = new[] { (gSanad, 30m), (gSanad, 20m), (gOtherSanad, 5m) }
+                .Select(r => (Guid)Scalar("SELECT GSanadradID FROM tblSanadrad WHERE GSanadID = @S AND Credit = @C", "@S", r.Item1, "@C", r.Item2)).ToArray();
             Assert.Null(OrderStockToSanadradDAL.SelectByGOrderStockIDTop(gSaleIssue));
             Guid gFirst = OrderStockToSanadradDAL.Insert(new OrderStockToSanadradModel { GOrderStockID = gSaleIssue, GSanadID = gSanad, GSanadradID = rows[0] });
             Guid gSecond = OrderStockToSanadradDAL.Insert(new OrderStockToSanadradModel { GOrderStockID = gSaleIssue, GSanadID = gSanad, GSanadradID = rows[0] });
@@ -333,6 +340,10 @@ namespace Inventory.Data.Tests
             Assert.Equal(rows[1], OrderStockToSanadradDAL.Select(gSecond).GSanadradID);
             OrderStockToSanadradDAL.UpdateOrderStockStatus();
             Assert.Equal(((byte)6, (byte)6), (OrderStockDAL.Select(gSaleIssue).FinalStatusCode, OrderStockDAL.Select(gOther).FinalStatusCode));
+
+            // Merging the voucher: its two credits to the same account become one
+            OrderStockToSanadradDAL.TajmiSanad(gSanad);
+            Assert.Equal(50m, Scalar("SELECT SUM(Credit) FROM tblSanadrad WHERE GSanadID = @S HAVING COUNT(*) = 1", "@S", gSanad));
 
             OrderStockToSanadradDAL.Delete(gFirst);
             Assert.Null(OrderStockToSanadradDAL.Select(gFirst));
