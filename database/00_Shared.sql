@@ -338,7 +338,7 @@ CREATE TABLE tblOrderStock (
     OrderStockDate nvarchar(10) NULL,
     FinancialYear int NULL,
     OrderKindCode int NOT NULL DEFAULT 0,
-    FinalStatusCode tinyint NULL,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0,
     GTafzilID uniqueidentifier NULL,
     GTafzilID5 uniqueidentifier NULL,
     GTafzilID6 uniqueidentifier NULL,

@@ -8,22 +8,6 @@ namespace Inventory.Data.Tests
 {
     public class GoodsIssueTests
     {
-        // A row of another area's table, by plain SQL: key column first, then column/value pairs.
-        static Guid Row(string table, string key, params object[] columnsAndValues)
-        {
-            Guid id = Guid.NewGuid();
-            var columns = new List<string> { key };
-            var args = new List<object> { "@p0", id };
-            for (int i = 0; i < columnsAndValues.Length; i += 2)
-            {
-                columns.Add((string)columnsAndValues[i]);
-                args.Add("@p" + (i / 2 + 1));
-                args.Add(columnsAndValues[i + 1]);
-            }
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((_, i) => "@p" + i))})", args.ToArray());
-            return id;
-        }
-
         static int FreshYear() => Random.Shared.Next(5000, 10000);
 
         static Guid Inv(string name) => Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", name, "GTafzilID", Guid.NewGuid());
