@@ -958,12 +958,42 @@ CREATE TABLE SanadKala (
 )
 GO
 
--- Transfers between warehouses (transfers area), as far as the ledger's view and the issue checks read them
+-- Transfers between warehouses (TransferDAL; their procedures are in 76_Transfers.sql)
 CREATE TABLE tblTransfer (
+    TransferID int IDENTITY(1,1) NOT NULL,
     GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferNo nvarchar(50) NULL,
     TransferDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    RegDate nvarchar(30) NULL,
+    CreatedDate nvarchar(30) NULL,
+    LastUpdatedDate nvarchar(30) NULL,
+    OkDate nvarchar(30) NULL,
+    FinalStatusCode tinyint NULL,
+    GFinalStatusCode uniqueidentifier NULL,
     FinancialYear int NULL,
-    FinalStatusCode tinyint NOT NULL DEFAULT 0
+    AtfNo nvarchar(50) NULL,
+    GTransferRequestID uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    GFromInvID uniqueidentifier NULL,
+    GToInvID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpDatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    SRFromInv bit NOT NULL DEFAULT 0,
+    SRToInv bit NOT NULL DEFAULT 0,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    TahvilDate nvarchar(10) NULL,
+    TahvilDesc nvarchar(500) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    TahvilTime nvarchar(10) NULL
 )
 GO
 
@@ -1106,13 +1136,6 @@ GO
 CREATE TABLE CRMFactorService (
     GCRMFactorServiceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GOrderStockID uniqueidentifier NULL
-)
-GO
-
--- Goods requests (requests subsystem): the rows of a request
-CREATE TABLE RequestKalaDetail (
-    GRequestKalaDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GRequestKalaMasterID uniqueidentifier NOT NULL
 )
 GO
 

@@ -3,45 +3,7 @@
 -- of data between sites (SystemTransfer, SystemTransferItem).
 -- Cost centres/projects are not part of this database: their codes and names are empty.
 
--- Transfers (TransferDAL)
-CREATE TABLE tblTransfer (
-    TransferID int IDENTITY(1,1) NOT NULL,
-    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    TransferNo nvarchar(50) NULL,
-    TransferDate nvarchar(10) NULL,
-    Description nvarchar(500) NULL,
-    RegDate nvarchar(30) NULL,
-    CreatedDate nvarchar(30) NULL,
-    LastUpdatedDate nvarchar(30) NULL,
-    OkDate nvarchar(30) NULL,
-    FinalStatusCode tinyint NULL,
-    GFinalStatusCode uniqueidentifier NULL,
-    FinancialYear int NULL,
-    AtfNo nvarchar(50) NULL,
-    GTransferRequestID uniqueidentifier NULL,
-    GCompanyID uniqueidentifier NULL,
-    GFromInvID uniqueidentifier NULL,
-    GToInvID uniqueidentifier NULL,
-    GSanadID uniqueidentifier NULL,
-    GCreatedBy uniqueidentifier NULL,
-    GLastUpDatedBy uniqueidentifier NULL,
-    GOkBy uniqueidentifier NULL,
-    SRFromInv bit NOT NULL DEFAULT 0,
-    SRToInv bit NOT NULL DEFAULT 0,
-    GSaleRequestID uniqueidentifier NULL,
-    CenterProjectId1 uniqueidentifier NULL,
-    CenterProjectId2 uniqueidentifier NULL,
-    MasrafUnitId uniqueidentifier NULL,
-    GTafzilID uniqueidentifier NULL,
-    GTafzilID5 uniqueidentifier NULL,
-    GTafzilID6 uniqueidentifier NULL,
-    TahvilDate nvarchar(10) NULL,
-    TahvilDesc nvarchar(500) NULL,
-    TahvilGirande nvarchar(200) NULL,
-    TahvilTime nvarchar(10) NULL
-)
-GO
-
+-- Transfers (TransferDAL; tblTransfer is in 00_Shared.sql, since the ledger's view and the issue checks read it)
 CREATE VIEW View_Transfer
 AS
 SELECT T.*, FI.InvCode AS FromInvCode, FI.InvName AS FromInvName, TI.InvCode AS ToInvCode, TI.InvName AS ToInvName,
