@@ -1,6 +1,7 @@
 -- Goods issues (orders): the issue documents and their items (tblOrderStock and tblOrderStockItems are in
--- 00_Shared.sql, since the ledger and the receipts read them), their views, other costs of an issue,
--- internal sales between warehouses, transport of issued and of received goods.
+-- 00_Shared.sql, since the ledger and the receipts read them), their views, other costs of an issue, order kinds,
+-- the issue reports, internal sales between warehouses, transport of issued and of received goods (Transfers and
+-- TransfersDetail are in 00_Shared.sql too) and the links of an issue to its voucher articles.
 
 -- An issue with the names of what it refers to. Cost centres/projects have no table in this database yet:
 -- their codes and names are NULL.
