@@ -72,22 +72,6 @@ namespace Inventory.Data.Tests
             YektaDedicateName = "", SelPrice = price, BuyPrice = price - 1, Amount = 0
         };
 
-        // A bare row of another area's table, with a new GUID key: the key column, then column/value pairs.
-        public static Guid Row(string table, string key, params object[] columnsAndValues)
-        {
-            Guid id = Guid.NewGuid();
-            var columns = new List<string> { key };
-            var args = new List<object> { "@p0", id };
-            for (int i = 0; i < columnsAndValues.Length; i += 2)
-            {
-                columns.Add((string)columnsAndValues[i]);
-                args.Add("@p" + (i / 2 + 1));
-                args.Add(columnsAndValues[i + 1]);
-            }
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select((_, i) => "@p" + i))})", args.ToArray());
-            return id;
-        }
-
         // SyncLastUpdate (when an item last changed) belongs to another area: a bare row of it.
         public static void MarkUpdated(Guid gOper, string lastUpdatedDate)
         {
