@@ -152,7 +152,13 @@ WHERE OCST.GOrderStockId = @GOrderStockId";
         public static DataSet SelectForPrint(Guid GReceiptStockID, byte OtherCostTypeCode, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
             SqlCommand command = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
-            command.CommandText = @"";
+            command.CommandText = @"SELECT OC.Id, OC.GId, OC.GOrderStockId, OC.Description AS شرح, OC.Price AS مبلغ, OC.VATPrice AS [ارزش افزوده], Acc.AccCode AS [کد حساب],
+    T.SubDetailCode AS [کد تفصیل], T.SubDetailName AS [نام تفصیل], T5.SubDetailCode AS [سطح 5], T6.SubDetailCode AS [سطح 6], Acc.AccName AS [عنوان حساب],
+    OCT.OtherCostStockTypeName AS [نوع هزینه]
+FROM dbo.OtherCostOrderStock AS OC LEFT OUTER JOIN dbo.OtherCostStockType AS OCT ON OC.GOtherCostStockTypeID = OCT.GOtherCostStockTypeID
+    LEFT OUTER JOIN dbo.tblCoding AS Acc ON OC.GMoinId_C = Acc.GAccID LEFT OUTER JOIN dbo.tblSubDetailGroup AS T ON OC.GTafzilId_C = T.GSubDetailID
+    LEFT OUTER JOIN dbo.tblSubDetailGroup AS T5 ON OC.GTafzil5Id_C = T5.GSubDetailID LEFT OUTER JOIN dbo.tblSubDetailGroup AS T6 ON OC.GTafzil6Id_C = T6.GSubDetailID
+WHERE OC.GOrderStockId = @GOrderStockId";
 
             command.Parameters.AddWithValue("@GOrderStockId", GReceiptStockID);
 

@@ -36,7 +36,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueDocuments()
+        public void IssueDocumentsAreStoredReadListedNumberedApprovedRenumberedUpdatedAndDeleted()
         {
             int year = FreshYear();
             Guid gInv = Inv("main store"), gCust = SubDetail("customer"), gUser = Row("TUA_User", "GuCode", "uName", "clerk");
@@ -122,7 +122,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueChecks()
+        public void IssueChecksAreAnsweredBothWays()
         {
             int year = FreshYear();
             Guid gInv = Inv("checked store"), gCust = SubDetail("c"), gKala = Kala("bolt");
@@ -168,7 +168,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueItems()
+        public void IssueItemsAreStoredListedPrintedAndDeleted()
         {
             int year = FreshYear();
             Guid gInv = Inv("items store"), gCust = SubDetail("c"), gBolt = Kala("bolt"), gNut = Kala("nut"), gAcc = Row("tblCoding", "GAccID", "AccCode", "81", "AccName", "use");
@@ -222,7 +222,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueOtherCosts()
+        public void OtherCostsOfAnIssueAreStoredListedPrintedAndDeleted()
         {
             int year = FreshYear();
             Guid gOrder = OrderStockDAL.Insert(NewOrder(year, "000001", 3, Inv("s"), SubDetail("c")));
@@ -236,13 +236,16 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { ("freight", 100m, 9m), ("loading", 40m, 0m) }, costs.Select(c => (c.Description, c.Price, c.VATPrice)));
             Assert.Equal(("62", "freight", "carrier", "transport", (byte)2, "T1"), (costs[0].MoinCode_C, costs[0].MoinName_C, costs[0].TafzilName_C, costs[0].OtherCostStockTypeName, costs[0].PardakhtTypeCode, costs[0].TaxId));
             Assert.Equal(("62", ""), (costs[1].MoinCode_D, costs[1].MoinCode_C));
+            DataRow[] print = OtherCostOrderStockDAL.SelectForPrint(gOrder, 0).Tables[0].Rows.Cast<DataRow>().OrderBy(r => (long)r["Id"]).ToArray();
+            Assert.Equal(new object[] { "freight", 100m, "62", "carrier", "transport" }, new[] { print[0]["شرح"], print[0]["مبلغ"], print[0]["کد حساب"], print[0]["نام تفصیل"], print[0]["نوع هزینه"] });
+            Assert.Equal(new object[] { "loading", 40m, DBNull.Value }, new[] { print[1]["شرح"], print[1]["مبلغ"], print[1]["کد حساب"] });
 
             OtherCostOrderStockDAL.DeleteByGOrderStockId(gOrder);
             Assert.Empty(OtherCostOrderStockDAL.SelectByGOrderStockId(gOrder));
         }
 
         [Fact]
-        public void OrderKinds()
+        public void OrderKindsAreStoredReadListedUpdatedAndDeleted()
         {
             string sale = Fresh("K"), use = Fresh("K");
             Guid company = Guid.NewGuid(), gAcc = Guid.NewGuid();
@@ -260,7 +263,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueReports()
+        public void IssueReportsAddUpTheStoredIssues()
         {
             int year = FreshYear();
             Status(1); Status(2);
@@ -291,7 +294,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void IssueVoucherLinks()
+        public void IssueVoucherLinksAreStoredMergedAndDeleted()
         {
             int year = FreshYear();
             Guid gInv = Inv("s"), gCust = SubDetail("c"), gFactor = Guid.NewGuid(), gAcc = Row("tblCoding", "GAccID", "AccCode", "1", "AccName", "stock");
@@ -353,7 +356,7 @@ namespace Inventory.Data.Tests
         });
 
         [Fact]
-        public void InternalSales()
+        public void InternalSalesAreNumberedStoredCheckedApprovedAndDeleted()
         {
             int year = FreshYear();
             Guid gFrom = Inv("source"), gTo = Inv("target"), gUser = Row("TUA_User", "GuCode", "uName", "seller clerk"), gBolt = Kala("bolt");
@@ -419,7 +422,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void TransportOfIssuedGoods()
+        public void TransportOfIssuedGoodsIsStoredListedReportedAndDeleted()
         {
             int year = FreshYear();
             Guid gInv = Inv("s"), gCust = SubDetail("receiver"), gBolt = Kala("bolt");
@@ -460,7 +463,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void TransportOfReceivedGoods()
+        public void TransportOfReceivedGoodsIsStoredListedReportedAndDeleted()
         {
             Guid gInv = Inv("receiving"), gSupplier = SubDetail("supplier"), gBolt = Kala("bolt");
             string date = FreshYear() + "/03/03";

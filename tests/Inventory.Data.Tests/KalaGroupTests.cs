@@ -26,7 +26,7 @@ namespace Inventory.Data.Tests
                 "@GKalaID", gKala, "@GInvID", gInv, "@Varede", varede, "@Sadere", sadere, "@Year", year);
 
         [Fact]
-        public void ItemGroups()
+        public void ItemGroupsFormATreeWithNextCodesChecksRenumberingAndStockPerLevel()
         {
             string top = FreshGroupCode(), forosh = Fresh("F"), tafzil = Fresh("T");
             Guid company = Guid.NewGuid(), gForosh = NewAccount(forosh), gTafzil = NewSubDetail(tafzil), gTax = NewAccount(Fresh("X"));
@@ -115,7 +115,7 @@ namespace Inventory.Data.Tests
             GroupKalaLenghtDAL.Insert(level1, 4, 2, 0, 0, 0, 5, 13, 1, Guid.Empty, 0, 0, true, 1, 3, 4, 5, 6, 7, leftSerial);
 
         [Fact]
-        public void GroupCodeLengths()
+        public void GroupCodeLengthsAreStoredReadListedAndUpdated()
         {
             int first = Random.Shared.Next(), second = Random.Shared.Next();
             Assert.NotEqual(InsertLengths(first, 2), InsertLengths(second, 3));
@@ -131,7 +131,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void SecondItemGroups()
+        public void SecondItemGroupsAndTheirItemsAreStoredCheckedNumberedAndDeleted()
         {
             string next = SecondKalaGroupDAL.MaxNumber(), code = (long.Parse(next) + 5).ToString();
             Guid company = Guid.NewGuid();
