@@ -8,19 +8,7 @@ namespace Inventory.Data.Tests
 {
     public class StocktakingTests
     {
-        // Items, warehouses, secondary units, users' warehouses, ledger rows and online invoices belong to other areas: bare rows of them.
-        static Guid NewRow(string sql, params object[] namesAndValues)
-        {
-            Guid g = Guid.NewGuid();
-            Scalar(sql, namesAndValues.Prepend(g).Prepend("@G").ToArray());
-            return g;
-        }
-
-        static Guid NewKala(string name) => NewRow("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, Vahed1, FaniNo, barCode, SerialForce) VALUES (@G, @No, @Name, N'kg', N'F1', N'B1', 1)",
-            "@No", Fresh("K"), "@Name", name);
-
-        static Guid NewInv(string name) => NewRow("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Code, @Name)", "@Code", Fresh("I"), "@Name", name);
-
+        // Secondary units, users' warehouses, ledger rows and online invoices belong to other areas: bare rows of them.
         static Guid NewSecUnit(Guid gKala, string name) => NewRow("INSERT INTO tblSecondaryUnits (GSecUnitID, GKalaID, SecUnitName, SecUnitAmt, MainUnitAmt) VALUES (@G, @K, @Name, 1, 12)",
             "@K", gKala, "@Name", name);
 
@@ -29,13 +17,11 @@ namespace Inventory.Data.Tests
                 VALUES (@G, @I, @K, @Y, @D, @O, @Op, @V, @S, @P, @Sf, '')", "@I", gInv, "@K", gKala, "@Y", year, "@D", date, "@O", operKind, "@Op", gOper,
                 "@V", varede, "@S", sadere, "@P", price, "@Sf", sefaresh);
 
-        static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
-
         // 1402/05/10 in the Persian calendar
         static readonly DateTime Day = new DateTime(2023, 8, 1);
 
-        static Guid NewStocktaking(int year, Guid gType = default, string desc = "") =>
-            StoreWieldDAL.Insert(Guid.Empty, StoreWieldDAL.SelectNewCode(), year, Day, Fresh("N"), Guid.Empty, gType, Guid.Empty, 3, false, desc);
+        static Guid NewStocktaking(int year, string desc = "") =>
+            StoreWieldDAL.Insert(Guid.Empty, StoreWieldDAL.SelectNewCode(), year, Day, Fresh("N"), Guid.Empty, Guid.Empty, Guid.Empty, 3, false, desc);
 
         static StoreWieldCountingModel NewCount(Guid gStoreWield, Guid gDetailKala, Guid gKala, Guid gInv, decimal first, decimal third, decimal disparity, string sefaresh = "") =>
             new StoreWieldCountingModel
@@ -53,7 +39,7 @@ namespace Inventory.Data.Tests
             string firstNo = StoreWieldDAL.SelectNewCode();
             Guid gFirst = StoreWieldDAL.Insert(Guid.Empty, firstNo, year, Day, "N1", Guid.Empty, gType, Guid.Empty, 2, false, "first");
             Assert.Equal((long.Parse(firstNo) + 1).ToString().PadLeft(6, '0'), StoreWieldDAL.SelectNewCode());
-            Guid gSecond = NewStocktaking(year, desc: "second");
+            Guid gSecond = NewStocktaking(year, "second");
             Guid gDetailInv = StoreWieldDetailInvDAL.Insert(Guid.Empty, Guid.Empty, gFirst, gInv);
             Guid gKala = NewKala("counted item");
             Guid gDetailKala = StoreWieldDetailKalaDAL.Insert(Guid.Empty, gFirst, Guid.Empty, gDetailInv, gKala, gInv, Guid.Empty, "S1", "R1");
