@@ -279,7 +279,8 @@ CREATE TABLE tblSanad (
     SanadDate nvarchar(10) NULL,
     SanadDesc nvarchar(500) NULL,
     GOperID uniqueidentifier NULL,
-    FinancialYear int NULL
+    FinancialYear int NULL,
+    [Status] tinyint NOT NULL DEFAULT 0
 )
 GO
 
@@ -839,18 +840,22 @@ CREATE TABLE SanadKala (
 )
 GO
 
--- The ledger with the value and scale quantities of each movement and the name of its operation kind
+-- The ledger with the value of each movement, its scale (second unit) quantities, the kind code of its
+-- receipt or issue document, the name of its operation kind and the item's group
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
-    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo, Kala.GGroupID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo,
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
-    ok.Title AS OperKindName, ok.Title AS OperName
+    COALESCE(rs.ReciveKindCode, os.OrderKindCode, 0) AS OperKindCode,
+    ok.Title AS OperKindName, ok.Title AS OperName, k.GGroupID
 FROM SanadKala AS sk
+    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = sk.GKalaID
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
-    LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+    LEFT OUTER JOIN tblReceiptStock AS rs ON sk.OperKind = 133 AND rs.GReceiptStockID = sk.GOperID
+    LEFT OUTER JOIN tblOrderStock AS os ON sk.OperKind = 134 AND os.GOrderStockID = sk.GOperID
 GO
 
 -- Items of foreign purchase orders (foreign purchases; the receipt lines that brought them in are
