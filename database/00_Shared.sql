@@ -340,6 +340,7 @@ CREATE TABLE tblOrderStock (
     FinancialYear int NULL,
     OrderKindCode tinyint NOT NULL DEFAULT 0,
     FinalStatusCode tinyint NULL,
+    GInvID uniqueidentifier NULL,
     GTafzilID uniqueidentifier NULL,
     GTafzilID5 uniqueidentifier NULL,
     GTafzilID6 uniqueidentifier NULL
@@ -856,6 +857,95 @@ FROM SanadKala AS sk
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
     LEFT OUTER JOIN tblReceiptStock AS rs ON sk.OperKind = 133 AND rs.GReceiptStockID = sk.GOperID
     LEFT OUTER JOIN tblOrderStock AS os ON sk.OperKind = 134 AND os.GOrderStockID = sk.GOperID
+GO
+
+-- The cost calculation's working copy of the ledger (Vred, Sder: 1 on an incoming, outgoing row)
+CREATE SCHEMA Calc
+GO
+
+CREATE TABLE Calc.SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    OperKind tinyint NOT NULL,
+    OperKindCode tinyint NOT NULL DEFAULT 0,
+    OperKindName nvarchar(100) NULL,
+    GOperID uniqueidentifier NULL,
+    OperNo nvarchar(50) NULL,
+    FILO int NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VaredePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SaderePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL,
+    Vred int NOT NULL DEFAULT 0,
+    Sder int NOT NULL DEFAULT 0
+)
+GO
+
+-- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
+CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
+RETURNS nvarchar(10)
+AS
+BEGIN
+    IF @Date IS NULL
+        RETURN NULL
+    DECLARE @gy int = YEAR(@Date) - 1600
+    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
+    DECLARE @jy int = 979 + 33 * (@days / 12053)
+    SET @days = @days % 12053
+    SET @jy = @jy + 4 * (@days / 1461)
+    SET @days = @days % 1461
+    IF @days > 365
+    BEGIN
+        SET @jy = @jy + (@days - 1) / 365
+        SET @days = (@days - 1) % 365
+    END
+    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
+    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
+    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
+END
+GO
+
+-- Transfers between warehouses (SRToInv: received in the destination)
+CREATE TABLE tblTransfer (
+    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferDate nvarchar(10) NULL,
+    GFromInvID uniqueidentifier NULL,
+    GToInvID uniqueidentifier NULL,
+    GTransferRequestID uniqueidentifier NULL,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0,
+    SRToInv bit NOT NULL DEFAULT 0
+)
+GO
+
+-- Production (production subsystem): a product made in a warehouse
+CREATE TABLE Production (
+    GProductionId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ProductionNo nvarchar(50) NULL,
+    ProductionDate datetime NULL,
+    GProductId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    RealAmount decimal(18, 4) NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+-- Items sent to a subcontractor, from a warehouse
+CREATE TABLE SendKalaToPymankarDetail (
+    GSendKalaToPymankarDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSendKalaToPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL
+)
 GO
 
 -- Items of foreign purchase orders (foreign purchases; the receipt lines that brought them in are
