@@ -9,16 +9,6 @@ namespace Inventory.Data.Tests
     // reads the year from the date).
     public class CostingTests
     {
-        // Rows of other areas (warehouses, items, documents, the stock ledger): plain SQL.
-        static Guid Row(string table, string key, params object[] columnsAndValues)
-        {
-            Guid id = Guid.NewGuid();
-            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().Prepend(key).ToList();
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
-                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).Prepend(id).Prepend("@" + key).ToArray());
-            return id;
-        }
-
         static Guid Ledger(Guid inv, Guid kala, int year, string date, int operKind, Guid oper, decimal varede, decimal sadere, decimal price, int filo, string operNo) =>
             Row("SanadKala", "GSanadKalaID", "GInvID", inv, "GKalaID", kala, "FinancialYear", year, "OperDate", date, "OperKind", operKind, "GOperID", oper,
                 "Varede", varede, "Sadere", sadere, "TotalPrice", price, "Filo", filo, "OperNo", operNo, "SefareshNo", "", "RadyabiNo", "", "Descript", "");

@@ -32,6 +32,16 @@ namespace Inventory.Data.Tests
             return command.ExecuteScalar();
         }
 
+        /// <summary>A row of another area's table stored by plain SQL under a fresh key: Row(table, keyColumn, column, value, ...).</summary>
+        public static Guid Row(string table, string key, params object[] columnsAndValues)
+        {
+            Guid id = Guid.NewGuid();
+            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().Prepend(key).ToList();
+            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
+                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).Prepend(id).Prepend("@" + key).ToArray());
+            return id;
+        }
+
         /// <summary>An item to store with KalaDAL.Insert.</summary>
         public static KalaModel NewKala(string no, string name, Guid group, decimal price) => new KalaModel
         {

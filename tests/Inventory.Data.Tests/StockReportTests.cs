@@ -8,16 +8,6 @@ namespace Inventory.Data.Tests
 {
     public class StockReportTests
     {
-        // Rows of other areas (warehouses, items, documents, the stock ledger, vouchers): plain SQL.
-        static Guid Row(string table, string key, params object[] columnsAndValues)
-        {
-            Guid id = Guid.NewGuid();
-            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().Prepend(key).ToList();
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
-                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).Prepend(id).Prepend("@" + key).ToArray());
-            return id;
-        }
-
         static void Ledger(Guid inv, Guid kala, int year, string date, int operKind, decimal varede, decimal sadere, decimal price,
             Guid oper = default, string sefareshNo = "", decimal scale = 0) =>
             Row("SanadKala", "GSanadKalaID", "GInvID", inv, "GKalaID", kala, "FinancialYear", year, "OperDate", date, "OperKind", operKind,
