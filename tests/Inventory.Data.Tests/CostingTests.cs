@@ -35,14 +35,14 @@ namespace Inventory.Data.Tests
             Guid x = Row("tblKala", "GKalaID", "KalaNo", kalaNo, "KalaName", "X"), z = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Z");
 
             // Two receipts at 100 and 130.1, issues between and after them, a transfer to warehouse B on its way out, and two issues on one day
-            Guid r1 = Row("tblReceiptStock", "GReceiptStockID", "ReciveKindCode", 1), r2 = Row("tblReceiptStock", "GReceiptStockID", "ReciveKindCode", 1);
+            Guid r1 = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 1), r2 = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 1);
             Ledger(invA, x, year, D(5), 133, r1, 10, 0, 1000, 1, "1");
             Ledger(invA, z, year, D(5), 133, r1, 1, 0, -5, 1, "1");
             Guid i1 = Issue(invA, x, year, D(10), 1, 4, "1");
             Ledger(invA, x, year, D(15), 133, r2, 10, 0, 1301, 1, "2");
             Guid i2 = Issue(invA, x, year, D(20), 1, 8, "2");
             Guid t = Issue(invA, x, year, D(22), 10, 4, "3");
-            Guid rt = Row("tblReceiptStock", "GReceiptStockID", "ReciveKindCode", 7, "GOrderStockID", t), orphan = Row("tblReceiptStock", "GReceiptStockID", "ReciveKindCode", 7);
+            Guid rt = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 7, "GOrderStockID", t), orphan = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 7);
             Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", rt, "GKalaID", x, "Quantityv1", 4m, "Descript", "");
             Guid rtRow = Ledger(invB, x, year, D(22), 133, rt, 4, 0, 0, 1, "4");
             Guid i3 = Issue(invA, x, year, D(25), 1, 2, "4"), i4 = Issue(invA, x, year, D(25), 1, 2, "5");
@@ -79,7 +79,8 @@ namespace Inventory.Data.Tests
             Assert.Equal(119m, CalculateCostDAL.GetUnitPrice(x, invB, D(31), false, "", ""));
 
             // Where a transfer or a dispatch to a subcontractor comes from; the month's sales issues marked done
-            Guid transfer = Row("tblTransfer", "GTransferID", "GFromInvID", invA), send = Guid.NewGuid();
+            Guid transfer = TransferDAL.Insert(new TransferModel { TransferNo = "1", TransferDate = D(22), FinancialYear = year, FinalStatusCode = 1, GFromInvID = invA, GToInvID = invB });
+            Guid send = Guid.NewGuid();
             Row("SendKalaToPymankarDetail", "GSendKalaToPymankarDetailID", "GSendKalaToPymankarID", send, "GKalaID", x, "GInvId", invB);
             Assert.Equal((invA, Guid.Empty), (CalculateCostDAL.SelectSInv(transfer), CalculateCostDAL.SelectSInv(Guid.NewGuid())));
             Assert.Equal((invB, Guid.Empty), (CalculateCostDAL.SelectBSInv(send, x), CalculateCostDAL.SelectBSInv(send, z)));

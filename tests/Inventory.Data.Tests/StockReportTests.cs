@@ -36,7 +36,7 @@ namespace Inventory.Data.Tests
             int typeId = (int)Scalar("INSERT INTO InvKalaType (GInvKalaTypeID, InvKalaTypeName) VALUES (@G, N'Goods'); SELECT InvKalaTypeID FROM InvKalaType WHERE GInvKalaTypeID = @G", "@G", type);
             Guid x = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "X", "Vahed1", "pcs", "FaniNo", "FX", "InvKalaTypeID", typeId);
             Guid y = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Y", "Vahed1", "kg", "FaniNo", "FY", "InvKalaTypeID", typeId);
-            Guid buy = Row("tblReceiptStock", "GReceiptStockID", "ReciveKindCode", 1), sale = Row("tblOrderStock", "GOrderStockID", "OrderKindCode", 1);
+            Guid buy = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 1), sale = Row("tblOrderStock", "GOrderStockID", "FinancialYear", year, "OrderKindCode", 1);
 
             Ledger(invA, x, year, "1403/01/10", 133, 10, 0, 1000);
             Ledger(invA, x, year, "1403/01/20", 134, 0, 2, 200);
