@@ -449,7 +449,7 @@ sealed partial class Session : ISession
                 return Flow.Normal;
             case InsertStatement or UpdateStatement or DeleteStatement:
                 {
-                    var tr = Cached(s, () => Translator.Statement(s, table => ValueColumns(table, f)));
+                    var tr = Cached(s, () => Translator.Statement(s, table => ValueColumns(table, f), table => TableColumns(table, f)));
                     if (tr.ReturnsRows) rowCount = Query(tr, f, sink);
                     else { rowCount = NonQuery(tr, f); Done(rowCount, sink); }
                     return Flow.Normal;
@@ -1058,6 +1058,17 @@ sealed partial class Session : ISession
         if (!cols.Any(c => c.Item2)) return null;
         return cols.Where(c => !c.Item2).Select(c => c.Item1).ToList();
     }
+
+    /// <summary>All columns of a table.</summary>
+    List<string> TableColumns(string table, Frame f) =>
+        Run("SELECT a.attname::text FROM pg_attribute a WHERE a.attrelid = to_regclass($1) AND a.attnum > 0 AND NOT a.attisdropped", null, f, c =>
+        {
+            c.Parameters.Add(new NpgsqlParameter { Value = table });
+            using var r = c.ExecuteReader();
+            var list = new List<string>();
+            while (r.Read()) list.Add(r.GetString(0));
+            return list;
+        });
 
     void SwitchDatabase(string name)
     {

@@ -88,9 +88,15 @@ sealed class Translator
     /// <summary>For INSERT without a column list: the target's columns that take values (identity columns left out), or null.</summary>
     public Func<string, List<string>> InsertColumns;
 
-    public static Translation Statement(TSqlStatement s, Func<string, List<string>> insertColumns = null)
+    /// <summary>All columns of a table: in an UPDATE whose FROM names its target again, the unqualified columns of the
+    /// target in SET values and WHERE are read from that FROM reference (as SQL Server does), not left ambiguous.</summary>
+    public Func<string, List<string>> TableColumns;
+    HashSet<string> selfCols;
+    string selfRef;
+
+    public static Translation Statement(TSqlStatement s, Func<string, List<string>> insertColumns = null, Func<string, List<string>> tableColumns = null)
     {
-        var t = new Translator { InsertColumns = insertColumns };
+        var t = new Translator { InsertColumns = insertColumns, TableColumns = tableColumns };
         List<ColHint> cols = null;
         switch (s)
         {
@@ -184,6 +190,13 @@ sealed class Translator
     }
 
     public void Query(QueryExpression q)
+    {
+        var outerSelf = selfCols;
+        selfCols = null;
+        try { QueryBody(q); } finally { selfCols = outerSelf; }
+    }
+
+    void QueryBody(QueryExpression q)
     {
         switch (q)
         {
@@ -521,6 +534,7 @@ sealed class Translator
         else Target(u.Target);
         sb.Append(" SET ");
         bool first = true;
+        if (real != null && TableColumns?.Invoke(real) is { } targetCols) (selfCols, selfRef) = (new HashSet<string>(targetCols, StringComparer.OrdinalIgnoreCase), refName);
         foreach (var c in u.SetClauses)
         {
             if (c is not AssignmentSetClause a || a.Column == null) throw NS(c, "this SET clause in UPDATE");
@@ -543,8 +557,12 @@ sealed class Translator
             }
             else Expr(a.NewValue);
         }
+        var setCols = selfCols;
+        selfCols = null;
         if (u.FromClause != null) { sb.Append(" FROM "); From(u.FromClause); }
+        selfCols = setCols;
         WhereDml(u.WhereClause, real != null ? refName : null, u.TopRowFilter, u.Target);
+        selfCols = null;
         return Output(u.OutputClause, false);
     }
 
@@ -604,6 +622,8 @@ sealed class Translator
             case ColumnReferenceExpression c:
                 if (c.ColumnType == ColumnType.Wildcard) { sb.Append('*'); break; }
                 if (c.MultiPartIdentifier == null) throw NS(c, "$IDENTITY/$ROWGUID");
+                if (selfCols != null && c.MultiPartIdentifier.Count == 1 && selfCols.Contains(c.MultiPartIdentifier[0].Value))
+                    sb.Append(selfRef).Append('.');
                 Multi(c.MultiPartIdentifier.Identifiers, c.MultiPartIdentifier.Count);
                 break;
             case IntegerLiteral i: sb.Append(i.Value); break;
