@@ -883,12 +883,18 @@ CREATE TABLE SanadKala (
     SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
     IsAward bit NOT NULL DEFAULT 0,
     Descript nvarchar(500) NULL,
-    Filo int NOT NULL DEFAULT 0
+    Filo int NOT NULL DEFAULT 0,
+    OperKindCode tinyint NOT NULL DEFAULT 0,
+    DirectPaymentPrice decimal(18, 4) NULL,
+    OverHeadPrice decimal(18, 4) NULL,
+    SumKalaPrice decimal(18, 4) NULL,
+    SumOtherPrice decimal(18, 4) NULL
 )
 GO
 
 -- The ledger with the value of each movement, its scale (second unit) quantities, the kind code of its
--- receipt or issue document, the name of its operation kind and the item's group
+-- receipt or issue document (else the row's own), the name of its operation kind, the item's group, and the cost
+-- parts of a product
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
@@ -896,8 +902,9 @@ SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.T
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
-    COALESCE(rs.ReciveKindCode, os.OrderKindCode, 0) AS OperKindCode,
-    ok.Title AS OperKindName, ok.Title AS OperName, k.GGroupID
+    COALESCE(rs.ReciveKindCode, os.OrderKindCode, sk.OperKindCode) AS OperKindCode,
+    ok.Title AS OperKindName, ok.Title AS OperName, k.GGroupID,
+    sk.DirectPaymentPrice, sk.OverHeadPrice, sk.SumKalaPrice, sk.SumOtherPrice
 FROM SanadKala AS sk
     LEFT OUTER JOIN tblKala AS k ON k.GKalaID = sk.GKalaID
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
@@ -931,7 +938,11 @@ CREATE TABLE Calc.SanadKala (
     SefareshNo nvarchar(50) NULL,
     Descript nvarchar(500) NULL,
     Vred int NOT NULL DEFAULT 0,
-    Sder int NOT NULL DEFAULT 0
+    Sder int NOT NULL DEFAULT 0,
+    DirectPaymentPrice decimal(18, 4) NULL,
+    OverHeadPrice decimal(18, 4) NULL,
+    SumKalaPrice decimal(18, 4) NULL,
+    SumOtherPrice decimal(18, 4) NULL
 )
 GO
 
@@ -959,26 +970,205 @@ BEGIN
 END
 GO
 
--- Production (production subsystem): a product made in a warehouse
+-- Production (production subsystem): a product made in a warehouse, its ingredients, its waste and
+-- by-products (ProductionLossKindId 1: waste with a value, 2: lost output), its hours in the cost centres
+-- (PersonelFunction, MachineFunction: hhhhhh:mm:ss) with their monthly rates, and its outside services
 CREATE TABLE Production (
     GProductionId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     ProductionNo nvarchar(50) NULL,
     ProductionDate datetime NULL,
+    FinancialYear int NULL,
     GProductId uniqueidentifier NULL,
     GInvID uniqueidentifier NULL,
     Amount decimal(18, 4) NOT NULL DEFAULT 0,
     RealAmount decimal(18, 4) NULL,
     SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GAccId uniqueidentifier NULL,
+    GSubDetailId uniqueidentifier NULL,
+    GSubDetailId5 uniqueidentifier NULL,
+    GSubDetailId6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE ProductionIngredients (
+    GProductionIngredientsId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    GKalaId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
     RadyabiNo nvarchar(50) NULL
 )
 GO
 
--- Items sent to a subcontractor, from a warehouse
+CREATE TABLE ProductionLossProduct (
+    GProductionLossProductId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    ProductionLossKindId int NOT NULL,
+    GKalaId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Cost decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE tblCenterBase (
+    GcbID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SharingBaseCode int NOT NULL DEFAULT 1
+)
+GO
+
+CREATE TABLE CenterBaseHourRate (
+    GCenterBaseHourRateID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCbID uniqueidentifier NOT NULL,
+    yYear int NOT NULL,
+    [Month] int NOT NULL,
+    WageRate decimal(18, 4) NULL,
+    OverheadRate decimal(18, 4) NULL,
+    OverheadPercent decimal(18, 4) NULL
+)
+GO
+
+CREATE TABLE ProductionToCenterBase (
+    GProductionToCenterBaseId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    GCbId uniqueidentifier NOT NULL,
+    PersonelFunction nvarchar(12) NULL,
+    MachineFunction nvarchar(12) NULL
+)
+GO
+
+CREATE TABLE ProductionService (
+    GProductionServiceId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Semi-finished products (production): the item taken (GPinpKalaID), its ingredients and the products it gives
+CREATE TABLE PinpProduct (
+    GPinpProductID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PinpProductDate nvarchar(10) NULL,
+    GInvID uniqueidentifier NULL,
+    GPinpKalaID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE PinpProductDetail (
+    GPinpProductDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPinpProductID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    PinpProductAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    IngredientsPrice decimal(18, 4) NULL,
+    PaymentPrice decimal(18, 4) NULL,
+    OverheadPrice decimal(18, 4) NULL
+)
+GO
+
+CREATE TABLE PinpProductIng (
+    GPinpProductIngID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPinpProductID uniqueidentifier NOT NULL,
+    GPinpProductDetailID uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    IngAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Consumed parts of a kit assembly (KalaAssembly of 84_Assembly.sql)
+CREATE TABLE KalaAssemblyConsum (
+    GKalaAssemblyConsumID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaAssemblyID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+-- Subcontracting: items sent to a subcontractor from a warehouse, and goods received back (with the materials
+-- used, the materials returned, the service charged), and the accounts of its cost vouchers
+CREATE TABLE SendKalaToPymankar (
+    GSendKalaToPymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL
+)
+GO
+
 CREATE TABLE SendKalaToPymankarDetail (
     GSendKalaToPymankarDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GSendKalaToPymankarID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankar (
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSendKalaToPymankarID uniqueidentifier NULL,
+    GetKalaFromPymankarDate nvarchar(10) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarIng (
+    GGetKalaFromPymankarIngID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarLoss (
+    GGetKalaFromPymankarLossID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarService (
+    GGetKalaFromPymankarServiceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE PeymankarSanadSetting (
+    GPeymankarSanadSettingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GIngCostAccId uniqueidentifier NULL,
+    GIngCostSubDetailId4 uniqueidentifier NULL,
+    GIngCostSubDetailId5 uniqueidentifier NULL,
+    GIngCostSubDetailId6 uniqueidentifier NULL,
+    GAbsMaterialAccId uniqueidentifier NULL,
+    GAbsMaterialSubDetailId4 uniqueidentifier NULL,
+    GAbsMaterialSubDetailId5 uniqueidentifier NULL,
+    GAbsMaterialSubDetailId6 uniqueidentifier NULL,
+    GAbsPaymankarAccId uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId4 uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId5 uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId6 uniqueidentifier NULL
 )
 GO
 

@@ -11,11 +11,13 @@ AS
 BEGIN
     DELETE FROM Calc.SanadKala WHERE FinancialYear = @FinancialYear
     INSERT INTO Calc.SanadKala (GSanadKalaID, GKalaID, GInvID, OperDate, OperKind, OperKindCode, OperKindName, GOperID, OperNo, FILO, FinancialYear,
-        Varede, Sadere, TotalPrice, VaredePrice, SaderePrice, UnitPrice, RadyabiNo, SefareshNo, Descript, Vred, Sder)
+        Varede, Sadere, TotalPrice, VaredePrice, SaderePrice, UnitPrice, RadyabiNo, SefareshNo, Descript, Vred, Sder,
+        DirectPaymentPrice, OverHeadPrice, SumKalaPrice, SumOtherPrice)
     SELECT GSanadKalaID, GKalaID, GInvID, OperDate, OperKind, OperKindCode, OperKindName, GOperID, OperNo, Filo, FinancialYear,
         Varede, Sadere, TotalPrice, VaredePrice, SaderePrice, UnitPrice,
         CASE WHEN @SefRad = 1 THEN ISNULL(RadyabiNo, '') ELSE '' END, CASE WHEN @SefRad = 1 THEN ISNULL(SefareshNo, '') ELSE '' END, ISNULL(Descript, ''),
-        CASE WHEN Varede > 0 THEN 1 ELSE 0 END, CASE WHEN Sadere > 0 THEN 1 ELSE 0 END
+        CASE WHEN Varede > 0 THEN 1 ELSE 0 END, CASE WHEN Sadere > 0 THEN 1 ELSE 0 END,
+        DirectPaymentPrice, OverHeadPrice, SumKalaPrice, SumOtherPrice
     FROM View_SanadKala
     WHERE FinancialYear = @FinancialYear AND OperDate <= @ToDate
     SELECT (SELECT COUNT(*) FROM Calc.SanadKala WHERE FinancialYear = @FinancialYear) AS RecordCount,
@@ -50,10 +52,11 @@ AS
     WHERE L.N = 1 AND L.GSanadKalaID = Calc.SanadKala.GSanadKalaID AND R.GKalaID = Calc.SanadKala.GKalaID AND R.GInvID = Calc.SanadKala.GInvID
 GO
 
--- The prices worked out go back to the ledger
+-- The prices worked out (and a product's cost parts) go back to the ledger
 CREATE PROCEDURE usp_UpdateSanadKalaFromTemp
 AS
-    UPDATE SanadKala SET TotalPrice = C.TotalPrice, UnitPrice = C.UnitPrice
+    UPDATE SanadKala SET TotalPrice = C.TotalPrice, UnitPrice = C.UnitPrice, DirectPaymentPrice = C.DirectPaymentPrice,
+        OverHeadPrice = C.OverHeadPrice, SumKalaPrice = C.SumKalaPrice, SumOtherPrice = C.SumOtherPrice
     FROM Calc.SanadKala AS C
     WHERE C.GSanadKalaID = SanadKala.GSanadKalaID
 GO

@@ -1,3 +1,4 @@
+using System.Data;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
@@ -9,9 +10,9 @@ namespace Inventory.Data.Tests
     // reads the year from the date).
     public class CostingTests
     {
-        static Guid Ledger(Guid inv, Guid kala, int year, string date, int operKind, Guid oper, decimal varede, decimal sadere, decimal price, int filo, string operNo) =>
+        static Guid Ledger(Guid inv, Guid kala, int year, string date, int operKind, Guid oper, decimal varede, decimal sadere, decimal price, int filo, string operNo, int kindCode = 0) =>
             Row("SanadKala", "GSanadKalaID", "GInvID", inv, "GKalaID", kala, "FinancialYear", year, "OperDate", date, "OperKind", operKind, "GOperID", oper,
-                "Varede", varede, "Sadere", sadere, "TotalPrice", price, "Filo", filo, "OperNo", operNo, "SefareshNo", "", "RadyabiNo", "", "Descript", "");
+                "Varede", varede, "Sadere", sadere, "TotalPrice", price, "Filo", filo, "OperNo", operNo, "SefareshNo", "", "RadyabiNo", "", "Descript", "", "OperKindCode", kindCode);
 
         static Guid Issue(Guid inv, Guid kala, int year, string date, int kind, decimal quantity, string no)
         {
@@ -22,6 +23,8 @@ namespace Inventory.Data.Tests
         }
 
         static int FreshYear() => Random.Shared.Next(5000, 10000);
+
+        static Guid Kala(string name, int type = 1) => Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", name, "InvKalaTypeID", type);
 
         static decimal Price(Guid oper, Guid kala) => (decimal)Scalar("SELECT TotalPrice FROM SanadKala WHERE GOperID = @O AND GKalaID = @K", "@O", oper, "@K", kala);
 
@@ -87,6 +90,99 @@ namespace Inventory.Data.Tests
             CalculateCostDAL.Update_Resid_Havale_Status(D(1), D(31), year);
             string status = "SELECT ISNULL(FinalStatusCode, 0) FROM tblOrderStock WHERE GOrderStockID = @O";
             Assert.Equal((2, 0), (Convert.ToInt32(Scalar(status, "@O", i1)), Convert.ToInt32(Scalar(status, "@O", t))));
+        }
+
+        [Fact]
+        public void AssemblyProductionAndSubcontractingAreCosted()
+        {
+            int year = Random.Shared.Next(100000, int.MaxValue);
+            string D(int day) => $"1403/01/{day:00}";
+            DateTime G(int day) => new System.Globalization.PersianCalendar().ToDateTime(1403, 1, day, 0, 0, 0, 0);
+            Guid acc = Guid.NewGuid(), taf = Guid.NewGuid(), ingCost = Guid.NewGuid(), absMaterial = Guid.NewGuid(), absWage = Guid.NewGuid();
+            Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Plant", "GAccID", acc, "GTafzilID", taf);
+            Guid m = Kala("M", 2), n = Kala("N"), p1 = Kala("P1"), p2 = Kala("P2"), p3 = Kala("P3"), p5 = Kala("P5"), p6 = Kala("P6");
+            Ledger(inv, m, year, D(1), 133, Guid.NewGuid(), 10, 0, 1000, 1, "1");
+            Ledger(inv, n, year, D(1), 133, Guid.NewGuid(), 10, 0, 2000, 1, "1");
+
+            // Assembly (Montaj) and kit assembly (KalaAssembly): parts consumed, products made
+            Guid montaj = Guid.NewGuid(), kit = Guid.NewGuid();
+            MontajConsumDAL.Insert(new MontajConsumModel { GMontajID = montaj, GKalaID = m, GInvID = inv, Quantity = 2, SefareshNo = "", RadyabiNo = "" });
+            MontajProductDAL.Insert(new MontajProductModel { GMontajID = montaj, GKalaID = p1, GInvID = inv, Quantity = 1, SefareshNo = "", RadyabiNo = "" });
+            Ledger(inv, m, year, D(5), 141, montaj, 0, 2, 0, 11, "1");
+            Ledger(inv, p1, year, D(5), 141, montaj, 1, 0, 0, 1, "1");
+            Row("KalaAssemblyConsum", "GKalaAssemblyConsumID", "GKalaAssemblyID", kit, "GKalaID", n, "GInvID", inv, "Quantity", 1m);
+            KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = kit, GKalaID = p2, GInvID = inv, Quantity = 2, SefareshNo = "", RadyabiNo = "" });
+            Ledger(inv, n, year, D(6), 140, kit, 0, 1, 0, 11, "1");
+            Ledger(inv, p2, year, D(6), 140, kit, 2, 0, 0, 1, "1");
+
+            // Production: 3 of M, 2.5 hours at 40 with 50% overhead, a service of 70; a contractor's production with no service
+            Guid production = Row("Production", "GProductionId", "ProductionNo", "1", "ProductionDate", G(7), "FinancialYear", year, "GProductId", p3, "GInvID", inv, "Amount", 2m);
+            Row("Production", "GProductionId", "ProductionNo", "2", "ProductionDate", G(10), "FinancialYear", year, "GProductId", p3, "GInvID", inv, "HavePeymankar", true);
+            Row("ProductionIngredients", "GProductionIngredientsId", "GProductionId", production, "GKalaId", m, "GInvID", inv, "Amount", 3m, "SefareshNo", "", "RadyabiNo", "");
+            Guid centre = Row("tblCenterBase", "GcbID", "SharingBaseCode", 1);
+            Row("CenterBaseHourRate", "GCenterBaseHourRateID", "GCbID", centre, "yYear", year, "Month", 1, "WageRate", 40m, "OverheadRate", 0m, "OverheadPercent", 50m);
+            Row("ProductionToCenterBase", "GProductionToCenterBaseId", "GProductionId", production, "GCbId", centre, "PersonelFunction", "000002:30:00", "MachineFunction", "000001:00:00");
+            Row("ProductionService", "GProductionServiceId", "GProductionId", production, "Quantity", 1m, "UnitPrice", 70m);
+            Ledger(inv, m, year, D(7), 150, production, 0, 3, 0, 15, "1");
+            Ledger(inv, p3, year, D(7), 150, production, 2, 0, 0, 5, "1", 1);
+
+            // Semi-finished product: 1 of N taken (its stored price 150), 1 of M (stored at 90) into 2 of P5 with wages 30 and overhead 20
+            Guid pinp = Row("PinpProduct", "GPinpProductID", "PinpProductDate", D(8), "GInvID", inv, "GPinpKalaID", n, "Amount", 1m, "UnitPrice", 150m, "SefareshNo", "", "RadyabiNo", "");
+            Guid detail = Row("PinpProductDetail", "GPinpProductDetailID", "GPinpProductID", pinp, "GKalaID", p5, "GInvID", inv, "Amount", 2m, "PinpProductAmount", 1m, "PaymentPrice", 30m, "OverheadPrice", 20m);
+            Row("PinpProductIng", "GPinpProductIngID", "GPinpProductID", pinp, "GPinpProductDetailID", detail, "GKalaId", m, "GInvID", inv, "IngAmount", 1m, "UnitPrice", 90m);
+            Ledger(inv, n, year, D(8), 151, pinp, 1, 0, 0, 0, "1", 1);
+            Ledger(inv, m, year, D(8), 151, pinp, 0, 1, 0, 0, "1", 2);
+            Ledger(inv, p5, year, D(8), 151, pinp, 2, 0, 0, 0, "1");
+
+            // Subcontracting: 2 of N used by the contractor, a service of 150, 1 of P6 received
+            Guid send = Row("SendKalaToPymankar", "GSendKalaToPymankarID", "GInvId", inv);
+            Guid get = Row("GetKalaFromPymankar", "GGetKalaFromPymankarID", "GSendKalaToPymankarID", send, "GetKalaFromPymankarDate", D(9), "Quantity", 1m);
+            Row("GetKalaFromPymankarIng", "GGetKalaFromPymankarIngID", "GGetKalaFromPymankarID", get, "GKalaID", n, "GInvId", inv, "Quantity", 2m, "SefareshNo", "", "RadyabiNo", "");
+            Row("GetKalaFromPymankarService", "GGetKalaFromPymankarServiceID", "GGetKalaFromPymankarID", get, "Quantity", 1m, "UnitPrice", 150m);
+            Row("PeymankarSanadSetting", "GPeymankarSanadSettingID", "GIngCostAccId", ingCost, "GAbsMaterialAccId", absMaterial, "GAbsPaymankarAccId", absWage);
+            Ledger(inv, n, year, D(9), 148, get, 0, 2, 0, 18, "1", 18);
+            Ledger(inv, p6, year, D(9), 148, get, 1, 0, 0, 1, "1", 1);
+
+            CalculateCostDAL.InsertSanadKalaToCalc(year, D(1), D(31), false);
+            CalculateCostDAL.UpdateUnitPrice_Montaj(montaj, false, false, D(5), year);
+            CalculateCostDAL.UpdateUnitPrice_KalaAssembly(kit, false, false, D(6), year);
+            CalculateCostDAL.UpdateUnitPrice_Production(production, p3, inv, year, 1, false, false, Guid.Empty, D(7));
+            CalculateCostDAL.UpdateUnitPrice_PinpProduct(pinp, n, inv, year, 1, false, false, D(8));
+            CalculateCostDAL.UpdateUnitPrice_BoroonSepari(get, year, D(9), false, false, Guid.Empty);
+            CalculateCostDAL.UpdateSanadKalaFromTemp();
+
+            // Montaj: 2 of 10 M worth 1000 -> 200; kit: 1 of 10 N worth 2000 -> 200 for 2 products (100 each);
+            // production: 3 of 8 M worth 800 = 300, + wages 100 + overhead 50 + service 70 = 520;
+            // semi-finished: N's row 1 of 9 worth 1800 = 200, M 1 of 5 worth 500 = 100, P5 = 90 + 150 + 30 + 20 = 290;
+            // subcontracting: 2 of 10 N worth 2000 = 400, + 150 = 550
+            Assert.Equal(240m, (decimal)Scalar("SELECT IngredientsPrice FROM PinpProductDetail WHERE GPinpProductDetailID = @G", "@G", detail));
+            Assert.Equal((200m, 200m, 520m, 290m, 550m), (Price(montaj, p1), Price(kit, p2), Price(production, p3), Price(pinp, p5), Price(get, p6)));
+            Assert.Equal((300m, 200m, 100m, 400m), (Price(production, m), Price(pinp, n), Price(pinp, m), Price(get, n)));
+            Assert.Equal((200m, 200m), ((decimal)Scalar("SELECT TotalPrice FROM MontajConsum WHERE GMontajID = @G", "@G", montaj), (decimal)Scalar("SELECT UnitPrice FROM MontajProduct WHERE GMontajID = @G", "@G", montaj)));
+            Assert.Equal((200m, 100m), ((decimal)Scalar("SELECT TotalPrice FROM KalaAssemblyConsum WHERE GKalaAssemblyID = @G", "@G", kit), (decimal)Scalar("SELECT UnitPrice FROM KalaAssemblyProduct WHERE GKalaAssemblyID = @G", "@G", kit)));
+
+            // What the cost vouchers of production read back
+            decimal payment = 0, overhead = 0, other = 0;
+            bool contractor = false;
+            CalculateCostDAL.CalculatePaymentForProduct(production, ref payment, ref overhead, ref contractor, ref other, year, 1);
+            Assert.Equal((100m, 50m, true, 70m), (payment, overhead, contractor, other));
+            Assert.Equal(2.5m, CalculateCostDAL.GetWorkHaour("000002:30:00"));
+            Assert.Equal(300m, CalculateCostDAL.GetSumMaterialsForProduct(production));
+            DataRow made = Assert.Single(CalculateCostDAL.GetProductionPrice(production).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal((520m, 300m, inv), ((decimal)made["vp"], (decimal)made["sp"], (Guid)made["GInvID"]));
+            DataRow forSanad = CalculateCostDAL.SelectForSanadProduction(D(1), D(31)).Tables[0].Rows.Cast<DataRow>().Single(r => (Guid)r["GOperID"] == production);
+            Assert.Equal((D(7), true), ((string)forSanad["OperDate"], (bool)forSanad["IsKala"]));
+            Assert.True(CalculateCostDAL.HaveIndustryWithoutOtherCost(G(1), G(31), year));
+            Assert.False(CalculateCostDAL.HaveIndustryWithoutOtherCost(G(1), G(9), year));
+            Assert.Equal(100m, CalculateCostDAL.GetSumPriceForPinpProduct(pinp, ref payment, ref overhead));
+            Assert.Equal((30m, 20m), (payment, overhead));
+            Assert.Contains(CalculateCostDAL.SelectForSanadPinpProduct(D(1), D(31)).Tables[0].Rows.Cast<DataRow>(), r => (Guid)r["GOperID"] == pinp && (string)r["OperDate"] == D(8));
+            var lines = CalculateCostDAL.GetKalaFromPymankar(D(1), D(31), "Farvardin").Select(l => (l.GAccID, l.Debit, l.Credit)).ToList();
+            Assert.Contains((acc, 550m, 0m), lines);
+            Assert.Contains((acc, 0m, 400m), lines);
+            Assert.Contains((ingCost, 400m, 0m), lines);
+            Assert.Contains((absMaterial, 0m, 400m), lines);
+            Assert.Contains((absWage, 0m, 150m), lines);
         }
     }
 }

@@ -1247,7 +1247,7 @@ DROP TABLE #TmpSanadKala";
 
 
             sqlCommand.CommandText = @"SELECT GSanadKalaID, PIng.GKalaId, PIng.GInvID, IngAmount, GPinpProductID, IngAmount AS KRemain, 0 AS Varede, IngAmount AS Sadere,
-	ROW_NUMBER() OVER (ORDER BY GKalaID) AS RowId
+	ROW_NUMBER() OVER (ORDER BY PIng.GKalaID) AS RowId
 INTO #TmpSanadKala
 FROM  dbo.PinpProductIng AS PIng INNER JOIN
 	[Calc].SanadKala AS Sk ON PIng.GPinpProductID = SK.GOperID AND PIng.GKalaId = SK.GKalaID AND PIng.GInvID = SK.GInvID AND PIng.IngAmount = SK.Sadere
@@ -1322,7 +1322,7 @@ WHERE dbo.PinpProductDetail.GPinpProductID = @GPinpProductID";
             sqlCommand.ExecuteNonQuery();
 
 
-            sl = @"UPDATE [Calc].SanadKala SET TotalPrice = (ISNULL(IngredientsPrice, 0) + ISNULL(PaymentPrice, 0) + ISNULL(OverheadPrice, 0)) 
+            sl = @"UPDATE [Calc].SanadKala SET TotalPrice = (ISNULL(IngredientsPrice, 0) + ISNULL(PaymentPrice, 0) + ISNULL(dbo.PinpProductDetail.OverheadPrice, 0)) 
 FROM [Calc].SanadKala INNER JOIN
     dbo.PinpProductDetail ON [Calc].SanadKala.GInvID = dbo.PinpProductDetail.GInvID AND [Calc].SanadKala.GKalaID = dbo.PinpProductDetail.GKalaID AND 
     [Calc].SanadKala.Varede = dbo.PinpProductDetail.Amount AND [Calc].SanadKala.GOperID = dbo.PinpProductDetail.GPinpProductID
