@@ -184,5 +184,35 @@ namespace Inventory.Data.Tests
             Assert.Contains((absMaterial, 0m, 400m), lines);
             Assert.Contains((absWage, 0m, 150m), lines);
         }
+
+        [Fact]
+        public void ItemsGoingBelowZeroAreListed()
+        {
+            int year = Random.Shared.Next(100000, int.MaxValue);
+            string D(int day) => $"1403/02/{day:00}";
+            Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv N");
+            Guid good = Kala("G"), back = Kala("B"), shortK = Kala("C"), off = Kala("Z");
+            Guid In(Guid kala, int day, decimal quantity, decimal price) => Ledger(inv, kala, year, D(day), 133, Guid.NewGuid(), quantity, 0, price, 1, "1");
+            Guid Out(Guid kala, int day, decimal quantity, decimal price) => Ledger(inv, kala, year, D(day), 134, Guid.NewGuid(), 0, quantity, price, 11, "1");
+            In(good, 1, 5, 500); Out(good, 10, 3, 300); Out(good, 20, 2, 200);
+            Guid backOut = Out(back, 5, 2, 0); In(back, 12, 5, 500);
+            In(shortK, 1, 1, 100); Guid shortOut = Out(shortK, 18, 3, 300);
+            In(off, 1, 2, 2000); Out(off, 20, 2, 500);
+
+            // In the period from the 2nd: B below zero on the 5th (before its receipt), C on the 18th; G and Z never
+            var fell = CalculateCostDAL.SelectNagativeMojodi(D(2), D(31), year).OrderBy(k => k.OperDate).ToList();
+            Assert.Equal(new[] { (back, D(5)), (shortK, D(18)) }, fell.Select(k => (k.GKalaID, k.OperDate)));
+            Assert.Equal((backOut, "Inv N", "B"), (fell[0].GSanadKalaID, fell[0].InvName, fell[0].KalaName));
+            Assert.Equal(shortOut, fell[1].GSanadKalaID);
+
+            // Before pricing: day by day, and over the year as a whole (where B has made up for it)
+            Assert.Equal(new[] { (back, D(5), -2m), (shortK, D(18), -2m) },
+                CalculateCostDAL.SelectNagativeMojodiForPricing(D(31), year, false, false).OrderBy(k => k.OperDate).Select(k => (k.GKalaID, k.OperDate, k.Remain)));
+            Assert.Equal(new[] { (shortK, year.ToString(), -2m) },
+                CalculateCostDAL.SelectNagativeMojodiForPricing(D(31), year, true, false).Select(k => (k.GKalaID, k.OperDate, k.Remain)));
+
+            // In a warehouse: Z used up but still worth 1500, then C short in quantity and value
+            Assert.Equal(new[] { (off, 0m, 1500m), (shortK, -2m, -200m) }, CalculateCostDAL.SelectNagativeMojodi(year, inv).Select(k => (k.GKalaID, k.Remain, k.RemainPrice)));
+        }
     }
 }
