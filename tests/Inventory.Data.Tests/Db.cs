@@ -32,14 +32,20 @@ namespace Inventory.Data.Tests
             return command.ExecuteScalar();
         }
 
-        /// <summary>A row of another area's table stored by plain SQL under a fresh key: Row(table, keyColumn, column, value, ...).</summary>
-        public static Guid Row(string table, string key, params object[] columnsAndValues)
+        // Rows of other areas' tables and staged rows: bare rows, the columns given (Row: with a fresh key, returned).
+        public static void Insert(string table, params object[] namesAndValues)
         {
-            Guid id = Guid.NewGuid();
-            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().Prepend(key).ToList();
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
-                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).Prepend(id).Prepend("@" + key).ToArray());
-            return id;
+            var columns = new List<string>();
+            var args = new List<object>();
+            for (int i = 0; i < namesAndValues.Length; i += 2) { columns.Add("[" + namesAndValues[i] + "]"); args.Add("@p" + i); args.Add(namesAndValues[i + 1]); }
+            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", args.Where((a, i) => i % 2 == 0))})", args.ToArray());
+        }
+
+        public static Guid Row(string table, string key, params object[] namesAndValues)
+        {
+            Guid g = Guid.NewGuid();
+            Insert(table, new object[] { key, g }.Concat(namesAndValues).ToArray());
+            return g;
         }
 
         public static Guid NewRow(string sql, params object[] namesAndValues)

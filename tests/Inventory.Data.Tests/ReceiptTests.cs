@@ -13,22 +13,6 @@ namespace Inventory.Data.Tests
         // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
         static int FreshYear() => Random.Shared.Next(10000, 99999);
 
-        // Rows of other areas (warehouses and their users, accounts, detail accounts, users) and staged rows: bare rows.
-        static void Insert(string table, params object[] namesAndValues)
-        {
-            var columns = new List<string>();
-            var args = new List<object>();
-            for (int i = 0; i < namesAndValues.Length; i += 2) { columns.Add("[" + namesAndValues[i] + "]"); args.Add("@p" + i); args.Add(namesAndValues[i + 1]); }
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", args.Where((a, i) => i % 2 == 0))})", args.ToArray());
-        }
-
-        static Guid Row(string table, string key, params object[] namesAndValues)
-        {
-            Guid g = Guid.NewGuid();
-            Insert(table, new object[] { key, g }.Concat(namesAndValues).ToArray());
-            return g;
-        }
-
         static Guid NewUserOfWarehouse(Guid gInv)
         {
             Guid user = Row("TUA_User", "GuCode", "uName", Fresh("U"));
