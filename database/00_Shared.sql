@@ -341,7 +341,8 @@ GO
 
 CREATE TABLE SaleReturnFactorMaster (
     GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GRecieptStockID uniqueidentifier NULL
+    GRecieptStockID uniqueidentifier NULL,
+    GBranchID uniqueidentifier NULL
 )
 GO
 
@@ -1213,6 +1214,14 @@ CREATE TABLE KalaAssemblyConsum (
 )
 GO
 
+-- Accounts of the production cost vouchers (accounting)
+CREATE TABLE IndustrySanadSetting (
+    GIndustrySanadSettingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPaymentAccID uniqueidentifier NULL,
+    GOverHeadAccID uniqueidentifier NULL
+)
+GO
+
 -- Subcontracting: items sent to a subcontractor from a warehouse, and goods received back (with the materials
 -- used, the materials returned, the service charged), and the accounts of its cost vouchers
 CREATE TABLE SendKalaToPymankar (
@@ -1360,7 +1369,11 @@ CREATE TABLE SaleFactorMaster (
     SaleFactorNo nvarchar(50) NULL,
     SaleFactorDate nvarchar(10) NULL,
     SaleFactorTime nvarchar(10) NULL,
-    AtfNo nvarchar(50) NULL
+    AtfNo nvarchar(50) NULL,
+    GBranchID uniqueidentifier NULL,
+    DebitTafzilID4 uniqueidentifier NULL,
+    DebitTafzilID5 uniqueidentifier NULL,
+    DebitTafzilID6 uniqueidentifier NULL
 )
 GO
 

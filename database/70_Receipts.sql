@@ -473,7 +473,8 @@ CREATE TABLE RecieveSanad (
 )
 GO
 
--- The year's VAT and duty accounts, domestic (VAT, Avarez) and foreign (FoVAT, FoAvarez)
+-- The year's VAT and duty accounts, domestic (VAT, Avarez) and foreign (FoVAT, FoAvarez), and the accounts of the
+-- cost of sales (Earned, Cost; AccYear: the year, as the costing reads it)
 CREATE TABLE tblGlobalValue (
     FinancialYear int NOT NULL PRIMARY KEY,
     GBuyServiceAccID uniqueidentifier NULL,
@@ -504,7 +505,22 @@ CREATE TABLE tblGlobalValue (
     FoAvarezSubDetail6 int NULL,
     GFoAvarezSubDetailID4 uniqueidentifier NULL,
     GFoAvarezSubDetailID5 uniqueidentifier NULL,
-    GFoAvarezSubDetailID6 uniqueidentifier NULL
+    GFoAvarezSubDetailID6 uniqueidentifier NULL,
+    AccYear int NULL,
+    GEarnedAccID uniqueidentifier NULL,
+    EarnedSubDetail4 int NULL,
+    EarnedSubDetail5 int NULL,
+    EarnedSubDetail6 int NULL,
+    GEarnedSubDetailId uniqueidentifier NULL,
+    GEarnedSubDetailId5 uniqueidentifier NULL,
+    GEarnedSubDetailId6 uniqueidentifier NULL,
+    GCostAccID uniqueidentifier NULL,
+    CostSubDetail4 int NULL,
+    CostSubDetail5 int NULL,
+    CostSubDetail6 int NULL,
+    GCostSubDetailId uniqueidentifier NULL,
+    GCostSubDetailId5 uniqueidentifier NULL,
+    GCostSubDetailId6 uniqueidentifier NULL
 )
 GO
 

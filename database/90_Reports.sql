@@ -68,3 +68,26 @@ AS
     FROM Calc.SanadKala AS C
     WHERE C.OperKind = 134 AND C.GOperID = tblOrderStockItems.GOrderStockID AND C.GKalaID = tblOrderStockItems.GKalaID
 GO
+
+-- The cost vouchers made for a month of a year, by kind
+CREATE TABLE YearMonthSanadType (
+    YearMonthSanadTypeCode tinyint NOT NULL PRIMARY KEY,
+    YearMonthSanadTypeName nvarchar(100) NOT NULL
+)
+GO
+
+INSERT INTO YearMonthSanadType (YearMonthSanadTypeCode, YearMonthSanadTypeName) VALUES
+    (1, N'قیمت گذاری کاردکس'), (2, N'قیمت تمام شده کالای فروش رفته'), (3, N'تولید'), (4, N'دریافت کالا از پیمانکار')
+GO
+
+CREATE TABLE YearMonthSanad (
+    YearMonthSanadID int IDENTITY(1,1) NOT NULL,
+    GYearMonthSanadID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    FinancialYear int NOT NULL,
+    [Month] tinyint NOT NULL,
+    YearMonthSanadTypeCode tinyint NOT NULL,
+    GSanadID uniqueidentifier NULL,
+    SanadDate nvarchar(10) NULL,
+    NeedToEdit bit NOT NULL DEFAULT 0
+)
+GO

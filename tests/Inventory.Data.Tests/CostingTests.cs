@@ -214,5 +214,95 @@ namespace Inventory.Data.Tests
             // In a warehouse: Z used up but still worth 1500, then C short in quantity and value
             Assert.Equal(new[] { (off, 0m, 1500m), (shortK, -2m, -200m) }, CalculateCostDAL.SelectNagativeMojodi(year, inv).Select(k => (k.GKalaID, k.Remain, k.RemainPrice)));
         }
+
+        [Fact]
+        public void CostVouchersOfAMonth()
+        {
+            int year = Random.Shared.Next(100000, int.MaxValue);
+            string D(int day) => $"1403/03/{day:00}";
+            Guid accA = Guid.NewGuid(), tafA = Guid.NewGuid(), custTaf = Guid.NewGuid(), itemAcc = Guid.NewGuid(), itemTaf = Guid.NewGuid(), branchTaf = Guid.NewGuid();
+            Guid btAcc = Guid.NewGuid(), groupTaf = Guid.NewGuid(), invoiceTaf6 = Guid.NewGuid(), serviceAcc = Guid.NewGuid(), returnTaf = Guid.NewGuid();
+            Guid invA = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv A", "GAccID", accA, "GTafzilID", tafA), invB = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv B");
+            Guid group = KalaGroupDAL.Insert(new KalaGroupModel { GroupKind = "1", GroupName = "Sold", GroupCode = FreshGroupCode(), BTAccID = btAcc,
+                BTTafzil4Kind = 1, BTTafzilID4 = groupTaf, BTTafzil5Kind = 2, BTTafzil6Kind = 3 });
+            Guid x = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "X", "GGroupID", group);
+
+            // A sale issue (2 at 240, and 1 given away at 60) for an invoice of a branch; a consignment return; an issue to another warehouse; a transfer with a service
+            Guid branch = Row("Branches", "GBranchId", "BranchName", "North", "GSubDetailID", branchTaf);
+            Guid invoice = Row("SaleFactorMaster", "GSaleFactorMasterID", "GBranchID", branch, "DebitTafzilID6", invoiceTaf6);
+            Guid sale = Row("tblOrderStock", "GOrderStockID", "FinancialYear", year, "OrderKindCode", 1, "OrderStockDate", D(5), "GTafzilID", custTaf, "GInvID", invA);
+            Insert("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", sale);
+            Row("tblOrderStockItems", "GOrderStockItemsID", "GOrderStockID", sale, "GKalaID", x, "GInvID", invA, "Quantityv1", 2m, "UnitPrice", 150m, "DiscountPrice", 10m,
+                "VATPrice", 27m, "RadyabiNo", "", "SefareshNo", "", "KalaDescript", "", "GAccID", itemAcc, "GSubDetailID", itemTaf);
+            Ledger(invA, x, year, D(5), 134, sale, 0, 2, 240, 11, "1");
+            Row("SanadKala", "GSanadKalaID", "GInvID", invA, "GKalaID", x, "FinancialYear", year, "OperDate", D(5), "OperKind", 134, "GOperID", sale,
+                "Sadere", 1m, "TotalPrice", 60m, "IsAward", true, "Descript", "award", "SefareshNo", "", "RadyabiNo", "");
+            Guid back = Row("tblReceiptStock", "GReceiptStockID", "FinancialYear", year, "ReciveKindCode", 99, "GTafzil5Id", returnTaf);
+            Ledger(invA, x, year, D(6), 133, back, 1, 0, 120, 1, "2");
+            Guid toB = Row("tblOrderStock", "GOrderStockID", "FinancialYear", year, "OrderKindCode", 10, "OrderStockDate", D(7), "GInvID", invA);
+            Ledger(invA, x, year, D(7), 134, toB, 0, 1, 120, 11, "3");
+            Guid transfer = TransferDAL.Insert(new TransferModel { TransferNo = "1", TransferDate = D(8), FinancialYear = year, FinalStatusCode = 1, GFromInvID = invA, GToInvID = invB });
+            TransferServiceDAL.Insert(new TransferServiceModel { GTransferId = transfer, Quantity = 2, UnitPrice = 15, GDebitAccID = serviceAcc });
+            Ledger(invA, x, year, D(8), 135, transfer, 0, 1, 100, 11, "4");
+            Ledger(invB, x, year, D(8), 135, transfer, 1, 0, 100, 1, "4");
+
+            // The operations to make vouchers for: the sale with its branch's detail, the return with its own; the issue to a warehouse only when asked
+            DataRow[] ops = CalculateCostDAL.SelectOperationForSanad(D(1), D(31), false).Tables[0].Rows.Cast<DataRow>().Where(r => r["GInvID"].Equals(invA)).ToArray();
+            Assert.Equal(new[] { (sale, branch, branchTaf), (back, Guid.Empty, returnTaf), (transfer, Guid.Empty, Guid.Empty) },
+                ops.Select(r => ((Guid)r["GOperID"], r["GBranchId"] as Guid? ?? Guid.Empty, (Guid)r["GSubDetailID"])));
+            Assert.Contains(CalculateCostDAL.SelectOperationForSanad(D(1), D(31), true).Tables[0].Rows.Cast<DataRow>(), r => r["GOperID"].Equals(toB));
+
+            // The sale's value: in all, by award, by side, per voucher account of its items, as a purchase return, and the cost of sales by item group
+            Assert.Equal((300m, 60m, 240m), (CalculateCostDAL.GetSumPrice(sale, invA), CalculateCostDAL.GetSumPrice(sale, invA, true), CalculateCostDAL.GetSumPrice(sale, invA, false)));
+            DataRow price = CalculateCostDAL.GetSanadKalaPrice(sale, invA).Tables[0].Rows[0];
+            Assert.Equal((0m, 300m), ((decimal)price["vp"], (decimal)price["sp"]));
+            using (IDataReader items = CalculateCostDAL.SelectOrderStockItems(sale, invA))
+            {
+                Assert.True(items.Read());
+                Assert.Equal((240m, custTaf, itemAcc, itemTaf), ((decimal)items["QfiPrice"], (Guid)items["GTafzilID"], (Guid)items["GAccID"], (Guid)items["GSubDetailID4"]));
+                Assert.False(items.Read());
+            }
+            using (IDataReader ret = CalculateCostDAL.SelectOrderStockItems_RetBuy(sale))
+            {
+                Assert.True(ret.Read());
+                Assert.Equal((300m, 290m, 27m), ((decimal)ret["QfiPrice"], (decimal)ret["MasterQFiPrice"], (decimal)ret["MasterVatPrice"]));
+            }
+            var bt = Assert.Single(CalculateCostDAL.GetBTSanadradDebit(sale, invA, false, "Khordad"));
+            Assert.Equal((btAcc, groupTaf, branchTaf, invoiceTaf6, 240m), (bt.GAccID, bt.GSubDetailID, bt.GSubDetailID5, bt.GSubDetailID6, bt.Debit));
+            Assert.Equal(60m, Assert.Single(CalculateCostDAL.GetBTSanadradDebit(sale, invA, true, "Khordad")).Debit);
+
+            // Transfers: each warehouse's side, and the service charged to the receiving one
+            var transfers = CalculateCostDAL.GetTransferPrice(D(1), D(31)).Tables[0].Rows.Cast<DataRow>()
+                .Where(r => r["GInvID"].Equals(invA) || r["GInvID"].Equals(invB)).Select(r => ((Guid)r["GInvID"], (decimal)r["VaredePrice"], (decimal)r["SaderePrice"], Convert.ToDecimal(r["CostPrice"]))).ToList();
+            Assert.Equal(3, transfers.Count);
+            Assert.Contains((invA, 0m, 100m, 0m), transfers);
+            Assert.Contains((invB, 100m, 0m, 0m), transfers);
+            Assert.Contains((invB, 30m, 0m, 30m), transfers);
+
+            // Settings: the voucher accounts of production, and the year's cost-of-sales accounts (only a year with both accounts)
+            Guid payAcc = Guid.NewGuid(), earned = Guid.NewGuid(), cost = Guid.NewGuid();
+            Row("IndustrySanadSetting", "GIndustrySanadSettingID", "GPaymentAccID", payAcc);
+            using (IDataReader setting = CalculateCostDAL.SelectIndustrySanadSetting())
+                Assert.True(setting.Read() && setting["GPaymentAccID"] is Guid);
+            Insert("tblGlobalValue", "FinancialYear", year, "AccYear", year, "GEarnedAccID", earned, "GCostAccID", cost);
+            Insert("tblGlobalValue", "FinancialYear", year - 1, "AccYear", year - 1, "GEarnedAccID", earned, "GCostAccID", Guid.Empty);
+            DataRow global = Assert.Single(CalculateCostDAL.GetEarnCostGlobalValue(year).Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal((earned, cost), ((Guid)global["GEarnedAccID"], (Guid)global["GCostAccID"]));
+            Assert.Empty(CalculateCostDAL.GetEarnCostGlobalValue(year - 1).Tables[0].Rows);
+
+            // The month's voucher records: stored (a second one for the same month and date replaces the first), listed with the
+            // kardex pricing vouchers not recorded, and deleted
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid(), kardex = Guid.NewGuid();
+            YearMonthSanadModel Month(byte month, Guid sanad) => new YearMonthSanadModel { FinancialYear = year, Month = month, YearMonthSanadTypeCode = 2, GSanadID = sanad, SanadDate = $"1403/0{month}/31" };
+            CalculateCostDAL.InsertYearMonthSanad(Month(3, first));
+            CalculateCostDAL.InsertYearMonthSanad(Month(4, second));
+            CalculateCostDAL.InsertYearMonthSanad(Month(3, third));
+            Scalar("INSERT INTO tblSanad (GSanadID, SanadDate, OperKind, FinancialYear) VALUES (@S, @D, 155, @Y)", "@S", kardex, "@D", D(15), "@Y", year);
+            var records = CalculateCostDAL.SelectYearMonthSanadByDate(year, D(1), "1403/04/31", 2).OrderByDescending(r => r.YearMonthSanadTypeCode).ThenBy(r => r.Month).ToList();
+            Assert.Equal(new[] { (third, (byte)3, (byte)2), (second, (byte)4, (byte)2), (kardex, (byte)0, (byte)1) }, records.Select(r => (r.GSanadID, r.Month, r.YearMonthSanadTypeCode)));
+            Assert.Equal(("قیمت تمام شده کالای فروش رفته", "قیمت گذاری کاردکس", false), (records[0].YearMonthSanadTypeName, records[2].YearMonthSanadTypeName, records[0].NeedToEdit));
+            CalculateCostDAL.DeleteYearMonthSanad(Month(4, second));
+            Assert.Equal(new[] { third, kardex }.Order(), CalculateCostDAL.SelectYearMonthSanadByDate(year, D(1), "1403/04/31", 2).Select(r => r.GSanadID).Order());
+        }
     }
 }
