@@ -190,7 +190,7 @@ sealed partial class Session
                     var ret = SqlType.From(sr.DataType);
                     var decls = new Dictionary<string, string>();
                     var body = new StringBuilder();
-                    foreach (var st in fn.StatementList.Statements) Pl(st, body, decls);
+                    foreach (var st in fn.StatementList.Statements) Pl(st, body, decls, ret.Pg);
                     var declText = new StringBuilder("DECLARE _r record;\n");
                     foreach (var d in decls) declText.Append(PlVar(d.Key)).Append(' ').Append(d.Value).Append(";\n");
                     sql = $"CREATE {replace}FUNCTION {name}({sig}) RETURNS {ret.Pg} LANGUAGE plpgsql AS $tsqlfn$\n{declText}BEGIN\n{body}END\n$tsqlfn$";
@@ -234,8 +234,8 @@ sealed partial class Session
         RecordNames(new[] { fn.Name.BaseIdentifier.Value });
     }
 
-    /// <summary>The T-SQL subset of scalar function bodies, as PL/pgSQL.</summary>
-    static void Pl(TSqlStatement s, StringBuilder sb, Dictionary<string, string> decls)
+    /// <summary>The T-SQL subset of scalar function bodies, as PL/pgSQL; RETURN converts to the declared type (retType), as SQL Server does.</summary>
+    static void Pl(TSqlStatement s, StringBuilder sb, Dictionary<string, string> decls, string retType)
     {
         string E(ScalarExpression e) => Translator.Body(x => x.Expr(e), PlVar);
         string B(BooleanExpression e) => Translator.Body(x => x.Bool(e), PlVar);
@@ -277,21 +277,21 @@ sealed partial class Session
                 }
             case IfStatement i:
                 sb.Append("IF ").Append(B(i.Predicate)).Append(" THEN\n");
-                Pl(i.ThenStatement, sb, decls);
-                if (i.ElseStatement != null) { sb.Append("ELSE\n"); Pl(i.ElseStatement, sb, decls); }
+                Pl(i.ThenStatement, sb, decls, retType);
+                if (i.ElseStatement != null) { sb.Append("ELSE\n"); Pl(i.ElseStatement, sb, decls, retType); }
                 sb.Append("END IF;\n");
                 break;
             case WhileStatement w:
                 sb.Append("WHILE ").Append(B(w.Predicate)).Append(" LOOP\n");
-                Pl(w.Statement, sb, decls);
+                Pl(w.Statement, sb, decls, retType);
                 sb.Append("END LOOP;\n");
                 break;
             case BeginEndBlockStatement be:
                 sb.Append("NULL;\n");
-                foreach (var x in be.StatementList.Statements) Pl(x, sb, decls);
+                foreach (var x in be.StatementList.Statements) Pl(x, sb, decls, retType);
                 break;
             case ReturnStatement r:
-                sb.Append("RETURN ").Append(r.Expression == null ? "NULL" : E(r.Expression)).Append(";\n");
+                sb.Append("RETURN ").Append(r.Expression == null ? "NULL" : $"CAST(({E(r.Expression)}) AS {retType})").Append(";\n");
                 break;
             case BreakStatement: sb.Append("EXIT;\n"); break;
             case ContinueStatement: sb.Append("CONTINUE;\n"); break;
