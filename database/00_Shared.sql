@@ -1083,6 +1083,24 @@ BEGIN
 END
 GO
 
+-- Average unit price, in a currency, of the receipts that make up the remaining stock of an item
+-- (the latest receipts in that currency, up to the remaining quantity)
+CREATE FUNCTION dbo.CalculateWeightedAveragePriceUSD (@RemainMojodi decimal(18, 2), @GCurrencyTypeID uniqueidentifier, @GKalaID uniqueidentifier)
+RETURNS decimal(18, 4)
+AS
+BEGIN
+    DECLARE @Quantity decimal(18, 4), @Price decimal(18, 4)
+    SELECT @Quantity = SUM(Taken), @Price = SUM(Taken * CurrencyPrice)
+    FROM (SELECT CurrencyPrice, CASE WHEN Upto - Quantityv1 >= @RemainMojodi THEN 0 WHEN Upto > @RemainMojodi THEN @RemainMojodi - Upto + Quantityv1 ELSE Quantityv1 END AS Taken
+          FROM (SELECT Rsi.CurrencyPrice, Rsi.Quantityv1, SUM(Rsi.Quantityv1) OVER (ORDER BY Rs.ReceiptStockDate DESC, Rsi.GReceiptStockItemID) AS Upto
+                FROM tblReceiptStockItem AS Rsi INNER JOIN tblReceiptStock AS Rs ON Rs.GReceiptStockID = Rsi.GReceiptStockID
+                WHERE Rsi.GKalaID = @GKalaID AND Rs.GCurrencyTypeID = @GCurrencyTypeID AND Rsi.CurrencyPrice > 0) AS Layers) AS Used
+    IF ISNULL(@Quantity, 0) = 0
+        RETURN 0
+    RETURN @Price / @Quantity
+END
+GO
+
 -- Production (production subsystem): a product made in a warehouse, its ingredients, its waste and
 -- by-products (ProductionLossKindId 1: waste with a value, 2: lost output), its hours in the cost centres
 -- (PersonelFunction, MachineFunction: hhhhhh:mm:ss) with their monthly rates, and its outside services

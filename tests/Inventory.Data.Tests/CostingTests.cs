@@ -304,5 +304,31 @@ namespace Inventory.Data.Tests
             CalculateCostDAL.DeleteYearMonthSanad(Month(4, second));
             Assert.Equal(new[] { third, kardex }.Order(), CalculateCostDAL.SelectYearMonthSanadByDate(year, D(1), "1403/04/31", 2).Select(r => r.GSanadID).Order());
         }
+
+        [Fact]
+        public void PriceAnalysisOfTheRemainingStock()
+        {
+            int year = Random.Shared.Next(100000, int.MaxValue);
+            Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv P"), dollar = Guid.NewGuid(), euro = Guid.NewGuid(), x = Guid.NewGuid(), y = Guid.NewGuid();
+            void Purchase(string date, Guid currency, decimal quantity, decimal currencyPrice)
+            {
+                Guid receipt = ReceiptStockDAL.Insert(new ReceiptStockModel { ReceiptStockNo = Fresh(""), ReceiptStockDate = date, ReciveKindCode = 1, FinancialYear = year,
+                    GInvID = inv, GCurrencyTypeID = currency, CurrencyRate = 1 });
+                ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = receipt, GInvId = inv, GKalaID = x, Quantityv1 = quantity, UnitPrice = currencyPrice, CurrencyPrice = currencyPrice });
+            }
+            Purchase("1403/01/10", dollar, 4, 10);
+            Purchase("1403/02/10", dollar, 3, 12);
+            Purchase("1403/03/10", dollar, 2, 15);
+            Purchase("1403/03/20", euro, 5, 99);
+
+            MojodiReportModel Stock(Guid kala, string invName, decimal remain) =>
+                new MojodiReportModel { GKalaID = kala, InvName = invName, GroupName = "G", KalaNo = "K1", KalaName = "X", Vahed1 = "pcs", RemainMojodi = remain };
+            var analysis = PriceAnalysisDAL.GetPriceAnalyses(new List<MojodiReportModel> { Stock(x, "A", 4), Stock(x, "B", 10), Stock(y, "C", 1) }, dollar)
+                .OrderBy(p => p.InvName).ToList();
+
+            // 4 left: the latest 2 at 15 and 2 of the 3 at 12 -> 54 / 4; 10 left: all 9 bought in dollars -> 106 / 9; nothing bought: 0
+            Assert.Equal(new[] { ("A", 4m, 13.5m), ("B", 10m, 11.7778m), ("C", 1m, 0m) }, analysis.Select(p => (p.InvName, p.RemainMojodi, decimal.Parse(p.PriceAnalysis))));
+            Assert.Equal(("G", "K1", "X", "pcs", x), (analysis[0].GroupName, analysis[0].KalaNo, analysis[0].KalaName, analysis[0].Vahed1, analysis[0].GKalaID));
+        }
     }
 }
