@@ -8,7 +8,16 @@ CREATE TABLE tblKala (
     Vahed1 nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
     IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0
+    SerialForce bit NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    MojodiCtrl tinyint NOT NULL DEFAULT 0,
+    PeygiriNo nvarchar(50) NULL,
+    barCode nvarchar(50) NULL,
+    KalaDesc nvarchar(500) NULL,
+    KalaDesc2 nvarchar(500) NULL,
+    KalaDesc3 nvarchar(500) NULL,
+    KalaDesc4 nvarchar(500) NULL,
+    InvKalaTypeID int NULL
 )
 GO
 
@@ -26,7 +35,9 @@ CREATE TABLE TUA_User (
 GO
 
 CREATE TABLE KalaGroup (
-    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY
+    GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupCode nvarchar(50) NULL,
+    GroupName nvarchar(200) NULL
 )
 GO
 
@@ -87,4 +98,265 @@ CREATE TABLE tblSanadrad (
     GSubDetailID5 uniqueidentifier NULL,
     GSubDetailID6 uniqueidentifier NULL
 )
+GO
+
+
+-- The warehouses a user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
+)
+GO
+
+-- Opening stock of an item in a warehouse for a financial year
+CREATE TABLE tblInvKala (
+    GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    FirstAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FirstPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Price decimal(18, 4) NOT NULL DEFAULT 0,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    AveragePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    StockAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Stock documents of other areas, as far as the ledger and its reports read them
+CREATE TABLE tblReceiptStock (
+    GReceiptStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ReceiptStockDate nvarchar(10) NULL,
+    ReciveKindCode tinyint NOT NULL DEFAULT 0,
+    GCustID uniqueidentifier NULL,
+    GCurrencyTypeID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblReceiptStockItem (
+    GReceiptStockItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GReceiptStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE tblOrderStock (
+    GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderStockDate nvarchar(10) NULL,
+    FinancialYear int NULL,
+    OrderKindCode tinyint NOT NULL DEFAULT 0,
+    GTafzilID uniqueidentifier NULL,
+    CreateBySaleFactor bit NOT NULL DEFAULT 0,
+    GSaleFactorMasterId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE tblOrderStockItems (
+    GOrderStockItemsID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE tblTransfer (
+    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferDate nvarchar(10) NULL,
+    GFromInvID uniqueidentifier NULL,
+    GToInvID uniqueidentifier NULL,
+    GTransferRequestID uniqueidentifier NULL,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE tblTransferItems (
+    GTransferItemID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GTransferID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Sales invoices and their returns (sales subsystem)
+CREATE TABLE SaleFactorMaster (
+    GSaleFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleFactorDate nvarchar(10) NULL,
+    AccYear int NULL,
+    GSubDetailID4 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleFactorDetail (
+    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE SaleReturnFactorMaster (
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleReturnFactorDate nvarchar(10) NULL,
+    AccYear int NULL
+)
+GO
+
+CREATE TABLE SaleReturnFactorDetail (
+    GSaleReturnFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- The stock issues made for a sales invoice
+CREATE TABLE SalefactorOrderStock (
+    SalefactorId uniqueidentifier NOT NULL,
+    OrderStockId uniqueidentifier NOT NULL
+)
+GO
+
+
+-- Kinds of stock operation (OperKind of the ledger)
+CREATE TABLE OperKind (
+    Code int NOT NULL PRIMARY KEY,
+    Title nvarchar(100) NULL
+)
+GO
+
+INSERT INTO OperKind (Code, Title) VALUES
+    (132, N'موجودی اول دوره'), (133, N'رسید انبار'), (134, N'حواله انبار'), (135, N'انتقال بین انباری'),
+    (136, N'انتقال وارده'), (139, N'انبار گردانی'), (140, N'کالا ساز'), (141, N'مونتاژ'), (150, N'تولید')
+GO
+
+-- The stock ledger: one row per item movement of a stock document
+CREATE TABLE SanadKala (
+    SanadKalaID int IDENTITY(1,1) NOT NULL,
+    GSanadKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    OperKind tinyint NOT NULL,
+    GOperID uniqueidentifier NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    OtherCost decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    OperNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitSadere decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
+    IsAward bit NOT NULL DEFAULT 0,
+    Descript nvarchar(500) NULL
+)
+GO
+
+-- The ledger with the value of each movement, its scale (second unit) quantities, the kind code of its
+-- receipt or issue document and the name of its operation kind
+CREATE VIEW View_SanadKala AS
+SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
+    sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript,
+    CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
+    CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
+    sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
+    COALESCE(rs.ReciveKindCode, os.OrderKindCode, 0) AS OperKindCode,
+    ok.Title AS OperKindName, ok.Title AS OperName
+FROM SanadKala AS sk
+    LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
+    LEFT OUTER JOIN tblReceiptStock AS rs ON sk.OperKind = 133 AND rs.GReceiptStockID = sk.GOperID
+    LEFT OUTER JOIN tblOrderStock AS os ON sk.OperKind = 134 AND os.GOrderStockID = sk.GOperID
+GO
+
+-- The cost calculation's working copy of the ledger
+CREATE SCHEMA Calc
+GO
+
+CREATE TABLE Calc.SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    OperKind tinyint NOT NULL,
+    OperKindCode tinyint NOT NULL DEFAULT 0,
+    OperKindName nvarchar(100) NULL,
+    GOperID uniqueidentifier NULL,
+    OperNo nvarchar(50) NULL,
+    FILO int NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VaredePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SaderePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
+GO
+
+-- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
+CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
+RETURNS nvarchar(10)
+AS
+BEGIN
+    IF @Date IS NULL
+        RETURN NULL
+    DECLARE @gy int = YEAR(@Date) - 1600
+    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
+    DECLARE @jy int = 979 + 33 * (@days / 12053)
+    SET @days = @days % 12053
+    SET @jy = @jy + 4 * (@days / 1461)
+    SET @days = @days % 1461
+    IF @days > 365
+    BEGIN
+        SET @jy = @jy + (@days - 1) / 365
+        SET @days = (@days - 1) % 365
+    END
+    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
+    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
+    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
+END
+GO
+
+-- The warehouses a user may use
+CREATE FUNCTION dbo.fun_Inv (@GuCode uniqueidentifier)
+RETURNS TABLE
+AS
+RETURN (SELECT tblInv.GInvID, tblInv.InvCode, tblInv.InvName FROM tblInv INNER JOIN InvUser ON InvUser.GInvID = tblInv.GInvID WHERE InvUser.GuCode = @GuCode)
+GO
+
+-- Average unit price, in a currency, of the receipts that make up the remaining stock of an item
+-- (the latest receipts in that currency, up to the remaining quantity)
+CREATE FUNCTION dbo.CalculateWeightedAveragePriceUSD (@RemainMojodi decimal(18, 2), @GCurrencyTypeID uniqueidentifier, @GKalaID uniqueidentifier)
+RETURNS decimal(18, 4)
+AS
+BEGIN
+    DECLARE @Quantity decimal(18, 4), @Price decimal(18, 4)
+    SELECT @Quantity = SUM(Taken), @Price = SUM(Taken * CurrencyPrice)
+    FROM (SELECT CurrencyPrice, CASE WHEN Upto - Quantityv1 >= @RemainMojodi THEN 0 WHEN Upto > @RemainMojodi THEN @RemainMojodi - Upto + Quantityv1 ELSE Quantityv1 END AS Taken
+          FROM (SELECT Rsi.CurrencyPrice, Rsi.Quantityv1, SUM(Rsi.Quantityv1) OVER (ORDER BY Rs.ReceiptStockDate DESC, Rsi.GReceiptStockItemID) AS Upto
+                FROM tblReceiptStockItem AS Rsi INNER JOIN tblReceiptStock AS Rs ON Rs.GReceiptStockID = Rsi.GReceiptStockID
+                WHERE Rsi.GKalaID = @GKalaID AND Rs.GCurrencyTypeID = @GCurrencyTypeID AND Rsi.CurrencyPrice > 0) AS Layers) AS Used
+    IF ISNULL(@Quantity, 0) = 0
+        RETURN 0
+    RETURN @Price / @Quantity
+END
 GO
