@@ -18,7 +18,7 @@ namespace Inventory.Entity
         public decimal Varede { get; set; }
         public string SefareshNo { get; set; }
         public string RadyabiNo { get; set; }
-        public decimal Remain { get; set; }
+        public decimal Remain => Varede - Sadere;
         public decimal SumRemain { get; set; }
         public Guid GOperID { get; set; }
         public string OperName { get; set; }

@@ -1,0 +1,131 @@
+-- The stock ledger (SanadKalaData, KalaData): the procedures over SanadKala and its view (both in 00_Shared.sql),
+-- the lock status of warehouses per year, the working table of the stock checks and the secondary item groups.
+
+-- Warehouses closed for a financial year (status 4: locked)
+CREATE TABLE InvStatus (
+    CompanyId nvarchar(50) NULL,
+    FinancialYear int NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    Status tinyint NOT NULL DEFAULT 0
+)
+GO
+
+-- The items, warehouses and order/tracking numbers whose stock CheckKalaMojoodi... compute
+CREATE TABLE tmpCheckMojodi (
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+-- Items of a secondary item group
+CREATE TABLE SecondKalaGroupToKala (
+    GSecondKalaGroupToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSecondKalaGroupID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL
+)
+GO
+
+-- The opening stock of a warehouse (tblInvKala) as its opening ledger rows (OperKind 132, no date)
+CREATE PROCEDURE usp_SanadKalaInsertByInvKala
+    @GInvID uniqueidentifier,
+    @FinancialYear int
+AS
+BEGIN
+    DELETE FROM SanadKala WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear AND OperKind = 132
+    INSERT INTO SanadKala (GSanadKalaID, GKalaID, GInvID, OperDate, TotalPrice, UnitPrice, OperKind, GOperID, Varede, Sadere, FinancialYear, OperNo, RadyabiNo, SefareshNo)
+    SELECT NEWID(), GKalaID, GInvID, '', FirstPrice, UnitPrice, 132, GInvKalaID, FirstAmount, 0, FinancialYear, '', ISNULL(RadyabiNo, ''), ISNULL(SefareshNo, '')
+    FROM tblInvKala WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear
+END
+GO
+
+CREATE PROCEDURE usp_SanadKalaSelectByGInvIDTop
+    @GInvID uniqueidentifier
+AS
+    SELECT TOP 1 GSanadKalaID FROM SanadKala WHERE GInvID = @GInvID
+GO
+
+-- A warehouse's stock at the end of the year before @FinancialYear becomes its opening stock of @FinancialYear
+CREATE PROCEDURE usp_SanadKalaTransferToNewYear
+    @GInvID uniqueidentifier,
+    @FinancialYear int
+AS
+BEGIN
+    DELETE FROM tblInvKala WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear
+    INSERT INTO tblInvKala (GInvID, GKalaID, FirstAmount, FinancialYear, RadyabiNo, SefareshNo)
+    SELECT @GInvID, GKalaID, SUM(Varede) - SUM(Sadere), @FinancialYear, ISNULL(RadyabiNo, ''), ISNULL(SefareshNo, '')
+    FROM SanadKala WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear - 1
+    GROUP BY GKalaID, ISNULL(RadyabiNo, ''), ISNULL(SefareshNo, '')
+    HAVING SUM(Varede) - SUM(Sadere) <> 0
+END
+GO
+
+-- ... with its value, and the opening ledger rows made from it
+CREATE PROCEDURE usp_SanadKalaTransferToNewYearPrice
+    @GInvID uniqueidentifier,
+    @FinancialYear int
+AS
+BEGIN
+    UPDATE tblInvKala SET
+        FirstPrice = (SELECT ISNULL(SUM(VaredePrice), 0) - ISNULL(SUM(SaderePrice), 0) FROM View_SanadKala AS sk
+            WHERE sk.GInvID = tblInvKala.GInvID AND sk.GKalaID = tblInvKala.GKalaID AND sk.FinancialYear = @FinancialYear - 1
+                AND ISNULL(sk.RadyabiNo, '') = tblInvKala.RadyabiNo AND ISNULL(sk.SefareshNo, '') = tblInvKala.SefareshNo)
+    WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear
+    UPDATE tblInvKala SET UnitPrice = FirstPrice / FirstAmount WHERE GInvID = @GInvID AND FinancialYear = @FinancialYear
+    EXEC usp_SanadKalaInsertByInvKala @GInvID, @FinancialYear
+END
+GO
+
+-- Items in stock in one warehouse (Remain) that are not in stock in another (NaMojod: the other warehouse's stock)
+CREATE PROCEDURE usp_Mojodi_In_Inv_Not_On_Inv
+    @InInvID uniqueidentifier,
+    @NotInInvID uniqueidentifier,
+    @year int
+AS
+    SELECT tblKala.GKalaID, KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1,
+        tblKala.KalaDesc, tblKala.KalaDesc2, tblKala.KalaDesc3, tblKala.KalaDesc4, Stock.NaMojod, Stock.Remain,
+        NULL AS Code1, NULL AS Code2, NULL AS Code3, NULL AS Code4, NULL AS Code5, NULL AS Code6,
+        NULL AS Name1, NULL AS Name2, NULL AS Name3, NULL AS Name4, NULL AS Name5, NULL AS Name6
+    FROM (SELECT GKalaID, SUM(CASE WHEN GInvID = @InInvID THEN Varede - Sadere ELSE 0 END) AS Remain,
+              SUM(CASE WHEN GInvID = @NotInInvID THEN Varede - Sadere ELSE 0 END) AS NaMojod
+          FROM SanadKala WHERE FinancialYear = @year AND GInvID IN (@InInvID, @NotInInvID)
+          GROUP BY GKalaID) AS Stock
+        INNER JOIN tblKala ON tblKala.GKalaID = Stock.GKalaID
+        LEFT OUTER JOIN KalaGroup ON KalaGroup.GGroupID = tblKala.GGroupID
+    WHERE Stock.Remain > 0 AND Stock.NaMojod <= 0
+    ORDER BY tblKala.KalaNo
+GO
+
+-- Slow-moving items: per item, warehouse and operation kind, what came in between the in-dates and went out between
+-- the out-dates (of the operation kinds listed, all when none), where no more than @ToQty went out; with
+-- @KalaWithoutInv also the items without any movement in the year. @GInvIDs lists the warehouses (all when empty).
+CREATE PROCEDURE usp_KalaRakedReport
+    @FromInDate nvarchar(10),
+    @ToInDate nvarchar(10),
+    @FromOutDate nvarchar(10),
+    @ToOutDate nvarchar(10),
+    @ToQty decimal(18, 4),
+    @FinancialYear int,
+    @GInvIDs nvarchar(max),
+    @OperKinds nvarchar(max),
+    @KalaWithoutInv bit
+AS
+    SELECT Moves.GInvID, Moves.OperKindName, ISNULL(Moves.SumVarede, 0) AS SumVarede, ISNULL(Moves.SumSadere, 0) AS SumSadere,
+        ISNULL(Moves.SumVarede, 0) - ISNULL(Moves.SumSadere, 0) AS Remain, tblInv.InvName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1,
+        KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.FaniNo, tblKala.PeygiriNo, tblKala.barCode, tblKala.KalaDesc, tblKala.KalaDesc2,
+        tblKala.KalaDesc3, tblKala.KalaDesc4, tblKala.IranCode, tblKala.GKalaID, tblKala.GGroupID, ISNULL(tblKala.InvKalaTypeID, 0) AS InvKalaTypeID,
+        InvKalaType.InvKalaTypeName
+    FROM tblKala LEFT OUTER JOIN
+        (SELECT GKalaID, GInvID, OperKindName,
+             SUM(CASE WHEN OperDate BETWEEN @FromInDate AND @ToInDate THEN Varede ELSE 0 END) AS SumVarede,
+             SUM(CASE WHEN OperDate BETWEEN @FromOutDate AND @ToOutDate AND (@OperKinds = '' OR @OperKinds LIKE '%' + CAST(OperKind AS nvarchar(3)) + '%') THEN Sadere ELSE 0 END) AS SumSadere
+         FROM View_SanadKala
+         WHERE FinancialYear = @FinancialYear AND (@GInvIDs = '' OR @GInvIDs LIKE '%' + CAST(GInvID AS nvarchar(36)) + '%')
+         GROUP BY GKalaID, GInvID, OperKindName) AS Moves ON Moves.GKalaID = tblKala.GKalaID
+        LEFT OUTER JOIN tblInv ON tblInv.GInvID = Moves.GInvID
+        LEFT OUTER JOIN KalaGroup ON KalaGroup.GGroupID = tblKala.GGroupID
+        LEFT OUTER JOIN InvKalaType ON InvKalaType.InvKalaTypeID = tblKala.InvKalaTypeID
+    WHERE (Moves.GKalaID IS NOT NULL AND Moves.SumSadere <= @ToQty) OR (Moves.GKalaID IS NULL AND @KalaWithoutInv = 1)
+    ORDER BY tblKala.KalaNo, tblInv.InvName
+GO
