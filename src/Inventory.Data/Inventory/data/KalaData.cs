@@ -945,7 +945,7 @@ ELSE IF @OperKind = 12
 BEGIN
 	SELECT GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, SUM(PriceByBuy) AS PriceByBuy, SUM(PriceBySale) AS PriceBySale, GOperID
 	FROM (
-		SELECT tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, SUM(SaderePrice) AS PriceByBuy, 0 AS PriceBySale, GOperID
+		SELECT tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, SaderePrice AS PriceByBuy, 0 AS PriceBySale, GOperID
 		FROM #SanadKala INNER JOIN tblKala ON #SanadKala.GKalaId = tblKala.GKalaId
 		WHERE OperKind = 134 AND OperKindCode = 2
 		UNION ALL
