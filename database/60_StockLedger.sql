@@ -97,9 +97,10 @@ AS
     ORDER BY tblKala.KalaNo
 GO
 
--- Slow-moving items: per item, warehouse and operation kind, what came in between the in-dates and went out between
--- the out-dates (of the operation kinds listed, all when none), where no more than @ToQty went out; with
--- @KalaWithoutInv also the items without any movement in the year. @GInvIDs lists the warehouses (all when empty).
+-- Slow-moving items: per item (of a group) and warehouse, what came in between the in-dates and went out between the
+-- out-dates (by the operation kinds listed, all when none), where no more than @ToQty went out, with the stock left
+-- and the kind of the last movement; with @KalaWithoutInv also the items that did not move in the warehouses at all.
+-- @GInvIDs lists the warehouses (all when empty).
 CREATE PROCEDURE usp_KalaRakedReport
     @FromInDate nvarchar(10),
     @ToInDate nvarchar(10),
@@ -111,20 +112,20 @@ CREATE PROCEDURE usp_KalaRakedReport
     @OperKinds nvarchar(max),
     @KalaWithoutInv bit
 AS
-    SELECT Moves.GInvID, Moves.OperKindName, ISNULL(Moves.SumVarede, 0) AS SumVarede, ISNULL(Moves.SumSadere, 0) AS SumSadere,
-        ISNULL(Moves.SumVarede, 0) - ISNULL(Moves.SumSadere, 0) AS Remain, tblInv.InvName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1,
-        KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.FaniNo, tblKala.PeygiriNo, tblKala.barCode, tblKala.KalaDesc, tblKala.KalaDesc2,
-        tblKala.KalaDesc3, tblKala.KalaDesc4, tblKala.IranCode, tblKala.GKalaID, tblKala.GGroupID, ISNULL(tblKala.InvKalaTypeID, 0) AS InvKalaTypeID,
-        InvKalaType.InvKalaTypeName
-    FROM tblKala LEFT OUTER JOIN
-        (SELECT GKalaID, GInvID, OperKindName,
-             SUM(CASE WHEN OperDate BETWEEN @FromInDate AND @ToInDate THEN Varede ELSE 0 END) AS SumVarede,
-             SUM(CASE WHEN OperDate BETWEEN @FromOutDate AND @ToOutDate AND (@OperKinds = '' OR @OperKinds LIKE '%' + CAST(OperKind AS nvarchar(3)) + '%') THEN Sadere ELSE 0 END) AS SumSadere
-         FROM View_SanadKala
-         WHERE FinancialYear = @FinancialYear AND (@GInvIDs = '' OR @GInvIDs LIKE '%' + CAST(GInvID AS nvarchar(36)) + '%')
-         GROUP BY GKalaID, GInvID, OperKindName) AS Moves ON Moves.GKalaID = tblKala.GKalaID
+    SELECT Moves.GInvID, (SELECT TOP 1 OperKindName FROM View_SanadKala AS Last
+            WHERE Last.GKalaID = Moves.GKalaID AND Last.GInvID = Moves.GInvID AND Last.FinancialYear = @FinancialYear ORDER BY Last.OperDate DESC) AS OperKindName,
+        ISNULL(Moves.SumVarede, 0) AS SumVarede, ISNULL(Moves.SumSadere, 0) AS SumSadere, ISNULL(Moves.Remain, 0) AS Remain,
+        tblInv.InvName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1, KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.FaniNo,
+        tblKala.PeygiriNo, tblKala.barCode, tblKala.KalaDesc, tblKala.KalaDesc2, tblKala.KalaDesc3, tblKala.KalaDesc4, tblKala.IranCode,
+        tblKala.GKalaID, tblKala.GGroupID, ISNULL(tblKala.InvKalaTypeID, 0) AS InvKalaTypeID, InvKalaType.InvKalaTypeName
+    FROM tblKala INNER JOIN KalaGroup ON KalaGroup.GGroupID = tblKala.GGroupID
+        LEFT OUTER JOIN (SELECT GKalaID, GInvID, SUM(Varede - Sadere) AS Remain,
+                SUM(CASE WHEN OperDate BETWEEN @FromInDate AND @ToInDate THEN Varede ELSE 0 END) AS SumVarede,
+                SUM(CASE WHEN OperDate BETWEEN @FromOutDate AND @ToOutDate AND (@OperKinds = '' OR @OperKinds LIKE '%' + CAST(OperKind AS nvarchar(3)) + '%') THEN Sadere ELSE 0 END) AS SumSadere
+            FROM View_SanadKala
+            WHERE FinancialYear = @FinancialYear AND (@GInvIDs = '' OR @GInvIDs LIKE '%' + CAST(GInvID AS nvarchar(36)) + '%')
+            GROUP BY GKalaID, GInvID) AS Moves ON Moves.GKalaID = tblKala.GKalaID
         LEFT OUTER JOIN tblInv ON tblInv.GInvID = Moves.GInvID
-        LEFT OUTER JOIN KalaGroup ON KalaGroup.GGroupID = tblKala.GGroupID
         LEFT OUTER JOIN InvKalaType ON InvKalaType.InvKalaTypeID = tblKala.InvKalaTypeID
     WHERE (Moves.GKalaID IS NOT NULL AND Moves.SumSadere <= @ToQty) OR (Moves.GKalaID IS NULL AND @KalaWithoutInv = 1)
     ORDER BY tblKala.KalaNo, tblInv.InvName

@@ -173,5 +173,118 @@ namespace Inventory.Data.Tests
             SanadKalaData.DeleteSanadKalaByGOperID(gBadDate, 133);
             Assert.DoesNotContain(SanadKalaData.IsCorrectSanadKalaDate(), e => e.ECode == operNo);
         }
+
+        static void Sql(string sql, params object[] namesAndValues) => Scalar(sql, namesAndValues);
+
+        [Fact]
+        public void PricesAreTakenFromTheLedgerAndTheDocuments()
+        {
+            int year = FreshYear();
+            Guid gInv = NewInv(Fresh("W")), gOtherInv = NewInv(Fresh("W")), gKala = NewKala(Fresh("K")), gCust = Guid.NewGuid();
+            Guid gReceipt1 = Guid.NewGuid(), gReceipt2 = Guid.NewGuid(), gIssue = Guid.NewGuid(), gTransfer = Guid.NewGuid();
+            foreach (var (gReceipt, date, cust, price) in new[] { (gReceipt1, "1405/01/10", gCust, 100m), (gReceipt2, "1405/02/10", Guid.NewGuid(), 120m) })
+            {
+                Sql("INSERT INTO tblReceiptStock (GReceiptStockID, ReceiptStockDate, GCustID) VALUES (@R, @D, @C)", "@R", gReceipt, "@D", date, "@C", cust);
+                Sql("INSERT INTO tblReceiptStockItem (GReceiptStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@R, @K, 10, @P)", "@R", gReceipt, "@K", gKala, "@P", price);
+            }
+            foreach (var (date, price) in new[] { ("1405/03/01", 300m), ("1405/02/01", 250m) })
+            {
+                Guid gSale = Guid.NewGuid();
+                Sql("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear, GSubDetailID4) VALUES (@S, @D, @Y, @C)", "@S", gSale, "@D", date, "@Y", year, "@C", gCust);
+                Sql("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 1, @P)", "@S", gSale, "@K", gKala, "@P", price);
+            }
+            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 10)", "@O", gIssue);
+            Store(Row(gKala, gInv, 133, gReceipt1, "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 133, gReceipt2, "1405/02/10", 10, 0, 1200, year),
+                Row(gKala, gOtherInv, 133, Guid.NewGuid(), "1405/01/20", 5, 0, 500, year), Row(gKala, gInv, 134, gIssue, "1405/03/01", 0, 5, 550, year),
+                Row(gKala, gOtherInv, 135, gTransfer, "1405/03/02", 0, 1, 100, year));
+
+            Assert.Equal(("120.0000", "1405/02/10"), (SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/02/15")["UnitPrice"], SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/02/15")["LastDate"]));
+            Assert.Equal("1405/01/20", SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/01/31")["LastDate"]);
+            DataRow income = SanadKalaData.GetAllIncomeKala(gKala, gInv, "1405/03/01", gIssue, 134, year).Rows[0];
+            Assert.Equal((20m, 2200m), ((decimal)income["TotalCount"], (decimal)income["SumPrice"]));
+            income = SanadKalaData.GetAllIncomeKala(gKala, "1405/03/01", gIssue, 134, year).Rows[0];
+            Assert.Equal((25m, 2700m), ((decimal)income["TotalCount"], (decimal)income["SumPrice"]));
+            Guid gUnpriced = NewKala(Fresh("K"));
+            Sql("INSERT INTO KalaStandardPrice (GKalaID, Price, FinancialYear, GInvId) VALUES (@K, 77, @Y, @I)", "@K", gUnpriced, "@Y", year, "@I", gInv);
+            income = SanadKalaData.GetAllIncomeKala(gUnpriced, gInv, "1405/03/01", gIssue, 134, year).Rows[0];
+            Assert.Equal((1m, 77m), ((decimal)income["TotalCount"], (decimal)income["SumPrice"]));
+            Assert.Equal(2200m, SanadKalaData.SelectUnitPriceByData(year, "1405/03/01", gIssue, gInv, gKala, "", ""));
+            Assert.Equal(1000m, SanadKalaData.SelectUnitPriceByData(year, "1405/02/10", gReceipt2, gInv, gKala, "", ""));
+
+            KalaModel info = SanadKalaData.SelectBuySaleInfo(year, gKala, gInv);
+            Assert.Equal((300m, "1405/03/01", 120m, "1405/02/10", 110m), (info.SelPrice, info.SelDate, info.BuyPrice, info.BuyDate, info.Amount));
+            info = SanadKalaData.SelectBuySaleInfo(gKala, gCust);
+            Assert.Equal((300m, "1405/03/01", 100m, "1405/01/10"), (info.SelPrice, info.SelDate, info.BuyPrice, info.BuyDate));
+            Assert.Equal((120m, 100m), (KalaData.SelectLastKalaPrice(gKala, "1405/02/15"), KalaData.SelectLastKalaPrice(gKala, "1405/01/31")));
+            Assert.Equal((100m + 120m + 100m) / 25m, KalaData.SelectKalaAveragePrice(gKala, "1405/12/29"));
+
+            // Prices computed by the pricing run are cleared: issues of order kind 10 only when asked.
+            SanadKalaData.DeletePricing(year, "1405/01/01", "1405/12/29", false);
+            decimal Total(Guid gOper) => (decimal)Scalar("SELECT TotalPrice FROM SanadKala WHERE GOperID = @G", "@G", gOper);
+            Assert.Equal((1000m, 550m, 0m), (Total(gReceipt1), Total(gIssue), Total(gTransfer)));
+            SanadKalaData.DeletePricing(year, "1405/01/01", "1405/12/29", true);
+            Assert.Equal((1000m, 0m), (Total(gReceipt1), Total(gIssue)));
+
+            Guid gCalcKept = Guid.NewGuid(), gCalcCleared = Guid.NewGuid();
+            foreach (var (g, kind) in new[] { (gCalcKept, 133), (gCalcCleared, 135) })
+                Sql("INSERT INTO Calc.SanadKala (GSanadKalaID, GKalaID, GInvID, OperDate, OperKind, FinancialYear, TotalPrice, VaredePrice, UnitPrice) VALUES (@G, @K, @I, '1405/04/01', @Kind, @Y, 90, 90, 9)",
+                    "@G", g, "@K", gKala, "@I", gInv, "@Kind", kind, "@Y", year);
+            SanadKalaData.Delete_Calc_Pricing(year, "1405/01/01", "1405/12/29", false);
+            decimal CalcPrices(Guid g) => (decimal)Scalar("SELECT TotalPrice + VaredePrice + UnitPrice FROM Calc.SanadKala WHERE GSanadKalaID = @G", "@G", g);
+            Assert.Equal((189m, 0m), (CalcPrices(gCalcKept), CalcPrices(gCalcCleared)));
+        }
+
+        [Fact]
+        public void ItemsAreReadAndTheirMovementReported()
+        {
+            int year = FreshYear();
+            Guid gGroup = Guid.NewGuid(), gSecondGroup = Guid.NewGuid(), gInv = NewInv(Fresh("W"));
+            Sql("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, 'G1', N'group')", "@G", gGroup);
+            string kalaNo = Fresh("K");
+            Guid gKala = NewKala(kalaNo, 1, gGroup), gSlow = NewKala(Fresh("K"), 1, gGroup), gUnmoved = NewKala(Fresh("K"), 1, gGroup);
+            Sql("INSERT INTO SecondKalaGroupToKala (GSecondKalaGroupID, GKalaID) VALUES (@S, @K)", "@S", gSecondGroup, "@K", gKala);
+
+            Config.sqlconstr = ConnectionString;
+            int kalaID = (int)Scalar("SELECT KalaID FROM tblKala WHERE GKalaID = @G", "@G", gKala);
+            Assert.Equal(gKala, (Guid)KalaData.SelectByID(kalaID).Rows.Cast<DataRow>().Single()["GKalaID"]);
+            Assert.Equal(kalaNo, (string)KalaData.SelectBygKalaID(gKala).Rows.Cast<DataRow>().Single()["KalaNo"]);
+            Assert.Empty(KalaData.SelectBygKalaID(Guid.NewGuid()).Rows);
+
+            // Opening 1000 before the period; a purchase (receipt kind 1), a sale issue (order kind 1) with its invoice,
+            // a purchase return (order kind 2) with its document, in the period.
+            Guid gBuy = Guid.NewGuid(), gSaleIssue = Guid.NewGuid(), gReturn = Guid.NewGuid(), gSale = Guid.NewGuid();
+            Sql("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode) VALUES (@R, 1)", "@R", gBuy);
+            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 1)", "@O", gSaleIssue);
+            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode, OrderStockDate, FinancialYear) VALUES (@O, 2, '1405/04/01', @Y)", "@O", gReturn, "@Y", year);
+            Sql("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@O, @K, 1, 130)", "@O", gReturn, "@K", gKala);
+            Sql("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear) VALUES (@S, '1405/03/01', @Y)", "@S", gSale, "@Y", year);
+            Sql("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 3, 200)", "@S", gSale, "@K", gKala);
+            Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/01", 10, 0, 1000, year), Row(gKala, gInv, 133, gBuy, "1405/02/05", 5, 0, 600, year),
+                Row(gKala, gInv, 134, gSaleIssue, "1405/03/01", 0, 3, 330, year), Row(gKala, gInv, 134, gReturn, "1405/04/01", 0, 1, 120, year),
+                Row(gSlow, gInv, 133, Guid.NewGuid(), "1405/02/01", 10, 0, 100, year), Row(gSlow, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, 1, 10, year));
+
+            foreach (string groups in new[] { "", "'" + gSecondGroup + "'" })
+            {
+                var summary = KalaData.SelectGardeshKala(year, Guid.Empty, groups, "1405/02/01", "1405/12/29").ToDictionary(r => r.OperKind);
+                Assert.Equal((1000m, groups == "" ? 100m : 0m), (summary[1].PriceByBuy, summary[4].PriceByBuy));
+                Assert.Equal((600m, 330m, 600m, 270m), (summary[2].PriceByBuy, summary[11].PriceByBuy, summary[11].PriceBySale, summary[11].RemainPrice));
+                Assert.Equal((120m, 130m, 10m), (summary[12].PriceByBuy, summary[12].PriceBySale, summary[12].RemainPrice));
+            }
+            Assert.Equal(0m, KalaData.SelectGardeshKala(year, Guid.Empty, "'" + Guid.NewGuid() + "'", "1405/02/01", "1405/12/29").Single(r => r.OperKind == 2).PriceByBuy);
+            var opening = KalaData.SelectGardeshKalaDetail(year, 1, Guid.Empty, "", "1405/02/01", "1405/12/29").Single(r => r.GKalaId == gKala);
+            Assert.Equal((kalaNo, "kg", 1000m), (opening.KalaNo, opening.Vahed, opening.PriceByBuy));
+            var returned = KalaData.SelectGardeshKalaDetail(year, 12, Guid.Empty, "'" + gSecondGroup + "'", "1405/02/01", "1405/12/29").Single();
+            Assert.Equal(("1405/04/01", 120m, 130m, 10m), (returned.OperDate, returned.PriceByBuy, returned.PriceBySale, returned.RemainPrice));
+            Assert.Equal(new[] { 0m, 600m }, KalaData.SelectGardeshKalaDetail(year, 11, Guid.Empty, "", "1405/02/01", "1405/12/29").Select(r => r.PriceBySale).OrderBy(p => p));
+
+            // Slow-moving: no more than 2 went out since the first day of the period.
+            string inv = "'" + gInv + "'";
+            List<KalaModel> raked = KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, false, inv, "", year);
+            KalaModel slow = raked.Single(k => k.GKalaID == gSlow);
+            Assert.Equal((gInv, 10m, 1m, 9m, "G1", gGroup, "حواله انبار"), (slow.GInvID, slow.SumVarede, slow.SumSadere, slow.Remain, slow.GroupCode, slow.GGroupID, slow.OperKindName));
+            Assert.DoesNotContain(raked, k => k.GKalaID == gKala || k.GKalaID == gUnmoved);
+            Assert.Contains(KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, false, inv, "133", year), k => k.GKalaID == gKala && k.SumSadere == 0);
+            Assert.Contains(KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, true, inv, "", year), k => k.GKalaID == gUnmoved && k.GInvID == Guid.Empty);
+        }
     }
 }
