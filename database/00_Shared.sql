@@ -334,7 +334,7 @@ CREATE TABLE SanadKala (
 GO
 
 -- The ledger with the value of each movement, its scale (second unit) quantities, the kind code of its
--- receipt or issue document and the name of its operation kind
+-- receipt or issue document, the name of its operation kind and the item's group
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
@@ -343,8 +343,9 @@ SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.T
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
     COALESCE(rs.ReciveKindCode, os.OrderKindCode, 0) AS OperKindCode,
-    ok.Title AS OperKindName, ok.Title AS OperName
+    ok.Title AS OperKindName, ok.Title AS OperName, k.GGroupID
 FROM SanadKala AS sk
+    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = sk.GKalaID
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
     LEFT OUTER JOIN tblReceiptStock AS rs ON sk.OperKind = 133 AND rs.GReceiptStockID = sk.GOperID
     LEFT OUTER JOIN tblOrderStock AS os ON sk.OperKind = 134 AND os.GOrderStockID = sk.GOperID

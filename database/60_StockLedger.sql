@@ -77,24 +77,24 @@ BEGIN
 END
 GO
 
--- Items in stock in one warehouse (Remain) that are not in stock in another (NaMojod: the other warehouse's stock)
+-- Items in stock in one warehouse (Remain) that are not in stock in another (NaMojod: the other warehouse's stock),
+-- with their group and the groups above it
 CREATE PROCEDURE usp_Mojodi_In_Inv_Not_On_Inv
     @InInvID uniqueidentifier,
     @NotInInvID uniqueidentifier,
     @year int
 AS
-    SELECT tblKala.GKalaID, KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1,
-        tblKala.KalaDesc, tblKala.KalaDesc2, tblKala.KalaDesc3, tblKala.KalaDesc4, Stock.NaMojod, Stock.Remain,
-        NULL AS Code1, NULL AS Code2, NULL AS Code3, NULL AS Code4, NULL AS Code5, NULL AS Code6,
-        NULL AS Name1, NULL AS Name2, NULL AS Name3, NULL AS Name4, NULL AS Name5, NULL AS Name6
+    SELECT Kala.GKalaID, Kala.GroupCode, Kala.GroupName, Kala.KalaNo, Kala.KalaName, Kala.vahed1, Kala.KalaDesc, Kala.KalaDesc2, Kala.KalaDesc3,
+        Kala.KalaDesc4, Stock.NaMojod, Stock.Remain, Kala.code1 AS Code1, Kala.code2 AS Code2, Kala.code3 AS Code3, Kala.code4 AS Code4,
+        Kala.code5 AS Code5, Kala.code6 AS Code6, Kala.name1 AS Name1, Kala.name2 AS Name2, Kala.name3 AS Name3, Kala.name4 AS Name4,
+        Kala.name5 AS Name5, Kala.name6 AS Name6
     FROM (SELECT GKalaID, SUM(CASE WHEN GInvID = @InInvID THEN Varede - Sadere ELSE 0 END) AS Remain,
               SUM(CASE WHEN GInvID = @NotInInvID THEN Varede - Sadere ELSE 0 END) AS NaMojod
           FROM SanadKala WHERE FinancialYear = @year AND GInvID IN (@InInvID, @NotInInvID)
           GROUP BY GKalaID) AS Stock
-        INNER JOIN tblKala ON tblKala.GKalaID = Stock.GKalaID
-        LEFT OUTER JOIN KalaGroup ON KalaGroup.GGroupID = tblKala.GGroupID
+        INNER JOIN View_KalaServiceWithGroup AS Kala ON Kala.GKalaID = Stock.GKalaID
     WHERE Stock.Remain > 0 AND Stock.NaMojod <= 0
-    ORDER BY tblKala.KalaNo
+    ORDER BY Kala.KalaNo
 GO
 
 -- Slow-moving items: per item (of a group) and warehouse, what came in between the in-dates and went out between the

@@ -20,6 +20,13 @@ namespace Inventory.Data.Tests
             return gKala;
         }
 
+        static Guid NewGroup(string code)
+        {
+            Guid gGroup = Guid.NewGuid();
+            Scalar("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, @Code)", "@G", gGroup, "@Code", code);
+            return gGroup;
+        }
+
         static Guid NewInv(string name)
         {
             Guid gInv = Guid.NewGuid();
@@ -138,8 +145,9 @@ namespace Inventory.Data.Tests
         public void IssuesThatWouldTakeStockBelowZeroAreReported()
         {
             int year = FreshYear();
-            string kalaNo = Fresh("K");
-            Guid gInv = NewInv(Fresh("W")), gOther = NewInv(Fresh("W")), gKala = NewKala(kalaNo), gSale = Guid.NewGuid();
+            string kalaNo = Fresh("K"), parentCode = Fresh("G");
+            NewGroup(parentCode);
+            Guid gInv = NewInv(Fresh("W")), gOther = NewInv(Fresh("W")), gKala = NewKala(kalaNo, 1, NewGroup(parentCode + "01")), gSale = Guid.NewGuid();
             Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 134, Guid.NewGuid(), "1405/02/01", 0, 4, 400, year),
                 Row(gKala, gOther, 133, Guid.NewGuid(), "1405/01/10", 1, 0, 100, year), Row(gKala, gOther, 134, Guid.NewGuid(), "1405/01/11", 0, 1, 100, year));
 
@@ -163,7 +171,8 @@ namespace Inventory.Data.Tests
             Assert.Empty(warnings);
 
             KalaModel inStock = KalaData.SelectMojodiInInvOnInv(year, gInv, gOther).Single();
-            Assert.Equal((gKala, kalaNo, 6m, 0m), (inStock.GKalaID, inStock.KalaNo, inStock.Remain, inStock.BuyPrice));
+            Assert.Equal((gKala, kalaNo, 6m, 0m, parentCode + "01"), (inStock.GKalaID, inStock.KalaNo, inStock.Remain, inStock.BuyPrice, inStock.GroupCode));
+            Assert.Contains(parentCode, new[] { inStock.Code1, inStock.Code2, inStock.Code3, inStock.Name1, inStock.Name2, inStock.Name3 });
             Assert.Empty(KalaData.SelectMojodiInInvOnInv(year, gOther, gInv));
 
             Guid gBadDate = Guid.NewGuid();
@@ -174,8 +183,6 @@ namespace Inventory.Data.Tests
             Assert.DoesNotContain(SanadKalaData.IsCorrectSanadKalaDate(), e => e.ECode == operNo);
         }
 
-        static void Sql(string sql, params object[] namesAndValues) => Scalar(sql, namesAndValues);
-
         [Fact]
         public void PricesAreTakenFromTheLedgerAndTheDocuments()
         {
@@ -184,16 +191,16 @@ namespace Inventory.Data.Tests
             Guid gReceipt1 = Guid.NewGuid(), gReceipt2 = Guid.NewGuid(), gIssue = Guid.NewGuid(), gTransfer = Guid.NewGuid();
             foreach (var (gReceipt, date, cust, price) in new[] { (gReceipt1, "1405/01/10", gCust, 100m), (gReceipt2, "1405/02/10", Guid.NewGuid(), 120m) })
             {
-                Sql("INSERT INTO tblReceiptStock (GReceiptStockID, ReceiptStockDate, GCustID) VALUES (@R, @D, @C)", "@R", gReceipt, "@D", date, "@C", cust);
-                Sql("INSERT INTO tblReceiptStockItem (GReceiptStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@R, @K, 10, @P)", "@R", gReceipt, "@K", gKala, "@P", price);
+                Scalar("INSERT INTO tblReceiptStock (GReceiptStockID, ReceiptStockDate, GCustID) VALUES (@R, @D, @C)", "@R", gReceipt, "@D", date, "@C", cust);
+                Scalar("INSERT INTO tblReceiptStockItem (GReceiptStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@R, @K, 10, @P)", "@R", gReceipt, "@K", gKala, "@P", price);
             }
             foreach (var (date, price) in new[] { ("1405/03/01", 300m), ("1405/02/01", 250m) })
             {
                 Guid gSale = Guid.NewGuid();
-                Sql("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear, GSubDetailID4) VALUES (@S, @D, @Y, @C)", "@S", gSale, "@D", date, "@Y", year, "@C", gCust);
-                Sql("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 1, @P)", "@S", gSale, "@K", gKala, "@P", price);
+                Scalar("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear, GSubDetailID4) VALUES (@S, @D, @Y, @C)", "@S", gSale, "@D", date, "@Y", year, "@C", gCust);
+                Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 1, @P)", "@S", gSale, "@K", gKala, "@P", price);
             }
-            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 10)", "@O", gIssue);
+            Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 10)", "@O", gIssue);
             Store(Row(gKala, gInv, 133, gReceipt1, "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 133, gReceipt2, "1405/02/10", 10, 0, 1200, year),
                 Row(gKala, gOtherInv, 133, Guid.NewGuid(), "1405/01/20", 5, 0, 500, year), Row(gKala, gInv, 134, gIssue, "1405/03/01", 0, 5, 550, year),
                 Row(gKala, gOtherInv, 135, gTransfer, "1405/03/02", 0, 1, 100, year));
@@ -205,7 +212,7 @@ namespace Inventory.Data.Tests
             income = SanadKalaData.GetAllIncomeKala(gKala, "1405/03/01", gIssue, 134, year).Rows[0];
             Assert.Equal((25m, 2700m), ((decimal)income["TotalCount"], (decimal)income["SumPrice"]));
             Guid gUnpriced = NewKala(Fresh("K"));
-            Sql("INSERT INTO KalaStandardPrice (GKalaID, Price, FinancialYear, GInvId) VALUES (@K, 77, @Y, @I)", "@K", gUnpriced, "@Y", year, "@I", gInv);
+            Scalar("INSERT INTO KalaStandardPrice (GKalaID, Price, FinancialYear, GInvId) VALUES (@K, 77, @Y, @I)", "@K", gUnpriced, "@Y", year, "@I", gInv);
             income = SanadKalaData.GetAllIncomeKala(gUnpriced, gInv, "1405/03/01", gIssue, 134, year).Rows[0];
             Assert.Equal((1m, 77m), ((decimal)income["TotalCount"], (decimal)income["SumPrice"]));
             Assert.Equal(2200m, SanadKalaData.SelectUnitPriceByData(year, "1405/03/01", gIssue, gInv, gKala, "", ""));
@@ -227,7 +234,7 @@ namespace Inventory.Data.Tests
 
             Guid gCalcKept = Guid.NewGuid(), gCalcCleared = Guid.NewGuid();
             foreach (var (g, kind) in new[] { (gCalcKept, 133), (gCalcCleared, 135) })
-                Sql("INSERT INTO Calc.SanadKala (GSanadKalaID, GKalaID, GInvID, OperDate, OperKind, FinancialYear, TotalPrice, VaredePrice, UnitPrice) VALUES (@G, @K, @I, '1405/04/01', @Kind, @Y, 90, 90, 9)",
+                Scalar("INSERT INTO Calc.SanadKala (GSanadKalaID, GKalaID, GInvID, OperDate, OperKind, FinancialYear, TotalPrice, VaredePrice, UnitPrice) VALUES (@G, @K, @I, '1405/04/01', @Kind, @Y, 90, 90, 9)",
                     "@G", g, "@K", gKala, "@I", gInv, "@Kind", kind, "@Y", year);
             SanadKalaData.Delete_Calc_Pricing(year, "1405/01/01", "1405/12/29", false);
             decimal CalcPrices(Guid g) => (decimal)Scalar("SELECT TotalPrice + VaredePrice + UnitPrice FROM Calc.SanadKala WHERE GSanadKalaID = @G", "@G", g);
@@ -238,11 +245,11 @@ namespace Inventory.Data.Tests
         public void ItemsAreReadAndTheirMovementReported()
         {
             int year = FreshYear();
-            Guid gGroup = Guid.NewGuid(), gSecondGroup = Guid.NewGuid(), gInv = NewInv(Fresh("W"));
-            Sql("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, 'G1', N'group')", "@G", gGroup);
+            string groupCode = Fresh("G");
+            Guid gGroup = NewGroup(groupCode), gSecondGroup = Guid.NewGuid(), gInv = NewInv(Fresh("W"));
             string kalaNo = Fresh("K");
             Guid gKala = NewKala(kalaNo, 1, gGroup), gSlow = NewKala(Fresh("K"), 1, gGroup), gUnmoved = NewKala(Fresh("K"), 1, gGroup);
-            Sql("INSERT INTO SecondKalaGroupToKala (GSecondKalaGroupID, GKalaID) VALUES (@S, @K)", "@S", gSecondGroup, "@K", gKala);
+            Scalar("INSERT INTO SecondKalaGroupToKala (GSecondKalaGroupID, GKalaID) VALUES (@S, @K)", "@S", gSecondGroup, "@K", gKala);
 
             Config.sqlconstr = ConnectionString;
             int kalaID = (int)Scalar("SELECT KalaID FROM tblKala WHERE GKalaID = @G", "@G", gKala);
@@ -253,12 +260,12 @@ namespace Inventory.Data.Tests
             // Opening 1000 before the period; a purchase (receipt kind 1), a sale issue (order kind 1) with its invoice,
             // a purchase return (order kind 2) with its document, in the period.
             Guid gBuy = Guid.NewGuid(), gSaleIssue = Guid.NewGuid(), gReturn = Guid.NewGuid(), gSale = Guid.NewGuid();
-            Sql("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode) VALUES (@R, 1)", "@R", gBuy);
-            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 1)", "@O", gSaleIssue);
-            Sql("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode, OrderStockDate, FinancialYear) VALUES (@O, 2, '1405/04/01', @Y)", "@O", gReturn, "@Y", year);
-            Sql("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@O, @K, 1, 130)", "@O", gReturn, "@K", gKala);
-            Sql("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear) VALUES (@S, '1405/03/01', @Y)", "@S", gSale, "@Y", year);
-            Sql("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 3, 200)", "@S", gSale, "@K", gKala);
+            Scalar("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode) VALUES (@R, 1)", "@R", gBuy);
+            Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 1)", "@O", gSaleIssue);
+            Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode, OrderStockDate, FinancialYear) VALUES (@O, 2, '1405/04/01', @Y)", "@O", gReturn, "@Y", year);
+            Scalar("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@O, @K, 1, 130)", "@O", gReturn, "@K", gKala);
+            Scalar("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear) VALUES (@S, '1405/03/01', @Y)", "@S", gSale, "@Y", year);
+            Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 3, 200)", "@S", gSale, "@K", gKala);
             Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/01", 10, 0, 1000, year), Row(gKala, gInv, 133, gBuy, "1405/02/05", 5, 0, 600, year),
                 Row(gKala, gInv, 134, gSaleIssue, "1405/03/01", 0, 3, 330, year), Row(gKala, gInv, 134, gReturn, "1405/04/01", 0, 1, 120, year),
                 Row(gSlow, gInv, 133, Guid.NewGuid(), "1405/02/01", 10, 0, 100, year), Row(gSlow, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, 1, 10, year));
@@ -281,7 +288,7 @@ namespace Inventory.Data.Tests
             string inv = "'" + gInv + "'";
             List<KalaModel> raked = KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, false, inv, "", year);
             KalaModel slow = raked.Single(k => k.GKalaID == gSlow);
-            Assert.Equal((gInv, 10m, 1m, 9m, "G1", gGroup, "حواله انبار"), (slow.GInvID, slow.SumVarede, slow.SumSadere, slow.Remain, slow.GroupCode, slow.GGroupID, slow.OperKindName));
+            Assert.Equal((gInv, 10m, 1m, 9m, groupCode, gGroup, "حواله انبار"), (slow.GInvID, slow.SumVarede, slow.SumSadere, slow.Remain, slow.GroupCode, slow.GGroupID, slow.OperKindName));
             Assert.DoesNotContain(raked, k => k.GKalaID == gKala || k.GKalaID == gUnmoved);
             Assert.Contains(KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, false, inv, "133", year), k => k.GKalaID == gKala && k.SumSadere == 0);
             Assert.Contains(KalaData.SelectKalaRaked("1405/01/01", "1405/12/29", "1405/02/01", "1405/12/29", 2, true, inv, "", year), k => k.GKalaID == gUnmoved && k.GInvID == Guid.Empty);
