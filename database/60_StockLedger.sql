@@ -112,8 +112,8 @@ CREATE PROCEDURE usp_KalaRakedReport
     @OperKinds nvarchar(max),
     @KalaWithoutInv bit
 AS
-    SELECT Moves.GInvID, (SELECT TOP 1 OperKindName FROM View_SanadKala AS Last
-            WHERE Last.GKalaID = Moves.GKalaID AND Last.GInvID = Moves.GInvID AND Last.FinancialYear = @FinancialYear ORDER BY Last.OperDate DESC) AS OperKindName,
+    SELECT Moves.GInvID, (SELECT TOP 1 OperKindName FROM View_SanadKala AS Latest
+            WHERE Latest.GKalaID = Moves.GKalaID AND Latest.GInvID = Moves.GInvID AND Latest.FinancialYear = @FinancialYear ORDER BY Latest.OperDate DESC, Latest.SanadKalaID DESC) AS OperKindName,
         ISNULL(Moves.SumVarede, 0) AS SumVarede, ISNULL(Moves.SumSadere, 0) AS SumSadere, ISNULL(Moves.Remain, 0) AS Remain,
         tblInv.InvName, tblKala.KalaNo, tblKala.KalaName, tblKala.vahed1, KalaGroup.GroupCode, KalaGroup.GroupName, tblKala.FaniNo,
         tblKala.PeygiriNo, tblKala.barCode, tblKala.KalaDesc, tblKala.KalaDesc2, tblKala.KalaDesc3, tblKala.KalaDesc4, tblKala.IranCode,
