@@ -5,32 +5,58 @@ CREATE TABLE tblKala (
     GKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     KalaNo nvarchar(50) NULL,
     KalaName nvarchar(200) NULL,
-    Vahed1 nvarchar(50) NULL,
+    vahed1 nvarchar(50) NULL,
+    MojodiCtrl nvarchar(50) NULL,
     FaniNo nvarchar(50) NULL,
-    IranCode nvarchar(50) NULL,
-    SerialForce bit NOT NULL DEFAULT 0,
-    GGroupID uniqueidentifier NULL,
-    MojodiCtrl tinyint NOT NULL DEFAULT 0,
     PeygiriNo nvarchar(50) NULL,
-    barCode nvarchar(50) NULL,
-    KalaStatus nvarchar(50) NULL,
     Length nvarchar(50) NULL,
-    Width nvarchar(50) NULL,
     High nvarchar(50) NULL,
+    Width nvarchar(50) NULL,
     Weight nvarchar(50) NULL,
+    KalaStatus nvarchar(50) NULL,
     HEIGHT int NULL,
     SCALE int NULL,
+    Effective bit NOT NULL DEFAULT 0,
+    barCode nvarchar(50) NULL,
+    kImage varbinary(max) NULL,
     KalaDesc nvarchar(500) NULL,
     KalaDesc2 nvarchar(500) NULL,
     KalaDesc3 nvarchar(500) NULL,
-    KalaDesc4 nvarchar(500) NULL,
-    InvKalaTypeID int NULL,
-    KalaBatch decimal(18, 4) NULL,
-    HaveWarranty bit NULL,
-    HaveDaghi bit NULL,
-    WarrantyMonth int NULL,
-    SerialPazir bit NULL,
-    SaleInternet bit NULL
+    KalaDesc4 nvarchar(max) NULL,
+    IranCode nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    GGroupID uniqueidentifier NULL,
+    InvKalaTypeID int NOT NULL DEFAULT 0,
+    KalaGroup bit NOT NULL DEFAULT 0,
+    HaveWarranty bit NOT NULL DEFAULT 0,
+    HaveDaghi bit NOT NULL DEFAULT 0,
+    WarrantyMonth int NOT NULL DEFAULT 0,
+    SerialForce bit NOT NULL DEFAULT 0,
+    SerialPazir bit NOT NULL DEFAULT 0,
+    SaleInternet bit NOT NULL DEFAULT 0,
+    Maliat bit NOT NULL DEFAULT 0,
+    KalaBatch decimal(18, 4) NOT NULL DEFAULT 0,
+    TabletOrder int NOT NULL DEFAULT 0,
+    Active bit NOT NULL DEFAULT 1,
+    SaleInTablet bit NOT NULL DEFAULT 0,
+    zaribTablet int NOT NULL DEFAULT 0,
+    GVarietyId uniqueidentifier NULL,
+    GBrandId uniqueidentifier NULL,
+    GCountryId uniqueidentifier NULL,
+    GModelKalaId uniqueidentifier NULL,
+    KalaLabel nvarchar(500) NULL,
+    YektaIdentity nvarchar(50) NULL,
+    YektaVahed nvarchar(50) NULL,
+    YektaName nvarchar(200) NULL,
+    YektaDedicate nvarchar(50) NULL,
+    YektaDedicateName nvarchar(200) NULL,
+    SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    GroupID int NULL,
+    Price decimal(18, 4) NULL
 )
 GO
 
@@ -62,22 +88,116 @@ CREATE TABLE tblKalaAttributes (
 GO
 
 CREATE TABLE tblInv (
+    InvID int IDENTITY(1,1) NOT NULL,
     GInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     InvCode nvarchar(50) NULL,
-    InvName nvarchar(200) NULL
+    InvName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    GKasrAccID uniqueidentifier NULL,
+    GKasrTafzilID uniqueidentifier NULL,
+    GKasrTafzilID5 uniqueidentifier NULL,
+    GKasrTafzilID6 uniqueidentifier NULL,
+    GInvGroupID uniqueidentifier NULL,
+    NoCalc bit NOT NULL DEFAULT 0,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    CloseInvDate nvarchar(10) NULL
+)
+GO
+
+-- Warehouse groups
+CREATE TABLE InvGroup (
+    InvGroupID int IDENTITY(1,1) NOT NULL,
+    GInvGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    InvGroupCode nvarchar(50) NULL,
+    InvGroupName nvarchar(200) NULL
+)
+GO
+
+-- The warehouses each user may use
+CREATE TABLE InvUser (
+    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvID uniqueidentifier NOT NULL,
+    GuCode uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE TUA_User (
     GuCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    uName nvarchar(100) NULL
+    uName nvarchar(100) NULL,
+    uTitle nvarchar(100) NULL
 )
 GO
 
 CREATE TABLE KalaGroup (
     GGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupKind nvarchar(50) NULL,
     GroupCode nvarchar(50) NULL,
-    GroupName nvarchar(200) NULL
+    GroupName nvarchar(200) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GParentGroupID uniqueidentifier NULL
+)
+GO
+
+-- The lengths of the item group levels and of the item serial in an item code (one row)
+CREATE TABLE GroupKalaLenght (
+    Id int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GroupKala1 tinyint NOT NULL DEFAULT 0,
+    GroupKala2 tinyint NOT NULL DEFAULT 0,
+    GroupKala3 tinyint NOT NULL DEFAULT 0,
+    GroupKala4 tinyint NOT NULL DEFAULT 0,
+    GroupKala5 tinyint NOT NULL DEFAULT 0,
+    GroupKala6 tinyint NOT NULL DEFAULT 0,
+    SerialLength tinyint NOT NULL DEFAULT 0,
+    BarcodeLenght int NOT NULL DEFAULT 0,
+    BarcodeType int NOT NULL DEFAULT 0,
+    SerialStandard int NOT NULL DEFAULT 0,
+    KalaSerialCount int NOT NULL DEFAULT 0,
+    LeftKalaSerial int NOT NULL DEFAULT 0,
+    KalaName bit NOT NULL DEFAULT 0,
+    KalaNameGroup int NOT NULL DEFAULT 0,
+    KalaName1 int NOT NULL DEFAULT 0,
+    KalaName2 int NOT NULL DEFAULT 0,
+    KalaName3 int NOT NULL DEFAULT 0,
+    KalaName4 int NOT NULL DEFAULT 0,
+    KalaName5 int NOT NULL DEFAULT 0
+)
+GO
+
+-- Serial numbers of items, and their movements per warehouse
+CREATE TABLE KalaSerial (
+    GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    SerialNo nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE Serial (
+    GSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaSerialId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Production: formula ingredients and the items of a production order
+CREATE TABLE IngFormula (
+    GIngFormulaId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GFormulaId uniqueidentifier NULL,
+    GProductId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE ProductionOrderDetail (
+    GProductionOrderDetailId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionOrderId uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL
 )
 GO
 
@@ -118,7 +238,8 @@ CREATE TABLE tblCustomer (
     CustNo nvarchar(50) NULL,
     CustTitle nvarchar(50) NULL,
     CustName nvarchar(200) NULL,
-    Mobile nvarchar(50) NULL
+    Mobile nvarchar(50) NULL,
+    Phone nvarchar(50) NULL
 )
 GO
 
@@ -166,15 +287,6 @@ CREATE TABLE tblSanadrad (
 )
 GO
 
-
--- The warehouses a user may use
-CREATE TABLE InvUser (
-    GInvUserID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GInvID uniqueidentifier NOT NULL,
-    GuCode uniqueidentifier NOT NULL
-)
-GO
-
 -- Opening stock of an item in a warehouse for a financial year
 CREATE TABLE tblInvKala (
     GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -191,7 +303,10 @@ CREATE TABLE tblInvKala (
     RadyabiNo nvarchar(50) NULL,
     SefareshNo nvarchar(50) NULL,
     GCompanyID uniqueidentifier NULL,
-    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GGroupID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0
 )
 GO
 
@@ -211,7 +326,8 @@ CREATE TABLE tblReceiptStockItem (
     GKalaID uniqueidentifier NOT NULL,
     Quantityv1 decimal(18, 4) NOT NULL DEFAULT 0,
     UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
-    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0
+    CurrencyPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    GFOPayKalaID uniqueidentifier NULL
 )
 GO
 
@@ -329,7 +445,8 @@ CREATE TABLE SanadKala (
     SecUnitSadere decimal(18, 4) NOT NULL DEFAULT 0,
     SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
     IsAward bit NOT NULL DEFAULT 0,
-    Descript nvarchar(500) NULL
+    Descript nvarchar(500) NULL,
+    Filo int NOT NULL DEFAULT 0
 )
 GO
 
@@ -338,7 +455,7 @@ GO
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
-    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo,
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
@@ -431,7 +548,10 @@ GO
 -- Price lists (sales): their heads and the price of each item in them
 CREATE TABLE StatementPriceMain (
     GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    GBranchId uniqueidentifier NULL
 )
 GO
 
@@ -440,5 +560,115 @@ CREATE TABLE StatementPrice (
     GStatementPriceMainID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
     Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Warehouses with the names of their group, accounts, sub-details and contractor
+CREATE VIEW View_Inv
+AS
+SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
+    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
+    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
+    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
+    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
+FROM tblInv AS Inv
+    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
+    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
+    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
+GO
+
+-- Order point of an item in a warehouse (InvID and KalaID: the int keys of older reports)
+CREATE TABLE KalaOrderPoint (
+    KalaOrderPointId int IDENTITY(1,1) NOT NULL,
+    GKalaOrderPointId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    InvId int NULL,
+    KalaId int NULL,
+    OrderPoint decimal(18, 4) NOT NULL DEFAULT 0,
+    MaxInventory decimal(18, 4) NOT NULL DEFAULT 0,
+    AutoOrder bit NOT NULL DEFAULT 0,
+    OrderAmountTypeCode tinyint NULL,
+    OrderAmountFixed decimal(18, 4) NOT NULL DEFAULT 0,
+    GCompanyID uniqueidentifier NULL,
+    GKalaUnitID uniqueidentifier NULL,
+    BuyDeadLine int NOT NULL DEFAULT 0,
+    DescGuCode uniqueidentifier NULL,
+    DescDate nvarchar(10) NULL,
+    DescDesc nvarchar(500) NULL
+)
+GO
+
+-- Items of foreign purchase orders (foreign purchases) and the receipt lines that brought them in (receipts):
+-- what is still on its way
+CREATE TABLE FOPayKala (
+    GFOPayKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    QuantityV1 decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Stock of each item in each warehouse and financial year
+CREATE VIEW View_Mojodi AS
+SELECT GInvID, GKalaID, FinancialYear, SUM(Varede - Sadere) AS Mojodi
+FROM SanadKala
+GROUP BY GInvID, GKalaID, FinancialYear
+GO
+
+-- Item prices of the price lists, with the list's number, start date, customer group and branch
+CREATE VIEW View_StatementPrice
+AS
+SELECT Sp.GStatementPriceID, Sp.GKalaID, Sp.Price, Spm.GStatementPriceMainID, Spm.StatementPriceNo, Spm.StartDate, Spm.GCustomerGroupID, Spm.GBranchId
+FROM StatementPrice AS Sp INNER JOIN StatementPriceMain AS Spm ON Sp.GStatementPriceMainID = Spm.GStatementPriceMainID
+GO
+
+-- Pre-invoices and sale requests (sales): the stock they reserve
+CREATE TABLE PreFactorMaster (
+    GPreFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PreFactorNo nvarchar(50) NULL,
+    PreFactorDate nvarchar(10) NULL,
+    PreFactorStatusCode tinyint NOT NULL DEFAULT 0,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE PreFactorDetail (
+    GPreFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPreFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE SaleRequestMaster (
+    GSaleRequestMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleRequestNo nvarchar(50) NULL,
+    SaleRequestDate nvarchar(10) NULL,
+    SaleRequestStatusCode tinyint NOT NULL DEFAULT 0,
+    GCustomerID uniqueidentifier NULL,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SaleRequestDetail (
+    GSaleRequestDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleRequestMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL
 )
 GO
