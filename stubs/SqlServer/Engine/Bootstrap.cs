@@ -27,6 +27,15 @@ CREATE CAST (text AS integer) WITH FUNCTION tsql_text_int(text) AS ASSIGNMENT;
 CREATE EXTENSION citext;
 CREATE CAST (citext AS uuid) WITH INOUT AS IMPLICIT;
 CREATE CAST (citext AS timestamp) WITH INOUT AS IMPLICIT;
+-- an nvarchar column compared with an int: the text converted to int, as SQL Server does
+CREATE FUNCTION tsql_citext_eq_int(citext, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT tsql_text_int($1::text) = $2';
+CREATE FUNCTION tsql_int_eq_citext(integer, citext) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 = tsql_text_int($2::text)';
+CREATE OPERATOR = (LEFTARG = citext, RIGHTARG = integer, FUNCTION = tsql_citext_eq_int);
+CREATE OPERATOR = (LEFTARG = integer, RIGHTARG = citext, FUNCTION = tsql_int_eq_citext);
+CREATE FUNCTION tsql_citext_ne_int(citext, integer) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT tsql_text_int($1::text) <> $2';
+CREATE FUNCTION tsql_int_ne_citext(integer, citext) RETURNS boolean LANGUAGE sql IMMUTABLE AS 'SELECT $1 <> tsql_text_int($2::text)';
+CREATE OPERATOR <> (LEFTARG = citext, RIGHTARG = integer, FUNCTION = tsql_citext_ne_int);
+CREATE OPERATOR <> (LEFTARG = integer, RIGHTARG = citext, FUNCTION = tsql_int_ne_citext);
 
 -- string concatenation with +
 CREATE OPERATOR + (LEFTARG = text, RIGHTARG = text, FUNCTION = textcat);
