@@ -287,6 +287,107 @@ CREATE TABLE tblSanadrad (
 )
 GO
 
+-- Price lists (sales): their heads and the price of each item in them
+CREATE TABLE StatementPriceMain (
+    GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementPriceNo nvarchar(50) NULL,
+    StartDate nvarchar(10) NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    GBranchId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE StatementPrice (
+    GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStatementPriceMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Price decimal(18, 2) NOT NULL DEFAULT 0
+)
+GO
+
+-- Lines of purchase and sales invoices and of their returns (purchases and sales): the item of a line
+CREATE TABLE tblBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetBuyFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+CREATE TABLE tblRetSelFactorItems (
+    KalaID int NOT NULL
+)
+GO
+
+-- Sales: branches, customer groups, price types and the discount statements (per item, quantity range and customer group)
+CREATE TABLE Branches (
+    GBranchId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    BranchName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE CustomerGroup (
+    GCustomerGroupID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GroupName nvarchar(200) NULL
+)
+GO
+
+CREATE TABLE PriceType (
+    PriceTypeCode int NOT NULL PRIMARY KEY,
+    PriceTypeName nvarchar(100) NULL
+)
+GO
+
+CREATE TABLE StatementDiscountMain (
+    GStatementDiscountMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    StatementDiscountNo int NOT NULL,
+    GBranchId uniqueidentifier NULL,
+    StartDate nvarchar(10) NULL,
+    EndDate nvarchar(10) NULL,
+    StatementDiscountDesc nvarchar(500) NULL
+)
+GO
+
+CREATE TABLE StatementDiscount (
+    StatementDiscountID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    GStatementDiscountMainID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GCustomerGroupID uniqueidentifier NULL,
+    FromQuantity decimal(18, 4) NULL,
+    ToQuantity decimal(18, 4) NULL,
+    Price decimal(18, 4) NULL,
+    PriceTypeCode int NULL
+)
+GO
+
+-- Warehouses with the names of their group, accounts, sub-details and contractor
+CREATE VIEW View_Inv
+AS
+SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
+    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
+    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
+    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
+    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
+FROM tblInv AS Inv
+    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
+    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
+    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
+    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
+    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
+GO
+
 -- Opening stock of an item in a warehouse for a financial year
 CREATE TABLE tblInvKala (
     GInvKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
@@ -543,45 +644,6 @@ BEGIN
         RETURN 0
     RETURN @Price / @Quantity
 END
-GO
-
--- Price lists (sales): their heads and the price of each item in them
-CREATE TABLE StatementPriceMain (
-    GStatementPriceMainID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StatementPriceNo nvarchar(50) NULL,
-    StartDate nvarchar(10) NULL,
-    GCustomerGroupID uniqueidentifier NULL,
-    GBranchId uniqueidentifier NULL
-)
-GO
-
-CREATE TABLE StatementPrice (
-    GStatementPriceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GStatementPriceMainID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
-    Price decimal(18, 2) NOT NULL DEFAULT 0
-)
-GO
-
--- Warehouses with the names of their group, accounts, sub-details and contractor
-CREATE VIEW View_Inv
-AS
-SELECT Inv.*, Ig.InvGroupCode, Ig.InvGroupName, Acc.AccCode, Acc.AccName,
-    T.SubDetailCode AS TafzilCode, T.SubDetailName AS TafzilName, T5.SubDetailCode AS TafzilCode5, T5.SubDetailName AS TafzilName5,
-    T6.SubDetailCode AS TafzilCode6, T6.SubDetailName AS TafzilName6, KAcc.AccCode AS KasrAccCode, KAcc.AccName AS KasrAccName,
-    KT.SubDetailCode AS KasrTafzilCode, KT.SubDetailName AS KasrTafzilName, KT5.SubDetailCode AS KasrTafzilCode5, KT5.SubDetailName AS KasrTafzilName5,
-    KT6.SubDetailCode AS KasrTafzilCode6, KT6.SubDetailName AS KasrTafzilName6, Cust.CustNo, Cust.CustName
-FROM tblInv AS Inv
-    LEFT OUTER JOIN InvGroup AS Ig ON Inv.GInvGroupID = Ig.GInvGroupID
-    LEFT OUTER JOIN tblCoding AS Acc ON Inv.GAccID = Acc.GAccID
-    LEFT OUTER JOIN tblSubDetailGroup AS T ON Inv.GTafzilID = T.GSubDetailID
-    LEFT OUTER JOIN tblSubDetailGroup AS T5 ON Inv.GTafzilID5 = T5.GSubDetailID
-    LEFT OUTER JOIN tblSubDetailGroup AS T6 ON Inv.GTafzilID6 = T6.GSubDetailID
-    LEFT OUTER JOIN tblCoding AS KAcc ON Inv.GKasrAccID = KAcc.GAccID
-    LEFT OUTER JOIN tblSubDetailGroup AS KT ON Inv.GKasrTafzilID = KT.GSubDetailID
-    LEFT OUTER JOIN tblSubDetailGroup AS KT5 ON Inv.GKasrTafzilID5 = KT5.GSubDetailID
-    LEFT OUTER JOIN tblSubDetailGroup AS KT6 ON Inv.GKasrTafzilID6 = KT6.GSubDetailID
-    LEFT OUTER JOIN tblCustomer AS Cust ON Inv.GCustomerID = Cust.GCustomerID
 GO
 
 -- Order point of an item in a warehouse (InvID and KalaID: the int keys of older reports)

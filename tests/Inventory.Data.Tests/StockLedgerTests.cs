@@ -145,7 +145,7 @@ namespace Inventory.Data.Tests
         public void IssuesThatWouldTakeStockBelowZeroAreReported()
         {
             int year = FreshYear();
-            string kalaNo = Fresh("K"), parentCode = Fresh("G");
+            string kalaNo = Fresh("K"), parentCode = FreshGroupCode();
             NewGroup(parentCode);
             Guid gInv = NewInv(Fresh("W")), gOther = NewInv(Fresh("W")), gKala = NewKala(kalaNo, 1, NewGroup(parentCode + "01")), gSale = Guid.NewGuid();
             Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 134, Guid.NewGuid(), "1405/02/01", 0, 4, 400, year),
@@ -245,7 +245,7 @@ namespace Inventory.Data.Tests
         public void ItemsAreReadAndTheirMovementReported()
         {
             int year = FreshYear();
-            string groupCode = Fresh("G");
+            string groupCode = FreshGroupCode();
             Guid gGroup = NewGroup(groupCode), gSecondGroup = Guid.NewGuid(), gInv = NewInv(Fresh("W"));
             string kalaNo = Fresh("K");
             Guid gKala = NewKala(kalaNo, 1, gGroup), gSlow = NewKala(Fresh("K"), 1, gGroup), gUnmoved = NewKala(Fresh("K"), 1, gGroup);

@@ -190,7 +190,7 @@ namespace Inventory.Data.Tests
         {
             int year = FreshYear();
             string kalaNoA = Fresh("K"), kalaNoB = Fresh("K");
-            Guid gGroup = NewKalaGroup(Fresh("9")), gInv = NewInv(), gOtherInv = NewInv();
+            Guid gGroup = NewKalaGroup(FreshGroupCode()), gInv = NewInv(), gOtherInv = NewInv();
             Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
             Guid rowA = InvKalaDAL.Insert(5, 50, 5, 50, 1, 0, 5, year, "R1", "S1", Guid.Empty, gGroup, gInv, gKalaA, Guid.Empty, 0);
             Guid rowB = InvKalaDAL.Insert(2, 10, 2, 10, 0, 0, 2, year, "", "", Guid.Empty, gGroup, gInv, gKalaB, Guid.Empty, 0);
@@ -273,7 +273,7 @@ namespace Inventory.Data.Tests
             Guid gInv = NewInv(), gOtherInv = NewInv(), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
             InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
             string kalaNoA = Fresh("K");
-            Guid gKalaA = NewKala(kalaNoA, NewKalaGroup(Fresh("9"))), gKalaB = NewKala(Fresh("K")), gKalaC = NewKala(Fresh("K"));
+            Guid gKalaA = NewKala(kalaNoA, NewKalaGroup(FreshGroupCode())), gKalaB = NewKala(Fresh("K")), gKalaC = NewKala(Fresh("K"));
             Assert.False(KalaOrderPointDAL.InvHaveKala(gKalaA, gInv));
             Guid opA = NewOrderPoint(gInv, gKalaA, 5), opB = NewOrderPoint(gInv, gKalaB, 1);
             KalaOrderPointDAL.InsertGroup(new List<KalaOrderPointModel> { new KalaOrderPointModel { GInvID = gOtherInv, GKalaID = gKalaA, OrderPoint = 2, BuyDeadLine = 3 } });
@@ -318,7 +318,7 @@ namespace Inventory.Data.Tests
         {
             int year = FreshYear();
             string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K");
-            Guid gGroup = NewKalaGroup(Fresh("9")), gInv = NewInv(code), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
+            Guid gGroup = NewKalaGroup(FreshGroupCode()), gInv = NewInv(code), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
             InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
             Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
             Assert.False(KalaBaMojodieManfiDAL.ExistKalaUnderOrderPoint(year));
@@ -349,7 +349,7 @@ namespace Inventory.Data.Tests
         public void StockReportsByWarehouseGroupAddUpTheLedgerAndTheReservations()
         {
             int year = FreshYear();
-            string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K"), groupCode = Fresh("9");
+            string code = FreshNumber(), kalaNoA = Fresh("K"), kalaNoB = Fresh("K"), groupCode = FreshGroupCode();
             Guid gGroup = NewKalaGroup(groupCode), gInv = NewInv(code), gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
             InvUserDAL.Insert(new List<InvUserModel> { new InvUserModel { GInvID = gInv, GuCode = gUser } });
             Guid gKalaA = NewKala(kalaNoA, gGroup), gKalaB = NewKala(kalaNoB, gGroup);
