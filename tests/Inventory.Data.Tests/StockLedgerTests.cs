@@ -8,10 +8,7 @@ namespace Inventory.Data.Tests
 {
     public class StockLedgerTests
     {
-        // A financial year of the test's own, so that year-wide reads and deletes only meet the test's rows.
-        static int FreshYear() => Random.Shared.Next(3000, 9000);
-
-        // Items, warehouses and stock documents belong to other areas: bare rows of them.
+        // Items (with their stock control), item groups and stock documents belong to other areas: bare rows of them.
         static Guid NewKala(string kalaNo, byte mojodiCtrl = 1, Guid gGroup = default)
         {
             Guid gKala = Guid.NewGuid();
@@ -25,13 +22,6 @@ namespace Inventory.Data.Tests
             Guid gGroup = Guid.NewGuid();
             Scalar("INSERT INTO KalaGroup (GGroupID, GroupCode, GroupName) VALUES (@G, @Code, @Code)", "@G", gGroup, "@Code", code);
             return gGroup;
-        }
-
-        static Guid NewInv(string name)
-        {
-            Guid gInv = Guid.NewGuid();
-            Scalar("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Name, @Name)", "@G", gInv, "@Name", name);
-            return gInv;
         }
 
         static SanadKalaEntity Row(Guid gKala, Guid gInv, byte operKind, Guid gOper, string date, decimal varede, decimal sadere, decimal totalPrice, int year, string operNo = "1") =>
