@@ -1,5 +1,5 @@
 -- The stock ledger (SanadKalaData, KalaData): the procedures over SanadKala and its view (both in 00_Shared.sql),
--- the lock status of warehouses per year, the working table of the stock checks and the secondary item groups.
+-- the lock status of warehouses per year and the working table of the stock checks.
 
 -- Warehouses closed for a financial year (status 4: locked)
 CREATE TABLE InvStatus (
@@ -16,14 +16,6 @@ CREATE TABLE tmpCheckMojodi (
     GInvID uniqueidentifier NOT NULL,
     SefareshNo nvarchar(50) NULL,
     RadyabiNo nvarchar(50) NULL
-)
-GO
-
--- Items of a secondary item group
-CREATE TABLE SecondKalaGroupToKala (
-    GSecondKalaGroupToKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GSecondKalaGroupID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL
 )
 GO
 
