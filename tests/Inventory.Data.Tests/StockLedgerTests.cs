@@ -24,7 +24,7 @@ namespace Inventory.Data.Tests
             return gGroup;
         }
 
-        static SanadKalaEntity Row(Guid gKala, Guid gInv, byte operKind, Guid gOper, string date, decimal varede, decimal sadere, decimal totalPrice, int year, string operNo = "1") =>
+        static SanadKalaEntity Entry(Guid gKala, Guid gInv, byte operKind, Guid gOper, string date, decimal varede, decimal sadere, decimal totalPrice, int year, string operNo = "1") =>
             new SanadKalaEntity { GKalaID = gKala, GInvID = gInv, OperKind = operKind, GOperID = gOper, OperDate = date, Varede = varede, Sadere = sadere, TotalPrice = totalPrice, FinancialYear = year, OperNo = operNo };
 
         static void Store(params SanadKalaEntity[] rows) => SanadKalaData.InsertSanadKala_Guid(rows.ToList());
@@ -36,7 +36,7 @@ namespace Inventory.Data.Tests
         {
             int year = FreshYear();
             Guid gInv = NewInv(Fresh("W")), gKala1 = NewKala(Fresh("K")), gKala2 = NewKala(Fresh("K")), gOper = Guid.NewGuid();
-            Store(Row(gKala1, gInv, 133, gOper, "1405/01/10", 10, 0, 1000, year, "77"), Row(gKala2, gInv, 133, gOper, "1405/01/10", 4, 0, 200, year, "77"));
+            Store(Entry(gKala1, gInv, 133, gOper, "1405/01/10", 10, 0, 1000, year, "77"), Entry(gKala2, gInv, 133, gOper, "1405/01/10", 4, 0, 200, year, "77"));
 
             List<SanadKalaEntity> rows = SanadKalaData.SelectAllByGOperID(gOper).OrderBy(r => r.Varede).ToList();
             Assert.Equal(new[] { (gKala2, 4m, 200m), (gKala1, 10m, 1000m) }, rows.Select(r => (r.GKalaID, r.Varede, r.TotalPrice)));
@@ -53,9 +53,9 @@ namespace Inventory.Data.Tests
 
             // A transfer of a transfer request: priced afterwards, listed and deleted by its request.
             Guid gRequest = Guid.NewGuid(), gTransfer = Guid.NewGuid();
-            Scalar("INSERT INTO tblTransfer (GTransferID, TransferDate, GFromInvID, GTransferRequestID) VALUES (@T, '1405/02/01', @Inv, @R)", "@T", gTransfer, "@Inv", gInv, "@R", gRequest);
+            Scalar("INSERT INTO tblTransfer (GTransferID, TransferDate, FinancialYear, GFromInvID, GTransferRequestID) VALUES (@T, '1405/02/01', @Y, @Inv, @R)", "@T", gTransfer, "@Y", year, "@Inv", gInv, "@R", gRequest);
             Scalar("INSERT INTO tblTransferItems (GTransferID, GKalaID) VALUES (@T, @K)", "@T", gTransfer, "@K", gKala1);
-            Store(Row(gKala1, gInv, 135, gTransfer, "1405/02/01", 0, 3, 0, year));
+            Store(Entry(gKala1, gInv, 135, gTransfer, "1405/02/01", 0, 3, 0, year));
             DataTable transferKala = SanadKalaData.GetAllTransferKala(gTransfer, 135);
             Assert.Equal(("1405/02/01", gInv, gKala1), ((string)transferKala.Rows[0]["OperDate"], (Guid)transferKala.Rows[0]["GInvID"], (Guid)transferKala.Rows[0]["GKalaID"]));
             SanadKalaData.SetTransferUnitPrice(gKala1, gTransfer, 135, 7, 2);
@@ -71,7 +71,7 @@ namespace Inventory.Data.Tests
             Guid gProject = Guid.NewGuid(), gOrder = Guid.NewGuid(), gReceipt = Guid.NewGuid(), gSale = Guid.NewGuid();
             Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode, GTafzilID, CreateBySaleFactor, GSaleFactorMasterId) VALUES (@O, 3, @P, 1, @S)", "@O", gOrder, "@P", gProject, "@S", gSale);
             Scalar("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode, GCustID) VALUES (@R, 3, @P)", "@R", gReceipt, "@P", gProject);
-            Store(Row(gKala2, gInv, 134, gOrder, "1405/03/01", 0, 3, 150, year), Row(gKala2, gInv, 133, gReceipt, "1405/03/05", 1, 0, 50, year));
+            Store(Entry(gKala2, gInv, 134, gOrder, "1405/03/01", 0, 3, 150, year), Entry(gKala2, gInv, 133, gReceipt, "1405/03/05", 1, 0, 50, year));
             List<SanadKalaEntity> project = SanadKalaData.SelectProject(gProject).OrderBy(r => r.OperDate).ToList();
             Assert.Equal(new[] { (gOrder, 3m, 150m), (gReceipt, -1m, -50m) }, project.Select(r => (r.GOperID, r.Sadere, r.SaderePrice)));
             Assert.All(project, r => Assert.Equal(("name " + r.KalaNo, "kg"), (r.KalaName, r.vahed1)));
@@ -103,7 +103,7 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { 20m, 50m }, opening.Select(r => (decimal)Value("UnitPrice", r.GSanadKalaID)));
 
             // Carried into the next year: what is left of each item, at what it is worth.
-            Store(SetNumbers(Row(gKala1, gInv, 134, Guid.NewGuid(), "1405/05/01", 0, 4, 200, year), "S1", "R1"));
+            Store(SetNumbers(Entry(gKala1, gInv, 134, Guid.NewGuid(), "1405/05/01", 0, 4, 200, year), "S1", "R1"));
             Assert.Empty(SanadKalaData.TransferInvToNewYear(inv, year + 1));
             List<SanadKalaEntity> carried = SanadKalaData.SelectByInv(gInv, year + 1).OrderBy(r => r.Varede).ToList();
             Assert.Equal(new[] { (gKala2, 4m, 100m), (gKala1, 6m, 300m) }, carried.Select(r => (r.GKalaID, r.Varede, r.TotalPrice)));
@@ -138,8 +138,8 @@ namespace Inventory.Data.Tests
             string kalaNo = Fresh("K"), parentCode = FreshGroupCode();
             NewGroup(parentCode);
             Guid gInv = NewInv(Fresh("W")), gOther = NewInv(Fresh("W")), gKala = NewKala(kalaNo, 1, NewGroup(parentCode + "01")), gSale = Guid.NewGuid();
-            Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 134, Guid.NewGuid(), "1405/02/01", 0, 4, 400, year),
-                Row(gKala, gOther, 133, Guid.NewGuid(), "1405/01/10", 1, 0, 100, year), Row(gKala, gOther, 134, Guid.NewGuid(), "1405/01/11", 0, 1, 100, year));
+            Store(Entry(gKala, gInv, 133, Guid.NewGuid(), "1405/01/10", 10, 0, 1000, year), Entry(gKala, gInv, 134, Guid.NewGuid(), "1405/02/01", 0, 4, 400, year),
+                Entry(gKala, gOther, 133, Guid.NewGuid(), "1405/01/10", 1, 0, 100, year), Entry(gKala, gOther, 134, Guid.NewGuid(), "1405/01/11", 0, 1, 100, year));
 
             // Stock 6 at the date: issuing 7 instead of nothing is reported, 5 is not; an incoming change of -7 likewise.
             KalaEntityChMojodi Change(decimal newValue, int entryKind = 2) => new KalaEntityChMojodi { GKalaID = gKala, GInvID = gInv, SefareshNo = "", RadyabiNo = "", EntryKind = entryKind, newValue = newValue, KalaNo = kalaNo };
@@ -148,7 +148,7 @@ namespace Inventory.Data.Tests
             Assert.Single(SanadKalaData.CheckKalaMojoodiNew(new List<KalaEntityChMojodi> { Change(-7, 1) }, year, "1405/03/01"));
             Assert.Equal(10m, SanadKalaData.CheckKalaMojoodiWithInv(new List<KalaEntityChMojodi> { Change(0) }, year, "1405/01/31").Single().Amount);
 
-            List<SanadKalaEntity> Issue(decimal quantity) => new List<SanadKalaEntity> { Row(gKala, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, quantity, 0, year) };
+            List<SanadKalaEntity> Issue(decimal quantity) => new List<SanadKalaEntity> { Entry(gKala, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, quantity, 0, year) };
             var warnings = new List<ErrorEntity>();
             List<ErrorEntity> errors = KalaData.CheckVirtualMojoodi(new List<SanadKalaEntity>(), Issue(7), year, Guid.NewGuid(), 134, 1, ref warnings);
             Assert.Equal(kalaNo, errors[1].EName);
@@ -166,7 +166,7 @@ namespace Inventory.Data.Tests
             Assert.Empty(KalaData.SelectMojodiInInvOnInv(year, gOther, gInv));
 
             Guid gBadDate = Guid.NewGuid();
-            Store(Row(gKala, gInv, 133, gBadDate, "1405/3/1", 1, 0, 0, year, Fresh("N")));
+            Store(Entry(gKala, gInv, 133, gBadDate, "1405/3/1", 1, 0, 0, year, Fresh("N")));
             string operNo = (string)Scalar("SELECT OperNo FROM SanadKala WHERE GOperID = @G", "@G", gBadDate);
             Assert.Contains(SanadKalaData.IsCorrectSanadKalaDate(), e => (e.ECode, e.ECode1, e.EName) == (operNo, "رسید انبار", "1405/3/1"));
             SanadKalaData.DeleteSanadKalaByGOperID(gBadDate, 133);
@@ -191,9 +191,9 @@ namespace Inventory.Data.Tests
                 Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 1, @P)", "@S", gSale, "@K", gKala, "@P", price);
             }
             Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 10)", "@O", gIssue);
-            Store(Row(gKala, gInv, 133, gReceipt1, "1405/01/10", 10, 0, 1000, year), Row(gKala, gInv, 133, gReceipt2, "1405/02/10", 10, 0, 1200, year),
-                Row(gKala, gOtherInv, 133, Guid.NewGuid(), "1405/01/20", 5, 0, 500, year), Row(gKala, gInv, 134, gIssue, "1405/03/01", 0, 5, 550, year),
-                Row(gKala, gOtherInv, 135, gTransfer, "1405/03/02", 0, 1, 100, year));
+            Store(Entry(gKala, gInv, 133, gReceipt1, "1405/01/10", 10, 0, 1000, year), Entry(gKala, gInv, 133, gReceipt2, "1405/02/10", 10, 0, 1200, year),
+                Entry(gKala, gOtherInv, 133, Guid.NewGuid(), "1405/01/20", 5, 0, 500, year), Entry(gKala, gInv, 134, gIssue, "1405/03/01", 0, 5, 550, year),
+                Entry(gKala, gOtherInv, 135, gTransfer, "1405/03/02", 0, 1, 100, year));
 
             Assert.Equal(("120.0000", "1405/02/10"), (SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/02/15")["UnitPrice"], SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/02/15")["LastDate"]));
             Assert.Equal("1405/01/20", SanadKalaData.GetLastKalaPriceByDate(gKala, "1405/01/31")["LastDate"]);
@@ -256,9 +256,9 @@ namespace Inventory.Data.Tests
             Scalar("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@O, @K, 1, 130)", "@O", gReturn, "@K", gKala);
             Scalar("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear) VALUES (@S, '1405/03/01', @Y)", "@S", gSale, "@Y", year);
             Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 3, 200)", "@S", gSale, "@K", gKala);
-            Store(Row(gKala, gInv, 133, Guid.NewGuid(), "1405/01/01", 10, 0, 1000, year), Row(gKala, gInv, 133, gBuy, "1405/02/05", 5, 0, 600, year),
-                Row(gKala, gInv, 134, gSaleIssue, "1405/03/01", 0, 3, 330, year), Row(gKala, gInv, 134, gReturn, "1405/04/01", 0, 1, 120, year),
-                Row(gSlow, gInv, 133, Guid.NewGuid(), "1405/02/01", 10, 0, 100, year), Row(gSlow, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, 1, 10, year));
+            Store(Entry(gKala, gInv, 133, Guid.NewGuid(), "1405/01/01", 10, 0, 1000, year), Entry(gKala, gInv, 133, gBuy, "1405/02/05", 5, 0, 600, year),
+                Entry(gKala, gInv, 134, gSaleIssue, "1405/03/01", 0, 3, 330, year), Entry(gKala, gInv, 134, gReturn, "1405/04/01", 0, 1, 120, year),
+                Entry(gSlow, gInv, 133, Guid.NewGuid(), "1405/02/01", 10, 0, 100, year), Entry(gSlow, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, 1, 10, year));
 
             foreach (string groups in new[] { "", "'" + gSecondGroup + "'" })
             {
