@@ -216,7 +216,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void CostVouchersOfAMonth()
+        public void CostVouchersOfAMonthAreSummedByAccountAndRecorded()
         {
             int year = Random.Shared.Next(100000, int.MaxValue);
             string D(int day) => $"1403/03/{day:00}";
@@ -306,7 +306,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void PriceAnalysisOfTheRemainingStock()
+        public void PriceAnalysisOfTheRemainingStockTakesThePricesOfItsPurchases()
         {
             int year = Random.Shared.Next(100000, int.MaxValue);
             Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv P"), dollar = Guid.NewGuid(), euro = Guid.NewGuid(), x = Guid.NewGuid(), y = Guid.NewGuid();

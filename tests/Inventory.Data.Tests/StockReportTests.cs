@@ -23,7 +23,7 @@ namespace Inventory.Data.Tests
         }
 
         [Fact]
-        public void StockMovementReports()
+        public void StockMovementReportsGiveTheOpeningIncomingOutgoingAndClosingFiguresOfTheDocuments()
         {
             int year = Random.Shared.Next(100000, int.MaxValue);
             string from = "1403/02/01", to = "1403/02/31";
