@@ -942,7 +942,6 @@ CREATE TABLE SaleReturnFactorDetail (
 )
 GO
 
-
 -- Kinds of stock operation (OperKind of the ledger)
 CREATE TABLE OperKind (
     Code int NOT NULL PRIMARY KEY,
