@@ -343,6 +343,8 @@ GO
 CREATE TABLE SaleReturnFactorMaster (
     GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GRecieptStockID uniqueidentifier NULL,
+    SaleReturnFactorDate nvarchar(10) NULL,
+    AccYear int NULL,
     GBranchID uniqueidentifier NULL
 )
 GO
@@ -922,6 +924,25 @@ CREATE TABLE KalaOrderPoint (
 )
 GO
 
+-- Lines of sales invoices and of their returns (sales subsystem)
+CREATE TABLE SaleFactorDetail (
+    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE SaleReturnFactorDetail (
+    GSaleReturnFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
 -- Kinds of stock operation (OperKind of the ledger)
 CREATE TABLE OperKind (
     Code int NOT NULL PRIMARY KEY,
@@ -1401,6 +1422,8 @@ CREATE TABLE SaleFactorMaster (
     SaleFactorDate nvarchar(10) NULL,
     SaleFactorTime nvarchar(10) NULL,
     AtfNo nvarchar(50) NULL,
+    AccYear int NULL,
+    GSubDetailID4 uniqueidentifier NULL,
     GBranchID uniqueidentifier NULL,
     DebitTafzilID4 uniqueidentifier NULL,
     DebitTafzilID5 uniqueidentifier NULL,
