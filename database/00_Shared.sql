@@ -169,19 +169,40 @@ CREATE TABLE GroupKalaLenght (
 GO
 
 -- Serial numbers of items, and their movements per warehouse
+-- (OperKind/GOperID: the operation that made the serial, 100 for first serials; a Serial row with no GOperID is opening stock)
 CREATE TABLE KalaSerial (
+    KalaSerialID int IDENTITY(1,1) NOT NULL,
     GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaID uniqueidentifier NOT NULL,
-    SerialNo nvarchar(100) NULL
+    OperKind tinyint NOT NULL DEFAULT 0,
+    GOperID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SerialDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    ExpDate nvarchar(10) NULL,
+    WarrantyDate nvarchar(10) NULL,
+    GCreatedBy uniqueidentifier NULL,
+    CreatedDate nvarchar(20) NULL
 )
 GO
 
 CREATE TABLE Serial (
+    SerialID int IDENTITY(1,1) NOT NULL,
     GSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaSerialId uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
+    OperKind tinyint NOT NULL DEFAULT 0,
+    GOperID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    GSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    OperationDate nvarchar(10) NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
-    Sadere decimal(18, 4) NOT NULL DEFAULT 0
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL DEFAULT 0
 )
 GO
 

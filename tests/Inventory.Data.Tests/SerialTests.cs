@@ -1,0 +1,110 @@
+using System.Data;
+using Inventory.Data;
+using Inventory.Entity;
+using Xunit;
+using static Inventory.Data.Tests.Db;
+
+namespace Inventory.Data.Tests
+{
+    public class SerialTests
+    {
+        static readonly Random Rnd = new Random();
+        static int FreshYear() { lock (Rnd) return Rnd.Next(3000, 2000000000); }
+
+        // A row of a table of another area (users, item groups, the ledger, receipts, issues, sales): a plain INSERT.
+        static Guid Row(string table, params object[] columnsAndValues)
+        {
+            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().ToList();
+            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
+                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).ToArray());
+            return (Guid)columnsAndValues[1];
+        }
+
+        static Guid NewGroup() => Row("KalaGroup", "GGroupID", Guid.NewGuid(), "GroupCode", FreshGroupCode(), "GroupName", Fresh("G"));
+        static Guid NewItem(Guid group) => KalaDAL.Insert(Db.NewKala(Fresh("K"), Fresh("N"), group, 5));
+        static Guid NewInv() => InvDAL.Insert(new InvModel { InvCode = Fresh("I"), InvName = Fresh("Inv") });
+
+        static KalaSerialModel NewSerial(Guid gKala, string serialNo, Guid gInv, int year, Guid gUser = default) => new KalaSerialModel
+        {
+            GKalaID = gKala, SerialNo = serialNo, Varede = 1, SerialDate = "1403/01/05", Description = "about " + serialNo, ExpDate = "1410/01/01",
+            WarrantyDate = "1404/01/01", GCreatedBy = gUser, CreatedDate = "1403/01/06", GInvID = gInv, FinancialYear = year
+        };
+
+        // Serials stored by an operation, and their movements in its warehouse.
+        static List<KalaSerialModel> Store(byte operKind, Guid gOper, params KalaSerialModel[] serials)
+        {
+            var list = serials.ToList();
+            KalaSerialDAL.Insert(list, operKind, gOper);
+            SerialDAL.InsertByKalaSerial(list, operKind, gOper);
+            return list;
+        }
+
+        [Fact]
+        public void ItemSerialsAreStoredReadListedCheckedNumberedLookedUpAndDeleted()
+        {
+            string p = Fresh("S");
+            int year = FreshYear();
+            Guid group = NewGroup(), ga = NewItem(group), gb = NewItem(group), inv = NewInv(), receipt = Guid.NewGuid();
+            Guid user = Row("TUA_User", "GuCode", Guid.NewGuid(), "uName", Fresh("U"));
+            var (s1, s2) = (NewSerial(ga, p + "01", inv, year, user), NewSerial(ga, p + "02", inv, year));
+            Store(133, receipt, s1, s2);
+            KalaSerialModel first = NewSerial(gb, p + "03", inv, year);
+            Store(100, Guid.Empty, first);
+
+            KalaSerialModel read = KalaSerialDAL.Select(s1.GKalaSerialID);
+            Assert.Equal((p + "01", ga, (byte)133, "رسید انبار", receipt, 1m), (read.SerialNo, read.GKalaID, read.OperKind, read.OperKindName, read.GOperID, read.Varede));
+            Assert.Equal(("about " + p + "01", "1410/01/01", "1404/01/01", "1403/01/05", "1403/01/06"), (read.Description, read.ExpDate, read.WarrantyDate, read.SerialDate, read.CreatedDate));
+            Assert.Equal((user, Scalar("SELECT uName FROM TUA_User WHERE GuCode = @G", "@G", user), "pcs"), (read.GCreatedBy, (object)read.CreatedByName, read.vahed1));
+            Assert.Equal(new[] { p + "01", p + "02", p + "03" }, KalaSerialDAL.SelectAll().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
+            Assert.True(KalaSerialDAL.IsDuplicate(p + "01", Guid.Empty));
+            Assert.False(KalaSerialDAL.IsDuplicate(p + "01", s1.GKalaSerialID));
+
+            // The next serial after a prefix, and the ranges, with and without the first serials of an item in a warehouse.
+            Assert.Equal((p + "03", "0"), (KalaSerialDAL.GetMaxSerialByPreSerial(p), KalaSerialDAL.GetMaxSerialByPreSerial(Fresh("Z"))));
+            Assert.Equal(p + "02", KalaSerialDAL.GetMaxSerialByPreSerialExcludingFirstSerials(p, inv, gb, year));
+            Assert.Equal(p + "03", KalaSerialDAL.GetMaxSerialByPreSerialExcludingFirstSerials(p, inv, ga, year));
+            Assert.Equal((p + "02", p + "01"), (KalaSerialDAL.SelectMaxMinSerial(ga).SerialNo, KalaSerialDAL.SelectMaxMinSerial(ga).PeygiriNo));
+            Assert.Equal((p + "03", p + "01"), (KalaSerialDAL.SelectMaxMinSerialByPreSerial(p).SerialNo, KalaSerialDAL.SelectMaxMinSerialByPreSerial(p).PeygiriNo));
+            KalaSerialModel range = KalaSerialDAL.SelectMaxMinSerialByPreSerialExcludingFirstSerials(p, inv, gb, year);
+            Assert.Equal((p + "02", p + "01"), (range.SerialNo, range.PeygiriNo));
+
+            // Lookups: first serials, by warehouse, operation and serial numbers; after s1 goes out, its stock is zero.
+            Assert.Equal(new[] { first.GKalaSerialID }, KalaSerialDAL.SelectByFirstSerial(gb).Select(s => s.GKalaSerialID));
+            InvKalaEntity distinct = Assert.Single(KalaSerialDAL.SelectDistinctFirst(inv));
+            Assert.Equal((gb, inv, Scalar("SELECT GroupName FROM KalaGroup WHERE GGroupID = @G", "@G", group)), (distinct.GKalaID, distinct.GInvID, (object)distinct.GroupName));
+            Assert.Equal(new[] { s1.GKalaSerialID, s2.GKalaSerialID }.OrderBy(g => g),
+                KalaSerialDAL.SelectAllByOperation(receipt, inv, year, 133).Select(s => s.GKalaSerialID).OrderBy(g => g));
+            Assert.Equal(new[] { p + "01", p + "03" }, KalaSerialDAL.SelectAllBySerials(new List<APISerial> { new APISerial { SerialNo = p + "01" }, new APISerial { SerialNo = p + "03" } })
+                .Select(s => s.SerialNo).OrderBy(s => s));
+            s1.Varede = 0;
+            s1.Sadere = 1;
+            SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, Guid.NewGuid());
+            Assert.Equal(new[] { (p + "01", 0m), (p + "02", 1m) }, KalaSerialDAL.SelectByInv(ga, inv, "1403/12/29").Select(s => (s.SerialNo, s.Varede)).OrderBy(s => s));
+            Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectZeroSerials(new List<KalaSerialModel> { s1, s2 }).Select(s => s.GKalaSerialID));
+            SerialMojodiModel stock = Assert.Single(KalaSerialDAL.SerialKalaMojodi(group, "'" + inv + "'", "1403/01/01", "1403/12/29", year).Where(m => m.GKalaID == ga));
+            Assert.Equal((p + "02", 1m, inv), (stock.SerialNo, stock.Quantity, stock.GInvID));
+
+            // Opening stock: a serial already stored keeps its key, a new one is stored.
+            var opening = new List<InvKalaEntity> { new InvKalaEntity { LstSerials = new List<KalaSerialModel> { NewSerial(ga, p + "01", inv, year), NewSerial(ga, p + "04", inv, year) } } };
+            KalaSerialDAL.Insert_FromInvKala(opening);
+            Assert.Equal(s1.GKalaSerialID, opening[0].LstSerials[0].GKalaSerialID);
+            Assert.Equal((byte)132, KalaSerialDAL.Select(opening[0].LstSerials[1].GKalaSerialID).OperKind);
+
+            // Deletes: serials of an operation that have no movement, of first serials, of an item, of an item's operation kind, one.
+            Guid transfer = Guid.NewGuid();
+            KalaSerialDAL.Insert(new List<KalaSerialModel> { NewSerial(gb, p + "05", inv, year) }, 135, transfer);
+            KalaSerialDAL.DeleteByOperation(transfer, 135);
+            KalaSerialDAL.DeleteByOperation(receipt, 133);
+            Assert.Equal(new[] { p + "01", p + "02", p + "03", p + "04" }, KalaSerialDAL.SelectAll().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
+            KalaSerialDAL.DeleteByFirstOperation(inv, 100, year);
+            Assert.Null(KalaSerialDAL.Select(first.GKalaSerialID));
+            KalaSerialDAL.DeleteByKalaInvOperKind(inv, ga, 133, year);
+            Assert.NotNull(KalaSerialDAL.Select(s1.GKalaSerialID));
+            Assert.Null(KalaSerialDAL.Select(s2.GKalaSerialID));
+            KalaSerialDAL.Delete(s1.GKalaSerialID);
+            Assert.Null(KalaSerialDAL.Select(s1.GKalaSerialID));
+            KalaSerialDAL.DeleteByGKalaID(ga);
+            Assert.DoesNotContain(KalaSerialDAL.SelectAll(), s => s.SerialNo.StartsWith(p));
+        }
+    }
+}
