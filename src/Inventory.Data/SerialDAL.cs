@@ -254,8 +254,8 @@ WHERE ISNULL(GOperID, '00000000-0000-0000-0000-000000000000') = @GOperID AND Ope
                     cmd.ExecuteNonQuery();
                 }
 
-                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             }
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
         }
 
         public static void UpdateSerialByStoreWield(Guid GStoreWieldID, int FinancialYear, SqlConnection sqlcon = null,
