@@ -106,5 +106,104 @@ namespace Inventory.Data.Tests
             KalaSerialDAL.DeleteByGKalaID(ga);
             Assert.DoesNotContain(KalaSerialDAL.SelectAll(), s => s.SerialNo.StartsWith(p));
         }
-    }
+    
+        [Fact]
+        public void SerialMovementsAreStoredReadListedCheckedCardedAndDeleted()
+        {
+            string p = Fresh("S");
+            int year = FreshYear();
+            Guid group = NewGroup(), ga = NewItem(group), inv = NewInv(), receipt = Guid.NewGuid(), issue = Guid.NewGuid();
+            var (s1, s2) = (NewSerial(ga, p + "01", inv, year), NewSerial(ga, p + "02", inv, year));
+            KalaSerialDAL.Insert(new List<KalaSerialModel> { s1, s2 }, 133, receipt);
+            Assert.False(SerialDAL.HasGardesh(s1.GKalaSerialID));
+            SerialModel NewMove(KalaSerialModel s, byte kind, Guid oper, string date, decimal varede, decimal sadere) => new SerialModel
+            {
+                GKalaSerialID = s.GKalaSerialID, SerialNo = s.SerialNo, OperKind = kind, GOperID = oper, OperationDate = date,
+                Varede = varede, Sadere = sadere, GInvID = inv, FinancialYear = year
+            };
+            Guid in1 = SerialDAL.Insert(NewMove(s1, 133, receipt, "1403/02/01", 1, 0)), in2 = SerialDAL.Insert(NewMove(s2, 133, receipt, "1403/02/01", 1, 0));
+            Guid out1 = SerialDAL.Insert(NewMove(s1, 134, issue, "1403/03/01", 0, 1));
+            Assert.True(SerialDAL.HasGardesh(s1.GKalaSerialID));
+
+            SerialModel read = SerialDAL.Select(out1);
+            Assert.Equal((p + "01", (byte)134, "حواله انبار", issue, "1403/03/01", 0m, 1m, inv), (read.SerialNo, read.OperKind, read.OperKindName, read.GOperID, read.OperationDate, read.Varede, read.Sadere, read.GInvID));
+            Assert.Equal(new[] { in1, in2, out1 }.OrderBy(g => g), SerialDAL.SelectAll().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.GSerialID).OrderBy(g => g));
+            Assert.Equal(new[] { in1, in2 }.OrderBy(g => g), SerialDAL.SelectByGOPerId(receipt, 133).Select(s => s.GSerialID).OrderBy(g => g));
+            Assert.Empty(SerialDAL.SelectByGOPerId(receipt, 134));
+
+            // The serial's card: its movements in the warehouse, with the number of the operation's ledger row.
+            Row("SanadKala", "GSanadKalaID", Guid.NewGuid(), "GKalaID", ga, "GInvID", inv, "OperKind", 134, "GOperID", issue, "Sadere", 1m, "FinancialYear", year, "OperNo", "H" + p);
+            DataTable card = SerialDAL.SelectKardex(p + "01", inv).Tables[0];
+            Assert.Equal(new[] { ("1403/02/01", 1m, 0m, ""), ("1403/03/01", 0m, 1m, "H" + p) },
+                card.Rows.Cast<DataRow>().Select(r => ((string)r["تاریخ عملیات"], (decimal)r["وارده"], (decimal)r["صادره"], r["شماره عملیات"].ToString())));
+
+            // Opening stock (a serial with no operation), of two items' lists.
+            var (o1, o2) = (NewSerial(ga, p + "03", inv, year), NewSerial(ga, p + "04", inv, year));
+            KalaSerialDAL.Insert(new List<KalaSerialModel> { o1, o2 }, 132, Guid.Empty);
+            SerialDAL.Insert_FromInvKala(new List<InvKalaEntity> { new InvKalaEntity { LstSerials = new List<KalaSerialModel> { o1 } }, new InvKalaEntity { LstSerials = new List<KalaSerialModel> { o2 } } });
+            Assert.Equal(new[] { p + "03", p + "04" }, SerialDAL.SelectAll_FirstSerial().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
+
+            // Deletes: of an operation, of the opening stock of a warehouse, of an item's operation kind in a warehouse.
+            SerialDAL.DeleteByOperation(issue, 134);
+            Assert.Null(SerialDAL.Select(out1));
+            SerialDAL.DeleteByFirstOperation(inv, 132, year);
+            Assert.Empty(SerialDAL.SelectAll_FirstSerial().Where(s => s.SerialNo.StartsWith(p)));
+            SerialDAL.DeleteByKalaInvOperKind(inv, ga, 133, year);
+            Assert.False(SerialDAL.HasGardesh(s2.GKalaSerialID));
+        }
+
+        [Fact]
+        public void SerialSitesAreStoredReadAndUpdated()
+        {
+            string first = Fresh("W"), second = Fresh("W");
+            SerialSiteDAL.Insert(first);
+            SerialSiteDAL.Insert(second);
+            SerialSiteModel site = SerialSiteDAL.Select();
+            Assert.Contains(site.SerialSiteName, new[] { first, second });
+            string NameOf(int id) => (string)Scalar("SELECT SerialSiteName FROM SerialSite WHERE SerialSiteId = @Id", "@Id", id);
+            site.SerialSiteName = Fresh("W");
+            SerialSiteDAL.Update(site);
+            Assert.Equal(site.SerialSiteName, NameOf(site.SerialSiteId));
+        }
+
+        [Fact]
+        public void SerialChangesAreNumberedStoredReadListedUpdatedAppliedAndDeleted()
+        {
+            Guid group = NewGroup(), from = NewItem(group), to = NewItem(group), inv = NewInv();
+            int year = FreshYear();
+            string p = Fresh("S"), no = ChangeSerialDAL.SelectNewCode();
+            ChangeSerialModel NewChange(string number, string date) => new ChangeSerialModel
+            {
+                ChangeSerialNo = number, ChangeSerialDate = date, Amount = 2, Description = "d" + number, GKalaID = from, ToGkalaId = to, CreatedName = "me"
+            };
+            Guid change = ChangeSerialDAL.Insert(NewChange(no, "1403/04/01"));
+            Assert.Equal((long.Parse(no) + 1).ToString().PadLeft(6, '0'), ChangeSerialDAL.SelectNewCode());
+            Guid other = ChangeSerialDAL.Insert(NewChange(ChangeSerialDAL.SelectNewCode(), "1403/04/02"));
+
+            ChangeSerialModel read = ChangeSerialDAL.Select(change);
+            var kala = KalaDAL.Select(from);
+            Assert.Equal((no, "1403/04/01", 2m, "d" + no, from, to, "me"), (read.ChangeSerialNo, read.ChangeSerialDate, read.Amount, read.Description, read.GKalaID, read.ToGkalaId, read.CreatedName));
+            Assert.Equal((kala.KalaNo, kala.KalaName, "pcs", KalaDAL.Select(to).KalaNo), (read.KalaNo, read.KalaName, read.Vahed1, read.ToKalaNo));
+            Assert.Equal(new[] { other, change }, ChangeSerialDAL.SelectAll("1403/04/01", "1403/04/02").Where(c => c.GChangeSerialID == change || c.GChangeSerialID == other).Select(c => c.GChangeSerialID));
+            ChangeSerialDAL.Update(no, "1403/04/03", 3, "new", Guid.Empty, change, from, "you", to);
+            ChangeSerialDAL.Delete(other);
+            Assert.Null(ChangeSerialDAL.Select(other));
+            Assert.Equal(("1403/04/03", 3m, "new", "you"), (ChangeSerialDAL.Select(change).ChangeSerialDate, ChangeSerialDAL.Select(change).Amount, ChangeSerialDAL.Select(change).Description, ChangeSerialDAL.Select(change).CreatedName));
+
+            // The serials changed: listed with their stock and movements; applying the change moves them to the other item, undoing it back.
+            var serials = Store(133, Guid.NewGuid(), NewSerial(from, p + "01", inv, year), NewSerial(from, p + "02", inv, year));
+            Guid d1 = ChangeSerialDetailDAL.Insert(new ChangeSerialDetailModel { GChangeSerialID = change, GKalaSerialID = serials[0].GKalaSerialID });
+            ChangeSerialDetailDAL.Insert(new ChangeSerialDetailModel { GChangeSerialID = change, GKalaSerialID = serials[1].GKalaSerialID });
+            List<ChangeSerialDetailModel> details = ChangeSerialDetailDAL.SelectAll(change);
+            Assert.Equal(new[] { (p + "01", 1m, 1, (byte)133, kala.KalaNo), (p + "02", 1m, 1, (byte)133, kala.KalaNo) },
+                details.Select(d => (d.SerialNo, d.Tedad, d.OperCount, d.OperKindCode, d.KalaNo)).OrderBy(d => d.Item1));
+            Assert.Equal(d1, details.Single(d => d.SerialNo == p + "01").GChangeSerialDetailID);
+            KalaSerialDAL.ChangeKala(change, false);
+            Assert.Equal(new[] { to, to }, serials.Select(s => KalaSerialDAL.Select(s.GKalaSerialID).GKalaID));
+            KalaSerialDAL.ChangeKala(change, true);
+            Assert.Equal(new[] { from, from }, serials.Select(s => KalaSerialDAL.Select(s.GKalaSerialID).GKalaID));
+            ChangeSerialDetailDAL.DeleteByGChangeSerialID(change);
+            Assert.Empty(ChangeSerialDetailDAL.SelectAll(change));
+        }
+}
 }
