@@ -76,6 +76,10 @@ namespace Inventory.Data.Tests
                 KalaSerialDAL.SelectAllByOperation(receipt, inv, year, 133).Select(s => s.GKalaSerialID).OrderBy(g => g));
             Assert.Equal(new[] { p + "01", p + "03" }, KalaSerialDAL.SelectAllBySerials(new List<APISerial> { new APISerial { SerialNo = p + "01" }, new APISerial { SerialNo = p + "03" } })
                 .Select(s => s.SerialNo).OrderBy(s => s));
+            Guid seller = Row("tblSubDetailGroup", "GSubDetailID", Guid.NewGuid(), "SubDetailName", Fresh("C"));
+            Row("tblReceiptStock", "GReceiptStockID", receipt, "GCustID", seller);
+            Assert.Equal(new[] { p + "01", p + "02" }, KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", seller).Select(s => s.SerialNo).OrderBy(s => s));
+            Assert.Empty(KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", Guid.NewGuid()));
             s1.Varede = 0;
             s1.Sadere = 1;
             SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, Guid.NewGuid());
@@ -136,6 +140,16 @@ namespace Inventory.Data.Tests
             DataTable card = SerialDAL.SelectKardex(p + "01", inv).Tables[0];
             Assert.Equal(new[] { ("1403/02/01", 1m, 0m, ""), ("1403/03/01", 0m, 1m, "H" + p) },
                 card.Rows.Cast<DataRow>().Select(r => ((string)r["تاریخ عملیات"], (decimal)r["وارده"], (decimal)r["صادره"], r["شماره عملیات"].ToString())));
+
+            // The incoming report: the serials of a receipt with its number, seller and the item's unit price.
+            string seller = Fresh("C");
+            Row("tblReceiptStock", "GReceiptStockID", receipt, "ReceiptStockNo", "R" + p, "ReceiptStockDate", "1403/02/01", "FinancialYear", year,
+                "GCustID", Row("tblSubDetailGroup", "GSubDetailID", Guid.NewGuid(), "SubDetailName", seller));
+            Row("tblReceiptStockItem", "GReceiptStockItemID", Guid.NewGuid(), "GReceiptStockID", receipt, "GKalaID", ga, "GInvId", inv, "UnitPrice", 7m);
+            Assert.Equal(new[] { (p + "01", "R" + p, seller, 7m, 1m), (p + "02", "R" + p, seller, 7m, 1m) },
+                SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
+                    .Select(r => ((string)r["شماره سریال"], (string)r["شماره رسید"], (string)r["نام فروشنده"], (decimal)r["فی خرید"], (decimal)r["مقدار ورودی"])).OrderBy(r => r));
+            Assert.Equal(0, SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year + 1).Tables[0].Rows.Count);
 
             // Opening stock (a serial with no operation), of two items' lists.
             var (o1, o2) = (NewSerial(ga, p + "03", inv, year), NewSerial(ga, p + "04", inv, year));
