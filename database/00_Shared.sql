@@ -382,7 +382,39 @@ CREATE TABLE tblOrderStock (
     FinalStatusCode tinyint NULL,
     GTafzilID uniqueidentifier NULL,
     GTafzilID5 uniqueidentifier NULL,
-    GTafzilID6 uniqueidentifier NULL
+    GTafzilID6 uniqueidentifier NULL,
+    GSaleFactorMasterId uniqueidentifier NULL,
+    CreateBySaleFactor bit NOT NULL DEFAULT 0
+)
+GO
+
+-- Sales invoices (sales subsystem), their customer and items, and the stock issues made for them
+CREATE TABLE SaleFactorMaster (
+    GSaleFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleFactorNo nvarchar(50) NULL,
+    SaleFactorDate nvarchar(10) NULL,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+CREATE VIEW View_SaleFactorMaster AS
+SELECT Sf.*, Cust.CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblCustomer AS Cust ON Cust.GCustomerID = Sf.GCustomerID
+GO
+
+CREATE TABLE SaleFactorDetail (
+    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE SalefactorOrderStock (
+    SalefactorId uniqueidentifier NOT NULL,
+    OrderStockId uniqueidentifier NOT NULL
 )
 GO
 
@@ -987,4 +1019,66 @@ CREATE TABLE SaleRequestDetail (
     RadyabiNo nvarchar(50) NULL,
     Descript nvarchar(500) NULL
 )
+GO
+
+-- Stocktaking (stocktaking area): the warehouses and items of a stocktaking, their last count and the serials counted
+CREATE TABLE StoreWield (
+    GStoreWieldID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    DateRegister datetime NULL
+)
+GO
+
+CREATE TABLE StoreWieldDetailInv (
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldDetailKala (
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldCounting (
+    GStoreWieldCountingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    Counting3 decimal(18, 4) NULL,
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldSerial (
+    GStoreWieldSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldDetailKalaID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
+CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
+RETURNS nvarchar(10)
+AS
+BEGIN
+    IF @Date IS NULL
+        RETURN NULL
+    DECLARE @gy int = YEAR(@Date) - 1600
+    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
+    DECLARE @jy int = 979 + 33 * (@days / 12053)
+    SET @days = @days % 12053
+    SET @jy = @jy + 4 * (@days / 1461)
+    SET @days = @days % 1461
+    IF @days > 365
+    BEGIN
+        SET @jy = @jy + (@days - 1) / 365
+        SET @days = (@days - 1) % 365
+    END
+    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
+    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
+    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
+END
 GO

@@ -30,6 +30,18 @@ namespace Inventory.Data.Tests
             WarrantyDate = "1404/01/01", GCreatedBy = gUser, CreatedDate = "1403/01/06", GInvID = gInv, FinancialYear = year
         };
 
+        // A stocktaking of an item in a warehouse on a date (stocktaking's tables), counted, with the serials counted.
+        static Guid NewStoreWield(Guid gInv, Guid gKala, DateTime date, params (string SerialNo, decimal Quantity)[] counted)
+        {
+            Guid sw = Row("StoreWield", "GStoreWieldID", Guid.NewGuid(), "DateRegister", date);
+            Guid swdi = Row("StoreWieldDetailInv", "GStoreWieldDetailInvID", Guid.NewGuid(), "GStoreWieldID", sw, "GInvID", gInv);
+            Guid swdk = Row("StoreWieldDetailKala", "GStoreWieldDetailKalaID", Guid.NewGuid(), "GStoreWieldID", sw, "GStoreWieldDetailInvID", swdi, "GKalaID", gKala, "GInvID", gInv);
+            Row("StoreWieldCounting", "GStoreWieldCountingID", Guid.NewGuid(), "GStoreWieldDetailKalaID", swdk, "Counting3", counted.Sum(c => c.Quantity));
+            foreach (var c in counted)
+                Row("StoreWieldSerial", "GStoreWieldSerialID", Guid.NewGuid(), "GStoreWieldDetailKalaID", swdk, "SerialNo", c.SerialNo, "Quantity", c.Quantity);
+            return sw;
+        }
+
         // Serials stored by an operation, and their movements in its warehouse.
         static List<KalaSerialModel> Store(byte operKind, Guid gOper, params KalaSerialModel[] serials)
         {
@@ -82,7 +94,12 @@ namespace Inventory.Data.Tests
             Assert.Empty(KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", Guid.NewGuid()));
             s1.Varede = 0;
             s1.Sadere = 1;
-            SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, Guid.NewGuid());
+            Guid sale = Row("tblOrderStock", "GOrderStockID", Guid.NewGuid(), "GTafzilID", seller);
+            SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, sale);
+            Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectBySale(ga, "1403/12/29", seller).Select(s => s.GKalaSerialID));
+            Assert.Empty(KalaSerialDAL.SelectBySale(ga, "1403/01/01", seller));
+            Guid invoice = Row("SalefactorOrderStock", "SalefactorId", Guid.NewGuid(), "OrderStockId", sale);
+            Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectAllBySaleFactor(invoice).Select(s => s.GKalaSerialID));
             Assert.Equal(new[] { (p + "01", 0m), (p + "02", 1m) }, KalaSerialDAL.SelectByInv(ga, inv, "1403/12/29").Select(s => (s.SerialNo, s.Varede)).OrderBy(s => s));
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectZeroSerials(new List<KalaSerialModel> { s1, s2 }).Select(s => s.GKalaSerialID));
             SerialMojodiModel stock = Assert.Single(KalaSerialDAL.SerialKalaMojodi(group, "'" + inv + "'", "1403/01/01", "1403/12/29", year).Where(m => m.GKalaID == ga));
@@ -94,12 +111,19 @@ namespace Inventory.Data.Tests
             Assert.Equal(s1.GKalaSerialID, opening[0].LstSerials[0].GKalaSerialID);
             Assert.Equal((byte)132, KalaSerialDAL.Select(opening[0].LstSerials[1].GKalaSerialID).OperKind);
 
+            // A stocktaking: the serials counted that are not stored yet are stored, dated as the stocktaking.
+            Guid counting = NewStoreWield(inv, ga, new DateTime(2024, 3, 20), (p + "02", 1m), (p + "09", 1m));
+            KalaSerialDAL.InsertNewSerialByStoreWield(counting, user);
+            KalaSerialModel counted = Assert.Single(KalaSerialDAL.SelectAll(), s => s.SerialNo == p + "09");
+            Assert.Equal((ga, (byte)139, counting, "1403/01/01", user), (counted.GKalaID, counted.OperKind, counted.GOperID, counted.SerialDate, counted.GCreatedBy));
+            Assert.Single(KalaSerialDAL.SelectAll(), s => s.SerialNo == p + "02");
+
             // Deletes: serials of an operation that have no movement, of first serials, of an item, of an item's operation kind, one.
             Guid transfer = Guid.NewGuid();
             KalaSerialDAL.Insert(new List<KalaSerialModel> { NewSerial(gb, p + "05", inv, year) }, 135, transfer);
             KalaSerialDAL.DeleteByOperation(transfer, 135);
             KalaSerialDAL.DeleteByOperation(receipt, 133);
-            Assert.Equal(new[] { p + "01", p + "02", p + "03", p + "04" }, KalaSerialDAL.SelectAll().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
+            Assert.Equal(new[] { p + "01", p + "02", p + "03", p + "04", p + "09" }, KalaSerialDAL.SelectAll().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
             KalaSerialDAL.DeleteByFirstOperation(inv, 100, year);
             Assert.Null(KalaSerialDAL.Select(first.GKalaSerialID));
             KalaSerialDAL.DeleteByKalaInvOperKind(inv, ga, 133, year);
@@ -151,19 +175,39 @@ namespace Inventory.Data.Tests
                     .Select(r => ((string)r["شماره سریال"], (string)r["شماره رسید"], (string)r["نام فروشنده"], (decimal)r["فی خرید"], (decimal)r["مقدار ورودی"])).OrderBy(r => r));
             Assert.Equal(0, SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year + 1).Tables[0].Rows.Count);
 
+            // A stocktaking on 1403/02/31: of the two serials in stock the one not counted goes out.
+            Guid counting = NewStoreWield(inv, ga, new DateTime(2024, 5, 20), (p + "01", 1m));
+            SerialDAL.UpdateSerialByStoreWield(counting, year);
+            SerialModel balance = Assert.Single(SerialDAL.SelectByGOPerId(counting, 139));
+            Assert.Equal((p + "02", 0m, 1m, "1403/02/31", inv), (balance.SerialNo, balance.Varede, balance.Sadere, balance.OperationDate, balance.GInvID));
+
+            // The outgoing report: the serials of the issues of a sales invoice, with its number, buyer and the item's unit price.
+            string buyer = Fresh("C");
+            Guid invoice = Row("SaleFactorMaster", "GSaleFactorMasterID", Guid.NewGuid(), "SaleFactorNo", "F" + p, "SaleFactorDate", "1403/03/01", "AccYear", year,
+                "GCustomerID", Row("tblCustomer", "GCustomerID", Guid.NewGuid(), "CustName", buyer));
+            Row("SaleFactorDetail", "GSaleFactorDetailID", Guid.NewGuid(), "GSaleFactorMasterID", invoice, "GKalaID", ga, "GInvID", inv, "UnitPrice", 9m);
+            Row("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", issue);
+            Row("tblOrderStock", "GOrderStockID", issue, "GSaleFactorMasterId", invoice, "CreateBySaleFactor", true);
+            Assert.Equal(new[] { out1 }, SerialDAL.SelectAllBySaleFactor(invoice, false).Select(s => s.GSerialID));
+            Assert.Equal(new[] { (p + "01", "F" + p, buyer, 9m, 1m) }, SerialDAL.SelectReportSadere(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
+                .Select(r => ((string)r["شماره سریال"], (string)r["شماره فروش"], (string)r["نام خریدار"], (decimal)r["فی فروش"], (decimal)r["مقدار خروجی"])));
+
             // Opening stock (a serial with no operation), of two items' lists.
             var (o1, o2) = (NewSerial(ga, p + "03", inv, year), NewSerial(ga, p + "04", inv, year));
             KalaSerialDAL.Insert(new List<KalaSerialModel> { o1, o2 }, 132, Guid.Empty);
             SerialDAL.Insert_FromInvKala(new List<InvKalaEntity> { new InvKalaEntity { LstSerials = new List<KalaSerialModel> { o1 } }, new InvKalaEntity { LstSerials = new List<KalaSerialModel> { o2 } } });
             Assert.Equal(new[] { p + "03", p + "04" }, SerialDAL.SelectAll_FirstSerial().Where(s => s.SerialNo.StartsWith(p)).Select(s => s.SerialNo).OrderBy(s => s));
 
-            // Deletes: of an operation, of the opening stock of a warehouse, of an item's operation kind in a warehouse.
-            SerialDAL.DeleteByOperation(issue, 134);
+            // Deletes: of a sales invoice's issues, of an operation, of the opening stock of a warehouse, of an item's operation kind in a warehouse.
+            SerialDAL.DeleteBySaleFactor(invoice);
             Assert.Null(SerialDAL.Select(out1));
+            SerialDAL.DeleteByOperation(counting, 139);
+            Assert.Empty(SerialDAL.SelectByGOPerId(counting, 139));
+            SerialDAL.DeleteByKalaInvOperKind(inv, ga, 133, year);
+            Assert.Empty(SerialDAL.SelectByGOPerId(receipt, 133));
+            Assert.Equal(2, SerialDAL.SelectAll_FirstSerial().Count(s => s.SerialNo.StartsWith(p)));
             SerialDAL.DeleteByFirstOperation(inv, 132, year);
             Assert.Empty(SerialDAL.SelectAll_FirstSerial().Where(s => s.SerialNo.StartsWith(p)));
-            SerialDAL.DeleteByKalaInvOperKind(inv, ga, 133, year);
-            Assert.False(SerialDAL.HasGardesh(s2.GKalaSerialID));
         }
 
         [Fact]
