@@ -11,7 +11,7 @@ namespace Inventory.Data.Tests
         static readonly Random Rnd = new Random();
         static int FreshYear() { lock (Rnd) return Rnd.Next(3000, 2000000000); }
 
-        // A row of a table of another area (users, item groups, the ledger, receipts, issues, sales): a plain INSERT.
+        // A row of a table of another area (users, item groups, the ledger, receipts, issues, sales, stocktaking): a plain INSERT.
         static Guid Row(string table, params object[] columnsAndValues)
         {
             var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().ToList();
