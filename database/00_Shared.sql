@@ -55,8 +55,7 @@ CREATE TABLE tblKala (
     SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
     BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
     Amount decimal(18, 4) NOT NULL DEFAULT 0,
-    GroupID int NULL,
-    Price decimal(18, 4) NULL
+    GroupID int NULL
 )
 GO
 
@@ -250,10 +249,10 @@ CREATE TABLE KalaGroupUser (
 GO
 
 -- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
--- code1/name1 the top level
+-- code1/name1 the top level; no price of its own (an item's price is in the price lists)
 CREATE VIEW View_KalaServiceWithGroup
 AS
-SELECT tblKala.*, KalaGroup.GroupCode, KalaGroup.GroupName,
+SELECT tblKala.*, CAST(NULL AS decimal(18, 4)) AS Price, KalaGroup.GroupCode, KalaGroup.GroupName,
     Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
 FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
     SELECT GGroupID,
@@ -373,48 +372,62 @@ CREATE TABLE CurrencyType (
 )
 GO
 
+-- Goods issues and their items (OrderStockDAL, OrderStockItemsDAL; their procedures are in 74_GoodsIssues.sql)
 CREATE TABLE tblOrderStock (
     GOrderStockID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     OrderStockNo nvarchar(50) NULL,
     OrderStockDate nvarchar(10) NULL,
     FinancialYear int NULL,
-    OrderKindCode tinyint NOT NULL DEFAULT 0,
-    FinalStatusCode tinyint NULL,
+    OrderKindCode int NOT NULL DEFAULT 0,
+    FinalStatusCode tinyint NOT NULL DEFAULT 0,
     GTafzilID uniqueidentifier NULL,
     GTafzilID5 uniqueidentifier NULL,
     GTafzilID6 uniqueidentifier NULL,
-    GSaleFactorMasterId uniqueidentifier NULL,
-    CreateBySaleFactor bit NOT NULL DEFAULT 0
-)
-GO
-
--- Sales invoices (sales subsystem), their customer and items, and the stock issues made for them
-CREATE TABLE SaleFactorMaster (
-    GSaleFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    SaleFactorNo nvarchar(50) NULL,
-    SaleFactorDate nvarchar(10) NULL,
-    AccYear int NULL,
-    GCustomerID uniqueidentifier NULL
-)
-GO
-
-CREATE VIEW View_SaleFactorMaster AS
-SELECT Sf.*, Cust.CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblCustomer AS Cust ON Cust.GCustomerID = Sf.GCustomerID
-GO
-
-CREATE TABLE SaleFactorDetail (
-    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GSaleFactorMasterID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
+    OrderStockID int IDENTITY(1,1) NOT NULL,
+    AtfNo nvarchar(50) NULL,
+    IsLegal bit NULL,
+    IsOffline bit NULL,
+    MashmolKindCode int NULL,
+    OrderStockTime nvarchar(10) NULL,
+    OrderStockDesc nvarchar(500) NULL,
+    TahvilDahande nvarchar(200) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    RegDate nvarchar(10) NULL,
+    CreatedDate nvarchar(20) NULL,
+    LastUpdatedDate nvarchar(20) NULL,
+    OkDate nvarchar(20) NULL,
+    GPreFactorID uniqueidentifier NULL,
+    GSaleRequestID uniqueidentifier NULL,
     GInvID uniqueidentifier NULL,
-    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
-    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
-)
-GO
-
-CREATE TABLE SalefactorOrderStock (
-    SalefactorId uniqueidentifier NOT NULL,
-    OrderStockId uniqueidentifier NOT NULL
+    GSanadID uniqueidentifier NULL,
+    GBillStockId uniqueidentifier NULL,
+    GInvAccId uniqueidentifier NULL,
+    GInvTafzil4ID uniqueidentifier NULL,
+    GInvTafzil5ID uniqueidentifier NULL,
+    GInvTafzil6ID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpdatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    OrderStockDesc1 nvarchar(500) NULL,
+    OrderStockDesc2 nvarchar(500) NULL,
+    OrderStockDesc3 nvarchar(500) NULL,
+    OrderStockDesc4 nvarchar(500) NULL,
+    OrderStockDesc5 nvarchar(500) NULL,
+    GReturnBuyAccID uniqueidentifier NULL,
+    SendSMSCheck bit NULL,
+    GSaleFactorMasterId uniqueidentifier NULL,
+    CreateBySaleFactor bit NOT NULL DEFAULT 0,
+    GOrderTransfersId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GReasonBy uniqueidentifier NULL,
+    ReasonDate nvarchar(10) NULL,
+    ReasonTime nvarchar(10) NULL,
+    ReasonDesc nvarchar(500) NULL,
+    SentStatusCode int NULL,
+    DeletedBy uniqueidentifier NULL,
+    DeletedDate nvarchar(20) NULL
 )
 GO
 
@@ -434,13 +447,37 @@ CREATE TABLE tblOrderStockItems (
     KalaDescript nvarchar(500) NULL,
     Descript nvarchar(500) NULL,
     FromSerial nvarchar(50) NULL,
-    ToSerial nvarchar(50) NULL
+    ToSerial nvarchar(50) NULL,
+    OrderStockItemsID int IDENTITY(1,1) NOT NULL,
+    RowId int NULL,
+    UniqueId uniqueidentifier NULL,
+    SaleUniqueId uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    DiscountPercent decimal(18, 4) NOT NULL DEFAULT 0,
+    QualityCode tinyint NULL,
+    GAccID uniqueidentifier NULL,
+    GSubDetailID uniqueidentifier NULL,
+    GSubDetailID5 uniqueidentifier NULL,
+    GSubDetailID6 uniqueidentifier NULL,
+    IsAward bit NOT NULL DEFAULT 0,
+    RequestUniqueId uniqueidentifier NULL,
+    PreFactorUniqueId uniqueidentifier NULL,
+    GRequestKalaDetailID uniqueidentifier NULL,
+    RequestKalaRemain decimal(18, 4) NULL,
+    GSaleRequestMasterId uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GAttributeDetailID uniqueidentifier NULL
 )
 GO
 
 CREATE TABLE StockOrderKind (
-    OrderKindCode tinyint NOT NULL PRIMARY KEY,
-    OrderKindName nvarchar(100) NULL
+    OrderKindCode int IDENTITY(1,1) NOT NULL,
+    GOrderKindCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    OrderKindName nvarchar(100) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GAccID uniqueidentifier NULL
 )
 GO
 
@@ -478,7 +515,7 @@ CREATE TABLE TakmilDetail (
 )
 GO
 
--- transport of a receipt
+-- transport of a receipt (TransfersDAL; its procedures are in 74_GoodsIssues.sql)
 CREATE TABLE Transfers (
     GTransfersID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GReceiptStockID uniqueidentifier NULL,
@@ -497,7 +534,9 @@ CREATE TABLE Transfers (
     PoorScale decimal(18, 4) NULL,
     PardakhtType nvarchar(50) NULL,
     InvCostPrice decimal(18, 4) NULL,
-    DaryaftType nvarchar(50) NULL
+    DaryaftType nvarchar(50) NULL,
+    UnitName nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL
 )
 GO
 
@@ -510,7 +549,9 @@ CREATE TABLE TransfersDetail (
     FreeScaleWeith decimal(18, 4) NULL,
     FullScaleNo nvarchar(50) NULL,
     FullScaleWeith decimal(18, 4) NULL,
-    OwnCompanyScale bit NULL
+    OwnCompanyScale decimal(18, 4) NULL,
+    TransfersDetailID int IDENTITY(1,1) NOT NULL,
+    GTransfersID uniqueidentifier NULL
 )
 GO
 
@@ -938,7 +979,47 @@ CREATE TABLE SanadKala (
 )
 GO
 
--- The ledger with the value and scale quantities of each movement and the name of its operation kind
+-- Transfers between warehouses (TransferDAL; their procedures are in 76_Transfers.sql)
+CREATE TABLE tblTransfer (
+    TransferID int IDENTITY(1,1) NOT NULL,
+    GTransferID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    TransferNo nvarchar(50) NULL,
+    TransferDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    RegDate nvarchar(30) NULL,
+    CreatedDate nvarchar(30) NULL,
+    LastUpdatedDate nvarchar(30) NULL,
+    OkDate nvarchar(30) NULL,
+    FinalStatusCode tinyint NULL,
+    GFinalStatusCode uniqueidentifier NULL,
+    FinancialYear int NULL,
+    AtfNo nvarchar(50) NULL,
+    GTransferRequestID uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    GFromInvID uniqueidentifier NULL,
+    GToInvID uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    GCreatedBy uniqueidentifier NULL,
+    GLastUpDatedBy uniqueidentifier NULL,
+    GOkBy uniqueidentifier NULL,
+    SRFromInv bit NOT NULL DEFAULT 0,
+    SRToInv bit NOT NULL DEFAULT 0,
+    GSaleRequestID uniqueidentifier NULL,
+    CenterProjectId1 uniqueidentifier NULL,
+    CenterProjectId2 uniqueidentifier NULL,
+    MasrafUnitId uniqueidentifier NULL,
+    GTafzilID uniqueidentifier NULL,
+    GTafzilID5 uniqueidentifier NULL,
+    GTafzilID6 uniqueidentifier NULL,
+    TahvilDate nvarchar(10) NULL,
+    TahvilDesc nvarchar(500) NULL,
+    TahvilGirande nvarchar(200) NULL,
+    TahvilTime nvarchar(10) NULL
+)
+GO
+
+-- The ledger with the value and scale quantities of each movement, the name of its operation kind and, for a transfer,
+-- the transfer's status and date
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
@@ -946,10 +1027,11 @@ SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.T
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
-    ok.Title AS OperKindName, ok.Title AS OperName
+    ok.Title AS OperKindName, ok.Title AS OperName, tr.FinalStatusCode, tr.TransferDate
 FROM SanadKala AS sk
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
     LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+    LEFT OUTER JOIN tblTransfer AS tr ON sk.OperKind IN (135, 136) AND tr.GTransferID = sk.GOperID
 GO
 
 -- Items of foreign purchase orders (foreign purchases; the receipt lines that brought them in are
@@ -984,7 +1066,8 @@ CREATE TABLE PreFactorMaster (
     PreFactorDate nvarchar(10) NULL,
     PreFactorStatusCode tinyint NOT NULL DEFAULT 0,
     AccYear int NULL,
-    GCustomerID uniqueidentifier NULL
+    GCustomerID uniqueidentifier NULL,
+    AtfNo nvarchar(50) NULL
 )
 GO
 
@@ -1019,6 +1102,88 @@ CREATE TABLE SaleRequestDetail (
     RadyabiNo nvarchar(50) NULL,
     Descript nvarchar(500) NULL
 )
+GO
+
+-- Sales (sales subsystem): invoices, the issues made for them, their marketers, pre-invoices, sale requests
+CREATE TABLE SaleFactorMaster (
+    GSaleFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SaleFactorNo nvarchar(50) NULL,
+    SaleFactorDate nvarchar(10) NULL,
+    SaleFactorTime nvarchar(10) NULL,
+    AtfNo nvarchar(50) NULL,
+    AccYear int NULL,
+    GCustomerID uniqueidentifier NULL
+)
+GO
+
+-- Invoices with their customer's name
+CREATE VIEW View_SaleFactorMaster AS
+SELECT Sf.*, Cust.CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblCustomer AS Cust ON Cust.GCustomerID = Sf.GCustomerID
+GO
+
+-- The items of an invoice, the warehouse they leave from
+CREATE TABLE SaleFactorDetail (
+    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE SalefactorOrderStock (
+    SalefactorId uniqueidentifier NOT NULL,
+    OrderStockId uniqueidentifier NOT NULL
+)
+GO
+
+-- Marketers of an invoice and of a pre-invoice, their names in one text
+CREATE TABLE SaleFactorToVisitor (
+    GSaleFactorId uniqueidentifier NOT NULL,
+    VisitorName nvarchar(200) NULL
+)
+GO
+
+CREATE VIEW View_SaleFactorToVisitor AS
+SELECT GSaleFactorId, STRING_AGG(VisitorName, N', ') AS Visitors FROM SaleFactorToVisitor GROUP BY GSaleFactorId
+GO
+
+CREATE TABLE PreFactorToVisitor (
+    GPreFactorId uniqueidentifier NOT NULL,
+    VisitorName nvarchar(200) NULL
+)
+GO
+
+CREATE VIEW View_PreFactorToVisitor AS
+SELECT GPreFactorId, STRING_AGG(VisitorName, N', ') AS Visitors FROM PreFactorToVisitor GROUP BY GPreFactorId
+GO
+
+-- Goods sent for an issue or an invoice (distribution)
+CREATE TABLE ProductSend (
+    GProductSendID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NULL,
+    GSaleFactorMasterId uniqueidentifier NULL
+)
+GO
+
+-- Services of a CRM invoice (CRM subsystem)
+CREATE TABLE CRMFactorService (
+    GCRMFactorServiceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GOrderStockID uniqueidentifier NULL
+)
+GO
+
+-- Customers with their details (sales subsystem)
+CREATE VIEW View_Customer AS
+SELECT sd.GSubDetailID AS GSDID, sd.SubDetailCode AS Code, c.CustTitle AS PreName, sd.SubDetailName AS Name, CAST(NULL AS nvarchar(500)) AS Address,
+    CAST(NULL AS nvarchar(50)) AS Phone, c.Mobile, CAST(NULL AS nvarchar(50)) AS FaxNo, CAST(NULL AS nvarchar(50)) AS EshterakNo,
+    c.CustName AS CompanyName, CAST(NULL AS nvarchar(50)) AS EconomNo, CAST(NULL AS nvarchar(50)) AS RegistNo, CAST(NULL AS nvarchar(50)) AS PostCode,
+    CAST(NULL AS nvarchar(100)) AS WebSite, CAST(NULL AS nvarchar(500)) AS CustDesc, CAST(NULL AS nvarchar(10)) AS CityTelCode,
+    CAST(NULL AS nvarchar(100)) AS CityNameFarsi, CAST(NULL AS nvarchar(100)) AS ProvinceName, CAST(NULL AS nvarchar(100)) AS CrmIndustryTitle,
+    CAST(NULL AS nvarchar(50)) AS NationalID, CAST(NULL AS nvarchar(100)) AS EshterakTypeName, CAST(NULL AS nvarchar(100)) AS RouteName,
+    CAST(NULL AS nvarchar(100)) AS AreaGeoghrafiName
+FROM tblSubDetailGroup AS sd LEFT OUTER JOIN tblCustomer AS c ON c.GCustomerID = sd.GSubDetailID
 GO
 
 -- Stocktaking (stocktaking area): the warehouses and items of a stocktaking, their last count and the serials counted

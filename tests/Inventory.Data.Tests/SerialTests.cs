@@ -8,19 +8,8 @@ namespace Inventory.Data.Tests
 {
     public class SerialTests
     {
-        static readonly Random Rnd = new Random();
-        static int FreshYear() { lock (Rnd) return Rnd.Next(3000, 2000000000); }
-
-        // A row of a table of another area (users, item groups, the ledger, receipts, issues, sales, stocktaking): a plain INSERT.
-        static Guid Row(string table, params object[] columnsAndValues)
-        {
-            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().ToList();
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
-                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).ToArray());
-            return (Guid)columnsAndValues[1];
-        }
-
-        static Guid NewGroup() => Row("KalaGroup", "GGroupID", Guid.NewGuid(), "GroupCode", FreshGroupCode(), "GroupName", Fresh("G"));
+        // Rows of other areas: item groups bare (Db.Row), items and warehouses stored by their own classes.
+        static Guid NewGroup() => Row("KalaGroup", "GGroupID", "GroupCode", FreshGroupCode(), "GroupName", Fresh("G"));
         static Guid NewItem(Guid group) => KalaDAL.Insert(Db.NewKala(Fresh("K"), Fresh("N"), group, 5));
         static Guid NewInv() => InvDAL.Insert(new InvModel { InvCode = Fresh("I"), InvName = Fresh("Inv") });
 
@@ -33,12 +22,12 @@ namespace Inventory.Data.Tests
         // A stocktaking of an item in a warehouse on a date (stocktaking's tables), counted, with the serials counted.
         static Guid NewStoreWield(Guid gInv, Guid gKala, DateTime date, params (string SerialNo, decimal Quantity)[] counted)
         {
-            Guid sw = Row("StoreWield", "GStoreWieldID", Guid.NewGuid(), "DateRegister", date);
-            Guid swdi = Row("StoreWieldDetailInv", "GStoreWieldDetailInvID", Guid.NewGuid(), "GStoreWieldID", sw, "GInvID", gInv);
-            Guid swdk = Row("StoreWieldDetailKala", "GStoreWieldDetailKalaID", Guid.NewGuid(), "GStoreWieldID", sw, "GStoreWieldDetailInvID", swdi, "GKalaID", gKala, "GInvID", gInv);
-            Row("StoreWieldCounting", "GStoreWieldCountingID", Guid.NewGuid(), "GStoreWieldDetailKalaID", swdk, "Counting3", counted.Sum(c => c.Quantity));
+            Guid sw = Row("StoreWield", "GStoreWieldID", "DateRegister", date);
+            Guid swdi = Row("StoreWieldDetailInv", "GStoreWieldDetailInvID", "GStoreWieldID", sw, "GInvID", gInv);
+            Guid swdk = Row("StoreWieldDetailKala", "GStoreWieldDetailKalaID", "GStoreWieldID", sw, "GStoreWieldDetailInvID", swdi, "GKalaID", gKala, "GInvID", gInv);
+            Row("StoreWieldCounting", "GStoreWieldCountingID", "GStoreWieldDetailKalaID", swdk, "Counting3", counted.Sum(c => c.Quantity));
             foreach (var c in counted)
-                Row("StoreWieldSerial", "GStoreWieldSerialID", Guid.NewGuid(), "GStoreWieldDetailKalaID", swdk, "SerialNo", c.SerialNo, "Quantity", c.Quantity);
+                Row("StoreWieldSerial", "GStoreWieldSerialID", "GStoreWieldDetailKalaID", swdk, "SerialNo", c.SerialNo, "Quantity", c.Quantity);
             return sw;
         }
 
@@ -57,7 +46,7 @@ namespace Inventory.Data.Tests
             string p = Fresh("S");
             int year = FreshYear();
             Guid group = NewGroup(), ga = NewItem(group), gb = NewItem(group), inv = NewInv(), receipt = Guid.NewGuid();
-            Guid user = Row("TUA_User", "GuCode", Guid.NewGuid(), "uName", Fresh("U"));
+            Guid user = Row("TUA_User", "GuCode", "uName", Fresh("U"));
             var (s1, s2) = (NewSerial(ga, p + "01", inv, year, user), NewSerial(ga, p + "02", inv, year));
             Store(133, receipt, s1, s2);
             KalaSerialModel first = NewSerial(gb, p + "03", inv, year);
@@ -88,17 +77,17 @@ namespace Inventory.Data.Tests
                 KalaSerialDAL.SelectAllByOperation(receipt, inv, year, 133).Select(s => s.GKalaSerialID).OrderBy(g => g));
             Assert.Equal(new[] { p + "01", p + "03" }, KalaSerialDAL.SelectAllBySerials(new List<APISerial> { new APISerial { SerialNo = p + "01" }, new APISerial { SerialNo = p + "03" } })
                 .Select(s => s.SerialNo).OrderBy(s => s));
-            Guid seller = Row("tblSubDetailGroup", "GSubDetailID", Guid.NewGuid(), "SubDetailName", Fresh("C"));
-            Row("tblReceiptStock", "GReceiptStockID", receipt, "GCustID", seller);
+            Guid seller = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", Fresh("C"));
+            Insert("tblReceiptStock", "GReceiptStockID", receipt, "GCustID", seller);
             Assert.Equal(new[] { p + "01", p + "02" }, KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", seller).Select(s => s.SerialNo).OrderBy(s => s));
             Assert.Empty(KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", Guid.NewGuid()));
             s1.Varede = 0;
             s1.Sadere = 1;
-            Guid sale = Row("tblOrderStock", "GOrderStockID", Guid.NewGuid(), "GTafzilID", seller);
+            Guid sale = Row("tblOrderStock", "GOrderStockID", "GTafzilID", seller);
             SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, sale);
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectBySale(ga, "1403/12/29", seller).Select(s => s.GKalaSerialID));
             Assert.Empty(KalaSerialDAL.SelectBySale(ga, "1403/01/01", seller));
-            Guid invoice = Row("SalefactorOrderStock", "SalefactorId", Guid.NewGuid(), "OrderStockId", sale);
+            Guid invoice = Row("SalefactorOrderStock", "SalefactorId", "OrderStockId", sale);
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectAllBySaleFactor(invoice).Select(s => s.GKalaSerialID));
             Assert.Equal(new[] { (p + "01", 0m), (p + "02", 1m) }, KalaSerialDAL.SelectByInv(ga, inv, "1403/12/29").Select(s => (s.SerialNo, s.Varede)).OrderBy(s => s));
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectZeroSerials(new List<KalaSerialModel> { s1, s2 }).Select(s => s.GKalaSerialID));
@@ -160,16 +149,16 @@ namespace Inventory.Data.Tests
             Assert.Empty(SerialDAL.SelectByGOPerId(receipt, 134));
 
             // The serial's card: its movements in the warehouse, with the number of the operation's ledger row.
-            Row("SanadKala", "GSanadKalaID", Guid.NewGuid(), "GKalaID", ga, "GInvID", inv, "OperKind", 134, "GOperID", issue, "Sadere", 1m, "FinancialYear", year, "OperNo", "H" + p);
+            Row("SanadKala", "GSanadKalaID", "GKalaID", ga, "GInvID", inv, "OperKind", 134, "GOperID", issue, "Sadere", 1m, "FinancialYear", year, "OperNo", "H" + p);
             DataTable card = SerialDAL.SelectKardex(p + "01", inv).Tables[0];
             Assert.Equal(new[] { ("1403/02/01", 1m, 0m, ""), ("1403/03/01", 0m, 1m, "H" + p) },
                 card.Rows.Cast<DataRow>().Select(r => ((string)r["تاریخ عملیات"], (decimal)r["وارده"], (decimal)r["صادره"], r["شماره عملیات"].ToString())));
 
             // The incoming report: the serials of a receipt with its number, seller and the item's unit price.
             string seller = Fresh("C");
-            Row("tblReceiptStock", "GReceiptStockID", receipt, "ReceiptStockNo", "R" + p, "ReceiptStockDate", "1403/02/01", "FinancialYear", year,
-                "GCustID", Row("tblSubDetailGroup", "GSubDetailID", Guid.NewGuid(), "SubDetailName", seller));
-            Row("tblReceiptStockItem", "GReceiptStockItemID", Guid.NewGuid(), "GReceiptStockID", receipt, "GKalaID", ga, "GInvId", inv, "UnitPrice", 7m);
+            Insert("tblReceiptStock", "GReceiptStockID", receipt, "ReceiptStockNo", "R" + p, "ReceiptStockDate", "1403/02/01", "FinancialYear", year,
+                "GCustID", Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", seller));
+            Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", receipt, "GKalaID", ga, "GInvId", inv, "UnitPrice", 7m);
             Assert.Equal(new[] { (p + "01", "R" + p, seller, 7m, 1m), (p + "02", "R" + p, seller, 7m, 1m) },
                 SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
                     .Select(r => ((string)r["شماره سریال"], (string)r["شماره رسید"], (string)r["نام فروشنده"], (decimal)r["فی خرید"], (decimal)r["مقدار ورودی"])).OrderBy(r => r));
@@ -183,11 +172,11 @@ namespace Inventory.Data.Tests
 
             // The outgoing report: the serials of the issues of a sales invoice, with its number, buyer and the item's unit price.
             string buyer = Fresh("C");
-            Guid invoice = Row("SaleFactorMaster", "GSaleFactorMasterID", Guid.NewGuid(), "SaleFactorNo", "F" + p, "SaleFactorDate", "1403/03/01", "AccYear", year,
-                "GCustomerID", Row("tblCustomer", "GCustomerID", Guid.NewGuid(), "CustName", buyer));
-            Row("SaleFactorDetail", "GSaleFactorDetailID", Guid.NewGuid(), "GSaleFactorMasterID", invoice, "GKalaID", ga, "GInvID", inv, "UnitPrice", 9m);
-            Row("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", issue);
-            Row("tblOrderStock", "GOrderStockID", issue, "GSaleFactorMasterId", invoice, "CreateBySaleFactor", true);
+            Guid invoice = Row("SaleFactorMaster", "GSaleFactorMasterID", "SaleFactorNo", "F" + p, "SaleFactorDate", "1403/03/01", "AccYear", year,
+                "GCustomerID", Row("tblCustomer", "GCustomerID", "CustName", buyer));
+            Row("SaleFactorDetail", "GSaleFactorDetailID", "GSaleFactorMasterID", invoice, "GKalaID", ga, "GInvID", inv, "UnitPrice", 9m);
+            Insert("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", issue);
+            Insert("tblOrderStock", "GOrderStockID", issue, "GSaleFactorMasterId", invoice, "CreateBySaleFactor", true);
             Assert.Equal(new[] { out1 }, SerialDAL.SelectAllBySaleFactor(invoice, false).Select(s => s.GSerialID));
             Assert.Equal(new[] { (p + "01", "F" + p, buyer, 9m, 1m) }, SerialDAL.SelectReportSadere(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
                 .Select(r => ((string)r["شماره سریال"], (string)r["شماره فروش"], (string)r["نام خریدار"], (decimal)r["فی فروش"], (decimal)r["مقدار خروجی"])));
