@@ -14,15 +14,17 @@ FROM KalaSerial AS Ks
 GO
 
 -- Movements of serials with their warehouse, operation kind, the number and description of the operation's ledger row,
--- and who registered the serial (SerialDAL)
+-- the reference of its receipt or issue, and who registered the serial (SerialDAL)
 CREATE VIEW View_Serial AS
 SELECT Sr.SerialID, Sr.GSerialID, Sr.GKalaSerialId, Sr.GInvID, Inv.InvCode, Inv.InvName, Sr.OperKind, Ok.Title AS OperName, Sr.GOperID,
     Sr.SerialNo, Sr.GSecUnitID, Sr.SecUnitQuantity, Sr.OperationDate, Sr.Varede, Sr.Sadere, Sr.FinancialYear,
-    Led.OperNo, CAST(NULL AS nvarchar(50)) AS AtfNo, Led.Descript AS OperDesc, Ks.GCreatedBy, Ks.CreatedDate
+    Led.OperNo, ISNULL(Rs.AtfNo, Os.AtfNo) AS AtfNo, Led.Descript AS OperDesc, Ks.GCreatedBy, Ks.CreatedDate
 FROM Serial AS Sr
     LEFT OUTER JOIN tblInv AS Inv ON Inv.GInvID = Sr.GInvID
     LEFT OUTER JOIN OperKind AS Ok ON Ok.Code = Sr.OperKind
     LEFT OUTER JOIN KalaSerial AS Ks ON Ks.GKalaSerialID = Sr.GKalaSerialId
+    LEFT OUTER JOIN tblReceiptStock AS Rs ON Rs.GReceiptStockID = Sr.GOperID
+    LEFT OUTER JOIN tblOrderStock AS Os ON Os.GOrderStockID = Sr.GOperID
     OUTER APPLY (SELECT TOP 1 Sk.OperNo, Sk.Descript FROM SanadKala AS Sk
                  WHERE Sk.GOperID = Sr.GOperID AND Sk.OperKind = Sr.OperKind AND Sk.GInvID = Sr.GInvID AND Sk.GKalaID = Ks.GKalaID) AS Led
 GO

@@ -156,12 +156,12 @@ namespace Inventory.Data.Tests
 
             // The incoming report: the serials of a receipt with its number, seller and the item's unit price.
             string seller = Fresh("C");
-            Insert("tblReceiptStock", "GReceiptStockID", receipt, "ReceiptStockNo", "R" + p, "ReceiptStockDate", "1403/02/01", "FinancialYear", year,
+            Insert("tblReceiptStock", "GReceiptStockID", receipt, "ReceiptStockNo", "R" + p, "AtfNo", "A" + p, "ReceiptStockDate", "1403/02/01", "FinancialYear", year,
                 "GCustID", Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", seller));
             Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", receipt, "GKalaID", ga, "GInvId", inv, "UnitPrice", 7m);
-            Assert.Equal(new[] { (p + "01", "R" + p, seller, 7m, 1m), (p + "02", "R" + p, seller, 7m, 1m) },
-                SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
-                    .Select(r => ((string)r["شماره سریال"], (string)r["شماره رسید"], (string)r["نام فروشنده"], (decimal)r["فی خرید"], (decimal)r["مقدار ورودی"])).OrderBy(r => r));
+            Assert.Equal(new[] { (p + "01", "R" + p, seller, 7m, 1m, "A" + p), (p + "02", "R" + p, seller, 7m, 1m, "A" + p) },
+                SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>().Select(r => ((string)r["شماره سریال"],
+                    (string)r["شماره رسید"], (string)r["نام فروشنده"], (decimal)r["فی خرید"], (decimal)r["مقدار ورودی"], (string)r["عطف"])).OrderBy(r => r));
             Assert.Equal(0, SerialDAL.SelectReportVarede(inv, "1403/01/01", "1403/12/29", year + 1).Tables[0].Rows.Count);
 
             // A stocktaking on 1403/02/31: of the two serials in stock the one not counted goes out.
