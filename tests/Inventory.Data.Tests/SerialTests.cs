@@ -69,7 +69,7 @@ namespace Inventory.Data.Tests
             KalaSerialModel range = KalaSerialDAL.SelectMaxMinSerialByPreSerialExcludingFirstSerials(p, inv, gb, year);
             Assert.Equal((p + "02", p + "01"), (range.SerialNo, range.PeygiriNo));
 
-            // Lookups: first serials, by warehouse, operation and serial numbers; after s1 goes out, its stock is zero.
+            // Lookups: first serials, by operation and serial numbers, by a customer's receipts, issues and sales invoice, by warehouse after s1 went out.
             Assert.Equal(new[] { first.GKalaSerialID }, KalaSerialDAL.SelectByFirstSerial(gb).Select(s => s.GKalaSerialID));
             InvKalaEntity distinct = Assert.Single(KalaSerialDAL.SelectDistinctFirst(inv));
             Assert.Equal((gb, inv, Scalar("SELECT GroupName FROM KalaGroup WHERE GGroupID = @G", "@G", group)), (distinct.GKalaID, distinct.GInvID, (object)distinct.GroupName));
@@ -77,16 +77,16 @@ namespace Inventory.Data.Tests
                 KalaSerialDAL.SelectAllByOperation(receipt, inv, year, 133).Select(s => s.GKalaSerialID).OrderBy(g => g));
             Assert.Equal(new[] { p + "01", p + "03" }, KalaSerialDAL.SelectAllBySerials(new List<APISerial> { new APISerial { SerialNo = p + "01" }, new APISerial { SerialNo = p + "03" } })
                 .Select(s => s.SerialNo).OrderBy(s => s));
-            Guid seller = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", Fresh("C"));
-            Insert("tblReceiptStock", "GReceiptStockID", receipt, "GCustID", seller);
-            Assert.Equal(new[] { p + "01", p + "02" }, KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", seller).Select(s => s.SerialNo).OrderBy(s => s));
+            Guid customer = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", Fresh("C"));
+            Insert("tblReceiptStock", "GReceiptStockID", receipt, "GCustID", customer);
+            Assert.Equal(new[] { p + "01", p + "02" }, KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", customer).Select(s => s.SerialNo).OrderBy(s => s));
             Assert.Empty(KalaSerialDAL.SelectByBuy(ga, inv, "1403/12/29", Guid.NewGuid()));
             s1.Varede = 0;
             s1.Sadere = 1;
-            Guid sale = Row("tblOrderStock", "GOrderStockID", "GTafzilID", seller);
+            Guid sale = Row("tblOrderStock", "GOrderStockID", "GTafzilID", customer);
             SerialDAL.InsertByKalaSerial(new List<KalaSerialModel> { s1 }, 134, sale);
-            Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectBySale(ga, "1403/12/29", seller).Select(s => s.GKalaSerialID));
-            Assert.Empty(KalaSerialDAL.SelectBySale(ga, "1403/01/01", seller));
+            Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectBySale(ga, "1403/12/29", customer).Select(s => s.GKalaSerialID));
+            Assert.Empty(KalaSerialDAL.SelectBySale(ga, "1403/01/01", customer));
             Guid invoice = Row("SalefactorOrderStock", "SalefactorId", "OrderStockId", sale);
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectAllBySaleFactor(invoice).Select(s => s.GKalaSerialID));
             Assert.Equal(new[] { (p + "01", 0m), (p + "02", 1m) }, KalaSerialDAL.SelectByInv(ga, inv, "1403/12/29").Select(s => (s.SerialNo, s.Varede)).OrderBy(s => s));
