@@ -319,7 +319,8 @@ CREATE TABLE tblSanad (
     SanadDate nvarchar(10) NULL,
     SanadDesc nvarchar(500) NULL,
     GOperID uniqueidentifier NULL,
-    FinancialYear int NULL
+    FinancialYear int NULL,
+    [Status] tinyint NOT NULL DEFAULT 0
 )
 GO
 
@@ -361,7 +362,8 @@ GO
 
 CREATE TABLE SaleReturnFactorMaster (
     GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GRecieptStockID uniqueidentifier NULL
+    GRecieptStockID uniqueidentifier NULL,
+    GBranchID uniqueidentifier NULL
 )
 GO
 
@@ -975,7 +977,12 @@ CREATE TABLE SanadKala (
     SecUnitVarede decimal(18, 4) NOT NULL DEFAULT 0,
     IsAward bit NOT NULL DEFAULT 0,
     Descript nvarchar(500) NULL,
-    Filo int NOT NULL DEFAULT 0
+    Filo int NOT NULL DEFAULT 0,
+    OperKindCode tinyint NOT NULL DEFAULT 0,
+    DirectPaymentPrice decimal(18, 4) NULL,
+    OverHeadPrice decimal(18, 4) NULL,
+    SumKalaPrice decimal(18, 4) NULL,
+    SumOtherPrice decimal(18, 4) NULL
 )
 GO
 
@@ -1018,20 +1025,311 @@ CREATE TABLE tblTransfer (
 )
 GO
 
--- The ledger with the value and scale quantities of each movement, the name of its operation kind and, for a transfer,
--- the transfer's status and date
+-- The ledger with the value of each movement, its scale (second unit) quantities, the kind code of its
+-- receipt or issue document (else the row's own), the name of its operation kind, the item's group, for a transfer
+-- the transfer's status and date, and the cost parts of a product
 CREATE VIEW View_SanadKala AS
 SELECT sk.SanadKalaID, sk.GSanadKalaID, sk.GKalaID, sk.GInvID, sk.OperDate, sk.TotalPrice, sk.UnitPrice, sk.OperKind, sk.GOperID,
     sk.Varede, sk.Sadere, sk.OtherCost, sk.FinancialYear, sk.OperNo, sk.RadyabiNo, sk.SefareshNo, sk.GKalaSecUnitID,
-    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo, Kala.GGroupID,
+    sk.SecUnitSadere, sk.SecUnitVarede, sk.IsAward, sk.Descript, sk.Descript AS OperDesc, sk.Filo,
     CASE WHEN sk.Varede <> 0 THEN sk.TotalPrice ELSE 0 END AS VaredePrice,
     CASE WHEN sk.Sadere <> 0 THEN sk.TotalPrice ELSE 0 END AS SaderePrice,
     sk.SecUnitVarede AS VaredeScale, sk.SecUnitSadere AS SadereScale,
-    ok.Title AS OperKindName, ok.Title AS OperName, tr.FinalStatusCode, tr.TransferDate
+    COALESCE(rs.ReciveKindCode, os.OrderKindCode, sk.OperKindCode) AS OperKindCode,
+    ok.Title AS OperKindName, ok.Title AS OperName, k.GGroupID, tr.FinalStatusCode, tr.TransferDate,
+    sk.DirectPaymentPrice, sk.OverHeadPrice, sk.SumKalaPrice, sk.SumOtherPrice
 FROM SanadKala AS sk
+    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = sk.GKalaID
     LEFT OUTER JOIN OperKind AS ok ON ok.Code = sk.OperKind
-    LEFT OUTER JOIN tblKala AS Kala ON Kala.GKalaID = sk.GKalaID
+    LEFT OUTER JOIN tblReceiptStock AS rs ON sk.OperKind = 133 AND rs.GReceiptStockID = sk.GOperID
+    LEFT OUTER JOIN tblOrderStock AS os ON sk.OperKind = 134 AND os.GOrderStockID = sk.GOperID
     LEFT OUTER JOIN tblTransfer AS tr ON sk.OperKind IN (135, 136) AND tr.GTransferID = sk.GOperID
+GO
+
+-- The cost calculation's working copy of the ledger (Vred, Sder: 1 on an incoming, outgoing row)
+CREATE SCHEMA Calc
+GO
+
+CREATE TABLE Calc.SanadKala (
+    GSanadKalaID uniqueidentifier NOT NULL PRIMARY KEY,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL,
+    OperDate nvarchar(20) NULL,
+    OperKind tinyint NOT NULL,
+    OperKindCode tinyint NOT NULL DEFAULT 0,
+    OperKindName nvarchar(100) NULL,
+    GOperID uniqueidentifier NULL,
+    OperNo nvarchar(50) NULL,
+    FILO int NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL,
+    Varede decimal(18, 4) NOT NULL DEFAULT 0,
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    VaredePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SaderePrice decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    RadyabiNo nvarchar(50) NULL,
+    SefareshNo nvarchar(50) NULL,
+    Descript nvarchar(500) NULL,
+    Vred int NOT NULL DEFAULT 0,
+    Sder int NOT NULL DEFAULT 0,
+    DirectPaymentPrice decimal(18, 4) NULL,
+    OverHeadPrice decimal(18, 4) NULL,
+    SumKalaPrice decimal(18, 4) NULL,
+    SumOtherPrice decimal(18, 4) NULL
+)
+GO
+
+-- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
+CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
+RETURNS nvarchar(10)
+AS
+BEGIN
+    IF @Date IS NULL
+        RETURN NULL
+    DECLARE @gy int = YEAR(@Date) - 1600
+    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
+    DECLARE @jy int = 979 + 33 * (@days / 12053)
+    SET @days = @days % 12053
+    SET @jy = @jy + 4 * (@days / 1461)
+    SET @days = @days % 1461
+    IF @days > 365
+    BEGIN
+        SET @jy = @jy + (@days - 1) / 365
+        SET @days = (@days - 1) % 365
+    END
+    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
+    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
+    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
+END
+GO
+
+-- Average unit price, in a currency, of the receipts that make up the remaining stock of an item
+-- (the latest receipts in that currency, up to the remaining quantity)
+CREATE FUNCTION dbo.CalculateWeightedAveragePriceUSD (@RemainMojodi decimal(18, 2), @GCurrencyTypeID uniqueidentifier, @GKalaID uniqueidentifier)
+RETURNS decimal(18, 4)
+AS
+BEGIN
+    DECLARE @Quantity decimal(18, 4), @Price decimal(18, 4)
+    SELECT @Quantity = SUM(Taken), @Price = SUM(Taken * CurrencyPrice)
+    FROM (SELECT CurrencyPrice, CASE WHEN Upto - Quantityv1 >= @RemainMojodi THEN 0 WHEN Upto > @RemainMojodi THEN @RemainMojodi - Upto + Quantityv1 ELSE Quantityv1 END AS Taken
+          FROM (SELECT Rsi.CurrencyPrice, Rsi.Quantityv1, SUM(Rsi.Quantityv1) OVER (ORDER BY Rs.ReceiptStockDate DESC, Rsi.GReceiptStockItemID) AS Upto
+                FROM tblReceiptStockItem AS Rsi INNER JOIN tblReceiptStock AS Rs ON Rs.GReceiptStockID = Rsi.GReceiptStockID
+                WHERE Rsi.GKalaID = @GKalaID AND Rs.GCurrencyTypeID = @GCurrencyTypeID AND Rsi.CurrencyPrice > 0) AS Layers) AS Used
+    IF ISNULL(@Quantity, 0) = 0
+        RETURN 0
+    RETURN @Price / @Quantity
+END
+GO
+
+-- Production (production subsystem): a product made in a warehouse, its ingredients, its waste and
+-- by-products (ProductionLossKindId 1: waste with a value, 2: lost output), its hours in the cost centres
+-- (PersonelFunction, MachineFunction: hhhhhh:mm:ss) with their monthly rates, and its outside services
+CREATE TABLE Production (
+    GProductionId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    ProductionNo nvarchar(50) NULL,
+    ProductionDate datetime NULL,
+    FinancialYear int NULL,
+    GProductId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    RealAmount decimal(18, 4) NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL,
+    HavePeymankar bit NOT NULL DEFAULT 0,
+    GAccId uniqueidentifier NULL,
+    GSubDetailId uniqueidentifier NULL,
+    GSubDetailId5 uniqueidentifier NULL,
+    GSubDetailId6 uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE ProductionIngredients (
+    GProductionIngredientsId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    GKalaId uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE ProductionLossProduct (
+    GProductionLossProductId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    ProductionLossKindId int NOT NULL,
+    GKalaId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    Cost decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE tblCenterBase (
+    GcbID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    SharingBaseCode int NOT NULL DEFAULT 1
+)
+GO
+
+CREATE TABLE CenterBaseHourRate (
+    GCenterBaseHourRateID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCbID uniqueidentifier NOT NULL,
+    yYear int NOT NULL,
+    [Month] int NOT NULL,
+    WageRate decimal(18, 4) NULL,
+    OverheadRate decimal(18, 4) NULL,
+    OverheadPercent decimal(18, 4) NULL
+)
+GO
+
+CREATE TABLE ProductionToCenterBase (
+    GProductionToCenterBaseId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    GCbId uniqueidentifier NOT NULL,
+    PersonelFunction nvarchar(12) NULL,
+    MachineFunction nvarchar(12) NULL
+)
+GO
+
+CREATE TABLE ProductionService (
+    GProductionServiceId uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GProductionId uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Semi-finished products (production): the item taken (GPinpKalaID), its ingredients and the products it gives
+CREATE TABLE PinpProduct (
+    GPinpProductID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    PinpProductDate nvarchar(10) NULL,
+    GInvID uniqueidentifier NULL,
+    GPinpKalaID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE PinpProductDetail (
+    GPinpProductDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPinpProductID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Amount decimal(18, 4) NOT NULL DEFAULT 0,
+    PinpProductAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    IngredientsPrice decimal(18, 4) NULL,
+    PaymentPrice decimal(18, 4) NULL,
+    OverheadPrice decimal(18, 4) NULL
+)
+GO
+
+CREATE TABLE PinpProductIng (
+    GPinpProductIngID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPinpProductID uniqueidentifier NOT NULL,
+    GPinpProductDetailID uniqueidentifier NULL,
+    GKalaId uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    IngAmount decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+-- Consumed parts of a kit assembly (KalaAssembly of 84_Assembly.sql)
+CREATE TABLE KalaAssemblyConsum (
+    GKalaAssemblyConsumID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GKalaAssemblyID uniqueidentifier NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    TotalPrice decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+-- Accounts of the production cost vouchers (accounting)
+CREATE TABLE IndustrySanadSetting (
+    GIndustrySanadSettingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GPaymentAccID uniqueidentifier NULL,
+    GOverHeadAccID uniqueidentifier NULL
+)
+GO
+
+-- Subcontracting: items sent to a subcontractor from a warehouse, and goods received back (with the materials
+-- used, the materials returned, the service charged), and the accounts of its cost vouchers
+CREATE TABLE SendKalaToPymankar (
+    GSendKalaToPymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE SendKalaToPymankarDetail (
+    GSendKalaToPymankarDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSendKalaToPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankar (
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSendKalaToPymankarID uniqueidentifier NULL,
+    GetKalaFromPymankarDate nvarchar(10) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarIng (
+    GGetKalaFromPymankarIngID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarLoss (
+    GGetKalaFromPymankarLossID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvId uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
+)
+GO
+
+CREATE TABLE GetKalaFromPymankarService (
+    GGetKalaFromPymankarServiceID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GGetKalaFromPymankarID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE PeymankarSanadSetting (
+    GPeymankarSanadSettingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GIngCostAccId uniqueidentifier NULL,
+    GIngCostSubDetailId4 uniqueidentifier NULL,
+    GIngCostSubDetailId5 uniqueidentifier NULL,
+    GIngCostSubDetailId6 uniqueidentifier NULL,
+    GAbsMaterialAccId uniqueidentifier NULL,
+    GAbsMaterialSubDetailId4 uniqueidentifier NULL,
+    GAbsMaterialSubDetailId5 uniqueidentifier NULL,
+    GAbsMaterialSubDetailId6 uniqueidentifier NULL,
+    GAbsPaymankarAccId uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId4 uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId5 uniqueidentifier NULL,
+    GAbsPaymankarSubDetailId6 uniqueidentifier NULL
+)
 GO
 
 -- Items of foreign purchase orders (foreign purchases; the receipt lines that brought them in are
@@ -1112,7 +1410,11 @@ CREATE TABLE SaleFactorMaster (
     SaleFactorTime nvarchar(10) NULL,
     AtfNo nvarchar(50) NULL,
     AccYear int NULL,
-    GCustomerID uniqueidentifier NULL
+    GCustomerID uniqueidentifier NULL,
+    GBranchID uniqueidentifier NULL,
+    DebitTafzilID4 uniqueidentifier NULL,
+    DebitTafzilID5 uniqueidentifier NULL,
+    DebitTafzilID6 uniqueidentifier NULL
 )
 GO
 
@@ -1222,28 +1524,4 @@ CREATE TABLE StoreWieldSerial (
     SerialNo nvarchar(100) NULL,
     Quantity decimal(18, 4) NOT NULL DEFAULT 0
 )
-GO
-
--- A date as its Shamsi (Persian calendar) text yyyy/MM/dd
-CREATE FUNCTION dbo.DateMDToSHD2 (@Date datetime)
-RETURNS nvarchar(10)
-AS
-BEGIN
-    IF @Date IS NULL
-        RETURN NULL
-    DECLARE @gy int = YEAR(@Date) - 1600
-    DECLARE @days int = 365 * @gy + (@gy + 3) / 4 - (@gy + 99) / 100 + (@gy + 399) / 400 - 80 + DATEPART(dayofyear, @Date)
-    DECLARE @jy int = 979 + 33 * (@days / 12053)
-    SET @days = @days % 12053
-    SET @jy = @jy + 4 * (@days / 1461)
-    SET @days = @days % 1461
-    IF @days > 365
-    BEGIN
-        SET @jy = @jy + (@days - 1) / 365
-        SET @days = (@days - 1) % 365
-    END
-    DECLARE @jm int = CASE WHEN @days < 186 THEN 1 + @days / 31 ELSE 7 + (@days - 186) / 30 END
-    DECLARE @jd int = 1 + CASE WHEN @days < 186 THEN @days % 31 ELSE (@days - 186) % 30 END
-    RETURN CAST(@jy AS nvarchar(4)) + N'/' + RIGHT(N'0' + CAST(@jm AS nvarchar(2)), 2) + N'/' + RIGHT(N'0' + CAST(@jd AS nvarchar(2)), 2)
-END
 GO
