@@ -363,6 +363,8 @@ GO
 CREATE TABLE SaleReturnFactorMaster (
     GSaleReturnFactorMasterID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GRecieptStockID uniqueidentifier NULL,
+    SaleReturnFactorDate nvarchar(10) NULL,
+    AccYear int NULL,
     GBranchID uniqueidentifier NULL
 )
 GO
@@ -942,6 +944,26 @@ CREATE TABLE KalaOrderPoint (
 )
 GO
 
+-- Lines of sales invoices and of their returns (sales subsystem)
+CREATE TABLE SaleFactorDetail (
+    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
+CREATE TABLE SaleReturnFactorDetail (
+    GSaleReturnFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleReturnFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
+
 -- Kinds of stock operation (OperKind of the ledger)
 CREATE TABLE OperKind (
     Code int NOT NULL PRIMARY KEY,
@@ -1410,7 +1432,7 @@ CREATE TABLE SaleFactorMaster (
     SaleFactorTime nvarchar(10) NULL,
     AtfNo nvarchar(50) NULL,
     AccYear int NULL,
-    GCustomerID uniqueidentifier NULL,
+    GSubDetailID4 uniqueidentifier NULL,
     GBranchID uniqueidentifier NULL,
     DebitTafzilID4 uniqueidentifier NULL,
     DebitTafzilID5 uniqueidentifier NULL,
@@ -1418,20 +1440,9 @@ CREATE TABLE SaleFactorMaster (
 )
 GO
 
--- Invoices with their customer's name
+-- Invoices with their customer's name (the customer: the invoice's sub-detail of level 4)
 CREATE VIEW View_SaleFactorMaster AS
-SELECT Sf.*, Cust.CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblCustomer AS Cust ON Cust.GCustomerID = Sf.GCustomerID
-GO
-
--- The items of an invoice, the warehouse they leave from
-CREATE TABLE SaleFactorDetail (
-    GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GSaleFactorMasterID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NULL,
-    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
-    UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
-)
+SELECT Sf.*, Cust.SubDetailName AS CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblSubDetailGroup AS Cust ON Cust.GSubDetailID = Sf.GSubDetailID4
 GO
 
 CREATE TABLE SalefactorOrderStock (

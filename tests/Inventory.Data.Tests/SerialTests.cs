@@ -173,7 +173,7 @@ namespace Inventory.Data.Tests
             // The outgoing report: the serials of the issues of a sales invoice, with its number, buyer and the item's unit price.
             string buyer = Fresh("C");
             Guid invoice = Row("SaleFactorMaster", "GSaleFactorMasterID", "SaleFactorNo", "F" + p, "SaleFactorDate", "1403/03/01", "AccYear", year,
-                "GCustomerID", Row("tblCustomer", "GCustomerID", "CustName", buyer));
+                "GSubDetailID4", Row("tblSubDetailGroup", "GSubDetailID", "SubDetailName", buyer));
             Row("SaleFactorDetail", "GSaleFactorDetailID", "GSaleFactorMasterID", invoice, "GKalaID", ga, "GInvID", inv, "UnitPrice", 9m);
             Insert("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", issue);
             Insert("tblOrderStock", "GOrderStockID", issue, "GSaleFactorMasterId", invoice, "CreateBySaleFactor", true);
