@@ -91,7 +91,7 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectAllBySaleFactor(invoice).Select(s => s.GKalaSerialID));
             Assert.Equal(new[] { (p + "01", 0m), (p + "02", 1m) }, KalaSerialDAL.SelectByInv(ga, inv, "1403/12/29").Select(s => (s.SerialNo, s.Varede)).OrderBy(s => s));
             Assert.Equal(new[] { s1.GKalaSerialID }, KalaSerialDAL.SelectZeroSerials(new List<KalaSerialModel> { s1, s2 }).Select(s => s.GKalaSerialID));
-            SerialMojodiModel stock = Assert.Single(KalaSerialDAL.SerialKalaMojodi(group, "'" + inv + "'", "1403/01/01", "1403/12/29", year).Where(m => m.GKalaID == ga));
+            SerialMojodiModel stock = Assert.Single(KalaSerialDAL.SerialKalaMojodi(group, "'" + inv + "'", "1403/01/01", "1403/12/29", year), m => m.GKalaID == ga);
             Assert.Equal((p + "02", 1m, inv), (stock.SerialNo, stock.Quantity, stock.GInvID));
 
             // Opening stock: a serial already stored keeps its key, a new one is stored.
@@ -196,7 +196,7 @@ namespace Inventory.Data.Tests
             Assert.Empty(SerialDAL.SelectByGOPerId(receipt, 133));
             Assert.Equal(2, SerialDAL.SelectAll_FirstSerial().Count(s => s.SerialNo.StartsWith(p)));
             SerialDAL.DeleteByFirstOperation(inv, 132, year);
-            Assert.Empty(SerialDAL.SelectAll_FirstSerial().Where(s => s.SerialNo.StartsWith(p)));
+            Assert.DoesNotContain(SerialDAL.SelectAll_FirstSerial(), s => s.SerialNo.StartsWith(p));
         }
 
         [Fact]
