@@ -188,19 +188,40 @@ CREATE TABLE GroupKalaLenght (
 GO
 
 -- Serial numbers of items, and their movements per warehouse
+-- (OperKind/GOperID: the operation that made the serial, 100 for first serials; a Serial row with no GOperID is opening stock)
 CREATE TABLE KalaSerial (
+    KalaSerialID int IDENTITY(1,1) NOT NULL,
     GKalaSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaID uniqueidentifier NOT NULL,
-    SerialNo nvarchar(100) NULL
+    OperKind tinyint NOT NULL DEFAULT 0,
+    GOperID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    SerialDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    ExpDate nvarchar(10) NULL,
+    WarrantyDate nvarchar(10) NULL,
+    GCreatedBy uniqueidentifier NULL,
+    CreatedDate nvarchar(20) NULL
 )
 GO
 
 CREATE TABLE Serial (
+    SerialID int IDENTITY(1,1) NOT NULL,
     GSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GKalaSerialId uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL,
+    OperKind tinyint NOT NULL DEFAULT 0,
+    GOperID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    GSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    OperationDate nvarchar(10) NULL,
     Varede decimal(18, 4) NOT NULL DEFAULT 0,
-    Sadere decimal(18, 4) NOT NULL DEFAULT 0
+    Sadere decimal(18, 4) NOT NULL DEFAULT 0,
+    FinancialYear int NOT NULL DEFAULT 0
 )
 GO
 
@@ -929,6 +950,7 @@ CREATE TABLE SaleFactorDetail (
     GSaleFactorDetailID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GSaleFactorMasterID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NULL,
     Quantity decimal(18, 4) NOT NULL DEFAULT 0,
     UnitPrice decimal(18, 4) NOT NULL DEFAULT 0
 )
@@ -1431,8 +1453,9 @@ CREATE TABLE SaleFactorMaster (
 )
 GO
 
+-- Invoices with their customer's name (the customer: the invoice's sub-detail of level 4)
 CREATE VIEW View_SaleFactorMaster AS
-SELECT * FROM SaleFactorMaster
+SELECT Sf.*, Cust.SubDetailName AS CustName FROM SaleFactorMaster AS Sf LEFT OUTER JOIN tblSubDetailGroup AS Cust ON Cust.GSubDetailID = Sf.GSubDetailID4
 GO
 
 CREATE TABLE SalefactorOrderStock (
@@ -1489,3 +1512,40 @@ SELECT sd.GSubDetailID AS GSDID, sd.SubDetailCode AS Code, c.CustTitle AS PreNam
 FROM tblSubDetailGroup AS sd LEFT OUTER JOIN tblCustomer AS c ON c.GCustomerID = sd.GSubDetailID
 GO
 
+-- Stocktaking (stocktaking area): the warehouses and items of a stocktaking, their last count and the serials counted
+CREATE TABLE StoreWield (
+    GStoreWieldID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    DateRegister datetime NULL
+)
+GO
+
+CREATE TABLE StoreWieldDetailInv (
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldDetailKala (
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldID uniqueidentifier NOT NULL,
+    GStoreWieldDetailInvID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NOT NULL,
+    GInvID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldCounting (
+    GStoreWieldCountingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    Counting3 decimal(18, 4) NULL,
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL
+)
+GO
+
+CREATE TABLE StoreWieldSerial (
+    GStoreWieldSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GStoreWieldDetailKalaID uniqueidentifier NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0
+)
+GO
