@@ -1512,39 +1512,72 @@ SELECT sd.GSubDetailID AS GSDID, sd.SubDetailCode AS Code, c.CustTitle AS PreNam
 FROM tblSubDetailGroup AS sd LEFT OUTER JOIN tblCustomer AS c ON c.GCustomerID = sd.GSubDetailID
 GO
 
--- Stocktaking (stocktaking area): the warehouses and items of a stocktaking, their last count and the serials counted
+-- Stocktaking (stocktaking area; serials read them too): stocktakings, their warehouses and items, their counts and the serials counted
 CREATE TABLE StoreWield (
+    StoreWieldID int IDENTITY(1,1) NOT NULL,
     GStoreWieldID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    DateRegister datetime NULL
+    StoreWieldNo nvarchar(50) NULL,
+    FinancialYear int NULL,
+    DateRegister datetime NULL,
+    StoreWieldNumber nvarchar(50) NULL,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldTypeCode uniqueidentifier NULL,
+    GSanadID uniqueidentifier NULL,
+    CountingTypeCode tinyint NULL,
+    IsOffline bit NOT NULL DEFAULT 0,
+    StoreWieldDesc nvarchar(500) NULL,
+    SentStatusCode int NOT NULL DEFAULT 0
 )
 GO
 
 CREATE TABLE StoreWieldDetailInv (
+    StoreWieldDetailInvID int IDENTITY(1,1) NOT NULL,
     GStoreWieldDetailInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GCompanyID uniqueidentifier NULL,
     GStoreWieldID uniqueidentifier NOT NULL,
     GInvID uniqueidentifier NOT NULL
 )
 GO
 
 CREATE TABLE StoreWieldDetailKala (
+    StoreWieldDetailKalaID int IDENTITY(1,1) NOT NULL,
     GStoreWieldDetailKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GStoreWieldID uniqueidentifier NOT NULL,
+    GCompanyID uniqueidentifier NULL,
     GStoreWieldDetailInvID uniqueidentifier NOT NULL,
     GKalaID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL
+    GInvID uniqueidentifier NOT NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
 )
 GO
 
 CREATE TABLE StoreWieldCounting (
     GStoreWieldCountingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    Counting1 decimal(18, 4) NULL,
+    Counting2 decimal(18, 4) NULL,
     Counting3 decimal(18, 4) NULL,
-    GStoreWieldDetailKalaID uniqueidentifier NOT NULL
+    AmountDisparity decimal(18, 4) NOT NULL DEFAULT 0,
+    GStoreWieldID uniqueidentifier NULL,
+    GCompanyID uniqueidentifier NULL,
+    GStoreWieldDetailKalaID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GKalaSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity1 decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitQuantity2 decimal(18, 4) NOT NULL DEFAULT 0,
+    SecUnitQuantity3 decimal(18, 4) NOT NULL DEFAULT 0,
+    SefareshNo nvarchar(50) NULL,
+    RadyabiNo nvarchar(50) NULL
 )
 GO
 
 CREATE TABLE StoreWieldSerial (
+    StoreWieldSerialID int IDENTITY(1,1) NOT NULL,
     GStoreWieldSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
     GStoreWieldDetailKalaID uniqueidentifier NULL,
+    GStoreWieldID uniqueidentifier NULL,
     SerialNo nvarchar(100) NULL,
     Quantity decimal(18, 4) NOT NULL DEFAULT 0
 )

@@ -1,6 +1,7 @@
 -- Stocktaking: stocktakings and their types, the warehouses and items of a stocktaking, their counts (and the counts
 -- imported from Excel), the serials counted; stock balancing documents and their types.
--- (The ledger SanadKala/View_SanadKala, the online invoices StoreWieldOnlineFactor and DateMDToSHD2 are in 00_Shared.sql.)
+-- (The tables StoreWield, StoreWieldDetailInv, StoreWieldDetailKala, StoreWieldCounting and StoreWieldSerial, which the serials
+-- read too, the ledger SanadKala/View_SanadKala, the online invoices StoreWieldOnlineFactor and DateMDToSHD2 are in 00_Shared.sql.)
 
 -- Stocktaking types (StoreWieldTypeDAL)
 CREATE TABLE StoreWieldType (
@@ -59,23 +60,6 @@ INSERT INTO CountingType (CountingTypeCode, CountingTypeTitle) VALUES (1, N'یک
 GO
 
 -- Stocktakings (StoreWieldDAL)
-CREATE TABLE StoreWield (
-    StoreWieldID int IDENTITY(1,1) NOT NULL,
-    GStoreWieldID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    StoreWieldNo nvarchar(50) NULL,
-    FinancialYear int NULL,
-    DateRegister datetime NULL,
-    StoreWieldNumber nvarchar(50) NULL,
-    GCompanyID uniqueidentifier NULL,
-    GStoreWieldTypeCode uniqueidentifier NULL,
-    GSanadID uniqueidentifier NULL,
-    CountingTypeCode tinyint NULL,
-    IsOffline bit NOT NULL DEFAULT 0,
-    StoreWieldDesc nvarchar(500) NULL,
-    SentStatusCode int NOT NULL DEFAULT 0
-)
-GO
-
 CREATE VIEW View_StoreWield
 AS
 SELECT Sw.*, T.StoreWieldTypeTitle, Ct.CountingTypeTitle
@@ -139,15 +123,6 @@ AS
 GO
 
 -- Warehouses of a stocktaking (StoreWieldDetailInvDAL)
-CREATE TABLE StoreWieldDetailInv (
-    StoreWieldDetailInvID int IDENTITY(1,1) NOT NULL,
-    GStoreWieldDetailInvID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GCompanyID uniqueidentifier NULL,
-    GStoreWieldID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL
-)
-GO
-
 CREATE VIEW View_StoreWieldDetailInv
 AS
 SELECT Si.*, Inv.InvCode, Inv.InvName
@@ -198,20 +173,6 @@ AS
 GO
 
 -- Items of a stocktaking's warehouse (StoreWieldDetailKalaDAL)
-CREATE TABLE StoreWieldDetailKala (
-    StoreWieldDetailKalaID int IDENTITY(1,1) NOT NULL,
-    GStoreWieldDetailKalaID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GStoreWieldID uniqueidentifier NOT NULL,
-    GCompanyID uniqueidentifier NULL,
-    GStoreWieldDetailInvID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NOT NULL,
-    GInvID uniqueidentifier NOT NULL,
-    GKalaSecUnitID uniqueidentifier NULL,
-    SefareshNo nvarchar(50) NULL,
-    RadyabiNo nvarchar(50) NULL
-)
-GO
-
 CREATE VIEW View_StoreWieldDetailKala
 AS
 SELECT Sk.*, Kala.KalaName, Kala.KalaNo, Kala.barCode AS BarCode, Kala.vahed1, Su.SecUnitName
@@ -267,26 +228,6 @@ AS
 GO
 
 -- Counts of the items of a stocktaking (StoreWieldCountingDAL)
-CREATE TABLE StoreWieldCounting (
-    GStoreWieldCountingID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    Counting1 decimal(18, 4) NULL,
-    Counting2 decimal(18, 4) NULL,
-    Counting3 decimal(18, 4) NULL,
-    AmountDisparity decimal(18, 4) NOT NULL DEFAULT 0,
-    GStoreWieldID uniqueidentifier NULL,
-    GCompanyID uniqueidentifier NULL,
-    GStoreWieldDetailKalaID uniqueidentifier NOT NULL,
-    GKalaID uniqueidentifier NULL,
-    GInvID uniqueidentifier NULL,
-    GKalaSecUnitID uniqueidentifier NULL,
-    SecUnitQuantity1 decimal(18, 4) NOT NULL DEFAULT 0,
-    SecUnitQuantity2 decimal(18, 4) NOT NULL DEFAULT 0,
-    SecUnitQuantity3 decimal(18, 4) NOT NULL DEFAULT 0,
-    SefareshNo nvarchar(50) NULL,
-    RadyabiNo nvarchar(50) NULL
-)
-GO
-
 CREATE PROCEDURE usp_StoreWieldCountingInsert
     @Counting1 decimal(18, 4), @Counting2 decimal(18, 4), @Counting3 decimal(18, 4), @AmountDisparity decimal(18, 4),
     @GStoreWieldID uniqueidentifier, @GCompanyID uniqueidentifier, @GStoreWieldDetailKalaID uniqueidentifier, @GKalaID uniqueidentifier,
@@ -388,16 +329,6 @@ END
 GO
 
 -- Serials counted in a stocktaking (StoreWieldSerialDAL)
-CREATE TABLE StoreWieldSerial (
-    StoreWieldSerialID int IDENTITY(1,1) NOT NULL,
-    GStoreWieldSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
-    GStoreWieldDetailKalaID uniqueidentifier NULL,
-    GStoreWieldID uniqueidentifier NULL,
-    SerialNo nvarchar(100) NULL,
-    Quantity decimal(18, 4) NOT NULL DEFAULT 0
-)
-GO
-
 -- Kinds of stock balancing (StockInventoryBalancingTypeDAL): 1 takes the difference out of stock, any other brings it in
 CREATE TABLE StockInventoryBalancingType (
     GStockInventoryBalancingTypeCode uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
