@@ -1,4 +1,5 @@
 using System.Data;
+using System.Data.SqlClient;
 using Inventory.Data;
 using Inventory.Entity;
 using Xunit;
@@ -16,6 +17,17 @@ namespace Inventory.Data.Tests
             NewRow(@"INSERT INTO SanadKala (GSanadKalaID, GInvID, GKalaID, FinancialYear, OperDate, OperKind, GOperID, Varede, Sadere, TotalPrice, SefareshNo, RadyabiNo)
                 VALUES (@G, @I, @K, @Y, @D, @O, @Op, @V, @S, @P, @Sf, '')", "@I", gInv, "@K", gKala, "@Y", year, "@D", date, "@O", operKind, "@Op", gOper,
                 "@V", varede, "@S", sadere, "@P", price, "@Sf", sefaresh);
+
+        static DataRow ReadRow(string sql, params object[] namesAndValues)
+        {
+            using var connection = new SqlConnection(ConnectionString);
+            using var command = new SqlCommand(sql, connection);
+            for (int i = 0; i < namesAndValues.Length; i += 2)
+                command.Parameters.AddWithValue((string)namesAndValues[i], namesAndValues[i + 1]);
+            var table = new DataTable();
+            new SqlDataAdapter(command).Fill(table);
+            return table.Rows.Cast<DataRow>().Single();
+        }
 
         // 1402/05/10 in the Persian calendar
         static readonly DateTime Day = new DateTime(2023, 8, 1);
@@ -313,17 +325,25 @@ namespace Inventory.Data.Tests
             read = StockInventoryBalancingDAL.Select(gShort);
             Assert.Equal((4m, 80m, "shorter", Guid.Empty, "", "boss"), (read.Amount, read.Price, read.Description, read.GDebitTafzilId, read.SecUnitName, read.CreatedName));
 
-            // its voucher: stock account debited, differences credited; written anew under the same voucher
+            // its ledger row (the shortage goes out at its unit price, with its serial) and its voucher (stock account debited,
+            // differences credited), each written anew when the document is saved again
             Scalar("INSERT INTO TUA_User (GuCode, uName) VALUES (@U, N'approver')", "@U", gUser);
             int year = FreshYear();
             read.ShamsiDateRegister = "1404/01/10";
+            read.LstSerials = new List<KalaSerialModel> { new KalaSerialModel { SerialNo = Fresh("SN"), Sadere = 1, GInvID = gInv, FinancialYear = 1404 } };
+            StockInventoryBalancingDAL.UpdateSanadKalaRecord(read, 1);
+            read.GSanadKalaID = StockInventoryBalancingDAL.UpdateSanadKalaRecord(read, 2);
+            DataRow ledger = ReadRow("SELECT Sadere, Varede, UnitPrice, TotalPrice, OperDate, FinancialYear, GSanadKalaID FROM SanadKala WHERE GOperID = @O AND OperKind = 136", "@O", gShort);
+            Assert.Equal((4m, 0m, 20m, 80m, "1404/01/10", 1404, read.GSanadKalaID), ((decimal)ledger["Sadere"], (decimal)ledger["Varede"], (decimal)ledger["UnitPrice"],
+                (decimal)ledger["TotalPrice"], (string)ledger["OperDate"], (int)ledger["FinancialYear"], (Guid)ledger["GSanadKalaID"]));
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Serial WHERE GOperID = @O AND OperKind = 136 AND Sadere = 1", "@O", gShort)));
             StockInventoryBalancingDAL.UpdateSanadRecord(read, gUser, year);
-            Guid gSanad = read.GSanadID;
+            (Guid gSanad, Guid gSanadKala) = (read.GSanadID, read.GSanadKalaID);
             read.Price = 90;
             StockInventoryBalancingDAL.UpdateSanadRecord(read, gUser, year);
             Assert.Equal(gSanad, read.GSanadID);
             read = StockInventoryBalancingDAL.Select(gShort);
-            Assert.Equal((gSanad, "1", "approver"), (read.GSanadID, read.SanadNo, read.SanadOkName));
+            Assert.Equal((gSanad, gSanadKala, "1", "approver"), (read.GSanadID, read.GSanadKalaID, read.SanadNo, read.SanadOkName));
             Assert.Equal("90.00/0.00|0.00/90.00", Scalar(@"SELECT STRING_AGG(CAST(Debit AS nvarchar(20)) + '/' + CAST(Credit AS nvarchar(20)), '|') WITHIN GROUP (ORDER BY Credit)
                 FROM tblSanadrad WHERE GSanadID = @S AND GAccID IN (@D, @C)", "@S", gSanad, "@D", gDebit, "@C", gCredit));
         }
