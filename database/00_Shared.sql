@@ -1464,6 +1464,40 @@ CREATE TABLE SalefactorOrderStock (
 )
 GO
 
+-- Serials sold on an invoice, with their item, operation kind, second unit, ledger row and the invoice's number,
+-- reference and customer; a sold serial is outgoing
+CREATE TABLE SaleSerial (
+    SaleSerialID int IDENTITY(1,1) NOT NULL,
+    GSaleSerialID uniqueidentifier NOT NULL DEFAULT NEWID() PRIMARY KEY,
+    GSaleFactorMasterID uniqueidentifier NOT NULL,
+    GKalaID uniqueidentifier NULL,
+    GInvID uniqueidentifier NULL,
+    GSanadKalaID uniqueidentifier NULL,
+    OperKind tinyint NULL,
+    SerialNo nvarchar(100) NULL,
+    Quantity decimal(18, 4) NOT NULL DEFAULT 0,
+    GSecUnitID uniqueidentifier NULL,
+    SecUnitQuantity decimal(18, 4) NOT NULL DEFAULT 0,
+    OperationDate nvarchar(10) NULL,
+    Description nvarchar(500) NULL,
+    FinancialYear int NULL,
+    OperationType nvarchar(50) NULL
+)
+GO
+
+CREATE VIEW View_SaleSerial AS
+SELECT Ss.SaleSerialID, Ss.GSaleSerialID, Ss.GKalaID, K.KalaNo, K.KalaName, K.vahed1, K.FaniNo, K.PeygiriNo, Ss.GSanadKalaID, Ss.OperKind,
+    Ok.Title AS OperName, Ss.GSaleFactorMasterID AS GOperID, Sk.OperNo, Ss.SerialNo, Ss.Quantity, 0 AS Varede, Ss.Quantity AS Sadere, Ss.GSecUnitID,
+    Su.SecUnitName, Ss.SecUnitQuantity, Ss.OperationDate, Ss.Description, Ss.FinancialYear, Sk.RadyabiNo, Sk.SefareshNo, Ss.GInvID, Sf.AtfNo,
+    Sf.CustName AS TafzilName, Sk.Descript AS OperDesc, Sf.SaleFactorNo AS OperNo2, Sk.OperKindCode, Ss.OperationType
+FROM SaleSerial AS Ss
+    LEFT OUTER JOIN tblKala AS K ON K.GKalaID = Ss.GKalaID
+    LEFT OUTER JOIN OperKind AS Ok ON Ok.Code = Ss.OperKind
+    LEFT OUTER JOIN tblSecondaryUnits AS Su ON Su.GSecUnitID = Ss.GSecUnitID
+    LEFT OUTER JOIN SanadKala AS Sk ON Sk.GSanadKalaID = Ss.GSanadKalaID
+    LEFT OUTER JOIN View_SaleFactorMaster AS Sf ON Sf.GSaleFactorMasterID = Ss.GSaleFactorMasterID
+GO
+
 -- Marketers of an invoice and of a pre-invoice, their names in one text
 CREATE TABLE SaleFactorToVisitor (
     GSaleFactorId uniqueidentifier NOT NULL,

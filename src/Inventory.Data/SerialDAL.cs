@@ -139,7 +139,7 @@ namespace Inventory.Data
 WHERE GOperID IN (SELECT OrderStockId FROM SalefactorOrderStock WHERE SalefactorId = @GSaleFactorMasterID) AND OperKind = 134
 ORDER BY SerialID";
             else cmd.CommandText = @"SELECT   SaleSerialID AS SerialID, GSaleSerialID AS GSerialID, GKalaID, KalaNo, KalaName, vahed1, FaniNo, PeygiriNo, GSanadKalaID, OperKind, OperName, 
-		GOperID, OperNo, SerialNo, Quantity, GSecUnitID, SecUnitName, SecUnitQuantity, OperationDate, [Description], FinancialYear, RadyabiNo, SefareshNo, 
+		GOperID, OperNo, SerialNo, Quantity, Varede, Sadere, GSecUnitID, SecUnitName, SecUnitQuantity, OperationDate, [Description], FinancialYear, RadyabiNo, SefareshNo, 
 		GInvID, AtfNo, TafzilName, OperDesc, OperNo2, OperKindCode, OperationType
 FROM View_SaleSerial
 WHERE GOperID = @GSaleFactorMasterID

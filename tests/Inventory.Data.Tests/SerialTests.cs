@@ -178,6 +178,13 @@ namespace Inventory.Data.Tests
             Insert("SalefactorOrderStock", "SalefactorId", invoice, "OrderStockId", issue);
             Insert("tblOrderStock", "GOrderStockID", issue, "GSaleFactorMasterId", invoice, "CreateBySaleFactor", true);
             Assert.Equal(new[] { out1 }, SerialDAL.SelectAllBySaleFactor(invoice, false).Select(s => s.GSerialID));
+            // The serials sold on the invoice (sales' table), outgoing, in their second unit.
+            Guid box = Row("tblSecondaryUnits", "GSecUnitID", "GKalaID", ga, "SecUnitName", "box");
+            Guid Sold(string no, decimal quantity) => Row("SaleSerial", "GSaleSerialID", "GSaleFactorMasterID", invoice, "GKalaID", ga, "GInvID", inv, "OperKind", 134,
+                "SerialNo", p + no, "Quantity", quantity, "GSecUnitID", box, "OperationDate", "1403/03/01");
+            var (sold1, sold2) = (Sold("01", 1), Sold("02", 2));
+            Assert.Equal(new[] { (sold1, p + "01", (byte)134, "حواله انبار", invoice, 0m, 1m, box, "1403/03/01", inv), (sold2, p + "02", (byte)134, "حواله انبار", invoice, 0m, 2m, box, "1403/03/01", inv) },
+                SerialDAL.SelectAllBySaleFactor(invoice, true).Select(s => (s.GSerialID, s.SerialNo, s.OperKind, s.OperKindName, s.GOperID, s.Varede, s.Sadere, s.GSecUnitID, s.OperationDate, s.GInvID)));
             Assert.Equal(new[] { (p + "01", "F" + p, buyer, 9m, 1m) }, SerialDAL.SelectReportSadere(inv, "1403/01/01", "1403/12/29", year).Tables[0].Rows.Cast<DataRow>()
                 .Select(r => ((string)r["شماره سریال"], (string)r["شماره فروش"], (string)r["نام خریدار"], (decimal)r["فی فروش"], (decimal)r["مقدار خروجی"])));
 
