@@ -8,6 +8,7 @@ using static Inventory.Data.Tests.Db;
 
 namespace Inventory.Data.Tests
 {
+    [Collection(SystemTypeCollection.Name)]
     public class ReceiptTests
     {
         // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
