@@ -308,7 +308,7 @@ namespace Inventory.Data.Tests
             // A voucher of the two transfers: its rows are written, each linked to the transfer it is for (GSerialID).
             SanadradModel Row(Guid transfer, Guid account, decimal debit, decimal credit) =>
                 new SanadradModel { GSerialID = transfer, GAccID = account, Debit = debit, Credit = credit, Description = "transfer", GCompanyID = company };
-            var sanad = new SanadModel { GSanadID = Guid.NewGuid(), SanadDate = $"{year}/01/05", SanadDesc = "transfers", OperKind = 135, FinancialYear = year, OkDate = "",
+            var sanad = new SanadModel { GSanadID = Guid.NewGuid(), SanadDate = $"{year}/01/05", SanadDesc = "transfers", OperKind = 135, FinancialYear = year, OkDate = $"{year}/01/06",
                 lstSanadrad = new List<SanadradModel> { Row(t1, acc, 10, 0), Row(t1, other, 0, 10), Row(t2, acc, 5, 0), Row(t2, other, 0, 5) } };
             Guid gSanad = TransferToSanadradDAL.InsertSanad(sanad);
             Assert.Equal(sanad.GSanadID, gSanad);
