@@ -1,7 +1,7 @@
 -- Items (KalaDAL): the view of items and services, and the procedures of the items.
 -- The item table itself, tblKala, is in 00_Shared.sql.
 
--- Items (GroupID 1) and services (GroupID 0) with the names of their group, variety, brand, country and model
+-- Items (GroupID 1) and services (GroupID 0, in their service group) with the names of their group, variety, brand, country and model
 CREATE VIEW View_KalaService AS
 SELECT
     1 AS GroupID, K.KalaID, K.GKalaID, K.KalaNo, K.KalaName, K.vahed1, K.MojodiCtrl, K.FaniNo, K.PeygiriNo, K.Length,
@@ -21,7 +21,7 @@ FROM tblKala AS K
 UNION ALL
 SELECT
     0, 0, S.GServiceID, S.ServiceCode, S.ServiceName, S.vahed1, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
-    NULL, NULL, NULL, S.ServiceDesc, NULL, NULL, NULL, NULL, S.GCompanyID, NULL, NULL, NULL, 0, NULL, NULL, NULL,
+    NULL, NULL, NULL, S.ServiceDesc, NULL, NULL, NULL, NULL, S.GCompanyID, NULL, NULL, S.SGroupID, 0, NULL, NULL, NULL,
     NULL, NULL, NULL, NULL, NULL, 0, NULL, CAST(1 AS bit), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL,
     NULL, NULL, S.Price, 0, 0, '', '', '', '', '', ''
 FROM ServiceInfo AS S

@@ -11,20 +11,12 @@ namespace Inventory.Data.Tests
     [Collection(SystemTypeCollection.Name)]
     public class KalaTests
     {
-        // A row of a table of another area (groups, warehouses, stock ledger, serials, production): a plain INSERT.
-        static void Row(string table, params object[] columnsAndValues)
-        {
-            var columns = columnsAndValues.Where((_, i) => i % 2 == 0).Cast<string>().ToList();
-            Scalar($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES ({string.Join(", ", columns.Select(c => "@" + c))})",
-                columnsAndValues.Select((x, i) => i % 2 == 0 ? "@" + x : x).ToArray());
-        }
-
         [Fact]
         public void ItemsAreStoredReadLookedUpCheckedUpdatedAndDeleted()
         {
             string p = Fresh(""), groupCode = FreshGroupCode();
             Guid group = Guid.NewGuid(), user = Guid.NewGuid(), inv = Guid.NewGuid(), serial = Guid.NewGuid(), order = Guid.NewGuid(), formula = Guid.NewGuid();
-            Row("KalaGroup", "GGroupID", group, "GroupCode", groupCode, "GroupName", "Bolts");
+            Insert("KalaGroup", "GGroupID", group, "GroupCode", groupCode, "GroupName", "Bolts");
             KalaModel a = NewKala(p + "0007", "Bolt " + p, group, 12.5m), b = NewKala(p + "0012", "Nut " + p, group, 3m);
             Guid ga = KalaDAL.Insert(a), gb = KalaDAL.Insert(b);
 
@@ -52,23 +44,28 @@ namespace Inventory.Data.Tests
 
             // Both items kept in a warehouse of the user, 10 in and 3 out of the first, a barcode of the first, a serial of the second.
             foreach (Guid g in new[] { ga, gb })
-                Row("KalaOrderPoint", "GKalaId", g, "GInvID", inv);
-            Row("InvUser", "GInvID", inv, "GuCode", user);
-            Row("KalaGroupUser", "GuCode", user, "GKalaGroupId", group);
-            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 10m, "Sadere", 0m);
-            Row("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 0m, "Sadere", 3m);
-            Row("KalaBarcode", "GKalaId", ga, "Barcode", "B" + p);
-            Row("KalaSerial", "GKalaSerialID", serial, "GKalaID", gb, "SerialNo", "S" + p);
-            Row("Serial", "GKalaSerialId", serial, "GInvID", inv, "Varede", 1m);
-            Row("ProductionOrderDetail", "GProductionOrderId", order, "GKalaID", gb);
-            Row("IngFormula", "GFormulaId", formula, "GKalaId", ga);
-            Row("SyncLastUpdate", "GOperId", ga, "LastUpdatedDate", "9999/12/31");
+                Insert("KalaOrderPoint", "GKalaId", g, "GInvID", inv);
+            Insert("InvUser", "GInvID", inv, "GuCode", user);
+            Insert("KalaGroupUser", "GuCode", user, "GKalaGroupId", group);
+            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 10m, "Sadere", 0m);
+            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 0m, "Sadere", 3m);
+            Insert("KalaBarcode", "GKalaId", ga, "Barcode", "B" + p);
+            Insert("KalaSerial", "GKalaSerialID", serial, "GKalaID", gb, "SerialNo", "S" + p);
+            Insert("Serial", "GKalaSerialId", serial, "GInvID", inv, "Varede", 1m);
+            Insert("ProductionOrderDetail", "GProductionOrderId", order, "GKalaID", gb);
+            Insert("IngFormula", "GFormulaId", formula, "GKalaId", ga);
+            Insert("SyncLastUpdate", "GOperId", ga, "LastUpdatedDate", "9999/12/31");
 
             Assert.Equal(ga, KalaDAL.SelectByKalaGroupAndAttribute(group, inv, redColour).GKalaID);
             Assert.Equal(ga, KalaDAL.SelectByKalaNo(a.KalaNo, user).GKalaID);
             Assert.Null(KalaDAL.SelectByKalaNo(a.KalaNo, Guid.NewGuid()));
             Assert.Equal((ga, 7m), (KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, 1405, user).GKalaID, KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, 1405, user).Amount));
             Assert.Equal(gb, KalaDAL.SelectByKalaServiceNo(b.KalaNo, inv, user).GKalaID);
+            // A service of a service group the user may use is found in any warehouse.
+            Guid serviceGroup = Guid.NewGuid(), service = Guid.NewGuid();
+            Insert("ServiceInfo", "GServiceID", service, "ServiceCode", "V" + p, "ServiceName", "Fitting", "SGroupID", serviceGroup);
+            Insert("KalaGroupUser", "GuCode", user, "GKalaGroupId", serviceGroup);
+            Assert.Equal((service, 0), (KalaDAL.SelectByKalaServiceNo("V" + p, Guid.NewGuid(), user).GKalaID, KalaDAL.SelectByKalaServiceNo("V" + p, Guid.NewGuid(), user).GroupID));
             Assert.Equal(gb, KalaDAL.SelectByFaniNo(b.FaniNo).GKalaID);
             Assert.Equal(new[] { ga }, KalaDAL.SelectByPartition(0, "9999/12/31").Select(k => k.GKalaID).Where(g => g == ga || g == gb));
             KalaModel scanned = KalaDAL.SelectByBarCode("B" + p + "-2", inv, 1405);
