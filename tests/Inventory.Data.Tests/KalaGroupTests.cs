@@ -8,21 +8,14 @@ namespace Inventory.Data.Tests
     public class KalaGroupTests
     {
         // Accounts, detail accounts, services, items and the stock ledger belong to other areas: bare rows of them.
-        static Guid Row(string sql, params object[] namesAndValues)
-        {
-            Guid id = Guid.NewGuid();
-            Scalar(sql, new object[] { "@Id", id }.Concat(namesAndValues).ToArray());
-            return id;
-        }
+        static Guid NewAccount(string code) => NewRow("INSERT INTO tblCoding (GAccID, AccCode, AccName) VALUES (@G, @Code, @Name)", "@Code", code, "@Name", code + " name");
 
-        static Guid NewAccount(string code) => Row("INSERT INTO tblCoding (GAccID, AccCode, AccName) VALUES (@Id, @Code, @Name)", "@Code", code, "@Name", code + " name");
+        static Guid NewSubDetail(string code) => NewRow("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@G, @Code, @Name)", "@Code", code, "@Name", code + " name");
 
-        static Guid NewSubDetail(string code) => Row("INSERT INTO tblSubDetailGroup (GSubDetailID, SubDetailCode, SubDetailName) VALUES (@Id, @Code, @Name)", "@Code", code, "@Name", code + " name");
-
-        static Guid NewItem(Guid gGroup) => Row("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, GGroupID) VALUES (@Id, @No, @No, @GGroupID)", "@No", Fresh("K"), "@GGroupID", gGroup);
+        static Guid NewItem(Guid gGroup) => NewRow("INSERT INTO tblKala (GKalaID, KalaNo, KalaName, GGroupID) VALUES (@G, @No, @No, @GGroupID)", "@No", Fresh("K"), "@GGroupID", gGroup);
 
         static void Stock(Guid gKala, Guid gInv, int year, decimal varede, decimal sadere) =>
-            Row("INSERT INTO SanadKala (GSanadKalaID, GKalaID, GInvID, OperKind, Varede, Sadere, FinancialYear) VALUES (@Id, @GKalaID, @GInvID, 1, @Varede, @Sadere, @Year)",
+            NewRow("INSERT INTO SanadKala (GSanadKalaID, GKalaID, GInvID, OperKind, Varede, Sadere, FinancialYear) VALUES (@G, @GKalaID, @GInvID, 1, @Varede, @Sadere, @Year)",
                 "@GKalaID", gKala, "@GInvID", gInv, "@Varede", varede, "@Sadere", sadere, "@Year", year);
 
         [Fact]
@@ -63,8 +56,8 @@ namespace Inventory.Data.Tests
 
             // Services and their groups are listed with the item groups.
             string serviceGroup = Fresh("S");
-            Guid gServiceGroup = Row("INSERT INTO ServiceGroup (SGroupID, SGroupCode, SGroupName) VALUES (@Id, @Code, @Code)", "@Code", serviceGroup);
-            Guid gService = Row("INSERT INTO ServiceInfo (GServiceID, ServiceCode, ServiceName, SGroupID) VALUES (@Id, @Code, @Code, @SGroupID)", "@Code", Fresh("S"), "@SGroupID", gServiceGroup);
+            Guid gServiceGroup = NewRow("INSERT INTO ServiceGroup (SGroupID, SGroupCode, SGroupName) VALUES (@G, @Code, @Code)", "@Code", serviceGroup);
+            Guid gService = NewRow("INSERT INTO ServiceInfo (GServiceID, ServiceCode, ServiceName, SGroupID) VALUES (@G, @Code, @Code, @SGroupID)", "@Code", Fresh("S"), "@SGroupID", gServiceGroup);
             Assert.Contains(KalaGroupDAL.SelectAllLastLeaf(true), g => g.GGroupID == gService && g.ParentCode == serviceGroup);
             Assert.Contains(KalaGroupDAL.SelectAllLastLeaf(true), g => g.GGroupID == gA && g.ParentName == "Top");
             var withServices = KalaGroupDAL.SelectAllWithSrvGroup();

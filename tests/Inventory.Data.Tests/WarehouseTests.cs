@@ -21,31 +21,21 @@ namespace Inventory.Data.Tests
 
         static Guid NewInv(string code = null) => InvDAL.Insert(NewInvModel(code ?? FreshNumber()));
 
-        // Rows of other areas (users, accounts, items, item groups, the stock ledger): plain SQL.
-        static Guid Row(string table, string keyColumn, string columns, params object[] values)
-        {
-            Guid id = Guid.NewGuid();
-            string[] names = columns.Split(", ");
-            var args = new List<object> { "@Id", id };
-            for (int i = 0; i < names.Length; i++) args.AddRange(new[] { "@" + names[i], values[i] });
-            Scalar($"INSERT INTO {table} ({keyColumn}, {columns}) VALUES (@Id, {string.Join(", ", names.Select(n => "@" + n))})", args.ToArray());
-            return id;
-        }
-
+        // Rows of other areas (users, accounts, items, item groups, the stock ledger): plain SQL (Db.Row).
         static Guid NewKala(string kalaNo, Guid gGroup = default) =>
-            Row("tblKala", "GKalaID", "KalaNo, KalaName, Vahed1, GroupID, GGroupID", kalaNo, "Kala " + kalaNo, "pcs", 1, gGroup == default ? DBNull.Value : gGroup);
+            Row("tblKala", "GKalaID", "KalaNo", kalaNo, "KalaName", "Kala " + kalaNo, "Vahed1", "pcs", "GroupID", 1, "GGroupID", gGroup == default ? DBNull.Value : gGroup);
 
         static Guid Ledger(Guid gInv, Guid gKala, int year, string date, decimal varede, decimal sadere, string sefareshNo = "", decimal price = 0) =>
-            Row("SanadKala", "GSanadKalaID", "GInvID, GKalaID, FinancialYear, OperDate, OperKind, GOperID, Varede, Sadere, SefareshNo, TotalPrice, OperNo",
-                gInv, gKala, year, date, 133, Guid.NewGuid(), varede, sadere, sefareshNo, price, FreshNumber());
+            Row("SanadKala", "GSanadKalaID", "GInvID", gInv, "GKalaID", gKala, "FinancialYear", year, "OperDate", date, "OperKind", 133, "GOperID", Guid.NewGuid(),
+                "Varede", varede, "Sadere", sadere, "SefareshNo", sefareshNo, "TotalPrice", price, "OperNo", FreshNumber());
 
         [Fact]
         public void WarehousesAreStoredReadListedUpdatedClosedAndDeleted()
         {
             Guid gUser = Row("TUA_User", "GuCode", "uName", Fresh("U"));
-            Guid gAcc = Row("tblCoding", "GAccID", "AccCode, AccName", Fresh("C"), "Stock account");
-            Guid gTafzil = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode, SubDetailName", Fresh("T"), "Stock detail");
-            Guid gCustomer = Row("tblCustomer", "GCustomerID", "CustNo, CustName", Fresh("P"), "Contractor");
+            Guid gAcc = Row("tblCoding", "GAccID", "AccCode", Fresh("C"), "AccName", "Stock account");
+            Guid gTafzil = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", Fresh("T"), "SubDetailName", "Stock detail");
+            Guid gCustomer = Row("tblCustomer", "GCustomerID", "CustNo", Fresh("P"), "CustName", "Contractor");
             string groupCode = Fresh("G");
             InvGroupDAL.Insert(groupCode, "Main stores");
             Guid gGroup = InvGroupDAL.SelectByInvGroupCode(groupCode).GInvGroupID;
@@ -162,7 +152,7 @@ namespace Inventory.Data.Tests
             // Users are stored after the warehouses, so that they are given only the warehouses stored for them here.
             string name = Fresh("U");
             Guid gA = NewInv(), gB = NewInv();
-            Guid gUser = Row("TUA_User", "GuCode", "uName, uTitle", name, "Storekeeper");
+            Guid gUser = Row("TUA_User", "GuCode", "uName", name, "uTitle", "Storekeeper");
             var users = new List<InvUserModel> { new InvUserModel { GInvID = gA, GuCode = gUser }, new InvUserModel { GInvID = gB, GuCode = gUser } };
             InvUserDAL.Insert(users);
             InvUserDAL.Insert(users);
@@ -180,7 +170,7 @@ namespace Inventory.Data.Tests
             Assert.Empty(InvUserDAL.SelectByGInvID(gB));
         }
 
-        static Guid NewKalaGroup(string code) => Row("KalaGroup", "GGroupID", "GroupCode, GroupName", code, "Group " + code);
+        static Guid NewKalaGroup(string code) => Row("KalaGroup", "GGroupID", "GroupCode", code, "GroupName", "Group " + code);
 
         static Guid NewOrderPoint(Guid gInv, Guid gKala, decimal orderPoint) =>
             KalaOrderPointDAL.Insert(orderPoint, orderPoint * 3, false, 1, orderPoint * 2, Guid.Empty, gInv, gKala, Guid.Empty, 7);
@@ -359,14 +349,14 @@ namespace Inventory.Data.Tests
             Ledger(gInv, gKalaA, year, "1402/03/05", 5, 0, "", 60);
             Ledger(gInv, gKalaA, year, "1402/03/09", 0, 3, "", 30);
             Ledger(gInv, gKalaB, year, "1402/03/05", 2, 0, "", 8);
-            Row("KalaStandardPrice", "GKalaStandardPriceID", "GKalaID, FinancialYear, Price, GInvId", gKalaA, year, 7, gInv);
+            Row("KalaStandardPrice", "GKalaStandardPriceID", "GKalaID", gKalaA, "FinancialYear", year, "Price", 7, "GInvId", gInv);
             Guid gType = Row("InvKalaType", "GInvKalaTypeID", "InvKalaTypeName", "Goods");
             Scalar("UPDATE tblKala SET InvKalaTypeID = (SELECT InvKalaTypeID FROM InvKalaType WHERE GInvKalaTypeID = @T) WHERE GGroupID = @G", "@T", gType, "@G", gGroup);
-            Guid gCustomer = Row("tblCustomer", "GCustomerID", "CustNo, CustName, Phone", Fresh("C"), "Buyer", "021");
-            Guid gPreFactor = Row("PreFactorMaster", "GPreFactorMasterID", "PreFactorNo, PreFactorDate, PreFactorStatusCode, AccYear, GCustomerID", "P1", "1402/03/10", 4, year, gCustomer);
-            Row("PreFactorDetail", "GPreFactorDetailID", "GPreFactorMasterID, GKalaID, GInvId, Quantity, Descript", gPreFactor, gKalaA, gInv, 2, "reserved");
-            Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo, SaleRequestDate, SaleRequestStatusCode, GCustomerID, GInvId", "R1", "1402/03/11", 1, gCustomer, gInv);
-            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID, GKalaID, Quantity", gRequest, gKalaA, 1);
+            Guid gCustomer = Row("tblCustomer", "GCustomerID", "CustNo", Fresh("C"), "CustName", "Buyer", "Phone", "021");
+            Guid gPreFactor = Row("PreFactorMaster", "GPreFactorMasterID", "PreFactorNo", "P1", "PreFactorDate", "1402/03/10", "PreFactorStatusCode", 4, "AccYear", year, "GCustomerID", gCustomer);
+            Row("PreFactorDetail", "GPreFactorDetailID", "GPreFactorMasterID", gPreFactor, "GKalaID", gKalaA, "GInvId", gInv, "Quantity", 2, "Descript", "reserved");
+            Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo", "R1", "SaleRequestDate", "1402/03/11", "SaleRequestStatusCode", 1, "GCustomerID", gCustomer, "GInvId", gInv);
+            Row("SaleRequestDetail", "GSaleRequestDetailID", "GSaleRequestMasterID", gRequest, "GKalaID", gKalaA, "Quantity", 1);
 
             DataRow reserved = Assert.Single(GroupAnbarKalaDAL.SelectReservedCustomers(gKalaA, "1402/03/01", "1402/03/31", 0, year).Rows.Cast<DataRow>());
             Assert.Equal(("Buyer", "P1", 2m, "reserved"), ((string)reserved["CustName"], (string)reserved["DocumentNo"], (decimal)reserved["Quantity"], (string)reserved["Descript"]));
