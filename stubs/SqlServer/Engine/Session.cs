@@ -1043,10 +1043,9 @@ sealed partial class Session : ISession
         });
     }
 
-    /// <summary>The columns an INSERT without column list fills, when the table has an identity column (which SQL Server skips).</summary>
-    List<string> ValueColumns(string table, Frame f)
-    {
-        var cols = Run("SELECT a.attname::text, a.attidentity <> '' OR a.attgenerated <> '' FROM pg_attribute a WHERE a.attrelid = to_regclass($1) AND a.attnum > 0 AND NOT a.attisdropped ORDER BY a.attnum",
+    /// <summary>A table's columns in order, each with whether it is an identity or generated column.</summary>
+    List<(string Name, bool Generated)> Columns(string table, Frame f) =>
+        Run("SELECT a.attname::text, a.attidentity <> '' OR a.attgenerated <> '' FROM pg_attribute a WHERE a.attrelid = to_regclass($1) AND a.attnum > 0 AND NOT a.attisdropped ORDER BY a.attnum",
             null, f, c =>
             {
                 c.Parameters.Add(new NpgsqlParameter { Value = table });
@@ -1055,20 +1054,17 @@ sealed partial class Session : ISession
                 while (r.Read()) list.Add((r.GetString(0), r.GetBoolean(1)));
                 return list;
             });
-        if (!cols.Any(c => c.Item2)) return null;
-        return cols.Where(c => !c.Item2).Select(c => c.Item1).ToList();
+
+    /// <summary>The columns an INSERT without column list fills, when the table has an identity column (which SQL Server skips).</summary>
+    List<string> ValueColumns(string table, Frame f)
+    {
+        var cols = Columns(table, f);
+        if (!cols.Any(c => c.Generated)) return null;
+        return cols.Where(c => !c.Generated).Select(c => c.Name).ToList();
     }
 
     /// <summary>All columns of a table.</summary>
-    List<string> TableColumns(string table, Frame f) =>
-        Run("SELECT a.attname::text FROM pg_attribute a WHERE a.attrelid = to_regclass($1) AND a.attnum > 0 AND NOT a.attisdropped", null, f, c =>
-        {
-            c.Parameters.Add(new NpgsqlParameter { Value = table });
-            using var r = c.ExecuteReader();
-            var list = new List<string>();
-            while (r.Read()) list.Add(r.GetString(0));
-            return list;
-        });
+    List<string> TableColumns(string table, Frame f) => Columns(table, f).Select(c => c.Name).ToList();
 
     void SwitchDatabase(string name)
     {
