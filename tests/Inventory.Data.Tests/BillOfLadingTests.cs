@@ -30,7 +30,7 @@ SELECT QualityResultTitle FROM QualityResultType WHERE QualityResultCode = @Code
         [Fact]
         public void BillsOfLadingAreStoredReadListedNumberedApprovedReportedUpdatedAndDeleted()
         {
-            int year = Random.Shared.Next(10_000, int.MaxValue);
+            int year = FreshYear();
             Assert.Equal("000001", BillStockDAL.GetNextNo(year));
             string invCode = Fresh("W"), user = Fresh("U"), accCode = Fresh("A"), vendor = Fresh("V");
             Guid inv = Row("tblInv", "GInvID", "InvCode", invCode, "InvName", "store " + invCode), otherInv = Row("tblInv", "GInvID", "InvCode", Fresh("W"));

@@ -22,8 +22,6 @@ namespace Inventory.Data.Tests
             return order;
         }
 
-        static int FreshYear() => Random.Shared.Next(5000, 10000);
-
         static Guid Kala(string name, int type = 1) => Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", name, "InvKalaTypeID", type);
 
         static decimal Price(Guid oper, Guid kala) => (decimal)Scalar("SELECT TotalPrice FROM SanadKala WHERE GOperID = @O AND GKalaID = @K", "@O", oper, "@K", kala);
@@ -95,7 +93,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void AssemblyProductionAndSubcontractingAreCosted()
         {
-            int year = Random.Shared.Next(100000, int.MaxValue);
+            int year = FreshYear();
             string D(int day) => $"1403/01/{day:00}";
             DateTime G(int day) => new System.Globalization.PersianCalendar().ToDateTime(1403, 1, day, 0, 0, 0, 0);
             Guid acc = Guid.NewGuid(), taf = Guid.NewGuid(), ingCost = Guid.NewGuid(), absMaterial = Guid.NewGuid(), absWage = Guid.NewGuid();
@@ -188,7 +186,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void ItemsGoingBelowZeroAreListed()
         {
-            int year = Random.Shared.Next(100000, int.MaxValue);
+            int year = FreshYear();
             string D(int day) => $"1403/02/{day:00}";
             Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv N");
             Guid good = Kala("G"), back = Kala("B"), shortK = Kala("C"), off = Kala("Z");
@@ -218,7 +216,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void CostVouchersOfAMonthAreSummedByAccountAndRecorded()
         {
-            int year = Random.Shared.Next(100000, int.MaxValue);
+            int year = FreshYear();
             string D(int day) => $"1403/03/{day:00}";
             Guid accA = Guid.NewGuid(), tafA = Guid.NewGuid(), custTaf = Guid.NewGuid(), itemAcc = Guid.NewGuid(), itemTaf = Guid.NewGuid(), branchTaf = Guid.NewGuid();
             Guid btAcc = Guid.NewGuid(), groupTaf = Guid.NewGuid(), invoiceTaf6 = Guid.NewGuid(), serviceAcc = Guid.NewGuid(), returnTaf = Guid.NewGuid();
@@ -308,7 +306,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void PriceAnalysisOfTheRemainingStockTakesThePricesOfItsPurchases()
         {
-            int year = Random.Shared.Next(100000, int.MaxValue);
+            int year = FreshYear();
             Guid inv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", "Inv P"), dollar = Guid.NewGuid(), euro = Guid.NewGuid(), x = Guid.NewGuid(), y = Guid.NewGuid();
             void Purchase(string date, Guid currency, decimal quantity, decimal currencyPrice)
             {

@@ -60,7 +60,11 @@ namespace Inventory.Data.Tests
 
         public static Guid NewInv(string name) => NewRow("INSERT INTO tblInv (GInvID, InvCode, InvName) VALUES (@G, @Code, @Name)", "@Code", Fresh("I"), "@Name", name);
 
-        public static int FreshYear() => Random.Shared.Next(100000, int.MaxValue);
+        static int lastYear = Random.Shared.Next(2000, 8000);
+
+        /// <summary>A financial year no other test of the run gets, nor the years either side of it (tests carry stock into the next year
+        /// and read the one before); four digits, as the dates built from it need.</summary>
+        public static int FreshYear() => Interlocked.Add(ref lastYear, 3);
 
         /// <summary>An item to store with KalaDAL.Insert.</summary>
         public static KalaModel NewKala(string no, string name, Guid group, decimal price) => new KalaModel

@@ -8,9 +8,6 @@ namespace Inventory.Data.Tests
 {
     public class GoodsIssueTests
     {
-        // Years of four digits: the issue dates (nvarchar(10)) are written yyyy/MM/dd from them
-        static int FreshYear() => Random.Shared.Next(5000, 10000);
-
         static Guid Inv(string name) => Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", name, "GTafzilID", Guid.NewGuid());
         static Guid SubDetail(string name) => Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", Fresh("S"), "SubDetailName", name);
         static Guid Kala(string name) => Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", name, "Vahed1", "pcs");

@@ -12,7 +12,6 @@ namespace Inventory.Data.Tests
     public class ReceiptTests
     {
         // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
-        static int FreshYear() => Random.Shared.Next(10000, 99999);
 
         static Guid NewUserOfWarehouse(Guid gInv)
         {

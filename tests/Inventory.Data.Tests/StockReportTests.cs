@@ -25,7 +25,7 @@ namespace Inventory.Data.Tests
         [Fact]
         public void StockMovementReportsGiveTheOpeningIncomingOutgoingAndClosingFiguresOfTheDocuments()
         {
-            int year = Random.Shared.Next(100000, int.MaxValue);
+            int year = FreshYear();
             string from = "1403/02/01", to = "1403/02/31";
             Guid user = Guid.NewGuid(), accA = Guid.NewGuid(), tafA = Guid.NewGuid(), accB = Guid.NewGuid();
             string codeA = Fresh("I"), codeB = Fresh("I");

@@ -26,8 +26,6 @@ namespace Inventory.Data.Tests
             "@No", no, "@C", NewRow("INSERT INTO tblCustomer (GCustomerID, CustName) VALUES (@G, @Name)", "@Name", customer));
 
         // Transfer dates are yyyy/mm/dd: each test numbers its transfers in a year of four digits of its own.
-        static int lastYear = Random.Shared.Next(1000, 9000);
-        static int FreshYear() => Interlocked.Increment(ref lastYear);
 
         // A final status of the transfers (another area's list), stored once under a code no other row uses.
         static readonly Lazy<(byte Code, string Title)> Status = new(() =>
@@ -348,8 +346,8 @@ namespace Inventory.Data.Tests
             SystemTransferDAL.Delete(ex2);
             Assert.Null(SystemTransferDAL.Select(ex2));
 
-            // The tables of an exchange: transfers dated in a year below 1000 (no other test uses one), and their items.
-            int year = Random.Shared.Next(100, 999);
+            // The tables of an exchange: transfers dated in a year of this test's own, and their items.
+            int year = FreshYear();
             Guid tItems = Guid.NewGuid(), tTransfers = Guid.NewGuid();
             Assert.Null(SystemTransferItemDAL.SelectByGSystemTransferIDTop(ex1));
             SystemTransferItemDAL.Insert(tItems, ex1, 2, "tblTransferItems", "GTransferItemID", "", "items.xml", 1, "", 1);
@@ -368,7 +366,7 @@ namespace Inventory.Data.Tests
             Guid g1 = TransferDAL.Insert(NewTransfer(year, "000001", "05/01", from)), g2 = TransferDAL.Insert(NewTransfer(year, "000002", "05/02", from));
             TransferDAL.Insert(NewTransfer(year + 1, "000003", "01/01", from));
             string[] fields = { "GTransferID", "TransferID", "TransferNo", "TransferDate", "FinancialYear" };
-            string[][] Rows(string database) => SystemTransferItemDAL.GetTableInfo(item, $"0{year}/01/01", $"0{year}/12/29", DatabaseName: database).Tables[0].Rows.Cast<DataRow>()
+            string[][] Rows(string database) => SystemTransferItemDAL.GetTableInfo(item, $"{year}/01/01", $"{year}/12/29", DatabaseName: database).Tables[0].Rows.Cast<DataRow>()
                 .OrderBy(r => r["TransferDate"]).Select(r => fields.Select(f => r[f].ToString()).ToArray()).ToArray();
             string[][] here = Rows("Inventory");
             Assert.Equal(new[] { g1.ToString(), g2.ToString() }, here.Select(r => r[0]));
@@ -381,10 +379,10 @@ namespace Inventory.Data.Tests
             SystemTransferItemDAL.InsertOfflineData(item, fields, here[0], here[0][0], string.Join(";", fields), DatabaseName: "Inventory2");
             string[][] there = Rows("Inventory2");
             Assert.Equal(here, there);
-            SystemTransferItemDAL.DeleteOldData(item, $"0{year}/01/01", $"0{year}/12/29");
+            SystemTransferItemDAL.DeleteOldData(item, $"{year}/01/01", $"{year}/12/29");
             Assert.Empty(Rows("Inventory2"));
             Config.sqlconstr = ConnectionString;
-            SystemTransferItemDAL.DeleteOldData(item, $"0{year}/05/02", $"0{year}/05/02");
+            SystemTransferItemDAL.DeleteOldData(item, $"{year}/05/02", $"{year}/05/02");
             Assert.Equal(new[] { g1.ToString() }, Rows("Inventory").Select(r => r[0]));
             foreach (string[] row in there)
                 SystemTransferItemDAL.InsertOfflineData(item, fields, row, row[0]);
@@ -398,6 +396,6 @@ namespace Inventory.Data.Tests
         }
 
         static TransferModel NewTransfer(int year, string no, string day, Guid from) =>
-            new TransferModel { TransferNo = no, TransferDate = $"0{year}/{day}", FinancialYear = year, FinalStatusCode = 1, GFromInvID = from, GToInvID = from };
+            new TransferModel { TransferNo = no, TransferDate = $"{year}/{day}", FinancialYear = year, FinalStatusCode = 1, GFromInvID = from, GToInvID = from };
     }
 }

@@ -13,7 +13,6 @@ namespace Inventory.Data.Tests
     public class WarehouseTests
     {
         static readonly Random Rnd = new Random();
-        static int FreshYear() { lock (Rnd) return Rnd.Next(3000, 2000000000); }
         static string FreshNumber() { lock (Rnd) return Rnd.Next(100000000, 999999999).ToString(); }
 
         static InvModel NewInvModel(string code, Guid gGroup = default, Guid gCustomer = default) =>
