@@ -71,13 +71,14 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { new[] { gTop }, new[] { gA }, new[] { gB1 } }, new[] { 1, 2, 3 }.Select(l => KalaGroupDAL.SelectAllByLevel(l, user).Select(g => g.GGroupID).ToArray()));
 
             // The stock of an item's group and of the groups above it, in one warehouse and year.
+            int year = FreshYear();
             Guid gInv = Guid.NewGuid(), gKalaA = NewItem(gA), gKalaB1 = NewItem(gB1);
-            Stock(gKalaA, gInv, 1403, 10, 3);
-            Stock(gKalaB1, gInv, 1403, 5, 0);
-            Stock(gKalaA, Guid.NewGuid(), 1403, 100, 0);
-            Stock(gKalaA, gInv, 1402, 100, 0);
+            Stock(gKalaA, gInv, year, 10, 3);
+            Stock(gKalaB1, gInv, year, 5, 0);
+            Stock(gKalaA, Guid.NewGuid(), year, 100, 0);
+            Stock(gKalaA, gInv, year - 1, 100, 0);
             Assert.Equal(new[] { (top, "Top", "12"), (top + "01", "A", "07") },
-                KalaGroupDAL.SelectMojodiInLevels(gKalaA, gInv, 1403).Select(g => (g.GroupCode, g.GroupName, g.GroupKind)).OrderBy(g => g.GroupCode));
+                KalaGroupDAL.SelectMojodiInLevels(gKalaA, gInv, year).Select(g => (g.GroupCode, g.GroupName, g.GroupKind)).OrderBy(g => g.GroupCode));
 
             // Accounts set on a group and handed down to the groups under it; renumbering a group with its children.
             KalaGroupModel a = KalaGroupDAL.Select(gA);

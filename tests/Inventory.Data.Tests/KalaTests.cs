@@ -43,12 +43,13 @@ namespace Inventory.Data.Tests
             Assert.Equal(ga, KalaDAL.SelectByKalaGroupAndAttribute(group, Guid.Empty, redColour).GKalaID);
 
             // Both items kept in a warehouse of the user, 10 in and 3 out of the first, a barcode of the first, a serial of the second.
+            int year = FreshYear();
             foreach (Guid g in new[] { ga, gb })
                 Insert("KalaOrderPoint", "GKalaId", g, "GInvID", inv);
             Insert("InvUser", "GInvID", inv, "GuCode", user);
             Insert("KalaGroupUser", "GuCode", user, "GKalaGroupId", group);
-            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 10m, "Sadere", 0m);
-            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", 1405, "Varede", 0m, "Sadere", 3m);
+            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", year, "Varede", 10m, "Sadere", 0m);
+            Insert("SanadKala", "GKalaID", ga, "GInvID", inv, "OperKind", 133, "FinancialYear", year, "Varede", 0m, "Sadere", 3m);
             Insert("KalaBarcode", "GKalaId", ga, "Barcode", "B" + p);
             Insert("KalaSerial", "GKalaSerialID", serial, "GKalaID", gb, "SerialNo", "S" + p);
             Insert("Serial", "GKalaSerialId", serial, "GInvID", inv, "Varede", 1m);
@@ -59,7 +60,7 @@ namespace Inventory.Data.Tests
             Assert.Equal(ga, KalaDAL.SelectByKalaGroupAndAttribute(group, inv, redColour).GKalaID);
             Assert.Equal(ga, KalaDAL.SelectByKalaNo(a.KalaNo, user).GKalaID);
             Assert.Null(KalaDAL.SelectByKalaNo(a.KalaNo, Guid.NewGuid()));
-            Assert.Equal((ga, 7m), (KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, 1405, user).GKalaID, KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, 1405, user).Amount));
+            Assert.Equal((ga, 7m), (KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, year, user).GKalaID, KalaDAL.SelectByKalaNoAndInv(a.KalaNo, inv, year, user).Amount));
             Assert.Equal(gb, KalaDAL.SelectByKalaServiceNo(b.KalaNo, inv, user).GKalaID);
             // A service of a service group the user may use is found in any warehouse.
             Guid serviceGroup = Guid.NewGuid(), service = Guid.NewGuid();
@@ -68,14 +69,14 @@ namespace Inventory.Data.Tests
             Assert.Equal((service, 0), (KalaDAL.SelectByKalaServiceNo("V" + p, Guid.NewGuid(), user).GKalaID, KalaDAL.SelectByKalaServiceNo("V" + p, Guid.NewGuid(), user).GroupID));
             Assert.Equal(gb, KalaDAL.SelectByFaniNo(b.FaniNo).GKalaID);
             Assert.Equal(new[] { ga }, KalaDAL.SelectByPartition(0, "9999/12/31").Select(k => k.GKalaID).Where(g => g == ga || g == gb));
-            KalaModel scanned = KalaDAL.SelectByBarCode("B" + p + "-2", inv, 1405);
+            KalaModel scanned = KalaDAL.SelectByBarCode("B" + p + "-2", inv, year);
             Assert.Equal((ga, 7m), (scanned.GKalaID, scanned.Amount));
             Assert.Equal(ga, KalaDAL.SelectByBarCode("B" + p + "-2").GKalaID);
             Assert.Equal(serial, KalaDAL.SelectKalaBySerial("S" + p).GSerialID);
-            List<KalaModel> stock = KalaDAL.SelectByInvGroup(inv, group, 1405, user).OrderBy(k => k.GKalaID == gb).ToList();
+            List<KalaModel> stock = KalaDAL.SelectByInvGroup(inv, group, year, user).OrderBy(k => k.GKalaID == gb).ToList();
             Assert.Equal(new[] { (ga, 7m), (gb, 0m) }, stock.Select(k => (k.GKalaID, k.Amount)));
-            Assert.Equal(new[] { ga }, KalaDAL.SelectByInvGroup(inv, group, 1405, user, formula).Select(k => k.GKalaID));
-            Assert.Equal(new[] { gb }, KalaDAL.SelectByInvGroup(inv, group, order, 1405, user).Select(k => k.GKalaID));
+            Assert.Equal(new[] { ga }, KalaDAL.SelectByInvGroup(inv, group, year, user, formula).Select(k => k.GKalaID));
+            Assert.Equal(new[] { gb }, KalaDAL.SelectByInvGroup(inv, group, order, year, user).Select(k => k.GKalaID));
             try
             {
                 // Without Nira every group is offered; with Nira only the user's groups.
