@@ -25,6 +25,8 @@ namespace Inventory.Data
                 KalaAssemblyProduct.Quantity = decimal.Parse(iDataReader["Quantity"].ToString());
             if (iDataReader["CostPrice"] != DBNull.Value)
                 KalaAssemblyProduct.CostPrice = decimal.Parse(iDataReader["CostPrice"].ToString());
+            if (iDataReader["UnitPrice"] != DBNull.Value)
+                KalaAssemblyProduct.UnitPrice = decimal.Parse(iDataReader["UnitPrice"].ToString());
             if (iDataReader["GCompanyID"] != DBNull.Value)
                 KalaAssemblyProduct.GCompanyID = new Guid(iDataReader["GCompanyID"].ToString());
             if (iDataReader["TotalPrice"] != DBNull.Value)

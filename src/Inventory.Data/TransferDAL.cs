@@ -505,7 +505,7 @@ WHERE GTransferID = @GTransferID";
             cmd.CommandText = @"SELECT Trn.TransferID, Trn.GTransferID, Trn.TransferNo AS [کد انتقال], Trn.TransferDate AS تاریخ, Trn.Description AS [شرح انتقال کالا], Trn.RegDate AS [تاریخ ثبت], 
 	Trn.CreatedDate AS [تاریخ ایجاد], Trn.LastUpdatedDate AS [تاریخ آخرین ویرایش], Trn.OkDate AS [تاریخ تائید], Trn.AtfNo AS عطف, Trn.FromInvCode AS [از کد انبار], 
 	Trn.FromInvName AS [از نام انبار], Trn.ToInvCode AS [به کد انبار], Trn.ToInvName AS [به نام انبار], Trn.FinalStatusName AS وضعیت, Trn.uName AS [ایجاد کننده], 
-	OkBy.uName AS [آخرین ویرایش کننده], Updater.uName AS [تائید کننده], TD.C0001 AS [تکمیلی 1], TD.C0002 AS [تکمیلی 2], TD.C0003 AS [تکمیلی 3], 
+	OkBy.uName AS [تائید کننده], Updater.uName AS [آخرین ویرایش کننده], TD.C0001 AS [تکمیلی 1], TD.C0002 AS [تکمیلی 2], TD.C0003 AS [تکمیلی 3], 
 	TD.C0004 AS [تکمیلی 4], TD.C0005 AS [تکمیلی 5], TD.C0006 AS [تکمیلی 6], TD.C0007 AS [تکمیلی 7], TD.C0008 AS [تکمیلی 8], TD.C0009 AS [تکمیلی 9], 
 	TD.C0010 AS [تکمیلی 10], TD.C0011 AS [تکمیلی 11], TD.C0012 AS [تکمیلی 12], TD.C0013 AS [تکمیلی 13], TD.C0014 AS [تکمیلی 14], TD.C0015 AS [تکمیلی 15], 
 	TD.C0016 AS [تکمیلی 16], TD.C0017 AS [تکمیلی 17], TD.C0018 AS [تکمیلی 18], TD.C0019 AS [تکمیلی 19], TD.C0020 AS [تکمیلی 20], TD.C0021 AS [تکمیلی 21], 

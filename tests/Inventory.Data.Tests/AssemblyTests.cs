@@ -102,10 +102,10 @@ namespace Inventory.Data.Tests
             Guid gKala = NewKala("desk"), gPart = NewKala("leg"), gInv = NewInv("hall"), gPack = NewSecUnit(gKala, "pack"), company = Guid.NewGuid();
             Assert.Null(KalaAssemblyProductDAL.SelectByGKalaAssemblyIDTop(gJoin));
             Guid gRow = KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = gJoin, GKalaID = gKala, GInvID = gInv, Quantity = 3, CostPrice = 10,
-                TotalPrice = 30, SefareshNo = "S", RadyabiNo = "R", GKalaSecUnitID = gPack, SecUnitQuantity = 1, GCompanyID = company });
+                UnitPrice = 40, TotalPrice = 30, SefareshNo = "S", RadyabiNo = "R", GKalaSecUnitID = gPack, SecUnitQuantity = 1, GCompanyID = company });
             Guid gLegs = KalaAssemblyProductDAL.Insert(new KalaAssemblyProductModel { GKalaAssemblyID = gJoin, GKalaID = gPart, GInvID = gInv, Quantity = 12 });
             KalaAssemblyProductModel row = KalaAssemblyProductDAL.Select(gRow);
-            Assert.Equal((gJoin, gKala, gInv, 3m, 10m, 30m, "S", "R", company), (row.GKalaAssemblyID, row.GKalaID, row.GInvID, row.Quantity, row.CostPrice, row.TotalPrice, row.SefareshNo, row.RadyabiNo, row.GCompanyID));
+            Assert.Equal((gJoin, gKala, gInv, 3m, 10m, 40m, 30m, "S", "R", company), (row.GKalaAssemblyID, row.GKalaID, row.GInvID, row.Quantity, row.CostPrice, row.UnitPrice, row.TotalPrice, row.SefareshNo, row.RadyabiNo, row.GCompanyID));
             Assert.Equal(("desk", "kg", "B1", true, "hall", gPack, "pack", 1m), (row.KalaName, row.Vahed1, row.BarCode, row.SerialForce, row.InvName, row.GKalaSecUnitID, row.SecUnitName, row.SecUnitQuantity));
             Assert.Equal(gRow, KalaAssemblyProductDAL.Select(row.KalaAssemblyProductID).GKalaAssemblyProductID);
             Assert.Equal(new[] { gRow, gLegs }, KalaAssemblyProductDAL.SelectByGKalaAssemblyID(gJoin).Select(r => r.GKalaAssemblyProductID));

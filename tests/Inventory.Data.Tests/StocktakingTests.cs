@@ -160,9 +160,9 @@ namespace Inventory.Data.Tests
             Assert.Equal((gCountA, (object)null), (StoreWieldCountingDAL.SelectByGKalaIDTop(gKalaA), StoreWieldCountingDAL.SelectByGKalaIDTop(Guid.NewGuid())));
             Assert.NotNull(StoreWieldCountingDAL.SelectByGInvIDTop(gInv));
             Assert.Null(StoreWieldCountingDAL.SelectByGInvIDTop(Guid.NewGuid()));
-            // by warehouse: each item with the stock of the ledger on the day and the value of the disparity at the stock's average price (200 / 10)
+            // by warehouse: each item with the stock of the ledger on the day and the value of the disparity at the stock's average price (200 / 10), a shortage negative
             var byInv = StoreWieldCountingDAL.SelectByGStoreWieldDetailInvID(gDetail, gInv, gStoreWield, "1402/05/10", year).ToDictionary(c => c.GKalaID);
-            Assert.Equal((10m, -2m, 40m, "W", true, "S1"), (byInv[gKalaA].Amount, byInv[gKalaA].AmountDisparity, byInv[gKalaA].TotalPrice, byInv[gKalaA].InvName, byInv[gKalaA].SerialForce, byInv[gKalaA].SefareshNo));
+            Assert.Equal((10m, -2m, -40m, "W", true, "S1"), (byInv[gKalaA].Amount, byInv[gKalaA].AmountDisparity, byInv[gKalaA].TotalPrice, byInv[gKalaA].InvName, byInv[gKalaA].SerialForce, byInv[gKalaA].SefareshNo));
             Assert.Equal((0m, 3m, 0m), (byInv[gKalaB].Amount, byInv[gKalaB].DecimalCounting3, byInv[gKalaB].TotalPrice));
 
             StoreWieldCountingModel changed = NewCount(gStoreWield, gRowB, gKalaB, gInv, 5, 4, 1);

@@ -42,7 +42,7 @@ namespace Inventory.Data.Tests
             int year = FreshYear();
             string fromName = Fresh("From"), toName = Fresh("To"), creator = Fresh("U");
             (byte code, string status) = Status.Value;
-            Guid from = NewInv(fromName), to = NewInv(toName), request = Guid.NewGuid(), user = Guid.NewGuid(), okBy = Guid.NewGuid();
+            Guid from = NewInv(fromName), to = NewInv(toName), request = Guid.NewGuid(), user = Guid.NewGuid(), okBy = Row("TUA_User", "GuCode", "uName", "approver");
             Scalar("INSERT INTO TUA_User (GuCode, uName) VALUES (@G, @Name)", "@G", user, "@Name", creator);
             Scalar("INSERT INTO InvUser (GInvID, GuCode) VALUES (@Inv, @User)", "@Inv", to, "@User", user);
             Assert.Equal("000001", TransferDAL.GetNextNo(year));
@@ -80,6 +80,7 @@ namespace Inventory.Data.Tests
             Assert.False(TransferDAL.SelectByGTransferRequestID(Guid.NewGuid()));
 
             read.Description = "changed";
+            read.GLastUpDatedBy = Row("TUA_User", "GuCode", "uName", "editor");
             read.TransferDate = $"{year}/01/06";
             TransferDAL.Update(read);
             TransferDAL.UpdateForOK(g1, okBy, "1400/02/02", code);
@@ -90,8 +91,8 @@ namespace Inventory.Data.Tests
             Assert.Equal(("changed", $"{year}/01/06", okBy, "1400/02/02"), (updated.Description, updated.TransferDate, updated.GOkBy, updated.OkDate));
             Assert.Equal(("1400/02/03", "at the door", "Ali", "10:30"), (updated.TahvilDate, updated.TahvilDesc, updated.TahvilGirande, updated.TahvilTime));
             DataRow print = TransferDAL.SelectForPrint(g1).Tables[0].Rows.Cast<DataRow>().Single();
-            Assert.Equal(new object[] { "000001", fromName, toName, creator, "extra", "Ali" },
-                new[] { print["کد انتقال"], print["از نام انبار"], print["به نام انبار"], print["ایجاد کننده"], print["تکمیلی 1"], print["تحویل گیرنده"] });
+            Assert.Equal(new object[] { "000001", fromName, toName, creator, "approver", "editor", "extra", "Ali" },
+                new[] { print["کد انتقال"], print["از نام انبار"], print["به نام انبار"], print["ایجاد کننده"], print["تائید کننده"], print["آخرین ویرایش کننده"], print["تکمیلی 1"], print["تحویل گیرنده"] });
 
             // Deleting a transfer removes its voucher and its rows in the stock ledger.
             Guid sanad = Guid.NewGuid();

@@ -35,7 +35,7 @@ namespace Inventory.Entity
         public decimal SecUnitQuantity2 { get; set; }
         public decimal SecUnitQuantity3 { get; set; }
         public decimal TotalPrice { get; set; }
-        public int AmountDisparity2 { get; set; }
+        public int AmountDisparity2 => Math.Sign(AmountDisparity);
         public bool SerialForce { get; set; }
     }
 }
