@@ -351,9 +351,13 @@ namespace Inventory.Data.Tests
             var articles = KalaDAL.GetReceiveSanadArticle(read, true, global, taxVat, Guid.Empty, Guid.Empty);
             var expected = new[] { (gStockAcc, 200m, 0m), (gStockAcc, 10m, 0m), (gServiceAcc, 50m, 0m), (gVatAcc, 6m, 0m), (gAvarezAcc, 3m, 0m), (gSupplierAcc, 0m, 259m), (gFreightAcc, 0m, 10m) };
             Assert.Equal(expected.OrderBy(a => a.ToString()), articles.Select(a => (a.GAccID, a.Debit, a.Credit)).OrderBy(a => a.ToString()));
-            AHelper.SystemType = Aplus.Nira;
-            Guid gSanad = KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty);
-            AHelper.SystemType = Aplus.None;
+            Guid gSanad;
+            try
+            {
+                AHelper.SystemType = Aplus.Nira;
+                gSanad = KalaDAL.SaveReceiveSanadNew(read, 1, user, global, taxVat, Guid.Empty, Guid.Empty);
+            }
+            finally { AHelper.SystemType = Aplus.None; }
             var rows = VoucherRows(gSanad);
             Assert.Equal((269m, 269m), (rows.Sum(r => r.Debit), rows.Sum(r => r.Credit)));
             Assert.Equal(210m, rows.Single(r => r.Acc == gStockAcc).Debit);
@@ -379,6 +383,12 @@ namespace Inventory.Data.Tests
             Assert.Equal((269m, 269m), (transferRows.Sum(r => r.Debit), transferRows.Sum(r => r.Credit)));
             Assert.Equal((210m, 50m), (transferRows.Single(r => r.Acc == gStockAcc).Debit, transferRows.Single(r => r.Acc == gBuyServiceAcc).Debit));
             Assert.Equal(gSd4, transferRows.Single(r => r.Acc == gSupplierAcc).Detail5);
+
+            // An other cost of 110 with VAT 10, split 6 to 3: the duty takes the remainder, so the articles balance
+            NewOtherCost(gReceipt, "customs", 110, 10, gFreightAcc, Guid.Empty);
+            ReceiptStockItemDAL.Insert(new ReceiptStockItemModel { GReceiptStockID = gReceipt, GInvId = gInv, GKalaID = gGoods, Quantityv1 = 1, UnitPrice = 1000, OtherCost = 110 });
+            articles = KalaDAL.GetReceiveSanadArticle(read, true, global, taxVat, Guid.Empty, Guid.Empty);
+            Assert.Equal(articles.Sum(a => a.Credit), articles.Sum(a => a.Debit));
 
             // Without articles the receipt's voucher is removed
             ReceiptStockItemDAL.DeleteByGReceiptStockID(gReceipt);
