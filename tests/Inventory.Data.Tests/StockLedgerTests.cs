@@ -165,6 +165,11 @@ namespace Inventory.Data.Tests
             Assert.Contains(parentCode, new[] { inStock.Code1, inStock.Code2, inStock.Code3, inStock.Name1, inStock.Name2, inStock.Name3 });
             Assert.Empty(KalaData.SelectMojodiInInvOnInv(year, gOther, gInv));
 
+            // InvID 0 checks all warehouses together: 6 here and 2 in the other warehouse cover a sale of 8, not of 9.
+            Store(Entry(gKala, gOther, 133, Guid.NewGuid(), "1405/02/15", 2, 0, 200, year));
+            Assert.Empty(KalaData.CheckVirtualMojoodiForSale(gSale, Issue(8), year, 1, 0, ref warnings));
+            Assert.Contains(" -1", KalaData.CheckVirtualMojoodiForSale(gSale, Issue(9), year, 1, 0, ref warnings)[1].EDesc);
+
             Guid gBadDate = Guid.NewGuid();
             Store(Entry(gKala, gInv, 133, gBadDate, "1405/3/1", 1, 0, 0, year, Fresh("N")));
             string operNo = (string)Scalar("SELECT OperNo FROM SanadKala WHERE GOperID = @G", "@G", gBadDate);
@@ -272,7 +277,7 @@ namespace Inventory.Data.Tests
             Assert.Equal((kalaNo, "kg", 1000m), (opening.KalaNo, opening.Vahed, opening.PriceByBuy));
             var returned = KalaData.SelectGardeshKalaDetail(year, 12, Guid.Empty, "'" + gSecondGroup + "'", "1405/02/01", "1405/12/29").Single();
             Assert.Equal(("1405/04/01", 120m, 130m, 10m), (returned.OperDate, returned.PriceByBuy, returned.PriceBySale, returned.RemainPrice));
-            Assert.Equal(new[] { 0m, 600m }, KalaData.SelectGardeshKalaDetail(year, 11, Guid.Empty, "", "1405/02/01", "1405/12/29").Select(r => r.PriceBySale).OrderBy(p => p));
+            Assert.Equal(new[] { (0m, 600m), (330m, 0m) }, KalaData.SelectGardeshKalaDetail(year, 11, Guid.Empty, "", "1405/02/01", "1405/12/29").Select(r => (r.PriceByBuy, r.PriceBySale)).OrderBy(p => p));
 
             // Slow-moving: no more than 2 went out since the first day of the period.
             string inv = "'" + gInv + "'";

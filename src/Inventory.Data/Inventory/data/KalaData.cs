@@ -679,7 +679,7 @@ DELETE FROM #Virtual WHERE OperKind = 134 AND
 IF (@Kind = 1)
 BEGIN
 	INSERT INTO #Virtual ([GInvID],[GKalaID],[OperKind],[GOperID],[OperDate],[Varede],[Sadere],[RadyabiNo],[SefareshNo])
-	SELECT [GInvID],[GKalaID],[OperKind],[GOperID],[OperDate],[Varede],[Sadere],[RadyabiNo],[SefareshNo]
+	SELECT CASE @InvID WHEN 0 THEN '00000000-0000-0000-0000-000000000000' ELSE [GInvID] END,[GKalaID],[OperKind],[GOperID],[OperDate],[Varede],[Sadere],[RadyabiNo],[SefareshNo]
     FROM (" + TableName + @") AS MMM
 END
 
@@ -932,7 +932,7 @@ ELSE IF @OperKind = 11
 BEGIN
 	SELECT GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, SUM(PriceByBuy) AS PriceByBuy, SUM(PriceBySale) AS PriceBySale, GOperID
 	FROM (
-		SELECT tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, VaredePrice AS PriceByBuy, 0 AS PriceBySale, GOperID
+		SELECT tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo, OperDate, SaderePrice AS PriceByBuy, 0 AS PriceBySale, GOperID
 		FROM #SanadKala INNER JOIN tblKala ON #SanadKala.GKalaId = tblKala.GKalaId
 		WHERE OperKind = 134 AND OperKindCode = 1
 		UNION ALL
