@@ -110,8 +110,30 @@ GO
 CREATE PROCEDURE usp_RetBuySanadChange
     @GOrderStockID uniqueidentifier, @SumRetBuy decimal(18, 4), @SumKardex decimal(18, 4)
 AS
+BEGIN
     UPDATE tblSanadrad SET Credit = @SumKardex
     WHERE GSanadID = (SELECT GSanadID FROM tblOrderStock WHERE GOrderStockID = @GOrderStockID) AND Credit = @SumRetBuy
+    DECLARE @Diff decimal(18, 4) = (@SumRetBuy - @SumKardex) * @@ROWCOUNT
+    IF @Diff <> 0
+        INSERT INTO tblSanadrad (GSanadID, GAccID, Debit, Credit)
+        SELECT GSanadID, GReturnBuyAccID, CASE WHEN @Diff < 0 THEN -@Diff ELSE 0 END, CASE WHEN @Diff > 0 THEN @Diff ELSE 0 END
+        FROM tblOrderStock WHERE GOrderStockID = @GOrderStockID
+END
+GO
+
+-- Internal sales kept at kardex value: their voucher's articles at the items' total carry the ledger's outgoing value, debit and credit alike
+CREATE PROCEDURE usp_InternalSaleSanadChange
+    @FromDate nvarchar(10), @ToDate nvarchar(10)
+AS
+    UPDATE tblSanadrad SET Debit = CASE WHEN tblSanadrad.Debit = t.SumSale THEN t.SumKardex ELSE tblSanadrad.Debit END,
+        Credit = CASE WHEN tblSanadrad.Credit = t.SumSale THEN t.SumKardex ELSE tblSanadrad.Credit END
+    FROM tblSanadrad INNER JOIN (
+        SELECT s.GSanadID,
+            (SELECT SUM(i.Quantityv1 * i.UnitPrice) FROM InternalSaleItems AS i WHERE i.GInternalSaleId = s.GInternalSaleID) AS SumSale,
+            (SELECT ISNULL(SUM(k.SaderePrice), 0) FROM View_SanadKala AS k WHERE k.GOperID = s.GInternalSaleID) AS SumKardex
+        FROM InternalSale AS s
+        WHERE s.SaveSanadWithKardex = 1 AND s.GSanadID IS NOT NULL AND s.InternalSaleDate BETWEEN @FromDate AND @ToDate
+    ) AS t ON t.GSanadID = tblSanadrad.GSanadID AND t.SumSale <> 0
 GO
 
 -- Issue items with the names of what they refer to

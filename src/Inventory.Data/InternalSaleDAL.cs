@@ -405,7 +405,7 @@ ORDER BY InternalSaleNo DESC";
 	Trn.RegDate AS [تاریخ ثبت], BuyerCode AS [کد خریدار], BuyerName AS [نام خریدار], SellerCode AS [کد فروشنده], SellerName AS [نام فروشنده], 
 	FromBranchName AS [شعبه مبدأ], ToBranchName AS [شعبه مقصد], Trn.CreatedDate AS [تاریخ ایجاد], Trn.LastUpdatedDate AS [تاریخ آخرین ویرایش], 
 	Trn.OkDate AS [تاریخ تائید], Trn.AtfNo AS عطف, Trn.FromInvCode AS [کد انبار مبدأ], Trn.FromInvName AS [نام انبار مبدأ], Trn.ToInvCode AS [کد انبار مقصد], 
-	Trn.ToInvName AS [نام انبار مقصد], Trn.FinalStatusName AS وضعیت, Cr.uName AS [ایجاد کننده], OkBy.uName AS [آخرین ویرایش کننده], Updater.uName AS [تائید کننده], 
+	Trn.ToInvName AS [نام انبار مقصد], Trn.FinalStatusName AS وضعیت, Cr.uName AS [ایجاد کننده], OkBy.uName AS [تائید کننده], Updater.uName AS [آخرین ویرایش کننده], 
 	TD.C0001 AS [تکمیلی 1], TD.C0002 AS [تکمیلی 2], TD.C0003 AS [تکمیلی 3], TD.C0004 AS [تکمیلی 4], TD.C0005 AS [تکمیلی 5], TD.C0006 AS [تکمیلی 6], 
 	TD.C0007 AS [تکمیلی 7], TD.C0008 AS [تکمیلی 8], TD.C0009 AS [تکمیلی 9], TD.C0010 AS [تکمیلی 10], TD.C0011 AS [تکمیلی 11], TD.C0012 AS [تکمیلی 12], 
 	TD.C0013 AS [تکمیلی 13], TD.C0014 AS [تکمیلی 14], TD.C0015 AS [تکمیلی 15], TD.C0016 AS [تکمیلی 16], TD.C0017 AS [تکمیلی 17], TD.C0018 AS [تکمیلی 18], 
@@ -431,6 +431,15 @@ WHERE Trn.GInternalSaleID = @GInternalSaleID";
 
         public static void ChaneSanadByKardex(string FromDate, string ToDate, SqlConnection sqlcon, SqlTransaction sqlTran, string DatabaseName)
         {
+            SqlCommand sqlcom = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
+
+            sqlcom.CommandText = "usp_InternalSaleSanadChange";
+            sqlcom.CommandType = CommandType.StoredProcedure;
+            sqlcom.Parameters.AddWithValue("@FromDate", FromDate);
+            sqlcom.Parameters.AddWithValue("@ToDate", ToDate);
+            sqlcom.ExecuteNonQuery();
+
+            DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
         }
     }
 }

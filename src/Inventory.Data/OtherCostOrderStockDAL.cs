@@ -158,9 +158,10 @@ WHERE OCST.GOrderStockId = @GOrderStockId";
 FROM dbo.OtherCostOrderStock AS OC LEFT OUTER JOIN dbo.OtherCostStockType AS OCT ON OC.GOtherCostStockTypeID = OCT.GOtherCostStockTypeID
     LEFT OUTER JOIN dbo.tblCoding AS Acc ON OC.GMoinId_C = Acc.GAccID LEFT OUTER JOIN dbo.tblSubDetailGroup AS T ON OC.GTafzilId_C = T.GSubDetailID
     LEFT OUTER JOIN dbo.tblSubDetailGroup AS T5 ON OC.GTafzil5Id_C = T5.GSubDetailID LEFT OUTER JOIN dbo.tblSubDetailGroup AS T6 ON OC.GTafzil6Id_C = T6.GSubDetailID
-WHERE OC.GOrderStockId = @GOrderStockId";
+WHERE OC.GOrderStockId = @GOrderStockId AND OC.OtherCostTypeCode = @OtherCostTypeCode";
 
             command.Parameters.AddWithValue("@GOrderStockId", GReceiptStockID);
+            command.Parameters.AddWithValue("@OtherCostTypeCode", OtherCostTypeCode);
 
             DataSet ds = DorsanexConnectionManager.ExecuteDataset(command);
 

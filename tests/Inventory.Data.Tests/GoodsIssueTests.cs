@@ -41,7 +41,7 @@ namespace Inventory.Data.Tests
             Guid gRequest = Row("SaleRequestMaster", "GSaleRequestMasterID", "SaleRequestNo", "SR1", "GCustomerID", gCust);
             Guid gPre = Row("PreFactorMaster", "GPreFactorMasterID", "PreFactorNo", "P1");
             OrderStockModel first = NewOrder(year, "000001", 1, gInv, gCust);
-            first.GCreatedBy = gUser; first.GSaleRequestID = gRequest; first.GPreFactorID = gPre;
+            first.GCreatedBy = gUser; first.GSaleRequestID = gRequest; first.GPreFactorID = gPre; first.GReturnBuyAccID = Guid.NewGuid();
             Guid gFirst = OrderStockDAL.Insert(first);
             Guid gSecond = OrderStockDAL.Insert(NewOrder(year, "000005", 3, gInv, gCust, "02/01"));
 
@@ -80,9 +80,13 @@ namespace Inventory.Data.Tests
             Assert.Equal(("changed", "late", "clerk", (byte)2, "1403/01/04", "clerk"), (changed.OrderStockDesc, changed.ReasonDesc, changed.ReasonByName, changed.FinalStatusCode, changed.OkDate, changed.OkByName));
             Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 3), gHaml = Guid.NewGuid();
             Guid gArticle = Row("tblSanadrad", "GSanadradID", "GSanadID", gSanad, "Credit", 100m);
+            Row("tblSanadrad", "GSanadradID", "GSanadID", gSanad, "Debit", 100m);
             OrderStockDAL.UpdateSanadID(gFirst, gSanad, 6);
             OrderStockDAL.ChangeRetBuySanad(gFirst, 100, 90);
             Assert.Equal(90m, Scalar("SELECT Credit FROM tblSanadrad WHERE GSanadradID = @R", "@R", gArticle));
+            // the voucher stays balanced: the 10 of difference is credited to the return account
+            Assert.Equal(new object[] { 0m, 10m }, new[] { Scalar("SELECT SUM(Debit - Credit) FROM tblSanadrad WHERE GSanadID = @S", "@S", gSanad),
+                Scalar("SELECT SUM(Credit) FROM tblSanadrad WHERE GSanadID = @S AND GAccID = @A", "@S", gSanad, "@A", first.GReturnBuyAccID) });
             OrderStockDAL.UpdateHaml(gHaml, gFirst);
             Assert.Equal((gSanad, (byte)6, gHaml), (OrderStockDAL.Select(gFirst).GSanadID, OrderStockDAL.Select(gFirst).FinalStatusCode, OrderStockDAL.Select(gFirst).GOrderTransfersId));
             OrderStockDAL.ReOk(gFirst);
@@ -233,7 +237,9 @@ namespace Inventory.Data.Tests
             Assert.Equal(new[] { ("freight", 100m, 9m), ("loading", 40m, 0m) }, costs.Select(c => (c.Description, c.Price, c.VATPrice)));
             Assert.Equal(("62", "freight", "carrier", "transport", (byte)2, "T1"), (costs[0].MoinCode_C, costs[0].MoinName_C, costs[0].TafzilName_C, costs[0].OtherCostStockTypeName, costs[0].PardakhtTypeCode, costs[0].TaxId));
             Assert.Equal(("62", ""), (costs[1].MoinCode_D, costs[1].MoinCode_C));
+            OtherCostOrderStockDAL.Insert(new List<OtherCostOrderStockModel> { new OtherCostOrderStockModel { GOrderStockId = gOrder, Description = "customs", TaxId = "T3", OtherCostTypeCode = 1 } });
             DataRow[] print = OtherCostOrderStockDAL.SelectForPrint(gOrder, 0).Tables[0].Rows.Cast<DataRow>().OrderBy(r => (long)r["Id"]).ToArray();
+            Assert.Equal(2, print.Length);
             Assert.Equal(new object[] { "freight", 100m, "62", "carrier", "transport" }, new[] { print[0]["شرح"], print[0]["مبلغ"], print[0]["کد حساب"], print[0]["نام تفصیل"], print[0]["نوع هزینه"] });
             Assert.Equal(new object[] { "loading", 40m, DBNull.Value }, new[] { print[1]["شرح"], print[1]["مبلغ"], print[1]["کد حساب"] });
 
@@ -384,15 +390,16 @@ namespace Inventory.Data.Tests
             DataRow printed = InternalSaleItemsDAL.SelectForPrint(gFirst).Tables[0].Rows[0];
             Assert.Equal(("bolt", 30m, 33m, 27m), ((string)printed["نام کالا"], (decimal)printed["جمع مبلغ"], (decimal)printed["جمع مبلغ فروش"], (decimal)printed["جمع مبلغ خرید"]));
 
-            read.Description = "changed";
+            read.Description = "changed"; read.GLastUpDatedBy = Row("TUA_User", "GuCode", "uName", "editor");
             InternalSaleDAL.Update(read);
             Guid gSanad = Row("tblSanad", "GSanadID", "SanadNo", 77);
             read.GSanadId = gSanad;
             InternalSaleDAL.UpdateSanad(read, null, null, "");
             InternalSaleDAL.UpdateForOK(gFirst, gUser, year + "/02/03", 2);
-            InternalSaleDAL.ChaneSanadByKardex(year + "/01/01", year + "/12/29", null, null, "");
             read = InternalSaleDAL.Select(gFirst);
             Assert.Equal(("changed", "77", (byte)2, year + "/02/03", "seller clerk"), (read.Description, read.SanadNo, read.FinalStatusCode, read.OkDate, read.OkByName));
+            DataRow signed = InternalSaleDAL.SelectForPrint(gFirst).Tables[0].Rows[0];
+            Assert.Equal(("seller clerk", "editor"), ((string)signed["تائید کننده"], (string)signed["آخرین ویرایش کننده"]));
 
             // Deleting with its voucher and ledger rows, and by key
             Scalar("INSERT INTO tblSanadrad (GSanadID) VALUES (@S)", "@S", gSanad);
@@ -407,6 +414,30 @@ namespace Inventory.Data.Tests
             InternalSaleDAL.Delete(gSecond);
             Assert.Null(InternalSaleDAL.Select(gSecond));
             Assert.Empty(InternalSaleItemsDAL.SelectByGInternalSaleId(gSecond));
+        }
+
+        [Fact]
+        public void InternalSaleVouchersKeptAtKardexValueTakeTheLedgersOutgoingValue()
+        {
+            int year = FreshYear();
+            Guid gFrom = Inv("source"), gTo = Inv("target"), gBolt = Kala("bolt");
+            // A sale of 3 × 10 with its voucher at 30 / 30, and 24 going out of the source in the ledger (and 24 coming into the target)
+            Guid Sale(bool kardex, string date)
+            {
+                InternalSaleModel model = NewInternalSale(year, Fresh("N"), gFrom, gTo);
+                model.InternalSaleDate = year + date; model.SaveSanadWithKardex = kardex; model.GSanadId = Row("tblSanad", "GSanadID", "SanadNo", 1);
+                Guid gSale = InternalSaleDAL.Insert(model);
+                NewInternalSaleItem(gSale, gBolt, 3, 10);
+                Row("tblSanadrad", "GSanadradID", "GSanadID", model.GSanadId, "Debit", 30m);
+                Row("tblSanadrad", "GSanadradID", "GSanadID", model.GSanadId, "Credit", 30m);
+                Scalar("INSERT INTO SanadKala (GKalaID, GInvID, OperKind, GOperID, Sadere, Varede, TotalPrice, FinancialYear) VALUES (@K, @F, 135, @O, 3, 0, 24, @Y), (@K, @T, 136, @O, 0, 3, 24, @Y)",
+                    "@K", gBolt, "@F", gFrom, "@T", gTo, "@O", gSale, "@Y", year);
+                return model.GSanadId;
+            }
+            Guid kept = Sale(true, "/02/02"), priced = Sale(false, "/02/02"), later = Sale(true, "/03/01");
+            InternalSaleDAL.ChaneSanadByKardex(year + "/01/01", year + "/02/29", null, null, "");
+            (decimal, decimal) Sides(Guid gSanad) => ((decimal)Scalar("SELECT SUM(Debit) FROM tblSanadrad WHERE GSanadID = @S", "@S", gSanad), (decimal)Scalar("SELECT SUM(Credit) FROM tblSanadrad WHERE GSanadID = @S", "@S", gSanad));
+            Assert.Equal(new[] { (24m, 24m), (30m, 30m), (30m, 30m) }, new[] { kept, priced, later }.Select(Sides));
         }
 
         // A transport model (of an issue or of a receipt) with every text filled: the car's name, the rest the start of their own names
