@@ -248,25 +248,6 @@ CREATE TABLE KalaGroupUser (
 )
 GO
 
--- Items with their group and the groups above it (a group's code starts with the codes of the groups above it),
--- code1/name1 the top level; no price of its own (an item's price is in the price lists)
-CREATE VIEW View_KalaServiceWithGroup
-AS
-SELECT tblKala.*, CAST(NULL AS decimal(18, 4)) AS Price, KalaGroup.GroupCode, KalaGroup.GroupName,
-    Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
-FROM dbo.tblKala LEFT OUTER JOIN dbo.KalaGroup ON tblKala.GGroupID = KalaGroup.GGroupID LEFT OUTER JOIN (
-    SELECT GGroupID,
-        MAX(CASE WHEN Lvl = 1 THEN GroupCode END) AS code1, MAX(CASE WHEN Lvl = 1 THEN GroupName END) AS name1,
-        MAX(CASE WHEN Lvl = 2 THEN GroupCode END) AS code2, MAX(CASE WHEN Lvl = 2 THEN GroupName END) AS name2,
-        MAX(CASE WHEN Lvl = 3 THEN GroupCode END) AS code3, MAX(CASE WHEN Lvl = 3 THEN GroupName END) AS name3,
-        MAX(CASE WHEN Lvl = 4 THEN GroupCode END) AS code4, MAX(CASE WHEN Lvl = 4 THEN GroupName END) AS name4,
-        MAX(CASE WHEN Lvl = 5 THEN GroupCode END) AS code5, MAX(CASE WHEN Lvl = 5 THEN GroupName END) AS name5,
-        MAX(CASE WHEN Lvl = 6 THEN GroupCode END) AS code6, MAX(CASE WHEN Lvl = 6 THEN GroupName END) AS name6
-    FROM (SELECT G.GGroupID, Up.GroupCode, Up.GroupName, ROW_NUMBER() OVER (PARTITION BY G.GGroupID ORDER BY LEN(Up.GroupCode)) AS Lvl
-          FROM dbo.KalaGroup AS G INNER JOIN dbo.KalaGroup AS Up ON G.GroupCode LIKE Up.GroupCode + '%') AS Anc
-    GROUP BY GGroupID) AS Lv ON tblKala.GGroupID = Lv.GGroupID
-GO
-
 CREATE TABLE SyncLastUpdate (
     GOperId uniqueidentifier NOT NULL,
     LastUpdatedDate nvarchar(30) NULL

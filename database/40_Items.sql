@@ -27,6 +27,25 @@ SELECT
 FROM ServiceInfo AS S
 GO
 
+-- Items and services of View_KalaService with the groups above their group (a group's code starts with the codes of the
+-- groups above it), code1/name1 the top level; no price of its own (an item's price is in the price lists)
+CREATE VIEW View_KalaServiceWithGroup
+AS
+SELECT K.*, CAST(NULL AS decimal(18, 4)) AS Price,
+    Lv.code1, Lv.name1, Lv.code2, Lv.name2, Lv.code3, Lv.name3, Lv.code4, Lv.name4, Lv.code5, Lv.name5, Lv.code6, Lv.name6
+FROM dbo.View_KalaService AS K LEFT OUTER JOIN (
+    SELECT GGroupID,
+        MAX(CASE WHEN Lvl = 1 THEN GroupCode END) AS code1, MAX(CASE WHEN Lvl = 1 THEN GroupName END) AS name1,
+        MAX(CASE WHEN Lvl = 2 THEN GroupCode END) AS code2, MAX(CASE WHEN Lvl = 2 THEN GroupName END) AS name2,
+        MAX(CASE WHEN Lvl = 3 THEN GroupCode END) AS code3, MAX(CASE WHEN Lvl = 3 THEN GroupName END) AS name3,
+        MAX(CASE WHEN Lvl = 4 THEN GroupCode END) AS code4, MAX(CASE WHEN Lvl = 4 THEN GroupName END) AS name4,
+        MAX(CASE WHEN Lvl = 5 THEN GroupCode END) AS code5, MAX(CASE WHEN Lvl = 5 THEN GroupName END) AS name5,
+        MAX(CASE WHEN Lvl = 6 THEN GroupCode END) AS code6, MAX(CASE WHEN Lvl = 6 THEN GroupName END) AS name6
+    FROM (SELECT G.GGroupID, Up.GroupCode, Up.GroupName, ROW_NUMBER() OVER (PARTITION BY G.GGroupID ORDER BY LEN(Up.GroupCode)) AS Lvl
+          FROM dbo.KalaGroup AS G INNER JOIN dbo.KalaGroup AS Up ON G.GroupCode LIKE Up.GroupCode + '%') AS Anc
+    GROUP BY GGroupID) AS Lv ON K.GGroupID = Lv.GGroupID
+GO
+
 CREATE PROCEDURE usp_tblKalaInsert
     @KalaNo nvarchar(50), @KalaName nvarchar(200), @vahed1 nvarchar(50), @MojodiCtrl nvarchar(50), @FaniNo nvarchar(50),
     @PeygiriNo nvarchar(50), @Length nvarchar(50), @High nvarchar(50), @Width nvarchar(50), @Weight nvarchar(50),

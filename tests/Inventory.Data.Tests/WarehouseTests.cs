@@ -20,9 +20,9 @@ namespace Inventory.Data.Tests
 
         static Guid NewInv(string code = null) => InvDAL.Insert(NewInvModel(code ?? FreshNumber()));
 
-        // Rows of other areas (users, accounts, items, item groups, the stock ledger): plain SQL (Db.Row).
-        static Guid NewKala(string kalaNo, Guid gGroup = default) =>
-            Row("tblKala", "GKalaID", "KalaNo", kalaNo, "KalaName", "Kala " + kalaNo, "Vahed1", "pcs", "GroupID", 1, "GGroupID", gGroup == default ? DBNull.Value : gGroup);
+        // Items are stored as the items area stores them (KalaDAL.Insert); rows of other areas (users, accounts, item groups,
+        // the stock ledger): plain SQL (Db.Row).
+        static Guid NewKala(string kalaNo, Guid gGroup = default) => KalaDAL.Insert(Db.NewKala(kalaNo, "Kala " + kalaNo, gGroup, 0));
 
         static Guid Ledger(Guid gInv, Guid gKala, int year, string date, decimal varede, decimal sadere, string sefareshNo = "", decimal price = 0) =>
             Row("SanadKala", "GSanadKalaID", "GInvID", gInv, "GKalaID", gKala, "FinancialYear", year, "OperDate", date, "OperKind", 133, "GOperID", Guid.NewGuid(),
@@ -283,6 +283,12 @@ namespace Inventory.Data.Tests
             under.DescGuCode = gUser; under.DescDate = "1402/01/02"; under.DescDesc = "ordered";
             KalaUnderOrderPointDAL.Update(under);
             Assert.Equal(("1402/01/02", "ordered", gUser), (KalaUnderOrderPointDAL.Select(year, gUser)[0].DescDate, KalaUnderOrderPointDAL.Select(year, gUser)[0].DescDesc, KalaUnderOrderPointDAL.Select(year, gUser)[0].DescGuCode));
+            // On its way: what was bought less what was received, of each item alone (A: 10 bought, 4 received; B: nothing; C: 2 bought).
+            Guid gPayA = Row("FOPayKala", "GFOPayKalaID", "GKalaID", gKalaA, "QuantityV1", 10m);
+            Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", Guid.NewGuid(), "GKalaID", gKalaA, "Quantityv1", 4m, "GFOPayKalaID", gPayA);
+            Row("FOPayKala", "GFOPayKalaID", "GKalaID", gKalaC, "QuantityV1", 2m);
+            Ledger(gInv, gKalaB, year, "1402/01/03", 0, 9);
+            Assert.Equal(new[] { (gKalaA, 6m), (gKalaB, 0m) }.OrderBy(u => u.Item1), KalaUnderOrderPointDAL.Select(year, gUser).Select(u => (u.GKalaID, u.AmountInWay)).OrderBy(u => u.Item1));
 
             // Incoming document lines add an order point where the warehouse has none.
             KalaOrderPointDAL.UpdateFromSanadKala(new List<SanadKalaEntity> {
@@ -365,6 +371,8 @@ namespace Inventory.Data.Tests
             // The items of the user's warehouses, by item number range, group and warehouse.
             Assert.Equal(new[] { kalaNoA, kalaNoB }.OrderBy(k => k), GroupAnbarKalaDAL.Select("0", "-1", gGroup, gInv, false, gUser).Select(m => m.KalaNo).OrderBy(k => k));
             Assert.Equal(new[] { code }, GroupAnbarKalaDAL.Select(kalaNoB, kalaNoB, Guid.Empty, gInv, true, gUser).Where(m => m.GInvID == gInv).Select(m => m.InvCode));
+            Guid gService = ServiceInfoDAL.Insert(Guid.Empty, Guid.Empty, Fresh("V"), "Fitting", "hour", 0, "");
+            Assert.Contains(GroupAnbarKalaDAL.Select(kalaNoB, kalaNoB, Guid.Empty, gInv, true, gUser), m => m.GKalaID == gService && m.KalaName == "Fitting");
             int invId = (int)Scalar("SELECT InvID FROM tblInv WHERE GInvID = @G", "@G", gInv);
             DataRow byIds = Assert.Single(GroupAnbarKalaDAL.selectByDataSet(kalaNoA, kalaNoA, -1, invId, false).Tables[0].Rows.Cast<DataRow>());
             Assert.Equal((kalaNoA, code), ((string)byIds["KalaNo"], (string)byIds["InvCode"]));
@@ -376,10 +384,8 @@ namespace Inventory.Data.Tests
             Assert.Equal((2m, 8m), (detail.Single(m => m.GKalaID == gKalaB).IncomeMojodi, detail.Single(m => m.GKalaID == gKalaB).IncomeMojodiPrice));
             Assert.Equal(1m, GroupAnbarKalaDAL.SelectReportTafkik(gGroup, "," + gInv, year, "1402/03/01", "1402/03/31", "", "", 1, false, true, Guid.Empty, Guid.Empty).Single(m => m.GKalaID == gKalaA).ReservedMojodi);
 
-            // Totals of the chosen warehouses. The items area keeps a column of tblKalaAttributes for each attribute in use
-            // (usp_AttributeKala_Fill_tblKalaAttributes); here the missing ones are added by plain SQL.
-            foreach (AttributeModel used in AttributeDAL.SelectAllUsedAttrib())
-                Scalar("IF NOT EXISTS (SELECT 1 FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = 'tblKalaAttributes' AND COLUMN_NAME = @N) EXEC ('ALTER TABLE tblKalaAttributes ADD [' + @N + '] nvarchar(200) NULL')", "@N", used.AttributeName.Replace(" ", "_"));
+            // Totals of the chosen warehouses. The items area keeps a column of tblKalaAttributes for each attribute in use.
+            KalaDAL.ExecuteAttribute();
             List<MojodiReportModel> totals = GroupAnbarKalaDAL.SelectReportKoli2(gGroup, gInv.ToString(), "All", year, "1402/03/01", "1402/03/31", "", "", 0, false, true, Guid.Empty, Guid.Empty);
             MojodiReportModel totalA = Assert.Single(totals, m => m.GKalaID == gKalaA);
             Assert.Equal(("All", 10m, 5m, 3m, 12m, 2m, 84m), (totalA.InvName, totalA.FirstMojodi, totalA.IncomeMojodi, totalA.OutcomeMojodi, totalA.RemainMojodi, totalA.ReservedMojodi, totalA.RemainStandardPrice));

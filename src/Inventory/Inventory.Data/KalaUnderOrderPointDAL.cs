@@ -49,7 +49,7 @@ namespace Inventory.Data
 FROM dbo.View_Mojodi OUTER APPLY
 		(SELECT SUM(Fpk.QuantityV1 - ISNULL(Rsi.Quantityv1, 0)) AS AmountInWay
 		FROM   dbo.FOPayKala AS Fpk LEFT OUTER JOIN dbo.tblReceiptStockItem AS Rsi ON Rsi.GFOPayKalaID = Fpk.GFOPayKalaID AND Rsi.GKalaID = Fpk.GKalaID
-		GROUP BY Fpk.GKalaID) AS InWay
+		WHERE Fpk.GKalaID = View_Mojodi.GKalaID) AS InWay
 WHERE FinancialYear = @FinancialYear AND GInvID IN (SELECT GInvID FROM InvUser WHERE GuCode = @GuCode)
 
 SELECT Kls.*, Kop.GKalaorderPointID, Kop.DescDate, Kop.DescDesc, Kop.DescGuCode, Kop.GInvID, ISNULL(MMJJ.Mojodi, 0) AS Mojodi, Kop.OrderPoint, 
