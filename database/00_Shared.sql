@@ -54,8 +54,7 @@ CREATE TABLE tblKala (
     YektaDedicateName nvarchar(200) NULL,
     SelPrice decimal(18, 2) NOT NULL DEFAULT 0,
     BuyPrice decimal(18, 2) NOT NULL DEFAULT 0,
-    Amount decimal(18, 4) NOT NULL DEFAULT 0,
-    GroupID int NULL
+    Amount decimal(18, 4) NOT NULL DEFAULT 0
 )
 GO
 

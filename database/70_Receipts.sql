@@ -608,7 +608,7 @@ SELECT i.*, inv.GAccID AS GInvAccId, inv.GTafzilID AS GInvTafzilId4, inv.GTafzil
     CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
 FROM tblReceiptStockItem AS i
     LEFT OUTER JOIN tblInv AS inv ON inv.GInvID = i.GInvId
-    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+    LEFT OUTER JOIN View_KalaService AS k ON k.GKalaID = i.GKalaID
     LEFT OUTER JOIN QualityResultType AS qr ON qr.QualityResultCode = i.QualityCode
     LEFT OUTER JOIN tblSecondaryUnits AS su ON su.GSecUnitID = i.GKalaSecUnitID
     LEFT OUTER JOIN tblCoding AS acc ON acc.GAccID = i.GAccID

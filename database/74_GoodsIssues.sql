@@ -146,7 +146,7 @@ SELECT i.*, k.GroupID, k.GGroupID, CAST(NULL AS nvarchar(200)) AS QualityDesc, k
     CAST(NULL AS nvarchar(50)) AS VcpCode1, CAST(NULL AS nvarchar(200)) AS VcpName1,
     CAST(NULL AS nvarchar(50)) AS VcpCode2, CAST(NULL AS nvarchar(200)) AS VcpName2
 FROM tblOrderStockItems AS i
-    LEFT OUTER JOIN tblKala AS k ON k.GKalaID = i.GKalaID
+    LEFT OUTER JOIN View_KalaService AS k ON k.GKalaID = i.GKalaID
     LEFT OUTER JOIN tblSubDetailGroup AS sd ON sd.GSubDetailID = i.GSubDetailID
     LEFT OUTER JOIN tblSubDetailGroup AS s5 ON s5.GSubDetailID = i.GSubDetailID5
     LEFT OUTER JOIN tblSubDetailGroup AS s6 ON s6.GSubDetailID = i.GSubDetailID6

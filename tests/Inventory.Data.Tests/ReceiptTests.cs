@@ -333,7 +333,7 @@ namespace Inventory.Data.Tests
             Guid gInv = Row("tblInv", "GInvID", "InvCode", Fresh("I"), "InvName", Fresh("W"), "GAccID", gStockAcc);
             Guid user = NewUserOfWarehouse(gInv);
             Guid gSupplier = Row("tblSubDetailGroup", "GSubDetailID", "SubDetailCode", Fresh("C"), "SubDetailName", "Supplier");
-            Guid gGoods = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt", "GroupID", 1);
+            Guid gGoods = Row("tblKala", "GKalaID", "KalaNo", Fresh("K"), "KalaName", "Bolt");
             ReceiptStockModel receipt = NewReceipt(year, "000001", "1403/05/01", 1, gInv, gSupplier, user);
             (receipt.GMoinId, receipt.GAccId, receipt.Discount) = (gSupplierAcc, gStockAcc, 0);
             Guid gReceipt = ReceiptStockDAL.Insert(receipt);
