@@ -11,8 +11,6 @@ namespace Inventory.Data.Tests
     [Collection(SystemTypeCollection.Name)]
     public class ReceiptTests
     {
-        // A financial year of the test's own, so year-wide lists and numbers see only its receipts.
-
         static Guid NewUserOfWarehouse(Guid gInv)
         {
             Guid user = Row("TUA_User", "GuCode", "uName", Fresh("U"));

@@ -25,8 +25,6 @@ namespace Inventory.Data.Tests
         static Guid NewSaleRequest(string no, string customer) => NewRow("INSERT INTO SaleRequestMaster (GSaleRequestMasterID, SaleRequestNo, GCustomerID) VALUES (@G, @No, @C)",
             "@No", no, "@C", NewRow("INSERT INTO tblCustomer (GCustomerID, CustName) VALUES (@G, @Name)", "@Name", customer));
 
-        // Transfer dates are yyyy/mm/dd: each test numbers its transfers in a year of four digits of its own.
-
         // A final status of the transfers (another area's list), stored once under a code no other row uses.
         static readonly Lazy<(byte Code, string Title)> Status = new(() =>
         {
