@@ -388,6 +388,11 @@ namespace Inventory.Data.Tests
             articles = KalaDAL.GetReceiveSanadArticle(read, true, global, taxVat, Guid.Empty, Guid.Empty);
             Assert.Equal(articles.Sum(a => a.Credit), articles.Sum(a => a.Debit));
 
+            // The same on a consignment receipt: the other cost's VAT goes 6 to tax and its remainder 4 to duty
+            read.ReciveKindCode = 8;
+            articles = KalaDAL.GetReceiveSanadArticle(read, true, global, taxVat, Guid.Empty, Guid.Empty);
+            Assert.Equal((6m, 4m), (articles.Last(a => a.GAccID == gVatAcc).Debit, articles.Last(a => a.GAccID == gAvarezAcc).Debit));
+
             // Without articles the receipt's voucher is removed
             ReceiptStockItemDAL.DeleteByGReceiptStockID(gReceipt);
             OtherCostStockDAL.DeleteByGRecieptStockId(gReceipt);

@@ -1269,12 +1269,12 @@ WHERE GKalaID IN (SELECT GKalaId FROM KalaBarcode WHERE @Barcode LIKE Barcode + 
                                 objSanadRad.CurrencyRate = (decimal)0;
                                 lstSanadRad.Add(objSanadRad);
                             }
-                            if ((OC.VATPrice * TaxVat.VatPercent) / TaxVat.SumPercent > (decimal)0)
+                            if ((OC.VATPrice - (long)((OC.VATPrice * TaxVat.TaxPercent) / TaxVat.SumPercent)) > (decimal)0)
                             {
                                 objSanadRad = new SanadradModel();
                                 objSanadRad.GSanadID = MasterReceiptstock.GSanadID;
                                 objSanadRad.GAccID = global.GAvarezAccId; // Avarez
-                                objSanadRad.Debit = (long)((OC.VATPrice * TaxVat.VatPercent) / TaxVat.SumPercent);
+                                objSanadRad.Debit = OC.VATPrice - (long)((OC.VATPrice * TaxVat.TaxPercent) / TaxVat.SumPercent);
                                 objSanadRad.Credit = (decimal)0;
                                 objSanadRad.AccKind = (byte)0;
                                 objSanadRad.Description = Desc;
