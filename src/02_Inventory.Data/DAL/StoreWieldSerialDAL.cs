@@ -59,6 +59,7 @@ namespace Inventory.Data
 			while (iDataReader.Read())
 				lstStoreWieldSerialModel.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstStoreWieldSerialModel;
 		}
@@ -74,6 +75,7 @@ namespace Inventory.Data
 			while (iDataReader.Read())
 				lstStoreWieldSerialModel.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstStoreWieldSerialModel;
 		}
@@ -110,6 +112,7 @@ namespace Inventory.Data
 			while (iDataReader.Read())
 				lstStoreWieldSerialModel.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstStoreWieldSerialModel;
 		}
