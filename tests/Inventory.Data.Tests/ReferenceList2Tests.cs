@@ -182,6 +182,14 @@ namespace Inventory.Data.Tests
             TaxVatModel listed = Assert.Single(TaxVatDAL.SelectAll(), t => t.GInvTaxVatId == g2);
             Assert.Equal((year2 + "/06/31", 3.5m, 5.5m), (listed.ToDate, listed.TaxPercent, listed.VatPercent));
             Assert.True(listed.InvTaxVatId > read.InvTaxVatId);
+            using (SqlConnection connection = new SqlConnection(ConnectionString))
+            {
+                connection.Open();
+                SqlTransaction transaction = connection.BeginTransaction();
+                Assert.Equal(g1, TaxVatDAL.Select(g1, connection, transaction).GInvTaxVatId);
+                Assert.Contains(TaxVatDAL.SelectAll(connection, transaction), t => t.GInvTaxVatId == g2);
+                transaction.Commit();
+            }
 
             Assert.Equal(g1, TaxVatDAL.SelectByDate(year1 + "/07/15").GInvTaxVatId);
             Assert.Equal(g2, TaxVatDAL.SelectByDate(year2 + "/06/31").GInvTaxVatId);

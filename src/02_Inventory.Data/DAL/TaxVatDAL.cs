@@ -70,6 +70,7 @@ namespace Inventory.Data
 			if (iDataReader.Read())
 				TaxVatModel = ConvertDataRowToObject(iDataReader);
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return TaxVatModel;
 		}
@@ -85,6 +86,7 @@ namespace Inventory.Data
 			while (iDataReader.Read())
 				lstTaxVatModel.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstTaxVatModel;
 		}
