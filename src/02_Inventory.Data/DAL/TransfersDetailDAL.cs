@@ -101,6 +101,7 @@ WHERE dbo.TransfersDetail.GTransfersID = @GTransfersID OR
 			while (iDataReader.Read())
 				lstTransfersDetail.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstTransfersDetail;
 
@@ -140,6 +141,7 @@ WHERE  (dbo.tblReceiptStockItem.GReceiptStockID = @GReceiptStockID)";
 			while (iDataReader.Read())
 				lstTransfersDetail.Add(ConvertDataRowToObject(iDataReader));
 
+			iDataReader.Close();
 			DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 			return lstTransfersDetail;
 
