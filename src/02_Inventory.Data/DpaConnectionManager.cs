@@ -24,7 +24,9 @@ namespace Inventory.Data
             }
             catch
             {
+                sqlcon.Dispose();
                 sqlcon = null;
+                throw;
             }
 
             return sqlcon;
@@ -48,8 +50,9 @@ namespace Inventory.Data
             }
             catch
             {
-
+                sqlcon.Dispose();
                 sqlcon = null;
+                throw;
             }
 
             return sqlcon;
