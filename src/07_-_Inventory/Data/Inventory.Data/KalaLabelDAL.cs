@@ -58,6 +58,7 @@ namespace Inventory.Data
             List<KalaLabelModel> kalaLabels = new List<KalaLabelModel>();
             while (reader.Read())
                 kalaLabels.Add(ConvertDataRowToObject(reader));
+            reader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return kalaLabels;
