@@ -24,6 +24,7 @@ namespace Inventory.Data
             SerialSiteModel serialSite = null;
             if (reader.Read())
                 serialSite = ConvertDataRowToObject(reader);
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return serialSite;
         }
