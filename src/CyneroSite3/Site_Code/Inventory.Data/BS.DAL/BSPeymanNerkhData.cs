@@ -29,7 +29,8 @@ namespace Inventory.Data
             model.CreatedBy = new Guid(iDataReader["CreatedBy"].ToString());
             model.CreatedByName = iDataReader["CreatedByName"].ToString();
             model.CreatedDate = iDataReader["CreatedDate"].ToString();
-            model.LastUpdatedBy = new Guid(iDataReader["LastUpdatedBy"].ToString());
+            if (!string.IsNullOrEmpty(iDataReader["LastUpdatedBy"].ToString()))
+                model.LastUpdatedBy = new Guid(iDataReader["LastUpdatedBy"].ToString());
             model.LastUpdatedByName = iDataReader["LastUpdatedByName"].ToString();
             model.LastUpdatedDate = iDataReader["LastUpdatedDate"].ToString();
             return model;
@@ -48,6 +49,7 @@ namespace Inventory.Data
             var model = new BSPeymanNerkhModel();
             if (idr.Read())
                 model = ConvertDataRowToObject(idr);
+            idr.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return model;
@@ -64,6 +66,7 @@ namespace Inventory.Data
             var idr = cmd.ExecuteReader();
             while (idr.Read())
                 lst.Add(ConvertDataRowToObject(idr));
+            idr.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lst;
