@@ -41,11 +41,10 @@ namespace Inventory.Data
 
             cmd.Parameters.AddWithValue("@GPeymanNerkhDetailID", gID);
 
-            var idr = cmd.ExecuteReader();
-
             var model = new BSPeymanNerkhDetailModel();
-            if (idr.Read())
-                model = ConvertDataRowToObject(idr);
+            using (var idr = cmd.ExecuteReader())
+                if (idr.Read())
+                    model = ConvertDataRowToObject(idr);
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return model;
@@ -59,9 +58,9 @@ namespace Inventory.Data
 
 
             var lst = new List<BSPeymanNerkhDetailModel>();
-            var idr = cmd.ExecuteReader();
-            while (idr.Read())
-                lst.Add(ConvertDataRowToObject(idr));
+            using (var idr = cmd.ExecuteReader())
+                while (idr.Read())
+                    lst.Add(ConvertDataRowToObject(idr));
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lst;
