@@ -39,11 +39,12 @@ namespace Inventory.Data
 
             cmd.Parameters.AddWithValue("@GPeymankarID", gID);
 
-            var idr = cmd.ExecuteReader();
-
             var model = new BSPeymankarModel();
-            if (idr.Read())
-                model = ConvertDataRowToObject(idr);
+            using (var idr = cmd.ExecuteReader())
+            {
+                if (idr.Read())
+                    model = ConvertDataRowToObject(idr);
+            }
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return model;
@@ -57,9 +58,11 @@ namespace Inventory.Data
 
 
             var lst = new List<BSPeymankarModel>();
-            var idr = cmd.ExecuteReader();
-            while (idr.Read())
-                lst.Add(ConvertDataRowToObject(idr));
+            using (var idr = cmd.ExecuteReader())
+            {
+                while (idr.Read())
+                    lst.Add(ConvertDataRowToObject(idr));
+            }
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lst;
@@ -72,9 +75,11 @@ namespace Inventory.Data
             cmd.CommandText = "Select * From View_BSPeymankar Where StatusCode = 1";
 
             var lst = new List<BSPeymankarModel>();
-            var idr = cmd.ExecuteReader();
-            while (idr.Read())
-                lst.Add(ConvertDataRowToObject(idr));
+            using (var idr = cmd.ExecuteReader())
+            {
+                while (idr.Read())
+                    lst.Add(ConvertDataRowToObject(idr));
+            }
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lst;
