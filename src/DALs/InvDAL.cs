@@ -312,7 +312,7 @@ ORDER BY inv.InvCode";
                                                             string DatabaseName = "")
         {
             var list = new List<InvBalancModel>();
-            var InvList = SelectAll();
+            var InvList = SelectAll(sqlcon: sqlcon, sqlTran: sqlTran, DatabaseName: DatabaseName);
             foreach (var I in InvList)
             {
                 var Inv = new InvBalancModel();
@@ -359,6 +359,7 @@ ORDER BY inv.InvCode";
             {
                 _Inv = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return _Inv;
         }
@@ -369,16 +370,18 @@ ORDER BY inv.InvCode";
         {
             string _cmdText = @"SELECT DISTINCT Inv.*
 FROM  dbo.View_Inv AS Inv INNER JOIN dbo.InvUser ON Inv.GInvID = dbo.InvUser.GInvID
-WHERE InvCode = @InvCode";
+WHERE InvCode = @InvCode AND dbo.InvUser.GuCode = @GuCode";
             var command = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             command.CommandText = _cmdText;
             command.Parameters.AddWithValue("@InvCode", InvCode);
+            command.Parameters.AddWithValue("@GuCode", GuCode);
             var iDataReader = command.ExecuteReader();
             InvModel _Inv = null;
             if (iDataReader.Read())
             {
                 _Inv = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return _Inv;
         }
@@ -403,6 +406,7 @@ WHERE InvCode = @InvCode";
             {
                 inventory = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return inventory;
         }
@@ -427,6 +431,7 @@ WHERE InvCode = @InvCode";
             {
                 list.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return list;
         }

@@ -55,6 +55,7 @@ namespace Inventory.Data.Tests
             Assert.DoesNotContain(InvDAL.SelectAll("9999/12/31"), i => i.GInvID == gB);
             Assert.Equal(gB, InvDAL.SelectByInvCode(codeB).GInvID);
             Assert.Equal(gA, InvDAL.SelectByInvCode(codeA, gUser).GInvID);
+            Assert.Null(InvDAL.SelectByInvCode(codeA, Row("TUA_User", "GuCode", "uName", Fresh("U"))));
             Assert.Null(InvDAL.SelectByInvCode(Fresh("X")));
             Assert.Equal(gA, InvDAL.SelectByGSubDetailID(gTafzil).GInvID);
             Assert.Equal(new[] { gA }, InvDAL.SelectByGTafzilID(gTafzil).Select(i => i.GInvID));
