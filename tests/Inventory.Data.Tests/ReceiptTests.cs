@@ -516,13 +516,15 @@ namespace Inventory.Data.Tests
             Assert.Null(StockRecOrd2DetailDAL.SelectByData(orderCode, "rec"));
             Assert.Equal((gAcc, accCode), (StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).GAccID, StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).AccCode));
 
-            StockRecOrd2DetailDAL.Update(second, company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode, 0);
+            StockRecOrd2DetailDAL.Update(second, company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode + 1, 0);
             Assert.Equal((gDetail, gAcc), (StockRecOrd2DetailDAL.Select(second).GDetailID, StockRecOrd2DetailDAL.Select(second).GAccID));
             StockRecOrd2DetailDAL.DeleteByKind(read.ReciveKindCode, "rec");
-            StockRecOrd2DetailDAL.DeleteByKind(orderCode, "ord");
+            StockRecOrd2DetailDAL.DeleteByKind(orderCode + 1, "ord");
             Assert.Null(StockRecOrd2DetailDAL.Select(ofKind));
+            Assert.Equal(new[] { first }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            Guid third = StockRecOrd2DetailDAL.Insert(company, gDetail2, gOrderKind, Guid.Empty, Guid.Empty, "ord", orderCode, 0);
             StockRecOrd2DetailDAL.Delete(first);
-            Assert.Equal(new[] { second }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            Assert.Equal(new[] { third }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
             StockRecOrd2DetailDAL.DeleteByGOrderKindCode(gOrderKind);
             Assert.Empty(StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind));
         }

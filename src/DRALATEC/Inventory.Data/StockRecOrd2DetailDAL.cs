@@ -59,6 +59,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             if (dataReader.Read()) sroModel = ConvertDataRowToObject(dataReader);
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);
             return sroModel;
         }
@@ -75,6 +76,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             while (dataReader.Read()) listStockRecOrd2DetailModel.Add(ConvertDataRowToObject(dataReader));
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);
             return listStockRecOrd2DetailModel;
         }
@@ -103,6 +105,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             while (dataReader.Read()) listStockRecOrd2DetailModel.Add(ConvertDataRowToObject(dataReader));
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);
             return listStockRecOrd2DetailModel;
         }
@@ -156,7 +159,7 @@ namespace Inventory.Data
             if (RecOrdKind.ToLower() == "rec")
                 sqlSelect = "Delete From StockRecOrd2Detail Where ReciveKindCode = @KindCode And RecOrdKind = 'rec'";
             else
-                sqlSelect = "Delete From StockRecOrd2Detail Where @KindCode = 0 And RecOrdKind = 'ord'";
+                sqlSelect = "Delete From StockRecOrd2Detail Where OrderKindCode = @KindCode And RecOrdKind = 'ord'";
 
             SqlCommand cmdDelete = Data.DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             cmdDelete.CommandText = sqlSelect;
@@ -180,6 +183,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             if (dataReader.Read()) sroModel = ConvertDataRowToObject(dataReader);
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);            
             return sroModel;
         }
@@ -203,6 +207,7 @@ WHERE Ftt.FormsID = 23 AND Srod.ReciveKindCode = @ReciveKindCode";
                 codingModel.AccCode = dataReader["AccCode"].ToString();
                 codingModel.AccName = dataReader["AccName"].ToString();
             }
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);            
             return codingModel;
         }
