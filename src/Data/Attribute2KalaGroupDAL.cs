@@ -54,6 +54,7 @@ namespace Inventory.Data
             {
                 Attribute2KalaGroupModel = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Attribute2KalaGroupModel;
         }
@@ -78,6 +79,7 @@ namespace Inventory.Data
             {
                 Attribute2KalaGroupsModel.Add(ConvertDataRowToObjectFull(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Attribute2KalaGroupsModel;
         }
@@ -133,6 +135,7 @@ namespace Inventory.Data
             {
                 Attribute2KalaGroupsModel.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Attribute2KalaGroupsModel;
         }
@@ -217,6 +220,7 @@ namespace Inventory.Data
             {
                 Attribute2KalaGroupsModel.Add(ConvertDataRowToObjectFull(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Attribute2KalaGroupsModel;
         }
@@ -241,6 +245,7 @@ ORDER BY A2k.Priority";
             {
                 Attribute2KalaGroupsModel.Add(ConvertDataRowToObjectFull(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Attribute2KalaGroupsModel;
         }
