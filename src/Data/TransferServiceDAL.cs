@@ -96,6 +96,7 @@ VALUES (@GServiceId, @Quantity, @UnitPrice, @GCompanyID, @GTransferId, @Descript
             IDataReader iDataReader = cmd.ExecuteReader();
 
             List<TransferServiceModel> TransferServicesModel = new List<TransferServiceModel>();
+            using (iDataReader)
             while (iDataReader.Read())
             {
                 TransferServicesModel.Add(ConvertDataRowToObject(iDataReader));
