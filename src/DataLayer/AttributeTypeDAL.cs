@@ -54,7 +54,7 @@ namespace Inventory.Data
                 cmd.Parameters.AddWithValue("@GAttributeTypeCode", DBNull.Value);
             else
                 cmd.Parameters.AddWithValue("@GAttributeTypeCode", gAttributeTypeCode);
-            IDataReader iDataReader = cmd.ExecuteReader();
+            using (IDataReader iDataReader = cmd.ExecuteReader())
             if (iDataReader.Read())
             {
                 result = ConvertDataRowToObject(iDataReader);
@@ -70,7 +70,7 @@ namespace Inventory.Data
             cmd.CommandText = "usp_AttributeTypeSelectAll";
             cmd.CommandType = CommandType.StoredProcedure;
             var result = new List<AttributeTypeModel>();
-            IDataReader iDataReader = cmd.ExecuteReader();
+            using (IDataReader iDataReader = cmd.ExecuteReader())
             while (iDataReader.Read())
             {
                 result.Add(ConvertDataRowToObject(iDataReader));
