@@ -72,7 +72,7 @@ namespace Inventory.Data
                 cmd.Parameters.AddWithValue("@GBarcodePrintDetailID", DBNull.Value);
             else
                 cmd.Parameters.AddWithValue("@GBarcodePrintDetailID", gBarcodePrintDetailID);
-            IDataReader iDataReader = cmd.ExecuteReader();
+            using (IDataReader iDataReader = cmd.ExecuteReader())
             if (iDataReader.Read())
             {
                 result = ConvertDataRowToObject(iDataReader);
@@ -93,7 +93,7 @@ cmd.Parameters.AddWithValue("@GKalaID", DBNull.Value);
 else
 cmd.Parameters.AddWithValue("@GKalaID", gKalaID);
  var result = new List<BarcodePrintDetailModel>();
-IDataReader iDataReader = cmd.ExecuteReader();
+using (IDataReader iDataReader = cmd.ExecuteReader())
 while (iDataReader.Read())
  {                  
      result.Add(ConvertDataRowToObject(iDataReader));  
@@ -114,7 +114,7 @@ cmd.Parameters.AddWithValue("@GBarcodePrintMasterID", DBNull.Value);
 else
 cmd.Parameters.AddWithValue("@GBarcodePrintMasterID", gBarcodePrintMasterID);
  var result = new List<BarcodePrintDetailModel>();
-IDataReader iDataReader = cmd.ExecuteReader();
+using (IDataReader iDataReader = cmd.ExecuteReader())
 while (iDataReader.Read())
  {                  
      result.Add(ConvertDataRowToObject(iDataReader));  
@@ -161,7 +161,7 @@ return result;
             cmd.CommandText = "usp_BarcodePrintDetailSelectAll";
             cmd.CommandType = CommandType.StoredProcedure;
             var result = new List<BarcodePrintDetailModel>();
-            IDataReader iDataReader = cmd.ExecuteReader();
+            using (IDataReader iDataReader = cmd.ExecuteReader())
             while (iDataReader.Read())
             {
                 result.Add(ConvertDataRowToObject(iDataReader));
