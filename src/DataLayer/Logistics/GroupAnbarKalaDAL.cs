@@ -155,13 +155,21 @@ namespace Inventory.Data
             else
                 command.Parameters.AddWithValue("@GInvId", gInvId);
             command.Parameters.AddWithValue("@GuCode", GuCode);
-            IDataReader iDataReader = command.ExecuteReader();
             List<MojodiModel> coll = new List<MojodiModel>();
-            while (iDataReader.Read())
+            try
             {
-                coll.Add(ConvertDataRowToObject(iDataReader));
+                using (IDataReader iDataReader = command.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                    {
+                        coll.Add(ConvertDataRowToObject(iDataReader));
+                    }
+                }
             }
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
             return coll;
 
         }
@@ -383,8 +391,11 @@ FROM ( SELECT KalaNo, GKalaID, KalaName, InvKalaTypeName, GGroupID, vahed1, Mojo
             else
                 command.Parameters.AddWithValue("@SefareshNo", DBNull.Value);
             command.CommandTimeout = int.MaxValue;
-            IDataReader iDataReader = command.ExecuteReader();
             List<MojodiReportModel> coll = new List<MojodiReportModel>();
+            try
+            {
+            using (IDataReader iDataReader = command.ExecuteReader())
+            {
             while (iDataReader.Read())
             {
                 MojodiReportModel model = ConvertDataRowToObjectReport(iDataReader);
@@ -430,7 +441,12 @@ FROM ( SELECT KalaNo, GKalaID, KalaName, InvKalaTypeName, GGroupID, vahed1, Mojo
                 model.AttribDesc20 = iDataReader["AttribDesc20"].ToString();
                 coll.Add(model);
             }
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
 
             return coll;
 
@@ -526,8 +542,11 @@ GROUP BY KalaNo, ISNULL(T2.Amount, 0), GKalaID, KalaName, InvKalaTypeName, GGrou
             else
                 command.Parameters.AddWithValue("@GBranchId", GBranchId);
             command.CommandTimeout = int.MaxValue;
-            IDataReader iDataReader = command.ExecuteReader();
             List<MojodiReportModel> coll = new List<MojodiReportModel>();
+            try
+            {
+            using (IDataReader iDataReader = command.ExecuteReader())
+            {
             while (iDataReader.Read())
             {
                 MojodiReportModel model = ConvertDataRowToObjectReport(iDataReader);
@@ -547,7 +566,12 @@ GROUP BY KalaNo, ISNULL(T2.Amount, 0), GKalaID, KalaName, InvKalaTypeName, GGrou
                 }
                 coll.Add(model);
             }
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
 
             return coll;
         }
@@ -619,6 +643,7 @@ GROUP BY KalaNo, ISNULL(T2.Amount, 0), GKalaID, KalaName, InvKalaTypeName, GGrou
                 model.RemainScale = model.FirstScale + model.IncomeScale - model.OutcomeScale;
                 coll.Add(model);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return coll;
 
