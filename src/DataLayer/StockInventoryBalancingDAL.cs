@@ -215,6 +215,7 @@ WHERE GStockInventoryBalancingID = @GStockInventoryBalancingID";
 
             if (reader.Read())
                 sad = ConvertDataRowToObject(reader);
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
 
@@ -284,6 +285,7 @@ ORDER BY inv.StockInventoryBalancingNo DESC";
 
             while (reader.Read())
                 lstSanad.Add(ConvertDataRowToObject(reader));
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return lstSanad;
@@ -458,10 +460,10 @@ ORDER BY inv.StockInventoryBalancingNo DESC";
                 ks.GOperID = StockInventoryBalancing.GStockInventoryBalancingID;
                 lstSerial.Add(ks);
             }
-            KalaSerialDAL.DeleteByOperation(StockInventoryBalancing.GStockInventoryBalancingID, 136, sqlcon, sqlTran, "");
-            SerialDAL.DeleteByOperation(StockInventoryBalancing.GStockInventoryBalancingID, 136, sqlcon, sqlTran, "");
-            KalaSerialDAL.Insert(lstSerial, 136, StockInventoryBalancing.GStockInventoryBalancingID, sqlcon, sqlTran, "");
-            SerialDAL.InsertByKalaSerial(lstSerial, 136, StockInventoryBalancing.GStockInventoryBalancingID, sqlcon, sqlTran, "");
+            KalaSerialDAL.DeleteByOperation(StockInventoryBalancing.GStockInventoryBalancingID, 136, sqlcon, sqlTran, DatabaseName);
+            SerialDAL.DeleteByOperation(StockInventoryBalancing.GStockInventoryBalancingID, 136, sqlcon, sqlTran, DatabaseName);
+            KalaSerialDAL.Insert(lstSerial, 136, StockInventoryBalancing.GStockInventoryBalancingID, sqlcon, sqlTran, DatabaseName);
+            SerialDAL.InsertByKalaSerial(lstSerial, 136, StockInventoryBalancing.GStockInventoryBalancingID, sqlcon, sqlTran, DatabaseName);
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Id;
@@ -539,7 +541,9 @@ ORDER BY inv.StockInventoryBalancingNo DESC";
             cmd3.Parameters.AddWithValue("@GCompanyID", _StockInventoryBalancing.GCompanyID);
             cmd3.ExecuteNonQuery();
 
-            UpdateSanadFields(_StockInventoryBalancing, sqlcon, sqlTran, "");
+            UpdateSanadFields(_StockInventoryBalancing, sqlcon, sqlTran, DatabaseName);
+            DorsanexConnectionManager.CloseConnection(cmd2.Connection, sqlTran);
+            DorsanexConnectionManager.CloseConnection(cmd3.Connection, sqlTran);
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
         }
 
