@@ -112,8 +112,9 @@ namespace Inventory.Data
 
             var iDataReader = cmd.ExecuteReader();
             var aStoreWieldDetailKalaModelList = new List<StoreWieldDetailKalaModel>();
-            while (iDataReader.Read())
-                aStoreWieldDetailKalaModelList.Add(ConvertDataRowToObject(iDataReader));
+            using (iDataReader)
+                while (iDataReader.Read())
+                    aStoreWieldDetailKalaModelList.Add(ConvertDataRowToObject(iDataReader));
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -129,8 +130,9 @@ namespace Inventory.Data
 
             var iDataReader = cmd.ExecuteReader();
             var aStoreWieldDetailKalaModelList = new List<StoreWieldDetailKalaModel>();
-            while (iDataReader.Read())
-                aStoreWieldDetailKalaModelList.Add(ConvertDataRowToObject(iDataReader));
+            using (iDataReader)
+                while (iDataReader.Read())
+                    aStoreWieldDetailKalaModelList.Add(ConvertDataRowToObject(iDataReader));
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -237,6 +239,8 @@ namespace Inventory.Data
             SqlCommand cmd = DpaConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
 
             string safeKalaIDs = ToSqlGuidList(GStoreWieldKalaIDs);
+            if (safeKalaIDs.Length == 0)
+                safeKalaIDs = "SELECT CAST(NULL AS uniqueidentifier) WHERE 1 = 0";
 
             string strSql = @"DELETE FROM [StoreWieldSerial]     WHERE [GStoreWieldDetailKalaID] IN ("+safeKalaIDs+@")
                               DELETE FROM [StoreWieldCounting]   WHERE [GStoreWieldDetailKalaID] IN ("+safeKalaIDs+@")
