@@ -73,6 +73,8 @@ namespace Inventory.Data
             if (iDataReader.Read())
                 warehousingTypeModel = ConvertDataRowToObject(iDataReader);
 
+            iDataReader.Close();
+
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return warehousingTypeModel;
@@ -91,6 +93,8 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 aWarehousingTypeModelList.Add(ConvertDataRowToObject(iDataReader));
+
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
