@@ -87,6 +87,7 @@ namespace Inventory.Data
                 {
                     TransferToSanadrad = ConvertDataRowToObject(iDataReader);
                 }
+                iDataReader.Close();
                 DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             }
             return TransferToSanadrad;
@@ -117,6 +118,7 @@ namespace Inventory.Data
                     TransferToSanadradModel objTransferToSanadrad = ConvertDataRowToObject(iDataReader);
                     lstTransferToSanadrad.Add(objTransferToSanadrad);
                 }
+                iDataReader.Close();
                 DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
                 return lstTransferToSanadrad;
             }
@@ -165,6 +167,7 @@ namespace Inventory.Data
                     TransferToSanadradModel objTransferToSanadrad = ConvertDataRowToObject(iDataReader);
                     lstTransferToSanadrad.Add(objTransferToSanadrad);
                 }
+                iDataReader.Close();
                 DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
                 return lstTransferToSanadrad;
             }
@@ -270,7 +273,7 @@ namespace Inventory.Data
                 cmd.Parameters.AddWithValue("@LastUpdatedDate", SanadM.LastUpdatedDate);
                 cmd.Parameters.AddWithValue("@OkBy", SanadM.OkBy);
                 cmd.Parameters.AddWithValue("@OkDate", SanadM.OkDate);
-                cmd.Parameters.AddWithValue("@ZamimeCount", SanadM.OkDate);
+                cmd.Parameters.AddWithValue("@ZamimeCount", SanadM.ZamimeCount);
                 cmd.Parameters.AddWithValue("@GCompanyID", SanadM.GCompanyID);
 
                 SanadModel objSanad = new SanadModel();
@@ -289,11 +292,11 @@ namespace Inventory.Data
                     TransferToSanadradModel objTransferToSanadrad = new TransferToSanadradModel();
 
                     objSanadrad.GSanadID = objSanad.GSanadID;
-                    objTransferToSanadrad.GSanadradID = InsertSanadrad(objSanadrad);
+                    objTransferToSanadrad.GSanadradID = InsertSanadrad(objSanadrad, sqlcon, sqlTran, DatabaseName);
                     objTransferToSanadrad.GTransferID = objSanadrad.GSerialID;
                     objTransferToSanadrad.GSanadID = objSanad.GSanadID;
                     objTransferToSanadrad.GCompanyID = objSanadrad.GCompanyID;
-                    Insert(objTransferToSanadrad);
+                    Insert(objTransferToSanadrad, sqlcon, sqlTran, DatabaseName);
                 }
                 DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
                 return objSanad.GSanadID;
@@ -366,6 +369,7 @@ namespace Inventory.Data
                     TransferToSanadradModel objTransferToSanadrad = ConvertDataRowToObject(iDataReader);
                     lstTransferToSanadrad.Add(objTransferToSanadrad);
                 }
+                iDataReader.Close();
                 DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
                 return lstTransferToSanadrad;
             }

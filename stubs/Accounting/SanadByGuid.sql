@@ -6,7 +6,7 @@ CREATE PROCEDURE usp_SanadInsertByGuid
     @SanadID int, @GSanadID uniqueidentifier, @SanadNo nvarchar(50), @SanadDate nvarchar(10), @SanadDesc nvarchar(500),
     @OperKind int, @GOperID uniqueidentifier, @Status nvarchar(50), @FinancialYear int, @CreatedBy uniqueidentifier,
     @CreatedDate nvarchar(30), @LastUpdatedBy uniqueidentifier, @LastUpdatedDate nvarchar(30), @OkBy uniqueidentifier,
-    @OkDate nvarchar(30), @ZamimeCount nvarchar(30), @GCompanyID uniqueidentifier
+    @OkDate nvarchar(30), @ZamimeCount int, @GCompanyID uniqueidentifier
 AS
 BEGIN
     INSERT INTO tblSanad (GSanadID, SanadNo, SanadDate, SanadDesc, OperKind, GOperID, FinancialYear)

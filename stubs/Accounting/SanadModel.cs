@@ -21,6 +21,7 @@ namespace JalnovoAccModel
         public string LastUpdatedDate { get; set; }
         public Guid OkBy { get; set; }
         public string OkDate { get; set; }
+        public int ZamimeCount { get; set; }
         public Guid GCompanyID { get; set; }
         public List<JalnovoAccModel.SanadradModel> lstSanadrad { get; set; }
     }
