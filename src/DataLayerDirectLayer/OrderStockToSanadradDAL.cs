@@ -67,6 +67,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             if (iDataReader.Read())
                 OrderStockToSanadrad = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return OrderStockToSanadrad;
 
@@ -110,6 +111,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             while (iDataReader.Read())
                 OrderStockToSanadradCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return OrderStockToSanadradCollection;
         }
@@ -185,6 +187,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             while (iDataReader.Read())
                 Result.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return Result;
         }
