@@ -58,6 +58,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             if (iDataReader.Read())
                 skgm = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return skgm;
 
@@ -71,6 +72,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             while (iDataReader.Read())
                 skgmCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return skgmCollection;
         }
@@ -115,11 +117,14 @@ namespace Inventory.Data
             command.Parameters.AddWithValue("@SecondKalaGroupCode", SecondKalaGroupCode);
             command.Parameters.AddWithValue("@GSecondKalaGroupID", gSecondKalaGroupID);
             IDataReader iDataReader = command.ExecuteReader();
+            SecondKalaGroupModel skgm = new SecondKalaGroupModel();
             if (iDataReader.Read())
             {
-                return ConvertDataRowToObject(iDataReader);
+                skgm = ConvertDataRowToObject(iDataReader);
             }
-            return new SecondKalaGroupModel();
+            iDataReader.Close();
+            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            return skgm;
         }
 
         public static string MaxNumber(SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
@@ -130,6 +135,8 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             if (iDataReader.Read())
                 result = iDataReader["SecondKalaGroupCode"].ToString().PadLeft(4, '0');
+            iDataReader.Close();
+            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return result;
         }
     }
