@@ -189,6 +189,7 @@ namespace Inventory.Data
             var lstOrderStock = new List<OrderStockModel>();
             while (iDataReader.Read())
                 lstOrderStock.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
@@ -214,6 +215,7 @@ namespace Inventory.Data
                 LocOrder.GInvTafzil4ID = new Guid(iDataReader["InvGTafzilID"].ToString());
                 lstOrderStock.Add(LocOrder);
             }
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
@@ -358,6 +360,7 @@ WHERE OrderKindCode = 1  AND SaleFactorNo IS NULL AND OrderStockDate <= @OrderDa
                 Info.EDesc = "حواله فروش، فاقد فاکتور فروش می باشد.";
                 LstError.Add(Info);
             }
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return LstError;
         }
@@ -429,6 +432,7 @@ WHERE FinancialYear = @FinancialYear AND InvUser.GuCode = @GuCode
                 objOrderStock.SaleFactorNo = iDataReader["SaleFactorNo"].ToString();
                 lstOrderStock.Add(objOrderStock);
             }
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
@@ -473,6 +477,7 @@ WHERE (1 = 1) ";
             var lstOrderStock = new List<OrderStockModel>();
             while (iDataReader.Read())
                 lstOrderStock.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
@@ -510,6 +515,7 @@ WHERE   dbo.tblOrderStock.OrderStockDate <= @OrderDate AND dbo.tblOrderStock.Fin
                 Info.EDesc = "حواله های غیرفروش می بایست عامل گذاری شده باشند.";
                 LstError.Add(Info);
             }
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return LstError;
         }
@@ -532,6 +538,7 @@ WHERE   dbo.tblOrderStock.OrderStockDate <= @OrderDate AND dbo.tblOrderStock.Fin
             cmd.Parameters.AddWithValue("@GOrderStockID", gOrderStockID);
             IDataReader sqldr = cmd.ExecuteReader();
             Res = sqldr.Read();
+            sqldr.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Res;
         }
@@ -597,6 +604,7 @@ WHERE  Orders.GOrderStockID = @GOrderStockID";
             var lstOrderStock = new List<OrderStockModel>();
             while (iDataReader.Read())
                 lstOrderStock.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
@@ -749,6 +757,7 @@ WHERE   OrderStockDate <= @OrderDate AND FinancialYear = @FinancialYear AND Fina
                 Info.EDesc = "حواله انتقال صادره باید قیمت داشته باشند.";
                 LstError.Add(Info);
             }
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return LstError;
         }
@@ -819,6 +828,7 @@ ORDER BY CAST(OrderStockNo AS BIGINT)";
             var lstOrderStock = new List<OrderStockModel>();
             while (iDataReader.Read())
                 lstOrderStock.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstOrderStock;
         }
