@@ -107,6 +107,7 @@ namespace Inventory.Data
 
                 objListAttribute2TblKala.Add(objAttribute2TblKala);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
             return objListAttribute2TblKala;
         }
@@ -167,6 +168,7 @@ namespace Inventory.Data
             {
                 objListAttribute2TblKala.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
             return objListAttribute2TblKala;
         }
@@ -288,6 +290,7 @@ namespace Inventory.Data
             {
                 objListAttribute2TblKala.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
             return objListAttribute2TblKala;
         }
