@@ -76,6 +76,7 @@ namespace Inventory.Data
             AttributeModel _Attribute = null;
             if (iDataReader.Read())
                 _Attribute = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return _Attribute;
         }
@@ -90,6 +91,7 @@ namespace Inventory.Data
             List<AttributeModel> LstAttribute = new List<AttributeModel>();
             while (iDataReader.Read())
                 LstAttribute.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return (LstAttribute);
         }
@@ -119,6 +121,7 @@ namespace Inventory.Data
             List<AttributeModel> LstAttribute = new List<AttributeModel>();
             while (iDataReader.Read())
                 LstAttribute.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return (LstAttribute);
         }
@@ -192,6 +195,7 @@ namespace Inventory.Data
             List<AttributeModel> LstAttribute = new List<AttributeModel>();
             while (iDataReader.Read())
                 LstAttribute.Add(new AttributeModel() { AttributeName = iDataReader["AttributeName"].ToString() });
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return (LstAttribute);
         }
