@@ -61,6 +61,7 @@ namespace Inventory.Data
 
             if (reader.Read())
                 ChangeSerialItem = ConvertDataRowToObject(reader);
+            reader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -81,6 +82,7 @@ ORDER BY ChangeSerialNo DESC";
 
             while (reader.Read())
                 ChangeSerialModel.Add(ConvertDataRowToObject(reader));
+            reader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
