@@ -72,11 +72,12 @@ namespace Inventory.Data
             cmd.CommandText = "SELECT * FROM AttributeDetail WHERE GAttributeDetailID = @GAttributeDetailID";
             
             cmd.Parameters.AddWithValue("@GAttributeDetailID", gAttributeDetailID);
-            IDataReader iDataReader = cmd.ExecuteReader();
             AttributeDetailModel rst = null;
-
-            if (iDataReader.Read())
-                rst = ConvertDataRowToObject(iDataReader);
+            using (IDataReader iDataReader = cmd.ExecuteReader())
+            {
+                if (iDataReader.Read())
+                    rst = ConvertDataRowToObject(iDataReader);
+            }
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rst;
@@ -93,11 +94,12 @@ namespace Inventory.Data
             cmd.CommandText = "SELECT * FROM AttributeDetail Where GAttributeID = @GAttributeID";
             
             cmd.Parameters.AddWithValue("@GAttributeID", gAttributeID);
-            IDataReader iDataReader = cmd.ExecuteReader();
             List<AttributeDetailModel> rst = new List<AttributeDetailModel>();
-
-            while (iDataReader.Read())
-                rst.Add(ConvertDataRowToObject(iDataReader));
+            using (IDataReader iDataReader = cmd.ExecuteReader())
+            {
+                while (iDataReader.Read())
+                    rst.Add(ConvertDataRowToObject(iDataReader));
+            }
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rst;
@@ -134,16 +136,23 @@ FROM  dbo.AttributeDetail INNER JOIN dbo.Attribute ON dbo.AttributeDetail.GAttri
 WHERE Attribute.Label = @SelectLabel --OR @SelectLabel = 1 ";
             cmd.Parameters.AddWithValue("@SelectLabel", SelectLabel);
 
-            IDataReader iDataReader = cmd.ExecuteReader();
             List<AttributeDetailModel> rst = new List<AttributeDetailModel>();
-
-            while (iDataReader.Read())
+            try
             {
-                AttributeDetailModel model = ConvertDataRowToObject(iDataReader);
-                model.AttributeName = iDataReader["AttributeName"].ToString();
-                rst.Add(model);
+                using (IDataReader iDataReader = cmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                    {
+                        AttributeDetailModel model = ConvertDataRowToObject(iDataReader);
+                        model.AttributeName = iDataReader["AttributeName"].ToString();
+                        rst.Add(model);
+                    }
+                }
             }
-            DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            finally
+            {
+                DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return rst;
         }
 
@@ -160,15 +169,23 @@ FROM (SELECT ROW_NUMBER() OVER (ORDER BY AttributeDetailId) AS RowNo, dbo.Attrib
 WHERE RowNo BETWEEN @Idx * 100 + 1 AND @Idx * 100 + 100";
             cmd.Parameters.AddWithValue("@Idx", Idx);
 
-            IDataReader iDataReader = cmd.ExecuteReader();
             List<AttributeDetailModel> rst = new List<AttributeDetailModel>();
-            while (iDataReader.Read())
+            try
             {
-                AttributeDetailModel model = ConvertDataRowToObject(iDataReader);
-                model.AttributeName = iDataReader["AttributeName"].ToString();
-                rst.Add(model);
+                using (IDataReader iDataReader = cmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                    {
+                        AttributeDetailModel model = ConvertDataRowToObject(iDataReader);
+                        model.AttributeName = iDataReader["AttributeName"].ToString();
+                        rst.Add(model);
+                    }
+                }
             }
-            DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            finally
+            {
+                DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return rst;
         }
 
