@@ -91,6 +91,7 @@ namespace Inventory.Data
 
             if (iDataReader.Read())
                 rst = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rst;
@@ -115,6 +116,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 rst.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rst;
@@ -153,6 +155,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 rst.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rst;
