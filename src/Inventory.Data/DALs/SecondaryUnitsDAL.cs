@@ -48,9 +48,11 @@ namespace Inventory.Data
             cmd.CommandText = "usp_tblSecondaryUnitsSelectAll";
             cmd.CommandType = CommandType.StoredProcedure;
             var result = new List<SecondaryUnitsModel>();
-            IDataReader iDataReader = cmd.ExecuteReader();
-            while (iDataReader.Read())
-                result.Add(ConvertDataRowToObject(iDataReader));
+            using (IDataReader iDataReader = cmd.ExecuteReader())
+            {
+                while (iDataReader.Read())
+                    result.Add(ConvertDataRowToObject(iDataReader));
+            }
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return result;
         }
@@ -85,10 +87,18 @@ namespace Inventory.Data
             cmd.CommandText = "SELECT * FROM tblSecondaryUnits WHERE GKalaID = @GKalaID";
             cmd.Parameters.AddWithValue("@GKalaID", gKalaID);
             var result = new List<SecondaryUnitsModel>();
-            IDataReader iDataReader = cmd.ExecuteReader();
-            while (iDataReader.Read())
-                result.Add(ConvertDataRowToObject(iDataReader));
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = cmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                        result.Add(ConvertDataRowToObject(iDataReader));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return result;
         }
     }
