@@ -42,11 +42,12 @@ namespace Inventory.Data
 
             FinalStatusModel retObject = null;
 
-            IDataReader iResult = sqlcomm.ExecuteReader();
-
-            if (iResult.Read())
+            using (IDataReader iResult = sqlcomm.ExecuteReader())
             {
-                retObject = ConvertDataRowToObject(iResult);
+                if (iResult.Read())
+                {
+                    retObject = ConvertDataRowToObject(iResult);
+                }
             }
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
@@ -63,14 +64,20 @@ namespace Inventory.Data
             sqlcomm.CommandText = "SELECT * FROM FinalStatus";
 
             List<FinalStatusModel> retObjectList = new List<FinalStatusModel>();
-            IDataReader iResult = sqlcomm.ExecuteReader();
-
-            while (iResult.Read())
+            try
             {
-                retObjectList.Add(ConvertDataRowToObject(iResult));
+                using (IDataReader iResult = sqlcomm.ExecuteReader())
+                {
+                    while (iResult.Read())
+                    {
+                        retObjectList.Add(ConvertDataRowToObject(iResult));
+                    }
+                }
             }
-
-            DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
+            }
 
             return retObjectList;
         }
