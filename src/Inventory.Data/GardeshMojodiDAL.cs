@@ -353,6 +353,7 @@ GROUP BY GKalaID, KalaNo, KalaName, FaniNo, KalaLabel, InvKalaTypeName, Vahed1#S
 
                 Entities.Add(FaniInfoModel);
             }
+            dbreader.Close();
             DpaConnectionManager.CloseConnection(dbCmd.Connection, sqlTran);
             return Entities;
         }
@@ -405,6 +406,7 @@ GROUP BY GKalaID, KalaNo, KalaName, Vahed1, InvKalaTypeName";
                 FaniInfoModel.LastAmount = FaniInfoModel.FirstAmount + FaniInfoModel.IncomeAmount - FaniInfoModel.OutgoAmount;
                 Entities.Add(FaniInfoModel);
             }
+            dbreader.Close();
             DpaConnectionManager.CloseConnection(dbCmd.Connection, sqlTran);
             return Entities;
         }
