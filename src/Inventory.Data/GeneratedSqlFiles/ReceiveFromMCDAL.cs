@@ -135,6 +135,7 @@ namespace Inventory.Data
 
 			if (iDataReader.Read())
 			ReceiveFrommcModel = ConvertDataRowToObject(iDataReader);
+			iDataReader.Close();
 
 			DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
@@ -155,6 +156,7 @@ namespace Inventory.Data
 
 			while (iDataReader.Read())
 			receiveFrommcModelList.Add(ConvertDataRowToObject(iDataReader));
+			iDataReader.Close();
 
 			DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
