@@ -140,6 +140,7 @@ namespace Inventory.Data
 
 			if (iDataReader.Read())
 			ReceiveFrommcdetailModel = ConvertDataRowToObject(iDataReader);
+			iDataReader.Close();
 
 			DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
@@ -165,6 +166,7 @@ namespace Inventory.Data
 
 			while (iDataReader.Read())
 			receiveFrommcdetailModelList.Add(ConvertDataRowToObject(iDataReader));
+			iDataReader.Close();
 
 			DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
@@ -202,6 +204,7 @@ namespace Inventory.Data
 
 			while (iDataReader.Read())
 			receiveFrommcdetailModelList.Add(ConvertDataRowToObject(iDataReader));
+			iDataReader.Close();
 
 			DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
