@@ -76,6 +76,7 @@ namespace Inventory.Data
             GroupKalaLenghtModel groupkalalenght = null;
             if (iDataReader.Read())
                 groupkalalenght = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return groupkalalenght;
         }
@@ -89,6 +90,7 @@ namespace Inventory.Data
             List<GroupKalaLenghtModel> lstGroupKalaLenght = new List<GroupKalaLenghtModel>();
             while (iDataReader.Read())
                 lstGroupKalaLenght.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstGroupKalaLenght;
         }
@@ -126,8 +128,8 @@ namespace Inventory.Data
         public static void InsertToOtherDB(List<GroupKalaLenghtModel> GroupKalaLenght, string DestinationSqlConnectionString)
         {
             var cmdText = @"IF EXISTS (SELECT TOP 1 1 FROM GroupKalaLenght)
-BEGIN UPDATE GroupKalaLenght SET GroupKala1 = @GroupKala1, GroupKala2 = @GroupKala2, GroupKala3 = @GroupKala3, groupKala4 = @groupKala4, groupKala5 = @groupKala5, groupKala6 = @groupKala6, SerialLength = @SerialLength, SerialStandard = @SerialStandard, KalaSerialCount = @KalaSerialCount, LeftKalaSerial = @LeftKalaSerial END
-ELSE BEGIN INSERT INTO GroupKalaLenght (GroupKala1, GroupKala2, GroupKala3, groupKala4, groupKala5, groupKala6, SerialLength, SerialStandard, KalaSerialCount, LeftKalaSerial) VALUES (@GroupKala1, @GroupKala2, @GroupKala3, @groupKala4, @groupKala5, @groupKala6, @SerialLength, @SerialStandard, @KalaSerialCount, @LeftKalaSerial) END";
+BEGIN UPDATE GroupKalaLenght SET GroupKala1 = @GroupKala1, GroupKala2 = @GroupKala2, GroupKala3 = @GroupKala3, groupKala4 = @groupKala4, groupKala5 = @groupKala5, groupKala6 = @groupKala6, SerialLength = @SerialLength, BarcodeLenght = @BarcodeLenght, BarcodeType = @BarcodeType, SerialStandard = @SerialStandard, KalaSerialCount = @KalaSerialCount, LeftKalaSerial = @LeftKalaSerial, KalaName = @KalaName, KalaNameGroup = @KalaNameGroup, KalaName1 = @KalaName1, KalaName2 = @KalaName2, KalaName3 = @KalaName3, KalaName4 = @KalaName4, KalaName5 = @KalaName5 END
+ELSE BEGIN INSERT INTO GroupKalaLenght (GroupKala1, GroupKala2, GroupKala3, groupKala4, groupKala5, groupKala6, SerialLength, BarcodeLenght, BarcodeType, SerialStandard, KalaSerialCount, LeftKalaSerial, KalaName, KalaNameGroup, KalaName1, KalaName2, KalaName3, KalaName4, KalaName5) VALUES (@GroupKala1, @GroupKala2, @GroupKala3, @groupKala4, @groupKala5, @groupKala6, @SerialLength, @BarcodeLenght, @BarcodeType, @SerialStandard, @KalaSerialCount, @LeftKalaSerial, @KalaName, @KalaNameGroup, @KalaName1, @KalaName2, @KalaName3, @KalaName4, @KalaName5) END";
 
             var Connection = new SqlConnection(DestinationSqlConnectionString);
             SqlCommand cmd = Connection.CreateCommand();
@@ -149,6 +151,13 @@ ELSE BEGIN INSERT INTO GroupKalaLenght (GroupKala1, GroupKala2, GroupKala3, grou
                 cmd.Parameters.AddWithValue("@SerialStandard", item.SerialStandard);
                 cmd.Parameters.AddWithValue("@KalaSerialCount", item.KalaSerialCount);
                 cmd.Parameters.AddWithValue("@LeftKalaSerial", item.LeftKalaSerial);
+                cmd.Parameters.AddWithValue("@KalaName", item.KalaName);
+                cmd.Parameters.AddWithValue("@KalaNameGroup", item.KalaNameGroup);
+                cmd.Parameters.AddWithValue("@KalaName1", item.KalaName1);
+                cmd.Parameters.AddWithValue("@KalaName2", item.KalaName2);
+                cmd.Parameters.AddWithValue("@KalaName3", item.KalaName3);
+                cmd.Parameters.AddWithValue("@KalaName4", item.KalaName4);
+                cmd.Parameters.AddWithValue("@KalaName5", item.KalaName5);
                 cmd.ExecuteNonQuery();
             }
             Connection.Close();
