@@ -104,13 +104,20 @@ namespace Inventory.Data
             
             List<TransferItemsModel> list = new List<TransferItemsModel>();
             int t = 0;
+            try
+            {
             while (iDataReader.Read())
             {
                 TransferItemsModel model = ConvertDataRowToObject(iDataReader);
                 model.TransferItemID = ++t;
                 list.Add(model);
             }
-            DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            }
             return list;
 		}
 
@@ -162,8 +169,15 @@ WHERE     (GTransferID = @GTransferID)";
             squal.Parameters.AddWithValue("@TransferDate", TransferDate);
             IDataReader iDataReader = squal.ExecuteReader();
             List<TransferItemsModel> list = new List<TransferItemsModel>();
-            while (iDataReader.Read())  list.Add(ConvertDataRowToObject1(iDataReader));
-            DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            try
+            {
+                while (iDataReader.Read())  list.Add(ConvertDataRowToObject1(iDataReader));
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            }
             return list;
         }
 
@@ -243,6 +257,8 @@ ORDER BY TransferItemID";
 FROM  dbo.TransferExcel LEFT OUTER JOIN dbo.View_KalaServiceWithGroup AS Kalaa ON dbo.TransferExcel.[کد کالا] = Kalaa.KalaNo";
             IDataReader iDataReader = squal.ExecuteReader();
             List<TransferItemsModel> list = new List<TransferItemsModel>();
+            try
+            {
             while (iDataReader.Read())
             {
                 TransferItemsModel model = new TransferItemsModel();
@@ -268,7 +284,12 @@ FROM  dbo.TransferExcel LEFT OUTER JOIN dbo.View_KalaServiceWithGroup AS Kalaa O
 
                 list.Add(model);
             }
-            DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(squal.Connection, sqlTran);
+            }
             return list;
         }
 
