@@ -83,13 +83,19 @@ namespace Inventory.Data
             cmd.CommandText = "SELECT * FROM dbo.View_InternalSaleItems WHERE GInternalSaleId = @GInternalSaleId";
             cmd.Parameters.AddWithValue("@GInternalSaleId", GInternalSaleId);
 
-            IDataReader reader = cmd.ExecuteReader();
             List<InternalSaleItemsModel> InternalSaleItemsList = new List<InternalSaleItemsModel>();
-
-            while (reader.Read())
-                InternalSaleItemsList.Add(ConvertDataRowToObject(reader));
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                        InternalSaleItemsList.Add(ConvertDataRowToObject(reader));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
 
             return InternalSaleItemsList;
         }
