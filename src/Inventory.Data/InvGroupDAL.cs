@@ -68,6 +68,7 @@ namespace Inventory.Data
             {
                 newObject = ConvertDataRowToObject(dReader);
             }
+            dReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
@@ -88,6 +89,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
@@ -152,6 +154,9 @@ namespace Inventory.Data
             {
                 invGroup = ConvertDataRowToObject(iResult);
             }
+
+            iResult.Close();
+            DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
             return invGroup;
         }
