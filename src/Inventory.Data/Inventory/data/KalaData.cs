@@ -43,8 +43,7 @@ namespace Inventory.Data
         /// <returns></returns>
         public static DataTable SelectByID(int kalaID, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
-            SqlConnection sqlConnection1 = new SqlConnection(Config.sqlconstr);
-            SqlCommand cmd = sqlConnection1.CreateCommand();
+            SqlCommand cmd = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             cmd.CommandText = "Select * from tblKala Where KalaID = @KalaID";
             cmd.Parameters.AddWithValue("@KalaID", kalaID);
 
@@ -53,6 +52,7 @@ namespace Inventory.Data
             SqlDataAdapter ada = new SqlDataAdapter();
             ada.SelectCommand = cmd;
             ada.Fill(dtable);
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return dtable;
         }
 
@@ -66,8 +66,7 @@ namespace Inventory.Data
         /// <returns></returns>
         public static DataTable SelectBygKalaID(Guid gKalaID, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
         {
-            SqlConnection sqlConnection1 = new SqlConnection(Config.sqlconstr);
-            SqlCommand cmd = sqlConnection1.CreateCommand();
+            SqlCommand cmd = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
 
             cmd.CommandText = "SELECT * FROM tblKala WHERE GKalaID = @GKalaID";
             cmd.Parameters.AddWithValue("@GKalaID", gKalaID);
@@ -76,6 +75,7 @@ namespace Inventory.Data
             SqlDataAdapter ada = new SqlDataAdapter();
             ada.SelectCommand = cmd;
             ada.Fill(dtable);
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return dtable;
         }
@@ -289,6 +289,8 @@ SELECT TOP 1 '" + item.GInvID.ToString() + "' AS GInvID,'" + item.GKalaID.ToStri
                     }
                 }
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstMojodi;
         }
 
@@ -343,6 +345,8 @@ SELECT TOP 1 '" + item.GInvID.ToString() + "' AS GInvID,'" + item.GKalaID.ToStri
                 kala.Name6= reader["Name6"].ToString();
                 lstKala.Add(kala);
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             
             return lstKala;
         }
@@ -478,6 +482,8 @@ SELECT TOP 1 '" + item.GInvID.ToString() + @"' AS GInvID,'" + item.GKalaID.ToStr
                         lstHoshdar.Add(ent);
                 }
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstMojodi;
         }
 
@@ -527,6 +533,8 @@ SELECT TOP 1 '" + item.GInvID.ToString() + @"' AS GInvID,'" + item.GKalaID.ToStr
                 kala.InvKalaTypeName = reader["InvKalaTypeName"].ToString();
                 lstKala.Add(kala);
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstKala;
         }
 
@@ -770,6 +778,8 @@ ORDER BY TblKala.GKalaID, vv.GInvID, RadyabiNo, SefareshNo, OperDate, Varede DES
                     }
                 }
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstMojodi;
         }
 
@@ -873,6 +883,8 @@ DROP TABLE #OrderKala";
                 if (data.OperKind == 11 || data.OperKind == 12) data.RemainPrice = data.PriceBySale - data.PriceByBuy;
                 lstData.Add(data);
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstData;
         }
 
@@ -993,6 +1005,8 @@ DROP TABLE #OrderKala";
                 if (OperKind == 11 || OperKind == 12) data.RemainPrice = data.PriceBySale - data.PriceByBuy;
                 lstData.Add(data);
             }
+            reader.Close();
+            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return lstData;
         }
     }
