@@ -119,11 +119,18 @@ HAVING tblOrderStockItems.GInvID IN (" + AddListParameters(cmd, "GInvID", ListGI
             cmd.Parameters.AddWithValue("@FinancialYear", FinancialYear);
             cmd.Parameters.AddWithValue("@SefareshNo", SefareshNo);
             cmd.Parameters.AddWithValue("@RadyabiNo", RadyabiNo);
-            IDataReader iDataReader = cmd.ExecuteReader();
-            while (iDataReader.Read())
-                objStockOrderByKalaReportModelList.Add(ConvertDataRowToObject(iDataReader));
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = cmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                        objStockOrderByKalaReportModelList.Add(ConvertDataRowToObject(iDataReader));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return objStockOrderByKalaReportModelList;
         }
     }
