@@ -65,6 +65,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             if (iDataReader.Read())
                 itemSystemTransferItem = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return itemSystemTransferItem;
         }
@@ -83,6 +84,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             while (iDataReader.Read())
                 list.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return list;
         }
@@ -109,6 +111,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             while (iDataReader.Read())
                 list.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return list;
         }
@@ -201,6 +204,7 @@ namespace Inventory.Data
                 if (ListFieldNames.Length - i > 1)
                     sql += ", ";
             }
+            sql = sql.TrimEnd(',', ' ');
 
             String FieldNames1 = "";
             for (int i = 0; i < ListFieldNames.Length; i++)
@@ -318,6 +322,7 @@ BEGIN
                 if (ListFieldNames.Length - i > 1)
                     sql += ",";
             }
+            sql = sql.TrimEnd(',');
             sql += @" WHERE " + item.PKFieldName + " = @" + item.PKFieldName + @"
 END
 ELSE BEGIN
@@ -330,7 +335,7 @@ END";
             SqlCommand cmd = new SqlCommand(sql, sqlcon1);
             for (int i = 0; i < ListFieldNames.Length; i++)
             {
-                cmd.Parameters.AddWithValue(ListFieldNames[i], ListFieldValues[i]);
+                cmd.Parameters.AddWithValue(ListFieldNames[i], (object)ListFieldValues[i] ?? DBNull.Value);
             }
             if (sqlcon1.State != ConnectionState.Open)
                 sqlcon1.Open();
