@@ -117,6 +117,7 @@ namespace Inventory.Data
 
             if (iDataReader.Read())
                 KalaAssemblyProduct = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaAssemblyProduct;
         }
@@ -142,6 +143,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             if (iDataReader.Read())
                 KalaAssemblyProduct = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaAssemblyProduct;
         }
@@ -169,6 +171,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 KalaAssemblyProductCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaAssemblyProductCollection;
         }
@@ -241,6 +244,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 KalaAssemblyProductCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return KalaAssemblyProductCollection;
         }
