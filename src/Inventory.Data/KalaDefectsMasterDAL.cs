@@ -76,7 +76,7 @@ INSERT INTO [dbo].[KalaDefectsDetail]
             cmd.Parameters.AddWithValue("@GKalaDefectsMasterID", model.GKalaDefectsMasterID);
             cmd.Parameters.AddWithValue("@GKalaID", model.GKalaID);
             cmd.Parameters.AddWithValue("@GDefaultKalaDefectsID", model.GDefaultKalaDefectsID);
-            cmd.Parameters.AddWithValue("@DetailDescription", model.DetailDescription);
+            cmd.Parameters.AddWithValue("@DetailDescription", (object)model.DetailDescription ?? DBNull.Value);
 
             Guid res = new Guid();
             var result = cmd.ExecuteScalar();
@@ -125,10 +125,10 @@ INSERT INTO [dbo].[KalaDefectsMaster]
             cmd.Parameters.AddWithValue("@GCustomerID", model.GCustomerID);
             cmd.Parameters.AddWithValue("@Date", model.Date);
             cmd.Parameters.AddWithValue("@FactorNo", model.FactorNo);
-            cmd.Parameters.AddWithValue("@Description", model.Description);
-            cmd.Parameters.AddWithValue("@FilePath", model.FilePath);
+            cmd.Parameters.AddWithValue("@Description", (object)model.Description ?? DBNull.Value);
+            cmd.Parameters.AddWithValue("@FilePath", (object)model.FilePath ?? DBNull.Value);
 
-            cmd.Parameters.AddWithValue("@ShipmentCode", model.ShipmentCode);
+            cmd.Parameters.AddWithValue("@ShipmentCode", (object)model.ShipmentCode ?? DBNull.Value);
             cmd.Parameters.AddWithValue("@ShipmentTypeId", model.ShipmentTypeId);
             cmd.Parameters.AddWithValue("@ShipmentDate", model.ShipmentDate);
             cmd.Parameters.AddWithValue("@Status", model.Status);
@@ -164,6 +164,7 @@ INSERT INTO [dbo].[KalaDefectsMaster]
             var KalaDefectsDetailModelList = new List<KalaDefectsDetailModel>();
             while (iDataReader.Read())
                 KalaDefectsDetailModelList.Add(ConvertDataRowToObjectDetail(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
             return KalaDefectsDetailModelList;
@@ -180,6 +181,7 @@ INSERT INTO [dbo].[KalaDefectsMaster]
             var KalaDefectsMasterModelList = new List<KalaDefectsMasterModel>();
             while (iDataReader.Read())
                 KalaDefectsMasterModelList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
             return KalaDefectsMasterModelList;
@@ -210,6 +212,7 @@ INSERT INTO [dbo].[KalaDefectsMaster]
             var KalaDefectsMasterModelList = new List<KalaDefectsMasterModel>();
             while (iDataReader.Read())
                 KalaDefectsMasterModelList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
             return KalaDefectsMasterModelList;
@@ -226,6 +229,7 @@ INSERT INTO [dbo].[KalaDefectsMaster]
             KalaDefectsMasterModel KalaDefectsMaster = null;
             if (iDataReader.Read())
                 KalaDefectsMaster = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
 
             return KalaDefectsMaster;
