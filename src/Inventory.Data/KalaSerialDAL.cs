@@ -209,6 +209,7 @@ WHERE LEFT(ks.SerialNo, LEN(@PreSerial)) = @PreSerial
             {
                 objKalaSerialModel = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -228,6 +229,7 @@ WHERE LEFT(ks.SerialNo, LEN(@PreSerial)) = @PreSerial
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -320,6 +322,7 @@ WHERE OperKind = 100 AND GKalaSerialID IN (SELECT GKalaSerialID FROM View_Serial
 
                 LstInvKalaM.Add(objInvKalaM);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -364,6 +367,7 @@ GROUP BY ks.KalaSerialID, ks.GKalaSerialID, ks.GKalaID, ks.KalaNo, ks.KalaName, 
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -396,6 +400,7 @@ HAVING SUM(sr.Varede) - SUM(sr.Sadere) > 0";
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -424,6 +429,7 @@ WHERE GKalaID = @GKalaID AND OperationDate <= @OperDate --AND sr.FinancialYear <
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -449,6 +455,7 @@ WHERE GKalaID = @GKalaID AND ks.OperKind = 100
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -460,7 +467,9 @@ WHERE GKalaID = @GKalaID AND ks.OperKind = 100
         {
             SqlCommand cmd = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
 
-            cmd.CommandText = @"SELECT ks.*, GInvID, sr.Varede + sr.Sadere AS Quantity
+            cmd.CommandText = @"SELECT ks.KalaSerialID, ks.GKalaSerialID, ks.GKalaID, ks.KalaNo, ks.KalaName, ks.vahed1, ks.FaniNo, ks.PeygiriNo, GInvID, ks.OperKind, ks.OperName, ks.GOperID, 
+       ks.SerialNo, ks.GSecUnitID, ks.SecUnitName, ks.SecUnitQuantity, ks.Description, sr.Varede + sr.Sadere AS Quantity, ks.SerialDate, 
+       ks.ExpDate, ks.WarrantyDate, ks.GCreatedBy, ks.CreatedDate, ks.CreatedByName
 FROM  dbo.View_KalaSerial AS ks INNER JOIN dbo.View_Serial AS sr ON ks.GKalaSerialID = sr.GKalaSerialId
 WHERE (GInvID = @GInvID OR @GInvID IS NULL) AND ISNULL(sr.GOperID, '00000000-0000-0000-0000-000000000000') = @GOperID
 	AND FinancialYear = @FinancialYear AND sr.OperKind = @OperKind";
@@ -482,6 +491,7 @@ WHERE (GInvID = @GInvID OR @GInvID IS NULL) AND ISNULL(sr.GOperID, '00000000-000
                 objKalaSerialM.FinancialYear = FinancialYear;
                 LstKalaSerialM.Add(objKalaSerialM);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -507,6 +517,7 @@ WHERE ISNULL(sr.GOperID, '00000000-0000-0000-0000-000000000000') IN (SELECT Orde
             {
                 LstKalaSerialM.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -650,6 +661,7 @@ ORDER BY SerialNo";
 
                 lstSerialMojodi.Add(objKalaMojodiM);
             }
+            reader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -738,6 +750,7 @@ WHERE GKalaID = @GKalaID";
             List<KalaSerialModel> LstKalaSerialM = new List<KalaSerialModel>();
             while (reader.Read())
                 LstKalaSerialM.Add(new KalaSerialModel() { SerialNo = reader["SerialNo"].ToString(), GKalaSerialID = new Guid(reader["GKalaSerialID"].ToString()) });
+            reader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
