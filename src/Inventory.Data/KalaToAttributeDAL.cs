@@ -92,6 +92,7 @@ namespace Inventory.Data
             {
                 kalaToAttribute = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
 
             return kalaToAttribute;
@@ -120,6 +121,7 @@ namespace Inventory.Data
             {
                 _Collection.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
 
             return _Collection;
@@ -167,6 +169,7 @@ namespace Inventory.Data
             {
                 _Collection.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
 
             return _Collection;
