@@ -65,11 +65,12 @@ namespace Inventory.Data
             _SqlCommand.Parameters.AddWithValue("@Id", Id);
 
 
-            IDataReader iDataReader = _SqlCommand.ExecuteReader();
-
-            if (iDataReader.Read())
+            using (IDataReader iDataReader = _SqlCommand.ExecuteReader())
             {
-                kalaUnit = ConvertDataRowToObject(iDataReader);
+                if (iDataReader.Read())
+                {
+                    kalaUnit = ConvertDataRowToObject(iDataReader);
+                }
             }
 
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
@@ -87,11 +88,12 @@ namespace Inventory.Data
 
             List<KalaUnitEntity> _Collection = new List<KalaUnitEntity>();
 
-            IDataReader iDataReader = _SqlCommand.ExecuteReader();
-
-            while (iDataReader.Read())
+            using (IDataReader iDataReader = _SqlCommand.ExecuteReader())
             {
-                _Collection.Add(ConvertDataRowToObject(iDataReader));
+                while (iDataReader.Read())
+                {
+                    _Collection.Add(ConvertDataRowToObject(iDataReader));
+                }
             }
 
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
