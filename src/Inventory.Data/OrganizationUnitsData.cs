@@ -46,9 +46,15 @@ namespace Inventory.Data
 
             _SqlCommand.Parameters.AddWithValue("@OrganizationUintName", organizationUnits.OrganizationUintName);
 
-            int id = int.Parse(_SqlCommand.ExecuteScalar().ToString());
-
-            DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            int id;
+            try
+            {
+                id = int.Parse(_SqlCommand.ExecuteScalar().ToString());
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            }
 
             return id;
         }
@@ -71,6 +77,7 @@ namespace Inventory.Data
             {
                 organizationUnits = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
 
@@ -93,6 +100,7 @@ namespace Inventory.Data
             {
                 _Collection.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
 
@@ -114,9 +122,14 @@ namespace Inventory.Data
 
             _SqlCommand.Parameters.AddWithValue("@OrganizationUintName", organizationUnits.OrganizationUintName);
 
-            _SqlCommand.ExecuteNonQuery();
-
-            DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            try
+            {
+                _SqlCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            }
         }
 
         public static void Delete(int Id, SqlConnection sqlcon = null, SqlTransaction sqlTran = null, string DatabaseName = "")
@@ -130,9 +143,14 @@ namespace Inventory.Data
             _SqlCommand.Parameters.AddWithValue("@Id", Id);
 
 
-            _SqlCommand.ExecuteNonQuery();
-
-            DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            try
+            {
+                _SqlCommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(_SqlCommand.Connection, sqlTran);
+            }
         }
     }
 }
