@@ -125,6 +125,8 @@ WHERE OCST.GOrderStockId = @GOrderStockId";
                 otherCostOrderStock.GOtherCostStockTypeID = new Guid(iDataReader["GOtherCostStockTypeID"].ToString());
             if (iDataReader["PardakhtTypeCode"] != DBNull.Value)
                 otherCostOrderStock.PardakhtTypeCode = byte.Parse(iDataReader["PardakhtTypeCode"].ToString());
+            if (iDataReader["OtherCostTypeCode"] != DBNull.Value)
+                otherCostOrderStock.OtherCostTypeCode = byte.Parse(iDataReader["OtherCostTypeCode"].ToString());
             otherCostOrderStock.OtherCostStockTypeName = iDataReader["OtherCostStockTypeName"].ToString();
 
             otherCostOrderStock.TaxId = iDataReader["TaxId"].ToString();
