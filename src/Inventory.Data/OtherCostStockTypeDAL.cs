@@ -67,6 +67,7 @@ namespace Inventory.Data
             {
                 newOtherCostStockTypeModel = ConvertDataRowToObject(iResult);
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
@@ -87,6 +88,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
