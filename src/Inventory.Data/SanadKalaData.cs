@@ -125,6 +125,7 @@ INSERT INTO InvStatus (CompanyId, FinancialYear, GInvID, Status) VALUES (@Compan
                 Price = dr["UnitPrice"].ToString();
                 LastDate = dr["OperDate"].ToString();
             }
+            dr.Close();
             DorsanexConnectionManager.CloseConnection(com.Connection, sqlTran);
 
             Dictionary<string, string> Result = new Dictionary<string, string>();
@@ -724,6 +725,7 @@ DROP TABLE #tmpKala";
                 if (dr["AveragePrice"] != DBNull.Value)
                     k.Amount = decimal.Parse(dr["AveragePrice"].ToString());
             }
+            dr.Close();
             DorsanexConnectionManager.CloseConnection(com.Connection, sqlTran);
             return k;
         }
@@ -773,6 +775,7 @@ DROP TABLE #tmpKala";
                     k.BuyPrice = decimal.Parse(dr["BuyPrice"].ToString());
                 k.BuyDate = dr["BuyDate"].ToString();
             }
+            dr.Close();
             DorsanexConnectionManager.CloseConnection(com.Connection, sqlTran);
             return k;
         }
@@ -1018,8 +1021,8 @@ WHERE FinancialYear = @FinancialYear AND GKalaID = @GKalaID AND GInvID = @GInvID
             {
                 com.CommandText += @"
         AND SefareshNo = @SefareshNo AND RadyabiNo = @RadyabiNo";
-                com.Parameters.AddWithValue("@SefareshNo", SefareshNo);
-                com.Parameters.AddWithValue("@RadyabiNo", RadyabiNo);
+                com.Parameters.AddWithValue("@SefareshNo", SefareshNo ?? "");
+                com.Parameters.AddWithValue("@RadyabiNo", RadyabiNo ?? "");
             }
             com.Parameters.AddWithValue("@FinancialYear", FinancialYear);
             com.Parameters.AddWithValue("@OperDate", OperDate);
