@@ -75,6 +75,7 @@ namespace Inventory.Data
             if (iReader.Read())
                 odataObj = ConvertDataRowToObject(iReader);
 
+            iReader.Close();
             DorsanexConnectionManager.CloseConnection(icCmd.Connection, sqlTran);
 
             return odataObj;
@@ -93,6 +94,7 @@ namespace Inventory.Data
             while (iReader.Read())
                 lst.Add(ConvertDataRowToObject(iReader));
 
+            iReader.Close();
             DorsanexConnectionManager.CloseConnection(icCmd.Connection, sqlTran);
             return lst;
         }
