@@ -90,6 +90,7 @@ namespace Inventory.Data
 
             if (iReader.Read())
                 odataObj = ConvertDataRowToObject(iReader);
+            iReader.Close();
 
             DorsanexConnectionManager.CloseConnection(icCmd.Connection, sqlTran);
 
@@ -108,6 +109,7 @@ namespace Inventory.Data
 
             while (iReader.Read())
                 lst.Add(ConvertDataRowToObject(iReader));
+            iReader.Close();
 
             DorsanexConnectionManager.CloseConnection(icCmd.Connection, sqlTran);
             return lst;
