@@ -112,6 +112,7 @@ namespace Inventory.Data
             IDataReader iDataReader = sqlComm.ExecuteReader();
             if (iDataReader.Read())
                 shippingtomcdetailModel = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return shippingtomcdetailModel;
         }
@@ -135,6 +136,7 @@ namespace Inventory.Data
             IDataReader iDataReader = sqlComm.ExecuteReader();
             while (iDataReader.Read())
                 shippingtomcdetailList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return shippingtomcdetailList;
         }
@@ -171,6 +173,7 @@ namespace Inventory.Data
             IDataReader iDataReader = sqlComm.ExecuteReader();
             while (iDataReader.Read())
                 shippingtomcdetailList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return shippingtomcdetailList;
         }
