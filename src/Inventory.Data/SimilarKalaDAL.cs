@@ -85,6 +85,7 @@ namespace Inventory.Data
             {
                 similarKalas.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return similarKalas;
         }
@@ -133,6 +134,7 @@ namespace Inventory.Data
             {
                 similarKalas.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return similarKalas;
         }
@@ -167,6 +169,7 @@ namespace Inventory.Data
             {
                 similarKalas.Add(ConvertDataRowToObject2(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return similarKalas;
         }
