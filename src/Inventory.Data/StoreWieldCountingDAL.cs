@@ -100,7 +100,7 @@ namespace Inventory.Data
             if (StoreWieldCounting.SefareshNo == null) sqlcom.Parameters.AddWithValue("@SefareshNo", "");
             else sqlcom.Parameters.AddWithValue("@SefareshNo", StoreWieldCounting.SefareshNo);
 
-            if (StoreWieldCounting.RadyabiNo == "") sqlcom.Parameters.AddWithValue("@RadyabiNo", "");
+            if (StoreWieldCounting.RadyabiNo == null) sqlcom.Parameters.AddWithValue("@RadyabiNo", "");
             else sqlcom.Parameters.AddWithValue("@RadyabiNo", StoreWieldCounting.RadyabiNo);        
 
             Guid Res = new Guid(Convert.ToString(sqlcom.ExecuteScalar()));
@@ -133,6 +133,7 @@ WHERE [GStoreWieldDetailKalaID] = @GStoreWieldDetailKalaID
 
                     StoreWieldCountingList.Add(StoreWieldCounting);
                 }
+                iDataReader.Close();
                 DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
                 return StoreWieldCountingList;
         }
@@ -217,6 +218,7 @@ WHERE GStoreWieldDetailKalaID = @GStoreWieldDetailKalaID AND
                 StoreWieldCounting.SerialForce = bool.Parse(iDataReader["SerialForce"].ToString());
                 StoreWieldCountingList.Add(StoreWieldCounting);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return StoreWieldCountingList;
         }
@@ -283,6 +285,7 @@ FROM  dbo.tblKala AS Kl INNER JOIN
                 StoreWieldCounting.RadyabiNo = iDataReader["RadyabiNo"].ToString();
                 StoreWieldCountingList.Add(StoreWieldCounting);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return StoreWieldCountingList;
         }
@@ -345,6 +348,7 @@ WHERE  FinancialYear = @FinancialYear AND Amount <> 0 AND (SefareshNo <> '' OR R
 
                 StoreWieldCountingList.Add(StoreWieldCounting);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return StoreWieldCountingList;
         }
@@ -409,6 +413,7 @@ WHERE  FinancialYear = @FinancialYear AND Amount <> 0 AND (SefareshNo <> '' OR R
 
                 StoreWieldCountingList.Add(StoreWieldCounting);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
             return StoreWieldCountingList;
         }
