@@ -154,6 +154,7 @@ namespace Inventory.Data
             List<StoreWieldModel> returnValue = new List<StoreWieldModel>();
             while (iDataReader.Read())
                 returnValue.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             #endregion
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
@@ -270,6 +271,8 @@ WHERE dbo.DateMDToSHD2(View_StoreWield.DateRegister) = @DateRegister AND dbo.Sto
             StoreWieldModel model = null;
             if (dataReader.Read())
                 model = ConvertDataRowToObject(dataReader);
+
+            dataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
