@@ -71,6 +71,7 @@ namespace Inventory.Data
 
             if (iDataReader.Read())
                 returnValue = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -93,6 +94,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 returnValue.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             #endregion
 
@@ -119,6 +121,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             while (iDataReader.Read())
                 returnValue.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             #endregion
 
