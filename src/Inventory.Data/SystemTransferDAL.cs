@@ -69,6 +69,7 @@ string systemTransferName, SqlConnection sqlcon = null, SqlTransaction sqlTran =
             IDataReader iDataReader = sqlComm.ExecuteReader();
             if (iDataReader.Read())
                 systemtransferModel = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return systemtransferModel;
         }
@@ -86,6 +87,7 @@ string systemTransferName, SqlConnection sqlcon = null, SqlTransaction sqlTran =
             IDataReader iDataReader = sqlComm.ExecuteReader();
             while (iDataReader.Read())
                 systemtransferList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlComm.Connection, sqlTran);
             return systemtransferList;
         }
