@@ -180,12 +180,19 @@ namespace Inventory.Data
             if (gTransferID == default(Guid)) cmd.Parameters.AddWithValue("@GTransferID", DBNull.Value);
             else cmd.Parameters.AddWithValue("@GTransferID", gTransferID);
 
-            IDataReader dr = cmd.ExecuteReader();
             TransferModel result = null;
-            if (dr.Read())
-                result =  ConvertDataRowToObject(dr);
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader dr = cmd.ExecuteReader())
+                {
+                    if (dr.Read())
+                        result =  ConvertDataRowToObject(dr);
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return result;
 
         }
@@ -248,12 +255,19 @@ namespace Inventory.Data
             cmd.CommandText = "usp_tblTransferSelectAll";
             cmd.CommandType = CommandType.StoredProcedure;
 
-            IDataReader dr = cmd.ExecuteReader();
             List<TransferModel> result = new List<TransferModel>();
-            while (dr.Read())
-                result.Add(ConvertDataRowToObject(dr));
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        result.Add(ConvertDataRowToObject(dr));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return result;
 
         }
@@ -353,11 +367,18 @@ ORDER BY dbo.tblTransfer.TransferDate";
             cmd.Parameters.AddWithValue("@ToDate", toDate);
 
             List<TransferModel> result = new List<TransferModel>();
-            IDataReader dr = cmd.ExecuteReader();
-            while (dr.Read())
-                result.Add(ConvertDataRowToObjectInvInfo(dr));
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        result.Add(ConvertDataRowToObjectInvInfo(dr));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return result;
 
         }
@@ -451,12 +472,19 @@ ORDER BY TransferNo DESC";
             cmd.Parameters.AddWithValue("@FinancialYear", FinancialYear);
             cmd.Parameters.AddWithValue("@GuCode", gUCode);
 
-            IDataReader dr = cmd.ExecuteReader();
             List<TransferModel> result = new List<TransferModel>();
-            while (dr.Read())
-                result.Add(ConvertDataRowToObject(dr));
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                        result.Add(ConvertDataRowToObject(dr));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
             return result;
 
         }
