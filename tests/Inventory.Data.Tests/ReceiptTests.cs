@@ -80,6 +80,7 @@ namespace Inventory.Data.Tests
             Assert.False(ReceiptStockDAL.CheckSaleReturnFactor(gBuy));
             Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 1, user).Select(r => r.GReceiptStockID));
             Assert.Equal(new[] { gBuy, gRet }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 0, user).Select(r => r.GReceiptStockID));
+            Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID");
             Assert.Equal(new[] { "000001" }, ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29").Select(e => e.ECode));
             Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID", "GRecieptStockID", gRet);
             Assert.Empty(ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29"));

@@ -705,6 +705,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObjectFullReport(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -956,6 +957,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_RecieptKoli(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1018,6 +1020,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_KalaKoli(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -1076,6 +1079,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_RecieptTafkik(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1135,6 +1139,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_KalaTafkik(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1184,6 +1189,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_VATRecieptKoli(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1239,6 +1245,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_VATKalaKoli(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1305,6 +1312,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_VATRecieptTafkik(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1371,6 +1379,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject_VATKalaTafkik(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
@@ -1409,6 +1418,7 @@ namespace Inventory.Data
                 result.SubDetailCode = dr["SubDetailCode"].ToString();
                 result.SubDetailName = dr["SubDetailName"].ToString();
             }
+            dr.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return result;
         }
@@ -1457,6 +1467,7 @@ namespace Inventory.Data
             cmd.Parameters.AddWithValue("@GReceiptStockID", GReceiptStockID);
             IDataReader iDataReader = cmd.ExecuteReader();
             result = iDataReader.Read();
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return result;
         }
@@ -1481,6 +1492,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -1505,6 +1517,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -1586,6 +1599,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -1912,6 +1926,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -1930,6 +1945,7 @@ namespace Inventory.Data
             {
                 rows.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return rows;
         }
@@ -2155,6 +2171,7 @@ namespace Inventory.Data
 
                 result.Add(Error);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return result;
@@ -2164,7 +2181,7 @@ namespace Inventory.Data
         {
             SqlCommand cmd = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
             cmd.CommandText = "SELECT ReceiptStockDate, ReceiptStockNo FROM tblReceiptStock WHERE ReciveKindCode = 6 AND FinancialYear = @FinancialYear AND ReceiptStockDate <= @ReceiptStockDate" + Environment.NewLine +
-                              "	AND GReceiptStockID NOT IN (SELECT GRecieptStockId FROM SaleReturnFactorMaster)";
+                              "	AND GReceiptStockID NOT IN (SELECT GRecieptStockId FROM SaleReturnFactorMaster WHERE GRecieptStockId IS NOT NULL)";
 
 
             cmd.Parameters.AddWithValue("@FinancialYear", year);
@@ -2182,6 +2199,7 @@ namespace Inventory.Data
 
                 result.Add(Error);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return result;
