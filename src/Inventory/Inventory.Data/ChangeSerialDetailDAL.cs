@@ -80,10 +80,16 @@ WHERE SIB.GChangeSerialID = @GChangeSerialID";
 
             List<ChangeSerialDetailModel> lstChangeSerialDetail = new List<ChangeSerialDetailModel>();
 
-            while (iDataReader.Read())
-                lstChangeSerialDetail.Add(ConvertDataRowToObject(iDataReader));
-
-            DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            try
+            {
+                while (iDataReader.Read())
+                    lstChangeSerialDetail.Add(ConvertDataRowToObject(iDataReader));
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            }
 
             return lstChangeSerialDetail;
         }
