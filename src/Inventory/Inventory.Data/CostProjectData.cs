@@ -35,7 +35,9 @@ namespace Inventory.Data
             cmd.Parameters.AddWithValue("@GSubDetailID", GSubDetailID);
 
             var modellist = new List<CostProjectReportModel>();
-            var dr = cmd.ExecuteReader();
+            try
+            {
+            using (var dr = cmd.ExecuteReader())
             while (dr.Read())
             {
                 CostProjectReportModel model = new CostProjectReportModel();
@@ -109,7 +111,11 @@ namespace Inventory.Data
                 modellist.Add(model);
             }
 
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
 
             return modellist;
         }
