@@ -50,6 +50,8 @@ WHERE GKalaId = @GKalaID";
             while (iDataReader.Read())
                 list.Add(ConvertDataRowToObject(iDataReader));
 
+            iDataReader.Close();
+
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return list;
