@@ -70,6 +70,7 @@ namespace Inventory.Data
             while (iDataReader.Read())
                 lstKalaDetail.Add(ConvertDataRowToObject(iDataReader));
 
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             
 
@@ -149,7 +150,8 @@ ELSE
 
             sqlCmd.CommandText = @"DELETE FROM KalaDetail WHERE GKalaId IN (" + string.Join(", ", paramNames) + @")";
 
-            sqlCmd.ExecuteNonQuery();
+            if (paramNames.Count > 0)
+                sqlCmd.ExecuteNonQuery();
 
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
         }
