@@ -76,6 +76,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             if (iDataReader.Read())
                 iDataRow = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return iDataRow;
@@ -98,6 +99,7 @@ namespace Inventory.Data
             while (iDataReader.Read())
                 IDataRowList.Add(ConvertDataRowToObject(iDataReader));
 
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return IDataRowList;
         }
@@ -119,6 +121,7 @@ namespace Inventory.Data
             while (iDataReader.Read())
                 IDataRowList.Add(ConvertDataRowToObject(iDataReader));
 
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return IDataRowList;
         }
@@ -162,6 +165,7 @@ namespace Inventory.Data
             while (iDataReader.Read())
                 IDataRowList.Add(ConvertDataRowToObject(iDataReader));
 
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return IDataRowList;
         }
