@@ -63,12 +63,18 @@ namespace Inventory.Data
 
             List<KalaOrderPointModel> List = new List<KalaOrderPointModel>();
 
-            while (IDataReader.Read())
+            try
             {
-                List.Add(ConvertDataRowToObject(IDataReader));
+                while (IDataReader.Read())
+                {
+                    List.Add(ConvertDataRowToObject(IDataReader));
+                }
             }
-
-       		DorsanexConnectionManager.CloseConnection(CmDml.Connection, sqlTran);
+            finally
+            {
+                IDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(CmDml.Connection, sqlTran);
+            }
 
 		    return List;
         }
@@ -158,12 +164,18 @@ namespace Inventory.Data
 
             List<KalaOrderPointModel> list = new List<KalaOrderPointModel>();
 
-            while (iDataReader.Read())
+            try
             {
-                list.Add(ConvertDataRowToObject(iDataReader));
+                while (iDataReader.Read())
+                {
+                    list.Add(ConvertDataRowToObject(iDataReader));
+                }
             }
-
-            DorsanexConnectionManager.CloseConnection(CmDml.Connection, sqlTran);
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(CmDml.Connection, sqlTran);
+            }
 
             return list;
         }
