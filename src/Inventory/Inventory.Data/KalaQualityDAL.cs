@@ -66,6 +66,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             if (iDataReader.Read())
                 iDataRow = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return iDataRow;
@@ -82,6 +83,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             while (iDataReader.Read())
                 IDataRowList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return IDataRowList;
