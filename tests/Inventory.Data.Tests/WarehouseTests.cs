@@ -290,6 +290,8 @@ namespace Inventory.Data.Tests
             Row("FOPayKala", "GFOPayKalaID", "GKalaID", gKalaC, "QuantityV1", 2m);
             Ledger(gInv, gKalaB, year, "1402/01/03", 0, 9);
             Assert.Equal(new[] { (gKalaA, 6m), (gKalaB, 0m) }.OrderBy(u => u.Item1), KalaUnderOrderPointDAL.Select(year, gUser).Select(u => (u.GKalaID, u.AmountInWay)).OrderBy(u => u.Item1));
+            Row("tblReceiptStockItem", "GReceiptStockItemID", "GReceiptStockID", Guid.NewGuid(), "GKalaID", gKalaA, "Quantityv1", 3m, "GFOPayKalaID", gPayA);
+            Assert.Equal(3m, KalaUnderOrderPointDAL.Select(year, gUser).Single(u => u.GKalaID == gKalaA).AmountInWay);
 
             // Incoming document lines add an order point where the warehouse has none.
             KalaOrderPointDAL.UpdateFromSanadKala(new List<SanadKalaEntity> {

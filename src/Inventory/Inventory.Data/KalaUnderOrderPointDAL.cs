@@ -48,7 +48,7 @@ namespace Inventory.Data
             cmd.CommandText = @"SELECT Mojodi, GInvID, GKalaID, AmountInWay, FinancialYear INTO #mj 
 FROM dbo.View_Mojodi OUTER APPLY
 		(SELECT SUM(Fpk.QuantityV1 - ISNULL(Rsi.Quantityv1, 0)) AS AmountInWay
-		FROM   dbo.FOPayKala AS Fpk LEFT OUTER JOIN dbo.tblReceiptStockItem AS Rsi ON Rsi.GFOPayKalaID = Fpk.GFOPayKalaID AND Rsi.GKalaID = Fpk.GKalaID
+		FROM   dbo.FOPayKala AS Fpk LEFT OUTER JOIN (SELECT GFOPayKalaID, GKalaID, SUM(Quantityv1) AS Quantityv1 FROM dbo.tblReceiptStockItem GROUP BY GFOPayKalaID, GKalaID) AS Rsi ON Rsi.GFOPayKalaID = Fpk.GFOPayKalaID AND Rsi.GKalaID = Fpk.GKalaID
 		WHERE Fpk.GKalaID = View_Mojodi.GKalaID) AS InWay
 WHERE FinancialYear = @FinancialYear AND GInvID IN (SELECT GInvID FROM InvUser WHERE GuCode = @GuCode)
 
@@ -71,6 +71,8 @@ DROP TABLE #mj";
 
             while (iDataReader.Read())
                 list.Add(ConvertDataRowToObject(iDataReader));
+
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
