@@ -287,6 +287,8 @@ ORDER BY ReceiptStockDate";
             var Reader = command.ExecuteReader();
             var List = new List<StockReceiptReportModel>();
 
+            try
+            {
             while (Reader.Read())
             {
                 var StockReceiptReport = ConvertDataRowToObject(Reader);
@@ -313,8 +315,12 @@ ORDER BY ReceiptStockDate";
 
                 List.Add(StockReceiptReport);
             }
-
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
+            finally
+            {
+                Reader.Close();
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
             return List;
         }
 
@@ -395,10 +401,16 @@ WHERE OrderKindCode = 2
             var iDataReader = command.ExecuteReader();
             var ListData = new List<StockReceiptReportModel>();
 
-            while (iDataReader.Read())
-                ListData.Add(ConvertDataRowToObject(iDataReader));
-
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            try
+            {
+                while (iDataReader.Read())
+                    ListData.Add(ConvertDataRowToObject(iDataReader));
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
             return ListData;
         }
 
@@ -432,6 +444,8 @@ DROP TABLE #KalaGroupUser";
             var iDataReader = command.ExecuteReader();
             var ListData = new List<ReportBuyPriceModel>();
 
+            try
+            {
             while (iDataReader.Read())
             {
                 var Report = new ReportBuyPriceModel();
@@ -470,8 +484,12 @@ DROP TABLE #KalaGroupUser";
 
                 ListData.Add(Report);
             }
-
-            DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
+            finally
+            {
+                iDataReader.Close();
+                DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
+            }
             return ListData;
         }
 
