@@ -170,6 +170,7 @@ namespace Inventory.Data
             {
                 aBillStockOtherCost = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             // close the connection...
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             // Return the new object.            
@@ -203,6 +204,7 @@ namespace Inventory.Data
             {
                 aBillStockOtherCostList.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             // close the connection...
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
