@@ -115,6 +115,7 @@ namespace Inventory.Data
             {
                 aBillStockType = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             // close the connection...
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             // Return the new object.            
@@ -148,6 +149,7 @@ namespace Inventory.Data
             {
                 aBillStockTypeList.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             // close the connection...
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
