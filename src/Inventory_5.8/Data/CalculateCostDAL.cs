@@ -475,6 +475,12 @@ WHERE GKalaID = @GKalaID AND GOperID = @GOperID AND ISNULL(Descript, '') = @Desc
                     sqlCommand.Parameters.AddWithValue("@Quantity", Quantity);
                     sqlCommand.Parameters.AddWithValue("@UnitPrice", UnitPrice / (Quantity == 0 ? 1 : Quantity));
 
+                    if (SefRad)
+                    {
+                        sqlCommand.Parameters.AddWithValue("@SefareshNo", SefareshNo);
+                        sqlCommand.Parameters.AddWithValue("@RadyabiNo", RadyabiNo);
+                    }
+
                     if (sqlCommand.Connection.State != ConnectionState.Open)
                         sqlCommand.Connection.Open();
 
@@ -713,7 +719,7 @@ DROP TABLE #TmpSanadKala";
                     if (int.Parse(dro["Filo"].ToString()) > 10)
                         Err = UpdateUnitPrice(GSanadKalaId, GKalaID, GInvID, FinancialYear,
                             OperDate2, GOperID, OperKind, Filo, OperKindCode,
-                            SimplePricing, SefRad, SefareshNo, RadyabiNo, Quantity, Descript, KRemain, sqlcon, sqlTran);
+                            SimplePricing, SefRad, SefareshNo, RadyabiNo, Quantity, Descript, KRemain, sqlcon, sqlTran, DatabaseName);
                 }
 
                 sqlCommand.CommandText = @"UPDATE KalaAssemblyProduct SET UnitPrice = ConsumPrice / CASE ISNULL(PrdCount, 1) WHEN 0 THEN 1 ELSE ISNULL(PrdCount, 1) END, 
@@ -1578,6 +1584,7 @@ WHERE GSanadKalaID IN (SELECT GSanadKalaID FROM [Calc].SanadKala WHERE GOperID =
             IDataReader dr = sqlCommand.ExecuteReader();
             dr.Read();
             ErrorEntity Err = new ErrorEntity { ECode = dr["RecordCount"].ToString(), ECode1 = dr["RozCount"].ToString() };
+            dr.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
 
@@ -1890,6 +1897,8 @@ HAVING SUM(Varede) - SUM(Sadere) < 0";
                 result.Add(ent);
             }
 
+            dr.Close();
+
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
 
             return result;
@@ -1915,7 +1924,7 @@ HAVING SUM(Varede) - SUM(Sadere) = 0 AND (SUM(VaredePrice) - SUM(SaderePrice) > 
 
             List<SanadKalaModel> result = new List<SanadKalaModel>();
 
-            if (dr.Read())
+            while (dr.Read())
             {
                 SanadKalaModel ent = new SanadKalaModel();
                 ent.GKalaID = new Guid(dr["GKalaId"].ToString());
@@ -2574,8 +2583,10 @@ WHERE  GPinpProductID = @GPinpProductID";
 
             if (dr.Read())
             {
-                PaymentPrice = decimal.Parse(dr["PaymentPrice"].ToString());
-                SarbarPrice = decimal.Parse(dr["OverheadPrice"].ToString());
+                if (dr["PaymentPrice"] != DBNull.Value)
+                    PaymentPrice = decimal.Parse(dr["PaymentPrice"].ToString());
+                if (dr["OverheadPrice"] != DBNull.Value)
+                    SarbarPrice = decimal.Parse(dr["OverheadPrice"].ToString());
             }
 
             dr.Close();
