@@ -54,12 +54,20 @@ namespace Inventory.Data
                 if (gBarcodePrintMasterID == System.Guid.Empty)
                     sqlcmd.Parameters.AddWithValue("@" + BarcodePrintMasterColumn.GBarcodePrintMasterID.ToString(), System.DBNull.Value);
                 else { sqlcmd.Parameters.AddWithValue("@" + BarcodePrintMasterColumn.GBarcodePrintMasterID.ToString(), gBarcodePrintMasterID); }
-                IDataReader iDataReader = sqlcmd.ExecuteReader();
-                if (iDataReader.Read())
+                try
                 {
-                    instance = ConvertDataRowToObject(iDataReader);
+                    using (IDataReader iDataReader = sqlcmd.ExecuteReader())
+                    {
+                        if (iDataReader.Read())
+                        {
+                            instance = ConvertDataRowToObject(iDataReader);
+                        }
+                    }
                 }
-                DorsanexConnectionManager.CloseConnection(sqlcmd.Connection, sqlTran);
+                finally
+                {
+                    DorsanexConnectionManager.CloseConnection(sqlcmd.Connection, sqlTran);
+                }
             }
             return instance;
         }
@@ -70,13 +78,21 @@ namespace Inventory.Data
                 sqlcmd.CommandText = "usp_BarcodePrintMasterSelectAll";
                 sqlcmd.CommandType = CommandType.StoredProcedure;
                 List<BarcodePrintMasterModel> resultEntity = new List<BarcodePrintMasterModel>();
-                IDataReader iDataReader = sqlcmd.ExecuteReader();
-                while (iDataReader.Read())
+                try
                 {
-                    BarcodePrintMasterModel instance = ConvertDataRowToObject(iDataReader);
-                    resultEntity.Add(instance);
+                    using (IDataReader iDataReader = sqlcmd.ExecuteReader())
+                    {
+                        while (iDataReader.Read())
+                        {
+                            BarcodePrintMasterModel instance = ConvertDataRowToObject(iDataReader);
+                            resultEntity.Add(instance);
+                        }
+                    }
                 }
-                DorsanexConnectionManager.CloseConnection(sqlcmd.Connection, sqlTran);
+                finally
+                {
+                    DorsanexConnectionManager.CloseConnection(sqlcmd.Connection, sqlTran);
+                }
                 return resultEntity;
             }
         }
