@@ -113,6 +113,7 @@ namespace Inventory.Data
             {
                 holder = ConvertDataRowToObject(idr);
             }
+            idr.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return holder;
@@ -130,6 +131,7 @@ namespace Inventory.Data
             {
                 holder.Add(ConvertDataRowToObject(idr));
             }
+            idr.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return holder;
@@ -196,6 +198,7 @@ namespace Inventory.Data
             {
                 OT = ConvertDataRowToObject(idr);
             }
+            idr.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return OT;
