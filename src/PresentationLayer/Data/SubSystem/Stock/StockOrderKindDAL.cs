@@ -37,6 +37,8 @@ namespace Inventory.Data
                 stockOrderKind1.GCompanyID = new Guid(iDataReader[StockOrderKindFields.GCompanyID].ToString());
             if (iDataReader[StockOrderKindFields.GAccID] != DBNull.Value)
                 stockOrderKind1.GAccID = new Guid(iDataReader[StockOrderKindFields.GAccID].ToString());
+            if (iDataReader[StockOrderKindFields.GOrderKindCode] != DBNull.Value)
+                stockOrderKind1.GOrderKindCode = new Guid(iDataReader[StockOrderKindFields.GOrderKindCode].ToString());
 
             return stockOrderKind1;
         }
@@ -95,11 +97,18 @@ namespace Inventory.Data
             else
                 sqlCmd.Parameters.AddWithValue("@" + StockOrderKindFields.GOrderKindCode, gOrderKindCode);
 
-            IDataReader iDataReader = sqlCmd.ExecuteReader();
-
-            if (iDataReader.Read())
-                stockOrderKind1 = ConvertDataRowToObject(iDataReader);
-            DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = sqlCmd.ExecuteReader())
+                {
+                    if (iDataReader.Read())
+                        stockOrderKind1 = ConvertDataRowToObject(iDataReader);
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            }
             return stockOrderKind1;
         }
 
@@ -118,13 +127,19 @@ namespace Inventory.Data
 
             sqlCmd.Parameters.AddWithValue("@" + StockOrderKindFields.OrderKindCode, orderKindCode);
 
-            IDataReader iDataReader = sqlCmd.ExecuteReader();
-
             StockOrderKindModel stockOrderKindSingle = null;
-            if (iDataReader.Read())
-                stockOrderKindSingle = ConvertDataRowToObject(iDataReader);
-
-            DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = sqlCmd.ExecuteReader())
+                {
+                    if (iDataReader.Read())
+                        stockOrderKindSingle = ConvertDataRowToObject(iDataReader);
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            }
             return stockOrderKindSingle;
 
         }
@@ -144,11 +159,18 @@ namespace Inventory.Data
 
             var stockOrderKindCollection = new List<StockOrderKindModel>();
 
-            IDataReader iDataReader = sqlCmd.ExecuteReader();
-            while (iDataReader.Read())
-                stockOrderKindCollection.Add(ConvertDataRowToObject(iDataReader));
-
-            DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = sqlCmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                        stockOrderKindCollection.Add(ConvertDataRowToObject(iDataReader));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            }
             return stockOrderKindCollection;
         }
 
