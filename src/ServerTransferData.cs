@@ -24,7 +24,7 @@ namespace Inventory.Data
             else if (month < 12 && month > 6)
                 toDate += "/30";
             else if (month == 12)
-                toDate += "/29";
+                toDate += "/30";
             sqlAdapter.SelectCommand.Parameters.AddWithValue("@FromDate", fromDate);
             sqlAdapter.SelectCommand.Parameters.AddWithValue("@ToDate", toDate);
             sqlAdapter.SelectCommand.Parameters.AddWithValue("@FinancialYear", year);
@@ -222,6 +222,7 @@ namespace Inventory.Data
             TransferRequestModel Transfer = null;
             if ( iDr.Read() )
                 Transfer = ConvertDataRowToObject(iDr);
+            iDr.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return Transfer;
         }
@@ -297,6 +298,7 @@ WHERE [FinancialYear] = @FinancialYear AND InvUser.GuCode = @GuCode";
              List<TransferRequestModel>  collections = new  List<TransferRequestModel>();
     	    while( iDr.Read() )
             collections.Add(ConvertDataRowToObject(iDr));
+            iDr.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 	       return collections;
         } 

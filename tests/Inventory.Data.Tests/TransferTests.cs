@@ -217,12 +217,16 @@ namespace Inventory.Data.Tests
             TransferModel march = NewTransferModel(year, "000003", "01", from, to);
             march.TransferDate = $"{year}/02/01";
             TransferDAL.Insert(march);
+            TransferModel lastDay = NewTransferModel(year, "000004", "01", from, to);
+            lastDay.TransferDate = $"{year}/12/30";
+            Guid g4 = TransferDAL.Insert(lastDay);
             Config.sqlconstr = ConnectionString;
 
             DataTable month = TransferKalaData.SelectTransferKalaByData(year, 1);
             Assert.Equal(new[] { (g1, "000001", from), (g2, "000002", from) },
                 month.Rows.Cast<DataRow>().Select(r => ((Guid)r["GTransferID"], (string)r["TransferNo"], (Guid)r["GFromInvID"])).OrderBy(r => r.Item2));
             Assert.Empty(TransferKalaData.SelectTransferKalaByData(year, 3).Rows);
+            Assert.Equal(new[] { g4 }, TransferKalaData.SelectTransferKalaByData(year, 12).Rows.Cast<DataRow>().Select(r => (Guid)r["GTransferID"]));
         }
 
         [Fact]
