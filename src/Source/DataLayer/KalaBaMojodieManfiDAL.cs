@@ -93,6 +93,7 @@ HAVING  (SUM(dbo.View_SanadKala.Varede) - SUM(dbo.View_SanadKala.Sadere) < 0) AN
             {
                 res.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlCommand.Connection, sqlTran);
             return res;
