@@ -85,6 +85,7 @@ WHERE Otd.GOrderTransfersID = @GOrderTransfersID OR
             System.Data.IDataReader iDataReader = sqlCmd.ExecuteReader();
             while (iDataReader.Read())
                 orderTransfersDetail.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             return orderTransfersDetail;
         }
@@ -123,6 +124,7 @@ WHERE  (dbo.tblOrderStockItems.GOrderStockID = @GOrderStockID)";
             List<OrderTransfersDetailModel> orderTransfersDetail = new List<OrderTransfersDetailModel>();
             while (iDataReader.Read())
                 orderTransfersDetail.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             return orderTransfersDetail;
         }
