@@ -102,6 +102,7 @@ namespace Inventory.Data
 
             if (iDataReader.Read())
                 objTransfers = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return objTransfers;
@@ -118,6 +119,7 @@ namespace Inventory.Data
 
             while (iDataReader.Read())
                 objTransferss.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return objTransferss;
         }
@@ -177,6 +179,7 @@ namespace Inventory.Data
             IDataReader iDataReader = cmd.ExecuteReader();
             if (iDataReader.Read())
                 objTransfers = ConvertDataRowToObject(iDataReader);
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return objTransfers;
