@@ -45,14 +45,21 @@ namespace Inventory.Data
             cmd.CommandText = sqlStr;
             cmd.Parameters.AddWithValue("@QualityResultCode", code);
 
-            IDataReader idr = cmd.ExecuteReader();
             QualityModel holder = null;
-            if (idr.Read())
+            try
             {
-                holder = ConvertDataRowToObject(idr);
+                using (IDataReader idr = cmd.ExecuteReader())
+                {
+                    if (idr.Read())
+                    {
+                        holder = ConvertDataRowToObject(idr);
+                    }
+                }
             }
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
 
             return holder;
         }
@@ -69,14 +76,21 @@ namespace Inventory.Data
             cmd.CommandText = sqlStr;
             cmd.CommandType = CommandType.Text;
 
-            IDataReader idr = cmd.ExecuteReader();
             List<QualityModel> holder = new List<QualityModel>();
-            while (idr.Read())
+            try
             {
-                holder.Add(ConvertDataRowToObject(idr));
+                using (IDataReader idr = cmd.ExecuteReader())
+                {
+                    while (idr.Read())
+                    {
+                        holder.Add(ConvertDataRowToObject(idr));
+                    }
+                }
             }
-
-            DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
+            }
 
             return holder;
         }
