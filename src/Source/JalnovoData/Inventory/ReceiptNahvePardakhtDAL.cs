@@ -243,9 +243,9 @@ WHERE [GReceiptNahvePardakhtId] = @GReceiptNahvePardakhtId";
 			SqlCommand cmd = DorsanexConnectionManager.ConfigureCommand(sqlcon, sqlTran, DatabaseName);
 			cmd.CommandText = sqlStr;
 			cmd.Parameters.AddWithValue("@GReceiptNahvePardakhtId", RNP.GReceiptNahvePardakhtId);
-			cmd.Parameters.AddWithValue("@PardakhtDate", RNP.PardakhtDate);
+			cmd.Parameters.AddWithValue("@PardakhtDate", RNP.PardakhtDate ?? "");
 			cmd.Parameters.AddWithValue("@PardakhtPrice", RNP.PardakhtPrice);
-			cmd.Parameters.AddWithValue("@PardakhtDesc", RNP.PardakhtDesc);
+			cmd.Parameters.AddWithValue("@PardakhtDesc", RNP.PardakhtDesc ?? "");
 			cmd.ExecuteNonQuery();
 
 			DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
