@@ -89,9 +89,11 @@ namespace Inventory.Data
             else
                 sqlCmd.Parameters.AddWithValue("@" + StockInventoryBalancingTypeFields.GStockInventoryBalancingTypeCode, gStockInventoryBalancingTypeCode);
 
-            IDataReader iDataReader = sqlCmd.ExecuteReader();
-            if (iDataReader.Read())
-                StockInventoryBalancingType1 = ConvertDataRowToObject(iDataReader);
+            using (IDataReader iDataReader = sqlCmd.ExecuteReader())
+            {
+                if (iDataReader.Read())
+                    StockInventoryBalancingType1 = ConvertDataRowToObject(iDataReader);
+            }
 
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             return StockInventoryBalancingType1;
@@ -110,11 +112,18 @@ namespace Inventory.Data
 
             List<StockInventoryBalancingTypeModel> StockInventoryBalancingTypeCollection = new List<StockInventoryBalancingTypeModel>();
 
-            IDataReader iDataReader = sqlCmd.ExecuteReader();
-            while (iDataReader.Read())
-                StockInventoryBalancingTypeCollection.Add(ConvertDataRowToObject(iDataReader));
-
-            DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            try
+            {
+                using (IDataReader iDataReader = sqlCmd.ExecuteReader())
+                {
+                    while (iDataReader.Read())
+                        StockInventoryBalancingTypeCollection.Add(ConvertDataRowToObject(iDataReader));
+                }
+            }
+            finally
+            {
+                DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
+            }
             return StockInventoryBalancingTypeCollection;
         }
 
