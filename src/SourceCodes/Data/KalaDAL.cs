@@ -760,7 +760,8 @@ WHERE (GroupID = 0)
                 Kala.KalaName = iDataReader["KalaName"].ToString();
                 Kala.vahed1 = iDataReader["vahed1"].ToString();
                 Kala.barCode = iDataReader["BarCode"].ToString();
-                Kala.KalaBatch = decimal.Parse(iDataReader["KalaBatch"].ToString());
+                if (iDataReader["KalaBatch"] != DBNull.Value)
+                    Kala.KalaBatch = decimal.Parse(iDataReader["KalaBatch"].ToString());
             }
             iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
@@ -911,7 +912,7 @@ WHERE GKalaID IN (SELECT GKalaId FROM KalaBarcode WHERE @Barcode LIKE Barcode + 
                             objSanadRad.AccKind = (byte)0;
                             objSanadRad.Description = Desc;
                             objSanadRad.GCurrencyTypeID = MasterReceiptstock.GCurrencyTypeID;
-                            objSanadRad.CurrencyPrice = MasterReceiptstock.CurrencyRate == (decimal)0 ? (decimal)0 : SumKala_Dakheli / MasterReceiptstock.CurrencyRate;
+                            objSanadRad.CurrencyPrice = MasterReceiptstock.CurrencyRate == (decimal)0 ? (decimal)0 : Bedehkar / MasterReceiptstock.CurrencyRate;
                             objSanadRad.CurrencyRate = MasterReceiptstock.CurrencyRate;
                             lstSanadRad.Add(objSanadRad);
                         }
@@ -937,7 +938,7 @@ WHERE GKalaID IN (SELECT GKalaId FROM KalaBarcode WHERE @Barcode LIKE Barcode + 
                     {
                         var DebdetInbar = Math.Round(RI.UnitPrice * RI.Quantityv1) + RI.RowCostPrice - RI.DiscountPrice;
                         if (RI.OtherCost < (decimal)0)
-                            DebdetInbar = Math.Round(RI.UnitPrice * RI.Quantityv1) + RI.RowCostPrice - RI.DiscountPrice;
+                            DebdetInbar = Math.Round(RI.UnitPrice * RI.Quantityv1) + RI.RowCostPrice + RI.OtherCost - RI.DiscountPrice;
                         if (DebdetInbar == (decimal)0)
                         {
                             DebdetInbar = Math.Round(RI.UnitPrice * RI.Quantityv1) + RI.RowCostPrice;
@@ -1406,7 +1407,7 @@ WHERE GKalaID IN (SELECT GKalaId FROM KalaBarcode WHERE @Barcode LIKE Barcode + 
                             objSanadRad.AccKind = (byte)0;
                             objSanadRad.Description = Desc;
                             objSanadRad.GCurrencyTypeID = MasterReceiptstock.GCurrencyTypeID;
-                            objSanadRad.CurrencyPrice = MasterReceiptstock.CurrencyRate == (decimal)0 ? (decimal)0 : SumKala_Dakheli / MasterReceiptstock.CurrencyRate;
+                            objSanadRad.CurrencyPrice = MasterReceiptstock.CurrencyRate == (decimal)0 ? (decimal)0 : Bedehkar / MasterReceiptstock.CurrencyRate;
                             objSanadRad.CurrencyRate = MasterReceiptstock.CurrencyRate;
                             lstSanadRad.Add(objSanadRad);
                         }
