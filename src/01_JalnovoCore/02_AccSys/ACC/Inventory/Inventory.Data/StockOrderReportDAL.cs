@@ -210,6 +210,7 @@ WHERE
                 StockOrderReportEntity.DetailSubDetailCode6 = dataReader["DetailSubDetailCode6"].ToString();
                 stockOrderReportModelList.Add(StockOrderReportEntity);
             }
+            dataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlDoCommand.Connection, sqlTran);
             return stockOrderReportModelList;
@@ -277,6 +278,7 @@ WHERE (OSI.GKalaID = @GKalaID) AND
 
             while (dataReader.Read())
                 stockOrderReportModelList.Add(ConvertDataRowToObject(dataReader));
+            dataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlDoCommand.Connection, sqlTran);
             return stockOrderReportModelList;
@@ -317,6 +319,7 @@ WHERE (OSI.GKalaID = @GKalaID) AND
                 obj.Approved = decimal.Parse(dataReader["Approved"].ToString());
                 PhisicalMojodiList.Add(obj);
             }
+            dataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlDoCommand.Connection, sqlTran);
             return PhisicalMojodiList;
