@@ -49,6 +49,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             if (dataReader.Read()) stockReciveKindModel = ConvertDataRowToObject(dataReader);
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);
             return stockReciveKindModel;
         }
@@ -64,6 +65,7 @@ namespace Inventory.Data
 
             IDataReader dataReader = cmdSelect.ExecuteReader();
             while (dataReader.Read()) ListStockReciveKindModel.Add(ConvertDataRowToObject(dataReader));
+            dataReader.Close();
             Data.DorsanexConnectionManager.CloseConnection(cmdSelect.Connection, sqlTran);
             return ListStockReciveKindModel;
         }
