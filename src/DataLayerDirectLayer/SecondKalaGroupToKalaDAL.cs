@@ -64,6 +64,7 @@ namespace Inventory.Data
             IDataReader iDataReader = command.ExecuteReader();
             while (iDataReader.Read())
                 skgtkmCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return skgtkmCollection;
         }
