@@ -127,6 +127,7 @@ namespace Inventory.Data
             List<TransferRequestItemsModel> trList = new List<TransferRequestItemsModel>();
             while (iDataReader.Read())
                 trList.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return trList;
         }
