@@ -206,6 +206,7 @@ namespace Inventory.Data
             InternalSaleModel InternalSale = null;
             if (Result.Read())
                 InternalSale = ConvertDataRowToObject(Result);
+            Result.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
 
@@ -258,6 +259,7 @@ namespace Inventory.Data
             List<InternalSaleModel> InternalSaleList = new List<InternalSaleModel>();
             while (Result.Read())
                 InternalSaleList.Add(ConvertDataRowToObject(Result));
+            Result.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
 
@@ -366,6 +368,7 @@ ORDER BY InternalSaleNo DESC";
             List<InternalSaleModel> InternalSaleList = new List<InternalSaleModel>();
             while (Result.Read())
                 InternalSaleList.Add(ConvertDataRowToObject(Result));
+            Result.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcom.Connection, sqlTran);
 
