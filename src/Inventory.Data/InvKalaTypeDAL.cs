@@ -47,6 +47,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
