@@ -75,6 +75,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
@@ -97,6 +98,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
@@ -122,6 +124,7 @@ namespace Inventory.Data
             {
                 retObjectList.Add(ConvertDataRowToObject(iResult));
             }
+            iResult.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlcomm.Connection, sqlTran);
 
