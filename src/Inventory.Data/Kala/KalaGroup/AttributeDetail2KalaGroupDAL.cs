@@ -65,6 +65,7 @@ namespace Inventory.Data
                 cmd.Parameters.AddWithValue("@GAttributeDetail2KalaGroupID", gAttributeDetail2KalaGroupID);
             IDataReader reader = cmd.ExecuteReader();
             if (reader.Read()) attributedetail2kalagroupModel = ConvertDataRowToObject(reader);
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return attributedetail2kalagroupModel;
         }
@@ -84,6 +85,7 @@ namespace Inventory.Data
                 attributeDetail2KalaGroupModel = ConvertDataRowToObject(reader);
                 resultList.Add(attributeDetail2KalaGroupModel);
             }
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return resultList;
         }
@@ -110,6 +112,7 @@ namespace Inventory.Data
             IDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
                 resultList.Add(ConvertDataRowToObjectFull(reader));
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return resultList;
         }
@@ -132,6 +135,7 @@ namespace Inventory.Data
             IDataReader reader = cmd.ExecuteReader();
             while (reader.Read())
                 resultList.Add(ConvertDataRowToObjectFull(reader));
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return resultList;
         }
@@ -163,6 +167,7 @@ namespace Inventory.Data
                 attributeDetail2KalaGroupModel = ConvertDataRowToObject(reader);
                 resultList.Add(attributeDetail2KalaGroupModel);
             }
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return resultList;
         }
@@ -215,6 +220,7 @@ namespace Inventory.Data
                 attributeDetail2KalaGroupModel = ConvertDataRowToObject(reader);
                 resultList.Add(attributeDetail2KalaGroupModel);
             }
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return resultList;
         }
