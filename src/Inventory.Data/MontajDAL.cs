@@ -105,6 +105,7 @@ namespace Inventory.Data
             {
                 entity = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(iDbCommand.Connection, sqlTran);
             return entity;
         }
@@ -127,6 +128,7 @@ namespace Inventory.Data
             {
                     entities.Add(ConvertDataRowToObject(iDataReader));
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(iDbCommand.Connection, sqlTran);
             return entities;
         }
@@ -223,6 +225,7 @@ namespace Inventory.Data
             {
             entity = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
             DorsanexConnectionManager.CloseConnection(iDbCommand.Connection, sqlTran);
             return entity;
         }
@@ -273,6 +276,7 @@ WHERE  FinancialYear = @FinancialYear AND MontajDate <= @MontajDate AND IsMontaj
             entity.EDesc                        = "مونتاژ و برش می بایست سند داشته باشد.";
             entities.Add(entity);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(iDbCommand.Connection, sqlTran);
             return entities;
