@@ -65,6 +65,7 @@ namespace Inventory.Data
             {
                 serial = ConvertDataRowToObject(myDataReader);
             }
+            myDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
             return serial;
         }
@@ -81,6 +82,7 @@ namespace Inventory.Data
             {
                 res.Add(ConvertDataRowToObject(myDataReader));
             }
+            myDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return res;
@@ -151,6 +153,7 @@ ORDER BY SaleSerialID";
             {
                 res.Add(ConvertDataRowToObject(myDataReader));
             }
+            myDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return res;
@@ -178,6 +181,7 @@ WHERE GSaleFactorMasterID = @GSaleFactorMasterID AND CreateBySaleFactor = 1) AND
             {
                 res.Add(ConvertDataRowToObject(myDataReader));
             }
+            myDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return res;
@@ -197,6 +201,7 @@ WHERE ISNULL(GOperID, '00000000-0000-0000-0000-000000000000') = @GOperID AND Ope
             {
                 res.Add(ConvertDataRowToObject(myDataReader));
             }
+            myDataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
             return res;
