@@ -101,6 +101,7 @@ WHERE (tr.GFromInvID = @GFromInvId OR @GFromInvId IS NULL) AND tr.FinancialYear 
             {
                 objectToReturn.Add(ConvertDataRowToObject(reader));
             }
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return objectToReturn;
         }
@@ -164,6 +165,7 @@ GROUP BY dbo.tblTransfer.GFromInvID, dbo.tblTransfer.GToInvID, dbo.tblInv.InvCod
             {
                 objectToReturn.Add(ConvertDataRowToObject(reader));
             }
+            reader.Close();
             DorsanexConnectionManager.CloseConnection(command.Connection, sqlTran);
             return objectToReturn;
         }
