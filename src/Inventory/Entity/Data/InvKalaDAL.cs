@@ -138,6 +138,7 @@ using System.Data.SqlClient;
             InvKalaEntity _InvKala = null;
             if (dataReader.Read())
             _InvKala=ConvertDataRowToObject(dataReader);
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKala;
         }
@@ -167,6 +168,7 @@ using System.Data.SqlClient;
                 _invKala.SerialForce = bool.Parse(dataReader["SerialForce"].ToString());
                 _InvKalaList.Add(_invKala);
             }
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
         }
@@ -190,6 +192,7 @@ using System.Data.SqlClient;
                 InvKalaEntity _invKala = ConvertDataRowToObject(dataReader);
                 _InvKalaList.Add(_invKala);
             }
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
         }
@@ -246,6 +249,7 @@ using System.Data.SqlClient;
                 InvKalaEntity _invKala = ConvertDataRowToObject(dataReader);
                 _InvKalaList.Add(_invKala);
             }
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
         }
@@ -363,6 +367,7 @@ using System.Data.SqlClient;
             System.Data.IDataReader dataReader = cmd_obj.ExecuteReader();
             if (dataReader.Read())
                 Remain = decimal.Parse(dataReader["Remain"].ToString());
+            dataReader.Close();
             
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             
@@ -384,6 +389,7 @@ using System.Data.SqlClient;
                 InvKalaEntity _invKala = ConvertDataRowToObject2(dataReader);
                 _InvKalaList.Add(_invKala);
             }
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
         }
@@ -458,6 +464,7 @@ HAVING SUM(Varede - Sadere) > 0";
 
                 _InvKalaList.Add(invKalaEntity);
             }
+            dataReader.Close();
             
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
@@ -500,6 +507,7 @@ WHERE RowNumer BETWEEN @FromCode AND @ToCode";
 
                 _InvKalaList.Add(invKalaEntity);
             }
+            dataReader.Close();
             
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
@@ -683,6 +691,7 @@ END";
                 _invKala.SerialForce = bool.Parse(dataReader["SerialForce"].ToString());
                 _InvKalaList.Add(_invKala);
             }
+            dataReader.Close();
             DorsanexConnectionManager.CloseConnection(cmd_obj.Connection, sqlTran);
             return _InvKalaList;
         }
