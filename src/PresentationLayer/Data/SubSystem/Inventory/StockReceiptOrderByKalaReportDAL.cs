@@ -130,6 +130,7 @@ namespace Inventory.Data
             IDataReader iDataReader = sqlCmd.ExecuteReader();
             var StockReceiptOrderByKalaReportCollection = new List<StockReceiptOrderByKalaReportModel>();
             while (iDataReader.Read()) StockReceiptOrderByKalaReportCollection.Add(ConvertDataRowToObject(iDataReader));
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             return StockReceiptOrderByKalaReportCollection;
@@ -190,6 +191,7 @@ namespace Inventory.Data
                 _StockReceiptOrderByKalaReport.SubDetailName = iDataReader["SubDetailName"].ToString();
                 StockReceiptOrderByKalaReportCollection.Add(_StockReceiptOrderByKalaReport);
             }
+            iDataReader.Close();
 
             DorsanexConnectionManager.CloseConnection(sqlCmd.Connection, sqlTran);
             return StockReceiptOrderByKalaReportCollection;
