@@ -127,6 +127,7 @@ namespace Inventory.Data
             {
                 smBusinessObject = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -161,6 +162,7 @@ namespace Inventory.Data
                 smBusinessObject = ConvertDataRowToObject(iDataReader);
                 generatedSMObjects.Add(smBusinessObject);
             }
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -285,6 +287,7 @@ WHERE [OperKind] = @OperKind AND [GOperID] = @GOperID";
             {
                 smBusinessObject = ConvertDataRowToObject(iDataReader);
             }
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
@@ -339,6 +342,7 @@ WHERE  FinancialYear = @FinancialYear AND KalaAssemblyDate <= @KalaAssemblyDate 
                 ee.EDesc = "مونتاژ و برش می بایست سند داشته باشد.";
                 list.Add(ee);
             }
+            iDataReader.Close();
 
             DpaConnectionManager.CloseConnection(cmd.Connection, sqlTran);
 
