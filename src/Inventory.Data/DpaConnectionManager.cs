@@ -25,7 +25,6 @@ namespace Inventory.Data
             catch
             {
                 sqlcon.Dispose();
-                sqlcon = null;
                 throw;
             }
 
@@ -51,7 +50,6 @@ namespace Inventory.Data
             catch
             {
                 sqlcon.Dispose();
-                sqlcon = null;
                 throw;
             }
 
