@@ -80,6 +80,7 @@ namespace Inventory.Data.Tests
             Assert.False(ReceiptStockDAL.CheckSaleReturnFactor(gBuy));
             Assert.Equal(new[] { gBuy }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 1, user).Select(r => r.GReceiptStockID));
             Assert.Equal(new[] { gBuy, gRet }, ReceiptStockDAL.SelectAllFullByRecieveKind(year, 0, user).Select(r => r.GReceiptStockID));
+            Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID");
             Assert.Equal(new[] { "000001" }, ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29").Select(e => e.ECode));
             Row("SaleReturnFactorMaster", "GSaleReturnFactorMasterID", "GRecieptStockID", gRet);
             Assert.Empty(ReceiptStockDAL.CanReceiptReturnPrice(year, "1403/12/29"));
@@ -516,13 +517,15 @@ namespace Inventory.Data.Tests
             Assert.Null(StockRecOrd2DetailDAL.SelectByData(orderCode, "rec"));
             Assert.Equal((gAcc, accCode), (StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).GAccID, StockRecOrd2DetailDAL.SelectByReciveKindCode((byte)read.ReciveKindCode).AccCode));
 
-            StockRecOrd2DetailDAL.Update(second, company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode, 0);
+            StockRecOrd2DetailDAL.Update(second, company, gDetail, gOrderKind, Guid.Empty, gAcc, "ord", orderCode + 1, 0);
             Assert.Equal((gDetail, gAcc), (StockRecOrd2DetailDAL.Select(second).GDetailID, StockRecOrd2DetailDAL.Select(second).GAccID));
             StockRecOrd2DetailDAL.DeleteByKind(read.ReciveKindCode, "rec");
-            StockRecOrd2DetailDAL.DeleteByKind(orderCode, "ord");
+            StockRecOrd2DetailDAL.DeleteByKind(orderCode + 1, "ord");
             Assert.Null(StockRecOrd2DetailDAL.Select(ofKind));
+            Assert.Equal(new[] { first }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            Guid third = StockRecOrd2DetailDAL.Insert(company, gDetail2, gOrderKind, Guid.Empty, Guid.Empty, "ord", orderCode, 0);
             StockRecOrd2DetailDAL.Delete(first);
-            Assert.Equal(new[] { second }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
+            Assert.Equal(new[] { third }, StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind).Select(r => r.GStockRecOrd2DetailID));
             StockRecOrd2DetailDAL.DeleteByGOrderKindCode(gOrderKind);
             Assert.Empty(StockRecOrd2DetailDAL.SelectByGOrderKindCode(gOrderKind));
         }

@@ -24,7 +24,8 @@ namespace Inventory.Data
             }
             catch
             {
-                sqlcon = null;
+                sqlcon.Dispose();
+                throw;
             }
 
             return sqlcon;
@@ -48,8 +49,8 @@ namespace Inventory.Data
             }
             catch
             {
-
-                sqlcon = null;
+                sqlcon.Dispose();
+                throw;
             }
 
             return sqlcon;
