@@ -29,7 +29,7 @@ namespace Inventory.Data
             model.CreatedBy = new Guid(iDataReader["CreatedBy"].ToString());
             model.CreatedByName = iDataReader["CreatedByName"].ToString();
             model.CreatedDate = iDataReader["CreatedDate"].ToString();
-            if (!string.IsNullOrEmpty(iDataReader["LastUpdatedBy"].ToString()))
+            if (iDataReader["LastUpdatedBy"] != DBNull.Value)
                 model.LastUpdatedBy = new Guid(iDataReader["LastUpdatedBy"].ToString());
             model.LastUpdatedByName = iDataReader["LastUpdatedByName"].ToString();
             model.LastUpdatedDate = iDataReader["LastUpdatedDate"].ToString();
