@@ -258,20 +258,32 @@ namespace Inventory.Data.Tests
             Scalar("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode) VALUES (@R, 1)", "@R", gBuy);
             Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode) VALUES (@O, 1)", "@O", gSaleIssue);
             Scalar("INSERT INTO tblOrderStock (GOrderStockID, OrderKindCode, OrderStockDate, FinancialYear) VALUES (@O, 2, '1405/04/01', @Y)", "@O", gReturn, "@Y", year);
-            Scalar("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, Quantityv1, UnitPrice) VALUES (@O, @K, 1, 130)", "@O", gReturn, "@K", gKala);
+            Scalar("INSERT INTO tblOrderStockItems (GOrderStockID, GKalaID, GInvID, Quantityv1, UnitPrice) VALUES (@O, @K, @I, 1, 130)", "@O", gReturn, "@K", gKala, "@I", gInv);
             Scalar("INSERT INTO SaleFactorMaster (GSaleFactorMasterID, SaleFactorDate, AccYear) VALUES (@S, '1405/03/01', @Y)", "@S", gSale, "@Y", year);
-            Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 3, 200)", "@S", gSale, "@K", gKala);
+            Scalar("INSERT INTO SaleFactorDetail (GSaleFactorMasterID, GKalaID, GInvID, Quantity, UnitPrice) VALUES (@S, @K, @I, 3, 200)", "@S", gSale, "@K", gKala, "@I", gInv);
+            // A sale return into this warehouse, by its receipt.
+            Guid gSaleReturn = Guid.NewGuid(), gReturnReceipt = Guid.NewGuid();
+            Scalar("INSERT INTO tblReceiptStock (GReceiptStockID, ReciveKindCode, GInvID) VALUES (@R, 6, @I)", "@R", gReturnReceipt, "@I", gInv);
+            Scalar("INSERT INTO SaleReturnFactorMaster (GSaleReturnFactorMasterID, GRecieptStockID, SaleReturnFactorDate, AccYear) VALUES (@S, @R, '1405/05/01', @Y)", "@S", gSaleReturn, "@R", gReturnReceipt, "@Y", year);
+            Scalar("INSERT INTO SaleReturnFactorDetail (GSaleReturnFactorMasterID, GKalaID, Quantity, UnitPrice) VALUES (@S, @K, 1, 200)", "@S", gSaleReturn, "@K", gKala);
             Store(Entry(gKala, gInv, 133, Guid.NewGuid(), "1405/01/01", 10, 0, 1000, year), Entry(gKala, gInv, 133, gBuy, "1405/02/05", 5, 0, 600, year),
                 Entry(gKala, gInv, 134, gSaleIssue, "1405/03/01", 0, 3, 330, year), Entry(gKala, gInv, 134, gReturn, "1405/04/01", 0, 1, 120, year),
                 Entry(gSlow, gInv, 133, Guid.NewGuid(), "1405/02/01", 10, 0, 100, year), Entry(gSlow, gInv, 134, Guid.NewGuid(), "1405/03/01", 0, 1, 10, year));
 
-            foreach (string groups in new[] { "", "'" + gSecondGroup + "'" })
+            foreach (var (groups, gFilter) in new[] { ("", Guid.Empty), ("'" + gSecondGroup + "'", Guid.Empty), ("", gInv) })
             {
-                var summary = KalaData.SelectGardeshKala(year, Guid.Empty, groups, "1405/02/01", "1405/12/29").ToDictionary(r => r.OperKind);
+                var summary = KalaData.SelectGardeshKala(year, gFilter, groups, "1405/02/01", "1405/12/29").ToDictionary(r => r.OperKind);
                 Assert.Equal((1000m, groups == "" ? 100m : 0m), (summary[1].PriceByBuy, summary[4].PriceByBuy));
                 Assert.Equal((600m, 330m, 600m, 270m), (summary[2].PriceByBuy, summary[11].PriceByBuy, summary[11].PriceBySale, summary[11].RemainPrice));
                 Assert.Equal((120m, 130m, 10m), (summary[12].PriceByBuy, summary[12].PriceBySale, summary[12].RemainPrice));
+                Assert.Equal(200m, summary[3].PriceBySale);
             }
+            // Another warehouse: none of these movements is its own.
+            Guid gOtherInv = NewInv(Fresh("W"));
+            Assert.All(KalaData.SelectGardeshKala(year, gOtherInv, "", "1405/02/01", "1405/12/29"), r => Assert.Equal((0m, 0m), (r.PriceByBuy, r.PriceBySale)));
+            foreach (int operKind in new[] { 1, 3, 11, 12 })
+                Assert.Empty(KalaData.SelectGardeshKalaDetail(year, operKind, gOtherInv, "", "1405/02/01", "1405/12/29"));
+            Assert.Single(KalaData.SelectGardeshKalaDetail(year, 3, gInv, "", "1405/02/01", "1405/12/29"));
             Assert.Equal(0m, KalaData.SelectGardeshKala(year, Guid.Empty, "'" + Guid.NewGuid() + "'", "1405/02/01", "1405/12/29").Single(r => r.OperKind == 2).PriceByBuy);
             var opening = KalaData.SelectGardeshKalaDetail(year, 1, Guid.Empty, "", "1405/02/01", "1405/12/29").Single(r => r.GKalaId == gKala);
             Assert.Equal((kalaNo, "kg", 1000m), (opening.KalaNo, opening.Vahed, opening.PriceByBuy));

@@ -792,22 +792,22 @@ ORDER BY TblKala.GKalaID, vv.GInvID, RadyabiNo, SefareshNo, OperDate, Varede DES
                 WithSecondGKalaGroup = @"
 AND GKalaID IN (SELECT GKalaID FROM SecondKalaGroupToKala AS Sk WHERE Sk.GSecondKalaGroupID IN (" + AddGuidListParameters(cmd, SecondGKalaGroupIds, "@SecondGroup") + "))";
 
-            cmd.CommandText = @"SELECT * INTO #SanadKala FROM View_SanadKala WHERE OperDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear " + WithSecondGKalaGroup + @"
+            cmd.CommandText = @"SELECT * INTO #SanadKala FROM View_SanadKala WHERE OperDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND (GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.* INTO #SalesKala FROM SaleFactorMaster AS Sf INNER JOIN SaleFactorDetail AS Sfd ON Sf.GSaleFactorMasterID = Sfd.GSaleFactorMasterID
-WHERE SaleFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear " + WithSecondGKalaGroup + @"
+WHERE SaleFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.* INTO #RetSlKala FROM SaleReturnFactorMaster AS Sf INNER JOIN SaleReturnFactorDetail AS Sfd ON Sf.GSaleReturnFactorMasterID = Sfd.GSaleReturnFactorMasterID
-WHERE SaleReturnFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear " + WithSecondGKalaGroup + @"
+WHERE SaleReturnFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear AND (Sf.GRecieptStockID IN (SELECT GReceiptStockID FROM tblReceiptStock WHERE GInvID = @GInvId) OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.* INTO #OrderKala FROM tblOrderStock AS Sf INNER JOIN tblOrderStockItems AS Sfd ON Sf.GOrderStockID = Sfd.GOrderStockID
-WHERE OrderStockDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND OrderKindCode = 2 " + WithSecondGKalaGroup + @"
+WHERE OrderStockDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND OrderKindCode = 2 AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT OperKind, OperName, SUM(PriceByBuy) AS PriceByBuy, SUM(PriceBySale) AS PriceBySale
 FROM (
 	SELECT 1 AS OperKind, N'کالای اول دوره' AS OperName, SUM(VaredePrice - SaderePrice) AS PriceByBuy, 0 AS PriceBySale 
 	FROM View_SanadKala 
-	WHERE OperDate < @FromDate AND FinancialYear = @FinancialYear " + WithSecondGKalaGroup + @"
+	WHERE OperDate < @FromDate AND FinancialYear = @FinancialYear AND (GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 	UNION ALL
 	SELECT 2 AS OperKind, N'خرید' AS OperName, SUM(VaredePrice) AS PriceByBuy, 0 AS PriceBySale 
 	FROM #SanadKala
@@ -897,22 +897,22 @@ DROP TABLE #OrderKala";
                 WithSecondGKalaGroup = @"
         AND Sfd.GKalaID IN (SELECT GKalaID FROM SecondKalaGroupToKala AS Sk WHERE Sk.GSecondKalaGroupID IN (" + AddGuidListParameters(cmd, SecondGKalaGroupIds, "@SecondGroup") + "))";
 
-            cmd.CommandText = @"SELECT * INTO #SanadKala FROM View_SanadKala AS Sfd WHERE OperDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear " + WithSecondGKalaGroup + @"
+            cmd.CommandText = @"SELECT * INTO #SanadKala FROM View_SanadKala AS Sfd WHERE OperDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.*, SaleFactorDate INTO #SalesKala FROM SaleFactorMaster AS Sf INNER JOIN SaleFactorDetail AS Sfd ON Sf.GSaleFactorMasterID = Sfd.GSaleFactorMasterID
-WHERE SaleFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear " + WithSecondGKalaGroup + @"
+WHERE SaleFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.*, SaleReturnFactorDate INTO #RetSlKala FROM SaleReturnFactorMaster AS Sf INNER JOIN SaleReturnFactorDetail AS Sfd ON Sf.GSaleReturnFactorMasterID = Sfd.GSaleReturnFactorMasterID
-WHERE SaleReturnFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear " + WithSecondGKalaGroup + @"
+WHERE SaleReturnFactorDate BETWEEN @FromDate AND @ToDate AND AccYear = @FinancialYear AND (Sf.GRecieptStockID IN (SELECT GReceiptStockID FROM tblReceiptStock WHERE GInvID = @GInvId) OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 SELECT Sfd.*, Sf.OrderStockDate INTO #OrderKala FROM tblOrderStock AS Sf INNER JOIN tblOrderStockItems AS Sfd ON Sf.GOrderStockID = Sfd.GOrderStockID
-WHERE OrderStockDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND OrderKindCode = 2 " + WithSecondGKalaGroup + @"
+WHERE OrderStockDate BETWEEN @FromDate AND @ToDate AND FinancialYear = @FinancialYear AND OrderKindCode = 2 AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 
 IF @OperKind = 1
 BEGIN
 	SELECT tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo, '' AS OperDate, SUM(VaredePrice - SaderePrice) AS PriceByBuy, 0 AS PriceBySale 
 	FROM View_SanadKala AS Sfd INNER JOIN tblKala ON Sfd.GKalaId = tblKala.GKalaId
-	WHERE OperDate < @FromDate AND FinancialYear = @FinancialYear " + WithSecondGKalaGroup + @"
+	WHERE OperDate < @FromDate AND FinancialYear = @FinancialYear AND (Sfd.GInvID = @GInvId OR @GInvId IS NULL) " + WithSecondGKalaGroup + @"
 	GROUP BY tblKala.GKalaId, KalaNo, KalaName, Vahed1, FaniNo
 END
 ELSE IF @OperKind = 2
